@@ -1,0 +1,1 @@
+using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review;

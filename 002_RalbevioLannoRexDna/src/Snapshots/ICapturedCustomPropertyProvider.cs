@@ -1,0 +1,13 @@
+/*
+ * Looks up a captured custom property definition by its 64-bit id.
+ */
+using System;
+using Ralbevio.LannoRex.Dna.Snapshots.History;
+
+namespace Ralbevio.LannoRex.Dna.Snapshots
+{
+    internal interface ICapturedCustomPropertyProvider
+    {
+        CapturedCustomPropertyDefinition GetCustomPropertyById( Int64 id );
+    }
+}

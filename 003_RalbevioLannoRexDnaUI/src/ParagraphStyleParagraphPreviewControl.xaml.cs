@@ -1,0 +1,69 @@
+/*
+ * Shows a single-paragraph preview whose only run holds the PreviewText value, which coercion
+ * limits to 255 characters; PreviewStyle is kept beside it as a plain dependency property.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Ralbevio.LannoRex.Dna.UI
+{
+	public partial class ParagraphStyleParagraphPreviewControl : System.Windows.Controls.UserControl
+	{
+		public ParagraphStyleParagraphPreviewControl()
+		{
+			InitializeComponent();
+			// WPF does not call the changed callback for a property's default value, so without
+			// this call the paragraph would stay empty until PreviewText is first set; passing the
+			// current value fills it with the resource default text.
+			OnPreviewTextChanged(this, new DependencyPropertyChangedEventArgs(PreviewTextProperty, null, this.PreviewText));
+		}
+
+		public static readonly System.Windows.DependencyProperty PreviewStyleProperty = System.Windows.DependencyProperty.Register("PreviewStyle", typeof(Ralbevio.LannoRex.Dna.ParagraphStyleInfo), typeof(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl));
+
+		public Ralbevio.LannoRex.Dna.ParagraphStyleInfo PreviewStyle
+		{
+			get
+			{
+				return (Ralbevio.LannoRex.Dna.ParagraphStyleInfo)this.GetValue(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl.PreviewStyleProperty);
+			}
+			set
+			{
+				this.SetValue(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl.PreviewStyleProperty, value);
+			}
+		}
+
+		public static readonly System.Windows.DependencyProperty PreviewTextProperty = System.Windows.DependencyProperty.Register("PreviewText", typeof(string), typeof(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl), new System.Windows.FrameworkPropertyMetadata(Ralbevio.LannoRex.Dna.UI.Properties.Resources.ParagraphStyle_ParagraphPreviewText, OnPreviewTextChanged, OnCoercePreviewText));
+
+		public string PreviewText
+		{
+			get
+			{
+				return (string)this.GetValue(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl.PreviewTextProperty);
+			}
+			set
+			{
+				this.SetValue(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl.PreviewTextProperty, value);
+			}
+		}
+
+		private static void OnPreviewTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			Paragraph paragraph = ((ParagraphStyleParagraphPreviewControl)d).previewParagraph;
+			// Old runs are cleared first so each change replaces the text instead of appending to
+			// it; a null value leaves the paragraph empty.
+			paragraph.Inlines.Clear();
+			if (e.NewValue != null)
+				paragraph.Inlines.Add(new Run((string)e.NewValue));
+		}
+
+		private static object OnCoercePreviewText(DependencyObject d, object baseValue)
+		{
+			string str = (string)baseValue;
+			// For example, a 300-character string is cut to its first 255 characters, while null
+			// and shorter strings pass through unchanged.
+			return str != null && str.Length > 255 ? str.Substring(0, 255) : str;
+		}
+	}
+}
