@@ -549,7 +549,7 @@ namespace Ralbevio.LannoRex.Dna
                 checkLocked();
 				// The enum check runs before the equality test, so even a repeated out-of-range
 				// value throws; null skips it and makes the setting unspecified.
-				if (value != null && (value < Ralbevio.LannoRex.Dna.UnderlineStyle.None || value > Ralbevio.LannoRex.Dna.UnderlineStyle.ThickLongDash))
+				if (value != null && (value < Ralbevio.LannoRex.Dna.UnderlineStyle.None || value > Ralbevio.LannoRex.Dna.UnderlineStyle.ThickLongDashed))
 					throw new InvalidEnumArgumentException("value", (int)value.Value, typeof(UnderlineStyle));
 
 				if (value != mUnderlineStyle)

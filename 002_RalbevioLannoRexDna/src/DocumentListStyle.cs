@@ -5,7 +5,6 @@
  * clone.
  */
 using System;
-using Ralbevio.LannoRex.Dna.Management;
 using Ralbevio.LannoRex.Dna.Serialization;
 using Ralbevio.LannoRex.Dna.Actions;
 

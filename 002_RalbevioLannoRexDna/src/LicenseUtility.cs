@@ -189,11 +189,11 @@ namespace Ralbevio.LannoRex.Dna
 			EncryptedLicenseProvider verifier = new EncryptedLicenseProvider();
 			// The key is validated before InstallLicense is called. If either step returns null,
 			// control falls through and clears the in-memory license.
-			EncryptedLicense newLicense = verifier.ValidateLicenseKey(newLicenseKey);
+			EncryptedLicense newLicense = verifier.ValidateLicenseKey(newLicenseKey) as EncryptedLicense;
 			if (newLicense != null)
 			{
 				EncryptedLicenseProvider installer = new EncryptedLicenseProvider();
-				newLicense = installer.InstallLicense(LicenseFileName, newLicenseKey);
+				newLicense = installer.InstallLicense(LicenseFileName, newLicenseKey) as EncryptedLicense;
 				if (newLicense != null)
 				{
 					mLicense = newLicense;
@@ -251,7 +251,7 @@ namespace Ralbevio.LannoRex.Dna
 
 			EncryptedLicenseProvider validator = new EncryptedLicenseProvider();
 			// Loaded with the same parameters that TrySetLicenseKey uses to validate keys.
-			mLicense = validator.GetLicense(FullLicenseParameters, LicenseFileName);
+			mLicense = validator.GetLicense(FullLicenseParameters, LicenseFileName) as EncryptedLicense;
 			if (mLicense == null)
 			{
 				mLicenseType = LicenseType.None;

@@ -14,7 +14,6 @@ using System.Globalization;
 
 using Ralbevio.LannoRex.Dna.Properties;
 using Ralbevio.LannoRex.Dna.Serialization;
-using Ralbevio.LannoRex.Dna.Utilities;
 
 #endregion
 

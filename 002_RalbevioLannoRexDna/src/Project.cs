@@ -139,7 +139,7 @@ namespace Ralbevio.LannoRex.Dna
 		{
 			return new ListLevelInfo()
 			{
-				Type = ListLevelType.Numbers,
+				Type = ListLevelType.NumberList,
 				NumberingStyle = numberingStyle,
 				FormatString = ListLevelInfo.ConstructSimpleFormatString(prefix, suffix, level),
 			};
@@ -153,7 +153,7 @@ namespace Ralbevio.LannoRex.Dna
 		{
 			return new ListLevelInfo()
 			{
-				Type = ListLevelType.Bullets,
+				Type = ListLevelType.BulletList,
 				BulletFontName = fontName,
 				Bullet = bullet,
 			};
@@ -1794,7 +1794,7 @@ namespace Ralbevio.LannoRex.Dna
 						if (StandardStyleId.IsParagraphStyle(id))
 						{
 							newStyle = new ParagraphStyle(project, true);
-							newStyle.ParagraphFormatting = StyleUtility.CreateStandardParagraphFormatting(id);
+							((ParagraphStyle)newStyle).ParagraphFormatting = StyleUtility.CreateStandardParagraphFormatting(id);
 							newStyle.CharacterFormatting = StyleUtility.CreateStandardCharacterFormatting(id);
 						}
 						else if (StandardStyleId.IsCharacterStyle(id))
@@ -1805,7 +1805,7 @@ namespace Ralbevio.LannoRex.Dna
 						else if (id == StandardStyleId.Normal)
 						{
 							newStyle = new NormalStyle(project);
-							newStyle.ParagraphFormatting = StyleUtility.CreateStandardParagraphFormatting(id);
+							((ParagraphStyle)newStyle).ParagraphFormatting = StyleUtility.CreateStandardParagraphFormatting(id);
 							newStyle.CharacterFormatting = StyleUtility.CreateStandardCharacterFormatting(id);
 						}
 						else
@@ -1915,7 +1915,7 @@ namespace Ralbevio.LannoRex.Dna
 
 					if (style != null)
 					{
-						context.ReadItem(style);
+						context.ReadItem((IDnaSerializable)style);
 						project.AddDocumentStyle(style, -1);
 					}
 				}
@@ -2149,9 +2149,9 @@ namespace Ralbevio.LannoRex.Dna
 			context.WriteItem("IdState", mIdProvider);
 			// Only the root's subcategories and subsections are written; the flat category and
 			// section tables are not saved directly.
-			context.WriteItem("Categories", mRootCategory.Subcategories);
+			context.WriteItem("Categories", (IDnaSerializable)mRootCategory.Subcategories);
 			context.WriteItem("Requirements", mRequirements);
-			context.WriteItem("Sections", mRootSection.Subsections);
+			context.WriteItem("Sections", (IDnaSerializable)mRootSection.Subsections);
 			context.WriteItem("CustomPropertyDefinitions", mCustomPropertyDefinitions);
 			context.WriteItem("DocumentStyles", mDocumentStyles);
 			context.WriteItem("Snapshots", mSnapshots);
@@ -2192,13 +2192,13 @@ namespace Ralbevio.LannoRex.Dna
 						context.ReadItem(mIdProvider);
 						break;
 					case "Categories":
-						context.ReadItem(mRootCategory.Subcategories);
+						context.ReadItem((IDnaSerializable)mRootCategory.Subcategories);
 						break;
 					case "Requirements":
 						context.ReadItem(mRequirements);
 						break;
 					case "Sections":
-						context.ReadItem(mRootSection.Subsections);
+						context.ReadItem((IDnaSerializable)mRootSection.Subsections);
 						break;
 					case "CustomPropertyDefinitions":
 						context.ReadItem(mCustomPropertyDefinitions);

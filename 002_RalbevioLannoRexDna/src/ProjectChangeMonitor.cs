@@ -9,7 +9,6 @@
 using System;
 using Ralbevio.LannoRex.Dna.Properties;
 using System.Windows;
-using Ralbevio.LannoRex.Dna.OnlineReviews;
 
 namespace Ralbevio.LannoRex.Dna
 {

@@ -114,7 +114,7 @@ namespace Ralbevio.LannoRex.Dna
 			for (int i = 0; i < 9; i++)
 			{
 				ListLevelInfo level = CreateDefaultSimpleListLevel();
-				level.Type = ListLevelType.Bullets;
+				level.Type = ListLevelType.BulletList;
 				retValue.SetLevel(i, level);
 			}
 
@@ -129,7 +129,7 @@ namespace Ralbevio.LannoRex.Dna
 			for (int i = 0; i < 9; i++)
 			{
 				ListLevelInfo level = CreateDefaultSimpleListLevel();
-				level.Type = ListLevelType.Numbers;
+				level.Type = ListLevelType.NumberList;
 				retValue.SetLevel(i, level);
 			}
 
@@ -142,55 +142,55 @@ namespace Ralbevio.LannoRex.Dna
 			retValue.IsSimpleList = false;
 
 			ListLevelInfo level = CreateDefaultMultilevelListLevel(0);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.UpperRomanNumeral;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString(null, ".", 0);
 			retValue.SetLevel(0, level);
 
 			level = CreateDefaultMultilevelListLevel(1);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.UpperLetter;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString(null, ".", 1);
 			retValue.SetLevel(1, level);
 
 			level = CreateDefaultMultilevelListLevel(2);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.Decimal;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString(null, ".", 2);
 			retValue.SetLevel(2, level);
 
 			level = CreateDefaultMultilevelListLevel(3);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.LowerLetter;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString(null, ".", 3);
 			retValue.SetLevel(3, level);
 
 			level = CreateDefaultMultilevelListLevel(4);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.Decimal;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString("(", ")", 4);
 			retValue.SetLevel(4, level);
 
 			level = CreateDefaultMultilevelListLevel(5);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.LowerLetter;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString("(", ")", 5);
 			retValue.SetLevel(5, level);
 
 			level = CreateDefaultMultilevelListLevel(6);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.LowerRomanNumeral;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString("(", ")", 6);
 			retValue.SetLevel(6, level);
 
 			level = CreateDefaultMultilevelListLevel(7);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.LowerLetter;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString("(", ")", 7);
 			retValue.SetLevel(7, level);
 
 			level = CreateDefaultMultilevelListLevel(8);
-			level.Type = ListLevelType.Numbers;
+			level.Type = ListLevelType.NumberList;
 			level.NumberingStyle = ListNumberStyle.LowerRomanNumeral;
 			level.FormatString = ListLevelInfo.ConstructSimpleFormatString("(", ")", 8);
 			retValue.SetLevel(8, level);
@@ -214,7 +214,7 @@ namespace Ralbevio.LannoRex.Dna
 			retValue.NumberingStyle = ListNumberStyle.Decimal;
 			retValue.RelativeRestartLevel = 0;
 			retValue.Separator = '\t';
-			retValue.Type = ListLevelType.Bullets;
+			retValue.Type = ListLevelType.BulletList;
 
 			return retValue;
 		}

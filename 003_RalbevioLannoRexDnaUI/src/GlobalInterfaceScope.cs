@@ -9,6 +9,7 @@
  * controller, and Dispose releases whichever monitor is current.
  */
 using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
@@ -85,6 +86,14 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 		public bool IsFinalInterfaceScope(ICommand command) {
 			return mCommandTable.IsFinalInterfaceScope(command);
+		}
+
+		/// <summary>
+		/// Every command registered in the table; MainWindow binds each one to its command
+		/// tunneler, so the routed command reaches this scope when no pane handles it.
+		/// </summary>
+		public IEnumerable<ICommand> HandledCommands {
+			get { return mCommandTable.HandledCommands; }
 		}
 
 		/// <summary>

@@ -716,6 +716,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 			//	other things won't know what to do with it and we can save the effort of checking all the time.
 			CommandBindings.Add(new CommandBinding(UICommands.ActivateSpecialContext, uiCommands_ActivateSpecialContext_Executed));
 
+			// Route each global command (New, Open, Save, Import, Generate, Options...) through the
+			// tunneler: the active pane answers first, then GlobalInterfaceScope.
+			foreach (ICommand command in ((GlobalInterfaceScope)Context.GlobalScope).HandledCommands)
+			{
+				CommandBindings.Add(new CommandBinding(command, command_Execute, command_CanExecute));
+			}
+
 			// Hook up target updated to restore contextual tabs.
 			base.TargetUpdated += new EventHandler<DataTransferEventArgs>(this_TargetUpdated);
 			// Hook up command executed for saving the focused element.

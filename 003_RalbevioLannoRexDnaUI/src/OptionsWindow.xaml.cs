@@ -104,6 +104,10 @@ namespace Ralbevio.LannoRex.Dna.UI
                   optionsPane = new OptionsResourcesPane();
                   break;
 
+               case "Ors":
+                  optionsPane = new OptionsOrsPane();
+                  break;
+
             }
             ((UserControl)optionsPane).Style = (Style)this.Resources["OptionsPaneStyle"];
 

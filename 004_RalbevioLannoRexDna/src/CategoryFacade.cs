@@ -6,7 +6,6 @@
  */
 using System;
 using System.ComponentModel;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

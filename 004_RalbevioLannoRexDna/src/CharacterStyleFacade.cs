@@ -7,7 +7,6 @@
  * name instead of building an action.
  */
 using System;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

@@ -8,7 +8,6 @@
  */
 using System;
 using System.ComponentModel;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

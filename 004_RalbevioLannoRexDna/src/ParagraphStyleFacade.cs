@@ -8,7 +8,6 @@
  * forward to the style without change.
  */
 using System;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

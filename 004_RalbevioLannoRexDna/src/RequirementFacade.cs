@@ -10,7 +10,6 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

@@ -7,7 +7,6 @@
  * through. The direct subclass writes the name and the three flags with SetPropertyDirect.
  */
 using System;
-using Ralbevio.Binding;
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
 

@@ -205,7 +205,7 @@ namespace Ralbevio.LannoRex.Dna.Actions
         {
             // Calling this before Execute still creates the item, because its IdPair is needed to
             // describe the effect.
-            yield return new ActionEffect(ActionEffectType.Add | ActionEffectType.ChangeNavigation, this.getItem().IdPair);
+            yield return new ActionEffect(ActionEffectType.Add, this.getItem().IdPair);
         }
 
         /// <summary>

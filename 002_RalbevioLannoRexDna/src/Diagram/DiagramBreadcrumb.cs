@@ -3,8 +3,6 @@
  * saves both values after the base element's data.
  */
 using System.Windows.Media;
-using Ralbevio.LannoRex.Dna.Validation;
-using Ralbevio.LannoRex.Dna.VersionSupport;
 using Ralbevio.LannoRex.Dna.Serialization;
 
 namespace Ralbevio.LannoRex.Dna.Diagram

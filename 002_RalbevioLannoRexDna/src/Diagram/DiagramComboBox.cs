@@ -7,8 +7,6 @@
  * values.
  */
 using System.Windows.Media;
-using Ralbevio.LannoRex.Dna.Validation;
-using Ralbevio.LannoRex.Dna.VersionSupport;
 using Ralbevio.LannoRex.Dna.Serialization;
 
 namespace Ralbevio.LannoRex.Dna.Diagram

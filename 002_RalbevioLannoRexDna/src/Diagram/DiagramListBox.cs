@@ -7,8 +7,6 @@
  */
 using System.Windows.Media;
 using System.ComponentModel;
-using Ralbevio.LannoRex.Dna.Validation;
-using Ralbevio.LannoRex.Dna.VersionSupport;
 using Ralbevio.LannoRex.Dna.Serialization;
 
 namespace Ralbevio.LannoRex.Dna.Diagram

@@ -5,7 +5,6 @@
 using System.Windows.Media;
 
 using Ralbevio.LannoRex.Dna.Serialization;
-using Ralbevio.LannoRex.Dna.Validation;
 
 namespace Ralbevio.LannoRex.Dna.Diagram
 {

@@ -2,7 +2,6 @@
  * Concrete tab control element that adds nothing to DiagramTabbedParent; every property, default
  * and saved value comes from that base.
  */
-using Ralbevio.LannoRex.Dna.Validation;
 
 namespace Ralbevio.LannoRex.Dna.Diagram
 {

@@ -28,56 +28,14 @@ namespace Ralbevio.LannoRex.Dna.Diagram
     public static partial class ImageLibrary
     {
         #region Fields
-        private static readonly ReadOnlyCollection<string> mDefaultTagList = new ReadOnlyCollection<string>(new string[0]);
-
-        // library name
-        private static DependencyPropertyKey LibraryNamePropertyKey;
-        /// <summary>
-        /// Each property is paired with a private key so only this class can write the value, while
-        /// callers read it through the public field and GetValue.
-        /// </summary>
-        [SuppressMessage("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
-        public static DependencyProperty LibraryNameProperty;
-
-        // library tag list
-        private static DependencyPropertyKey LibraryTagListPropertyKey;
-        [SuppressMessage("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
-        public static DependencyProperty LibraryTagListProperty;
-
-        // library file name
-        private static DependencyPropertyKey LibraryFileNamePropertyKey;
-        [SuppressMessage("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
-        internal static DependencyProperty LibraryFileNameProperty;
-
-        // library category
-        private static DependencyPropertyKey LibraryCategoryPropertyKey;
-        [SuppressMessage("Microsoft.Usage", "CA2211:NonConstantFieldsShouldNotBeVisible")]
-        public static DependencyProperty LibraryCategoryProperty;
-
-
         // infrastructure
         private static Dispatcher mDispatcher;
-        /// <summary>
-        /// Guards publication of mImageNameTable and mImages, and the check-then-set of the finish
-        /// flag in ensureImages.
-        /// </summary>
-        private static object mImageLock = new object();
         /// <summary>
         /// Stays null until the worker publishes its results; this null test is what every reader
         /// uses to tell whether loading is done.
         /// </summary>
         private static ReadOnlyCollection<ImageSource> mImages;
         private static Dictionary<string, ImageSource> mImageNameTable;
-        /// <summary>
-        /// Set to true only by ensureImages; the worker reads it before each image and skips its 50
-        /// ms pause once it is set.
-        /// </summary>
-        private static bool mFinishImageInitialization;
-        /// <summary>
-        /// Descriptors walked in order by the worker; an entry's index is the position reported in
-        /// progress events.
-        /// </summary>
-        private static ImageLibrary.LibraryImageInfo[] mImageInfos;
 
         // read-only properties
         public static ReadOnlyCollection<ImageSource> Images

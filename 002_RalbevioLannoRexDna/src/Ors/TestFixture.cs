@@ -4,7 +4,6 @@
  */
 using System;
 using Ralbevio.LannoRex.Dna.Ors.Services.Review;
-using NUnit.Framework;
 using System.Timers;
 
 namespace Ralbevio.LannoRex.Dna.Ors

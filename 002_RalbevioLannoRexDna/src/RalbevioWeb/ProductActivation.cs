@@ -113,6 +113,10 @@ namespace Ralbevio.LannoRex.Dna.RalbevioWeb {
     
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public delegate void ActivateCompletedEventHandler(object sender, ActivateCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ActivateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {

@@ -863,7 +863,7 @@ namespace Ralbevio.LannoRex.Dna.Serialization
 				{
 					if (capture.RestorationData is CapturedDocument)
 					{
-						saveDocument(transaction, source, capture);
+						saveDocument(transaction, source, (IDocumentProvider)capture);
 					}
 				}
 			}
@@ -934,7 +934,7 @@ namespace Ralbevio.LannoRex.Dna.Serialization
 							case RecordableChangeAction.Changed:
 							// New docs may not be in this storage yet
 							case RecordableChangeAction.Added:
-								saveDocument(transaction, null, capture);
+								saveDocument(transaction, null, (IDocumentProvider)capture);
 								break;
 						}
 					}
@@ -980,7 +980,7 @@ namespace Ralbevio.LannoRex.Dna.Serialization
 				var removedCapture = removedObject as Capture;
 				if (removedCapture != null && removedCapture.RestorationData is CapturedDocument)
 				{
-					deleteDocument(transaction, removedCapture);
+					deleteDocument(transaction, (IDocumentProvider)removedCapture);
 				}
 				var removedImage = removedObject as DocumentImage;
 				if (removedImage != null)

@@ -15,10 +15,10 @@ namespace Ralbevio.LannoRex.Dna.Serialization
         public RecordableChangeEventArgs(object changedObject, RecordableChangeAction action)
         {
             if (changedObject == null) { throw new ArgumentNullException("changedObject"); }
-            // Only the bounds are checked: the action must lie between Reset and Revert inclusive,
+            // Only the bounds are checked: the action must lie between None and Removed inclusive,
             // so any value cast from an integer outside that range throws
             // InvalidEnumArgumentException.
-            if (action < RecordableChangeAction.Reset || action > RecordableChangeAction.Revert)
+            if (action < RecordableChangeAction.None || action > RecordableChangeAction.Removed)
             {
                 throw new InvalidEnumArgumentException("action", (int)action, typeof(RecordableChangeAction));
             }

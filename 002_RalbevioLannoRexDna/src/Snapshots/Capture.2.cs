@@ -2,11 +2,7 @@
  * Enumerations for snapshot capture: the kind of change, and which kind of object or section or
  * category part an id refers to.
  */
-using Ralbevio.LannoRex.Dna.BusinessObjects;
-using Ralbevio.LannoRex.Dna.Interface;
-using Ralbevio.LannoRex.Dna.Objects;
 using Ralbevio.LannoRex.Dna.Serialization;
-using Ralbevio.LannoRex.Dna.Utilities;
 
 namespace Ralbevio.LannoRex.Dna.Snapshots
 {

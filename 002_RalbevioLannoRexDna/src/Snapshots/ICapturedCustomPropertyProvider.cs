@@ -2,7 +2,6 @@
  * Looks up a captured custom property definition by its 64-bit id.
  */
 using System;
-using Ralbevio.LannoRex.Dna.Snapshots.History;
 
 namespace Ralbevio.LannoRex.Dna.Snapshots
 {

@@ -10,7 +10,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Ralbevio.LannoRex.Dna.Serialization.Snapshots;
 using System.Linq;
 using Ralbevio.LannoRex.Dna.Serialization;
 using Ralbevio.LannoRex.Dna.Documents;

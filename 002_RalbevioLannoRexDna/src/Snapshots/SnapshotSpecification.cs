@@ -8,11 +8,9 @@
  * on any of them. Snapshot name, date and project are read straight from the stored Snapshot.
  */
 using System;
-using Ralbevio.LannoRex.Dna.Reconstruction;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ralbevio.LannoRex.Dna.Serialization;
-using Ralbevio.LannoRex.Dna.CapturedData;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Ralbevio.LannoRex.Dna.Snapshots

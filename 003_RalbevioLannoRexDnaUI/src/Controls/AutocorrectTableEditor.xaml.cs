@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Ralbevio.LannoRex.Dna.Text;
 
 namespace Ralbevio.LannoRex.Dna.UI.Controls
 {

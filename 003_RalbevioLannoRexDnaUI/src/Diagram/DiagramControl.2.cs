@@ -111,6 +111,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			}
 			#endregion
 			#region Grouping
+			private EventHandler<GroupingUpdatedEventArgs> ng;
+
 			/// <summary>
 			/// Subscriptions are stored in the ng delegate field, which OnGroupingUpdated reads.
 			/// </summary>

@@ -208,10 +208,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			return false;
     }
     /// <summary>
-    /// Returns null for items whose TextSupport does not include the FontName flag.
+    /// Returns null for items whose TextSupport does not include the FontFamily flag.
     /// </summary>
     private string getFontFamily(DiagramItem item) {
-      return (item.TextSupport & TextSupport.FontName) == TextSupport.FontName
+      return (item.TextSupport & TextSupportModes.FontFamily) == TextSupportModes.FontFamily
         ? item.FontFamily
         : null;
     }
@@ -228,7 +228,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			if (Enabled && ValueParameter != null && ValueParameter.Action == ValueCommandParameterAction.Commit && ValueParameter.Value != null) {
 				using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
           bool updated = setValueForSelectedParts<string>(getFontFamily, (item, value) => {
-            if ((item.TextSupport & TextSupport.FontName) == TextSupport.FontName)
+            if ((item.TextSupport & TextSupportModes.FontFamily) == TextSupportModes.FontFamily)
               item.FontFamily = value;
           }, getFontFamily, (line, value) => {
             line.FontFamily = value;
@@ -270,7 +270,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			return false;
     }
     private double? getFontSize(DiagramItem item) {
-      return (item.TextSupport & TextSupport.FontSize) == TextSupport.FontSize
+      return (item.TextSupport & TextSupportModes.FontFamily) == TextSupportModes.FontFamily
         ? (double?)item.FontSize
         : null;
     }
@@ -286,7 +286,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			if (Enabled && styleParemeter != null && styleParemeter.Action == ValueCommandParameterAction.Commit && !double.IsNaN(styleParemeter.Value)) {
 				using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
           bool updated = setValueForSelectedParts<double?>(getFontSize, (item, value) => {
-            if ((item.TextSupport & TextSupport.FontSize) == TextSupport.FontSize)
+            if ((item.TextSupport & TextSupportModes.FontFamily) == TextSupportModes.FontFamily)
               item.FontSize = value.Value;
           }, getFontSize, (line, value) => {
             line.FontSize = value.Value;
@@ -326,7 +326,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
     /// whatever the other style bits are.
     /// </summary>
     private bool? getIsBold(DiagramItem item) {
-      return (item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles
+      return (item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle
         ? (bool?)((item.FontStyles & DiagramFontStyles.Bold) == DiagramFontStyles.Bold)
         : null;
     }
@@ -347,7 +347,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
           {
             if (setValueForSelectedParts<bool?>(getIsBold, (item, value) => {
-                if ((item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles)
+                if ((item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle)
                 {
                   // The value comes from newValue, so it is never null. The null fallback only
                   // satisfies the bool? type.
@@ -396,7 +396,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			return false;
     }
     private bool? getIsItalic(DiagramItem item) {
-      return (item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles
+      return (item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle
         ? (bool?)((item.FontStyles & DiagramFontStyles.Italic) == DiagramFontStyles.Italic)
         : null;
     }
@@ -417,7 +417,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
           {
             if (setValueForSelectedParts<bool?>(getIsItalic, (item, value) => {
-                if ((item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles)
+                if ((item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle)
                 {
                   if (value ?? false)
                     item.FontStyles |= DiagramFontStyles.Italic;
@@ -461,7 +461,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			return false;
     }
     private bool? getIsUnderline(DiagramItem item) {
-      return (item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles
+      return (item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle
         ? (bool?)((item.FontStyles & DiagramFontStyles.Underline) == DiagramFontStyles.Underline)
         : null;
     }
@@ -482,7 +482,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
           {
             if (setValueForSelectedParts<bool?>(getIsUnderline, (item, value) => {
-                if ((item.TextSupport & TextSupport.FontStyles) == TextSupport.FontStyles)
+                if ((item.TextSupport & TextSupportModes.FontStyle) == TextSupportModes.FontStyle)
                 {
                   if (value ?? false)
                     item.FontStyles |= DiagramFontStyles.Underline;
@@ -528,7 +528,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			if (Enabled && currentBrush != null) {
 				using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
           bool updated = setValueForSelectedParts<Color?>(getTextColor, (item, value) => {
-            if ((item.TextSupport & TextSupport.ContentColor) == TextSupport.ContentColor)
+            if ((item.TextSupport & TextSupportModes.ContentColor) == TextSupportModes.ContentColor)
               item.ContentColor = value.Value;
           }, getTextColor, (line, value) => {
             line.TextColor = value.Value;
@@ -569,7 +569,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
     /// Returns null for items whose TextSupport does not include the ContentColor flag.
     /// </summary>
     private Color? getTextColor(DiagramItem item) {
-      return (item.TextSupport & TextSupport.ContentColor) == TextSupport.ContentColor
+      return (item.TextSupport & TextSupportModes.ContentColor) == TextSupportModes.ContentColor
         ? (Color?)item.ContentColor
         : null;
     }
@@ -590,7 +590,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 				using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
         {
           bool updated = setValueForSelectedParts<Color?>(getTextColor, (item, value) => {
-            if ((item.TextSupport & TextSupport.ContentColor) == TextSupport.ContentColor)
+            if ((item.TextSupport & TextSupportModes.ContentColor) == TextSupportModes.ContentColor)
               item.ContentColor = value.Value;
           }, getTextColor, (line, value) => {
             line.TextColor = value.Value;

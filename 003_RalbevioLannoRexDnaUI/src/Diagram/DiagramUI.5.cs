@@ -70,7 +70,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                                     // ContentText among other flags still qualifies, while items
                                     // without it are left unchanged. Connectors are handled by the
                                     // separate line setter.
-                                    if ((item.TextSupport & DiagramItemTextSupport.ContentText) == DiagramItemTextSupport.ContentText)
+                                    if ((item.TextSupport & Ralbevio.LannoRex.Dna.Diagram.TextSupportModes.ContentColor) == Ralbevio.LannoRex.Dna.Diagram.TextSupportModes.ContentColor)
                                         (item as DiagramItem).ContentColor = value.Value;
                                 }, getTextColor, (line, value) => { line.TextColor = value.Value; }, false, dialog.Color);
                         // The chosen colour becomes the ribbon's current text brush and joins the

@@ -467,6 +467,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				handler(this, e);
 		}
 
+		private EventHandler nh;
+		private EventHandler ni;
+
 		public event EventHandler SpecialContextsChanged
 		{
 			add { nh += value; }
@@ -569,6 +572,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			if (handler != null)
 				handler(this, e);
 		}
+
+		private EventHandler nj;
 
 		public event EventHandler DiagramStateChanged
 		{

@@ -9,7 +9,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Data;
-using Ralbevio.LannoRex.Dna.Import.FogBugz;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using System.Windows.Input;
 using Ralbevio.LannoRex.Dna.UI.Controls;

@@ -210,6 +210,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		/// </summary>
 		private IList<ImportColumn> mPendingColumns;
 		private IList<string> mPendingColumnNames;
+		private ObservableCollection<ImportColumn> mColumns;
+		private ReadOnlyObservableCollection<ImportColumn> mReadOnlyColumns;
 
 		#endregion
 

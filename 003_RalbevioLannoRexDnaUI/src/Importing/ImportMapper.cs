@@ -15,6 +15,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing {
 		private Guid mOriginalProjectId;
 		private KeyMatchAction mKeyMatchAction;
 		private bool mMatchAllFilters;
+		private ObservableCollection<ImportColumn> mColumns;
 
 		public ImportMapper() {
 			mColumns = new ObservableCollection<ImportColumn>(); // Do not use OnPropertyChanged during constructor for XmlSerialization

@@ -10,8 +10,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 	{
 		public ImportProgressPage()
 		{
-			this.MainText = Resources.Import_ReadProgressPageHeader;
-			this.Description = Resources.Import_ReadProgressPageDescription;
+			this.MainText = Properties.Resources.Import_ReadProgressPageHeader;
+			this.Description = Properties.Resources.Import_ReadProgressPageDescription;
 		}
 
 		protected override void OnMovingToNextPage(GetPageEventArgs e)

@@ -3,7 +3,6 @@
  * flag from the wizard's shared data.
  */
 using System.Windows;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using System.Xml.Serialization;
 
 namespace Ralbevio.LannoRex.Dna.UI.Importing

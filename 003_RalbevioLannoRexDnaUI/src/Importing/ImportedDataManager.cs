@@ -23,6 +23,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing {
 		/// An empty row of full width that is not added to Items.
 		/// </summary>
 		private ImportedDataItem mDummyItem;
+		private ObservableCollection<ImportedDataItem> mItems;
+		private ObservableCollection<string> mColumnNames;
 
 		public ImportedDataManager() {
 			mItems = new ObservableCollection<ImportedDataItem>();

@@ -16,7 +16,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using Ralbevio.LannoRex.Dna.Actions;
-using Ralbevio.LannoRex.Dna.UI.Modules.ActionManager;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
@@ -41,6 +40,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		/// </summary>
 		List<ImportColumn> mWatchedColumns;
 		ImportedDataListCollection mListItemsSource;
+		ObservableCollection<string> mColumnNames;
+		ReadOnlyObservableCollection<string> mReadOnlyColumnNames;
 
 		internal event CancelEventHandler ProcessedRequirement;
 		
@@ -449,7 +450,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 				{
 					for( int i = 0; i < columnCount; i++ )
 					{
-						if( mMapper.Columns[ i ].Filter.DataType != FilterDataType.None )
+						if( mMapper.Columns[ i ].Filter.DataType != ImportColumnFilterType.None )
 						{
 							if( !mMapper.Columns[ i ].MatchesFilter( c[ i ] ) )
 								return false;
@@ -464,7 +465,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 
 					for( int i = 0; i < columnCount; i++ )
 					{
-						if( mMapper.Columns[ i ].Filter.DataType != FilterDataType.None )
+						if( mMapper.Columns[ i ].Filter.DataType != ImportColumnFilterType.None )
 						{
 							anyFilters = true;
 
@@ -536,7 +537,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 							ids[ i ] = action.Facade.Id;
 							transaction.AddAction( action );
 						}
-						else if( mc.ColumnType.CustomPropertyType == CustomPropertyType.YesNo )
+						else if( mc.ColumnType.CustomPropertyType == CustomPropertyType.Boolean )
 						{
 							AddBooleanPropertyDefinitionAction action = new AddBooleanPropertyDefinitionAction( project );
 							FacadeSpecifier.RealFacade(action.Facade).Name = mc.CustomPropertyName;

@@ -53,7 +53,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			// wizard reads all three.
 			if (context.ProjectSettings == null || context.ProjectSettings.Importer == null || context.ProjectSettings.Importer.Source == null)
 			{
-				throw new InvalidOperationException(Resources.InvalidOperationException_InvalidContextForColumnFixWizard);
+				throw new InvalidOperationException(Properties.Resources.InvalidOperationException_InvalidContextForColumnFixWizard);
 			}
 			InitializeComponent();
 			mTempContext = context;

@@ -11,9 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using Ralbevio.LannoRex.Dna.BindingFacades;
-using Ralbevio.LannoRex.Dna.Import;
-using Ralbevio.LannoRex.Dna.Import.Sharepoint;
 using Ralbevio.LannoRex.Dna.UI.Controls;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 

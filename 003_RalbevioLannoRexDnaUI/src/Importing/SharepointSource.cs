@@ -17,7 +17,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using Ralbevio.LannoRex.Dna.DataAccess;
 using Ralbevio.LannoRex.Dna.UI.SharepointAuthentication;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using Ralbevio.LannoRex.Dna.UI.SharepointLists;

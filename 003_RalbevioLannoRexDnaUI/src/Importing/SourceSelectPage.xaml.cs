@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using Microsoft.Win32;
-using Ralbevio.LannoRex.Dna.UI.Windows;
 
 namespace Ralbevio.LannoRex.Dna.UI.Importing
 {

@@ -2,7 +2,6 @@
  * Pairs a piece of original text with the value it maps to, plus a case-sensitivity flag, and
  * reports a change to any of them through property notifications.
  */
-using Ralbevio.LannoRex.Dna.UI.Windows;
 using System;
 
 namespace Ralbevio.LannoRex.Dna.UI.Importing

@@ -82,7 +82,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
 			{
 				MessageBox.Show(Window.GetWindow(this),
 					"A title is required.",
-					Resources.DialogTitle,
+					Properties.Resources.DialogTitle,
 					MessageBoxButton.OK,
 					MessageBoxImage.Warning);
 

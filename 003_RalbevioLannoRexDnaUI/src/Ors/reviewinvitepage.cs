@@ -15,7 +15,6 @@ using Ralbevio.LannoRex.Dna.Ors;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
-using Ralbevio.LannoRex.Dna.Security;
 
 namespace Ralbevio.LannoRex.Dna.UI.Ors
 {
@@ -34,6 +33,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
         /// contacts.
         /// </summary>
         private List<Invitee> mRemovedInvitees;
+        private ObservableCollection<Invitee> mAvailableInvitees;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ReviewInvitePage"/> class.

@@ -86,11 +86,11 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors
                             // hold values whenever this branch runs.
                             if (formatting.IsSimpleList.Value)
                             {
-                                if (formatting.Level0.Type.Value == ListLevelType.Bullet)
+                                if (formatting.Level0.Type.Value == ListLevelType.BulletList)
                                 {
                                     template = "SimpleBulletTemplate";
                                 }
-                                else if (formatting.Level0.Type.Value == ListLevelType.Number)
+                                else if (formatting.Level0.Type.Value == ListLevelType.NumberList)
                                 {
                                     template = "SimpleNumberTemplate";
                                 }

@@ -32,7 +32,7 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors
 						resourceKey = "SectionTemplate";
 					else if (item is Snapshot)
 						resourceKey = "SnapshotTemplate";
-					else if (item is Ors.OnlineReview)
+					else if (item is Ralbevio.LannoRex.Dna.Ors.OnlineReview)
 						resourceKey = "OnlineReviewTemplate";
 					else if (item is ReferenceTargetCollection<Section, Section>)
 						resourceKey = "RootSectionsTemplate";
@@ -48,7 +48,7 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors
 					}
 					else if (item is IList<Snapshot>)
 						resourceKey = "RootSnapshotsTemplate";
-					else if (item is IList<Ors.OnlineReview>)
+					else if (item is IList<Ralbevio.LannoRex.Dna.Ors.OnlineReview>)
 						resourceKey = "RootOnlineReviewsTemplate";
 					else if (item is RootItemCollection<Ralbevio.LannoRex.Dna.Requirement>)
 						resourceKey = "RootRequirementsTemplate";

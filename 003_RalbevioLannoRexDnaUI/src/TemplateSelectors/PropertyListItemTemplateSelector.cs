@@ -20,11 +20,10 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors {
 							return element.FindResource("WholeNumberPropertyTemplate") as DataTemplate;
 						case CustomPropertyType.Number:
 							return element.FindResource("NumberPropertyTemplate") as DataTemplate;
-						case CustomPropertyType.YesNo:
+						case CustomPropertyType.Boolean:
 							return element.FindResource("BooleanPropertyTemplate") as DataTemplate;
-						// Unknown and any value not listed share the unknown-property template, so
+						// Any value not listed gets the unknown-property template, so
 						// a new property type appears there until a case is added for it.
-						case CustomPropertyType.Unknown:
 						default:
 							return element.FindResource("UnknownPropertyTemplate") as DataTemplate;
 					}

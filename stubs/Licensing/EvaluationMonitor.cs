@@ -1,0 +1,115 @@
+/*
+ * Stand-in for the licensing library's EvaluationMonitor, which keeps the date the product was
+ * first used so the caller can count down its evaluation period. The first use is recorded on the
+ * first run in a file under the user's local application data folder, named after the evaluation
+ * id, together with a keyed hash of the date. The record is Invalid when it can't be read or
+ * written, when the hash doesn't match (edited by hand), or when the clock is behind the recorded
+ * first use.
+ */
+using System;
+using System.Globalization;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Ralbevio.LannoRex.Dna
+{
+	/// <summary>
+	/// Tracks the first use of an evaluation, identified by its evaluation id.
+	/// </summary>
+	public class EvaluationMonitor
+	{
+		readonly string mEvaluationId;
+		DateTime mFirstUseDate;
+		bool mInvalid;
+
+		/// <summary>
+		/// Reads the record of evaluationId, creating it with the current time if there is none.
+		/// </summary>
+		public EvaluationMonitor(string evaluationId)
+		{
+			if (evaluationId == null)
+			{
+				throw new ArgumentNullException("evaluationId");
+			}
+			mEvaluationId = evaluationId;
+			load();
+		}
+
+		/// <summary>
+		/// Gets the date (UTC) of the first use of the product.
+		/// </summary>
+		public DateTime FirstUseDate
+		{
+			get { return mFirstUseDate; }
+		}
+
+		/// <summary>
+		/// Gets whether the evaluation record is missing, damaged or tampered with, in which case
+		/// no evaluation time remains.
+		/// </summary>
+		public bool Invalid
+		{
+			get { return mInvalid; }
+		}
+
+		/// <summary>
+		/// Gets the file holding the record: EvaluationData\{evaluation id}.eval in the user's
+		/// local application data folder.
+		/// </summary>
+		public string RecordPath
+		{
+			get
+			{
+				string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EvaluationData");
+				return Path.Combine(folder, mEvaluationId + ".eval");
+			}
+		}
+
+		void load()
+		{
+			string path = RecordPath;
+			try
+			{
+				if (!File.Exists(path))
+				{
+					// First use: record now.
+					mFirstUseDate = DateTime.UtcNow;
+					string ticks = mFirstUseDate.Ticks.ToString(CultureInfo.InvariantCulture);
+					Directory.CreateDirectory(Path.GetDirectoryName(path));
+					File.WriteAllLines(path, new string[] { ticks, hash(ticks) });
+					return;
+				}
+
+				string[] lines = File.ReadAllLines(path);
+				long value;
+				if (lines.Length != 2 || lines[1] != hash(lines[0])
+					|| !long.TryParse(lines[0], NumberStyles.None, CultureInfo.InvariantCulture, out value)
+					|| value > DateTime.MaxValue.Ticks)
+				{
+					mInvalid = true;
+					return;
+				}
+				mFirstUseDate = new DateTime(value, DateTimeKind.Utc);
+				// A clock set back to before the first use would stretch the evaluation.
+				mInvalid = mFirstUseDate > DateTime.UtcNow;
+			}
+			catch (IOException)
+			{
+				mInvalid = true;
+			}
+			catch (UnauthorizedAccessException)
+			{
+				mInvalid = true;
+			}
+		}
+
+		string hash(string ticks)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(mEvaluationId)))
+			{
+				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(ticks + "|" + Environment.MachineName)));
+			}
+		}
+	}
+}
