@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;

@@ -158,7 +158,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
             if (e.Error == null && !e.Cancelled && e.Result)
             {
-                var newReview = new ReviewModel(ReviewSources.Web);
+                var newReview = new ReviewModel(ReviewSources.WebServices);
                 newReview.Id = mReviewNumber / 1000;
                 newReview.CurrentReviewer = mEmailAddress;
                 Review = newReview;

@@ -525,7 +525,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
         /// </summary>
         private void richTextBox_KeyUp(object sender, KeyEventArgs e)
         {
-            if(e.Key == Key.Ctrl)
+            if(e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 mIsControlKeyDown = false;
             }
@@ -541,7 +541,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
         {
             // Ctrl is recorded only outside Internet Explorer. The flag persists until Ctrl
             // key-up, so pressing B twice while holding Ctrl toggles bold twice.
-            if (mNotIE && e.Key == Key.Ctrl)
+            if (mNotIE && (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl))
             {
                 mIsControlKeyDown = true;
             }

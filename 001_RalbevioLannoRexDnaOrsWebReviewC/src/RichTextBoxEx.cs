@@ -6,7 +6,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
     /// <summary>
     /// Overriden RichTextBox to support the LostFocus event.
     /// </summary>
-    public class RichTextBoxEx : RichTextBox
+    public partial class RichTextBoxEx : RichTextBox
     {
         /// <summary>
         /// Occurs when the user leaves the <see cref="T:System.Windows.Controls.RichTextBox"/> editable area.

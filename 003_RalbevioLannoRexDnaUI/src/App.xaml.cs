@@ -19,7 +19,6 @@ using System.Reflection;
 using System.Net;
 using System.Windows.Media.TextFormatting;
 using System.Resources;
-using Ralbevio.LannoRex.Update.Controller;
 
 namespace Ralbevio.LannoRex.Dna.UI {
     public partial class App : Application {

@@ -9,7 +9,6 @@ using System.Windows;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using DevExpress.XtraRichEdit.API.Native;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 
 namespace Ralbevio.LannoRex.Dna.UI {

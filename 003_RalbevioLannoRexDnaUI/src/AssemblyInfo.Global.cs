@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Markup;
 
 [assembly: AssemblyTitle("Lannorex DNA Server")]
 [assembly: AssemblyDescription("Lannorex DNA Server")]

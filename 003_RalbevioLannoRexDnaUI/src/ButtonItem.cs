@@ -3,7 +3,6 @@
  * later, and stays null if neither happens.
  */
 using System.Windows.Input;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

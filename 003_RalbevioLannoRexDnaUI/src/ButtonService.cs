@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
-using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

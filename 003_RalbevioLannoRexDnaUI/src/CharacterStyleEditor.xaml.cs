@@ -391,7 +391,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				return false;
 			// Only the Execute action changes the style; other actions return false without
 			// marking the parameter handled.
-			if (value.Action == ValueCommandParameterAction.Execute)
+			if (value.Action == ValueCommandParameterAction.Commit)
 			{
 				SolidColorBrush fontColorBrush = value.Value as SolidColorBrush;
 
@@ -523,7 +523,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 			if (value == null || this.CurrentStyle == null)
 				return false;
-			if (value.Action == ValueCommandParameterAction.Execute)
+			if (value.Action == ValueCommandParameterAction.Commit)
 			{
 				SolidColorBrush fontColorBrush = value.Value as SolidColorBrush;
 

@@ -260,8 +260,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// replaced, not changed in place, and two unguarded updates could lose one.
 				lock (mCommandHandlerLock)
 				{
-					if (mCommandExecuted == null)
-						mCommandExecuted += value;
+					mCommandExecuted += value;
 				}
 			}
 			// Removing does not unhook CommandTunneler or CommandTable; those subscriptions stay

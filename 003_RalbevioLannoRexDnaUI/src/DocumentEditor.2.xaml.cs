@@ -32,19 +32,12 @@ using DevExpress.XtraRichEdit.Commands;
 using DevExpress.Utils.Commands;
 using Printing = DevExpress.XtraPrinting;
 using ActiproSoftware.Windows;
-using ActiproSoftware.Windows.Commands;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using ActiproSoftware.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using ActiproSoftware.Windows.Controls.Ribbon.Media;
 using Ralbevio.LannoRex.Dna;
-using Ralbevio.LannoRex.Dna.Professional;
 using DXRichEdit = DevExpress.XtraRichEdit.API.Native;
 using Ralbevio.LannoRex.Dna.UI.Commands;
-using Ralbevio.LannoRex.Dna.UI.DockedWindows;
-using Ralbevio.LannoRex.Dna.UI.FormBuilder;
-using Ralbevio.LannoRex.Dna.UI.POSPrinters;
 
 using Bits = Ralbevio.LannoRex.Dna.Bits;
 using DA = Ralbevio.LannoRex.Dna.UI.DA;
@@ -110,7 +103,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if (this.IsUpdating || commandParameter == null || this.IsReadOnly)
 				return false;
 
-			if (commandParameter.Action == ValueCommandParameterAction.SetCurrentValue)
+			if (commandParameter.Action == ValueCommandParameterAction.Commit)
 			{
 				SolidColorBrush newBrush = commandParameter.Value as SolidColorBrush;
 				// With nothing selected there is no text to colour, so highlighting mode is
@@ -322,7 +315,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if (this.IsUpdating || commandParameter == null)
 				return false;
 
-			if (commandParameter.Action == ValueCommandParameterAction.SetCurrentValue)
+			if (commandParameter.Action == ValueCommandParameterAction.Commit)
 			{
 				ChangeFontSizeCommand internalCommand = new ChangeFontSizeCommand(editor);
 				IValueBasedCommandUIState<int?> state = internalCommand.CreateDefaultCommandUIState() as IValueBasedCommandUIState<int?>;

@@ -16,7 +16,6 @@ using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Layout;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using DevExpress.Xpf.RichEdit;
 using System.Windows;

@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls.Primitives;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;

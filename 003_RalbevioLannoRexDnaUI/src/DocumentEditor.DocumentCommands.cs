@@ -61,7 +61,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
             }
 
             // Check for value
-            if (commandParameter.Action == ValueCommandParameterAction.Value) {
+            if (commandParameter.Action == ValueCommandParameterAction.Commit) {
                 // Insert the symbol as specified using the right font
 
                 // Get the symbol info
@@ -810,7 +810,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
             }
 
             // Check for value
-            if (commandParameter.Action == ValueCommandParameterAction.Value) {
+            if (commandParameter.Action == ValueCommandParameterAction.Commit) {
                 ListStyleWrapper style = commandParameter.Value;
                 if (style == null) {
                     return false;
@@ -964,7 +964,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
             }
 
             // Check for value
-            if (commandParameter.Action == ValueCommandParameterAction.Value) {
+            if (commandParameter.Action == ValueCommandParameterAction.Commit) {
                 ListStyleWrapper style = commandParameter.Value;
                 if (style == null) {
                     return false;

@@ -20,16 +20,11 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
-using ActiproSoftware.Windows.Primitives;
-using ActiproSoftware.Windows.Extensions;
-using Ralbevio.LannoRex.Dna.BindingFacades;
-using Ralbevio.LannoRex.Dna.UI.FieldEditors;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
 using DevExpress.XtraRichEdit.Export.Rtf;
 using DevExpress.XtraRichEdit.API.Native;
-using ActiproSoftware.Windows.Extensions.Primitives;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -15,7 +15,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
 using Ralbevio.LannoRex.Dna;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.Diagram;
 using Ralbevio.LannoRex.Dna.UI.Controls;
 using Ralbevio.LannoRex.Dna.UI.Diagram;

@@ -32,9 +32,6 @@ using DevExpress.Xpf.RichEdit;
 using DevExpress.Xpf.RichEdit.Services;
 using DevExpress.Xpf.RichEdit.HyperlinkEdit;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using ActiproSoftware.Windows.Controls.Ribbon.Events;
-using ActiproSoftware.Windows.Controls.Ribbon.Commands;
-using ActiproSoftware.Windows.Media.Imaging.Effects;
 using Keyoti.RapidSpell;
 using Color = System.Drawing.Color;
 
@@ -477,7 +474,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             // Since we don't have access to the UnderlineCommand used by RichEditView directly, we'll create a default one and we'll
             // execute it with the specified underline type.
-            if (iCommandPar.Action == ValueCommandParameterAction.Changed)
+            if (iCommandPar.Action == ValueCommandParameterAction.Commit)
             {
                 // A Changed action without a value returns false; any other action falls through
                 // to return true without touching the document.
@@ -633,7 +630,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             // Since we don't have access to the StrikethroughCommand used by RichEditView directly, we'll create a default one and we'll
             // execute it with the specified StrikeoutType.
-            if (iCommandPar.Action == ValueCommandParameterAction.Changed)
+            if (iCommandPar.Action == ValueCommandParameterAction.Commit)
             {
                 // A Changed action with no value is refused; other actions return true untouched.
                 if (iCommandPar.Value == null)
@@ -761,7 +758,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 return false;
 
             // Only a Changed action applies a font; other actions return true with nothing done.
-            if (typefaceParameter.Action == ValueCommandParameterAction.Changed)
+            if (typefaceParameter.Action == ValueCommandParameterAction.Commit)
             {
                 if (typefaceParameter.Value == null)
                     return false;
@@ -947,7 +944,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             // Since we don't have access to the TextColorCommand used by RichEditView directly, we'll create a default one and we'll
             // execute it with the specified SolidColorBrush.
-            if (brushParameter.Action == ValueCommandParameterAction.Changed)
+            if (brushParameter.Action == ValueCommandParameterAction.Commit)
             {
                 // A value that is not a SolidColorBrush, or no value at all, yields null here and
                 // is applied as the automatic colour.

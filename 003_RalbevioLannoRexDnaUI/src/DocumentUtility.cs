@@ -32,8 +32,6 @@ using DevExpress.XtraRichEdit.API.Native;
 using Ralbevio.LannoRex.Dna.Diagram;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using Ralbevio.LannoRex.Dna.UI.Diagram;
-using Ralbevio.LannoRex.Dna.UI.Exceptions;
-using Ralbevio.LannoRex.Dna.UI.Platform;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
 

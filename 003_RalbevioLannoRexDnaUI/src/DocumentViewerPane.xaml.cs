@@ -27,7 +27,6 @@ using Aspose.Words;
 using Microsoft.Win32;
 
 using Ralbevio.LannoRex.Dna;
-using Ralbevio.LannoRex.Dna.Beta;
 using Ralbevio.LannoRex.Dna.Ors;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using Ralbevio.LannoRex.Dna.UI.Ors;

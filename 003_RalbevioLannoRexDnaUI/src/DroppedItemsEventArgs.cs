@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Ralbevio.LannoRex.Shared;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -31,7 +31,6 @@ using System.Threading;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using System.Collections.Specialized;
-using Ralbevio.LannoRex.Dna.UI.Export;
 using Ralbevio.LannoRex.Dna.Actions;
 using Ralbevio.LannoRex.Dna.Serialization;
 using ContextMenu = System.Windows.Controls.ContextMenu;

@@ -22,8 +22,6 @@ using Ralbevio.LannoRex.Dna.Actions;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using Ralbevio.LannoRex.Dna.UI.Importing;
 using Ralbevio.LannoRex.Dna.UI.Properties;
-using Ralbevio.LannoRex.Dna.Xml;
-using Ralbevio.LannoRex.Dna.UI.Printing;
 using Microsoft.Win32;
 
 namespace Ralbevio.LannoRex.Dna.UI {

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Text;
 
 using Xceed.Wpf.DataGrid;
-using Ralbevio.LannoRex.Dna.Interop.Excel;
 using System.Globalization;
 
 namespace Ralbevio.LannoRex.Dna.UI {

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Ralbevio.LannoRex.Dna;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 
 namespace Ralbevio.LannoRex.Dna.UI {
 	public class CommandTable : IInterfaceScope {

@@ -25,21 +25,16 @@ using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Docking;
-using ActiproSoftware.Windows.Controls.Docking.Primitives;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using ActiproSoftware.Windows.Controls.Ribbon.Interop;
 using ActiproSoftware.Windows.Controls.Ribbon.UI;
-using ActiproSoftware.Windows.Data;
 using ActiproSoftware.Windows.DocumentManagement;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.Diagram;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using Ralbevio.LannoRex.Dna.UI.Controls;
 using Ralbevio.LannoRex.Dna.UI.Diagram;
 using Ralbevio.LannoRex.Dna.UI.Properties;
-using Ralbevio.LannoRex.Visuals;
 using UI = Ralbevio.LannoRex.Dna.UI;
 using Button = ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 using ComboBox = ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox;
@@ -594,8 +589,6 @@ namespace Ralbevio.LannoRex.Dna.UI
 		#endregion
 		#region Data
 
-		private static readonly TitleConverter mTitleConverter = new TitleConverter();
-
 		// Information.
 		private CommandTunneler mCommandTunneler;
 		// Saving out of the contextual tab.
@@ -866,7 +859,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// Initialize locations.
 			if (Settings.Default.MainWindow_IsQatBelowRibbon)
 			{
-				ribbon.QuickAccessToolBarLocation = QuickAccessToolBarLocation.Below;
+				ribbon.QuickAccessToolBarLocation = QuickAccessToolBarLocation.BelowRibbon;
 			}
 			ribbon.IsMinimized = Settings.Default.MainWindow_IsRibbonMinimized;
 
@@ -1016,7 +1009,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				Settings.Default.MainWindow_QatItems = qatItems;
 
 				// Save qat location.
-				bool qatLocation = (ribbon.QuickAccessToolBarLocation == QuickAccessToolBarLocation.Below);
+				bool qatLocation = (ribbon.QuickAccessToolBarLocation == QuickAccessToolBarLocation.BelowRibbon);
 				Settings.Default.MainWindow_IsQatBelowRibbon = qatLocation;
 
 				// Save ribbon layout.

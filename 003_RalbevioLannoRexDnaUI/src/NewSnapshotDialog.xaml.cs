@@ -3,7 +3,6 @@
  * true result, and Cancel closes through IsCancel.
  */
 using System;
-using Ralbevio.LannoRex.Dna.Initialization;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

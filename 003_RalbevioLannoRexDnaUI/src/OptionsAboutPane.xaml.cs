@@ -5,7 +5,6 @@
  */
 using System;
 using System.Windows;
-using Ralbevio.LannoRex.Update.Controller;
 
 namespace Ralbevio.LannoRex.Dna.UI {
     partial class OptionsAboutPane : IApplicationOptionsPane {

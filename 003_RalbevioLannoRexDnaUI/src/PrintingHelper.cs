@@ -21,7 +21,6 @@ using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Xml;
 using Ralbevio.LannoRex.Dna.UI.Properties;
-using Ralbevio.LannoRex.Shared;
 using Drawing = System.Drawing;
 using Printing = System.Printing;
 using WinForms = System.Windows.Forms;

@@ -9,7 +9,6 @@ using System;
 using System.Xml.Serialization;
 using System.ComponentModel.Design.Serialization;
 using System.IO;
-using Ralbevio.LannoRex.Dna.Progress;
 using Ralbevio.LannoRex.Dna.UI.Importing;
 
 namespace Ralbevio.LannoRex.Dna.UI {

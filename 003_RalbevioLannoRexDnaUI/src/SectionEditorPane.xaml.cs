@@ -28,13 +28,10 @@ using System.ComponentModel;
 using ActiproSoftware.Windows;
 using Ralbevio.LannoRex.Dna.Ors;
 using System.Threading;
-using Ralbevio.LannoRex.Dna.Printing;
 using Ralbevio.LannoRex.Dna.UI.Ors;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using Ralbevio.LannoRex.Dna.Actions.File;
-using Ralbevio.LannoRex.Dna.UI.Utility;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -9,7 +9,6 @@
 using System;
 using DevExpress.XtraRichEdit.API.Native;
 using Ralbevio.LannoRex.Dna.UI.Properties;
-using Ralbevio.LannoRex.Shared;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -301,7 +301,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 			// Go to next document
 			int newViewIndex;
-			if (direction == SerialDocumentSearchDirection.Forwards)
+			if (direction == SerialDocumentSearchDirection.Down)
 			{
 				// Wraps around. For example, with 3 views, moving forwards from index 2 gives
 				// (2+1)%3 = 0, and moving backwards from index 0 gives (3+0-1)%3 = 2.
@@ -314,7 +314,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			mCurrentView = mViewList[newViewIndex];
 
 			// Set initial editing position to new view
-			if (direction == SerialDocumentSearchDirection.Forwards)
+			if (direction == SerialDocumentSearchDirection.Down)
 			{
 				// A forward search enters a view at its start and a backward search at its end.
 				// Both reads create and load an editor if none exists.

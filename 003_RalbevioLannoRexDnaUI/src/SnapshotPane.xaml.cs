@@ -12,7 +12,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using Ralbevio.LannoRex.Dna.Initialization;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

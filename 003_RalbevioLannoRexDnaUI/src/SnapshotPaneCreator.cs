@@ -6,8 +6,6 @@
  * the snapshot is gone, so a pane that cannot be filled is refused.
  */
 using System.Diagnostics.CodeAnalysis;
-using Ralbevio.LannoRex.Dna.ComponentModel;
-using Ralbevio.LannoRex.Dna.Initialization;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -3,7 +3,6 @@
  * creation date straight from the snapshot.
  */
 using System;
-using Ralbevio.LannoRex.Dna.UI.Windows;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

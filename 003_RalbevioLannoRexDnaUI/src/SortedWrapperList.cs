@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Ralbevio.LannoRex.Dna.ComponentModel;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

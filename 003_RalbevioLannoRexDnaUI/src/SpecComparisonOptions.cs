@@ -2,7 +2,6 @@
  * Holds three flags for a specification comparison; the parameterless constructor leaves all of
  * them false, while the other copies the current values from SpecOptions.
  */
-using Ralbevio.LannoRex.Shared;
 using Microsoft.Win32;
 
 namespace Ralbevio.LannoRex.Dna.UI

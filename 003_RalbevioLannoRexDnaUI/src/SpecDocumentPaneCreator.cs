@@ -11,7 +11,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Ralbevio.LannoRex.Shared;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

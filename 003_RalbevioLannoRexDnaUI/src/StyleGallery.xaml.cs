@@ -65,7 +65,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		private static void OnPopupContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 		    StyleGallery styleGallery = (StyleGallery)d;
-		    var popup = e.NewValue as StackPanel;
+		    var popup = e.NewValue as System.Windows.Controls.StackPanel;
 		    if ((popup != null) && (popup.Children.Count > 0))
 		        styleGallery.resetPopupGallery(popup.Children[0] as PopupGallery);
 		    else

@@ -19,7 +19,6 @@ using System.Xml;
 
 using Ralbevio.LannoRex.Dna;
 using Ralbevio.LannoRex.Dna.Actions;
-using Ralbevio.LannoRex.Dna.BindingFacades;
 using Ralbevio.LannoRex.Dna.UI.Controls;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 

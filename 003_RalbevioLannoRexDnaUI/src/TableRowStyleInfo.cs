@@ -7,25 +7,6 @@
  */
 using System.Windows;
 using System.Xml.Serialization;
-using Ralbevio.LannoRex.DataAccess;
-using Ralbevio.LannoRex.DataAccess.Validators;
-using Ralbevio.LannoRex.Logging;
-using Ralbevio.Windows;
-using Ralbevio.LannoRex.Dna.BindingFacades;
-using Ralbevio.LannoRex.Dna.Model;
-using Ralbevio.LannoRex.Dna.UI.SearchingUI;
-using Ralbevio.LannoRex.Dna.UI.SortingUI;
-using Ralbevio.LannoRex.Dna.UI.GroupingUI;
-using Ralbevio.LannoRex.Dna.UI.NotesUI;
-using Ralbevio.LannoRex.Dna.UI.ParameteredQuery;
-using Ralbevio.LannoRex.Dna.UI.FileHandling;
-using Ralbevio.LannoRex.Dna.UI.FilteringUI;
-using Ralbevio.LannoRex.Dna.UI.CustomSortUI;
-using Ralbevio.LannoRex.Dna.UI.ViewModels;
-using Ralbevio.LannoRex.Dna.UI.ViewModels.ListPanel;
-using Ralbevio.LannoRex.Dna.UI.ViewModels.NotesPanel;
-using Ralbevio.LannoRex.Dna.UI.ViewModels.Options;
-using Ralbevio.LannoRex.Dna.UI.PanelParsing;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

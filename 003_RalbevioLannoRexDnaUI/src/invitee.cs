@@ -3,7 +3,6 @@
  * bindings can react to whether the entry is locked.
  */
 using Ralbevio.LannoRex.Dna.Ors;
-using Ralbevio.LannoRex.Dna.Security;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -120,8 +120,11 @@ namespace Northwoods.GoXam
 			mMouseUpTools.Add(ClickSelectingTool = new ClickSelectingTool());
 
 			PartManager = new PartManager();
-			Model = new GraphLinksModel<object, object, object, object>();
 			mSelectedParts.CollectionChanged += selectedParts_CollectionChanged;
+			// Parts' own controls may handle mouse events; the tools still see them.
+			AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(onLeftButtonDown), true);
+			AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(onLeftButtonUp), true);
+			AddHandler(MouseMoveEvent, new MouseEventHandler(onMouseMove), true);
 		}
 
 		private static ControlTemplate makeDefaultTemplate()
@@ -164,10 +167,7 @@ namespace Northwoods.GoXam
 			base.OnApplyTemplate();
 			DiagramPanel panel = GetTemplateChild("Panel") as DiagramPanel;
 			if (panel == null)
-			{
-				var root = VisualTreeHelper.GetChildrenCount(this) > 0 ? VisualTreeHelper.GetChild(this, 0) : null;
-				panel = root != null ? TreeUtility.FindDescendants<DiagramPanel>(root).FirstOrDefault() ?? root as DiagramPanel : null;
-			}
+				panel = findPanel(VisualTreeHelper.GetChildrenCount(this) > 0 ? VisualTreeHelper.GetChild(this, 0) : null);
 			if (panel == mPanel)
 				return;
 			mPanel = panel;
@@ -179,6 +179,30 @@ namespace Northwoods.GoXam
 				if (mPartManager != null)
 					mPartManager.RebuildParts();
 			}
+		}
+
+		/// <summary>The first DiagramPanel below the element, in the visual or the logical tree.</summary>
+		private static DiagramPanel findPanel(DependencyObject d)
+		{
+			if (d == null)
+				return null;
+			var panel = d as DiagramPanel;
+			if (panel != null)
+				return panel;
+			var children = new List<DependencyObject>();
+			if (d is Visual)
+				for (int i = 0; i < VisualTreeHelper.GetChildrenCount(d); i++)
+					children.Add(VisualTreeHelper.GetChild(d, i));
+			foreach (object o in LogicalTreeHelper.GetChildren(d))
+				if (o is DependencyObject && !children.Contains((DependencyObject)o))
+					children.Add((DependencyObject)o);
+			foreach (DependencyObject child in children)
+			{
+				panel = findPanel(child);
+				if (panel != null)
+					return panel;
+			}
+			return null;
 		}
 
 		private void placeGridPattern(GridPattern old)
@@ -204,7 +228,7 @@ namespace Northwoods.GoXam
 		/// <summary>A resource of this control (or of the application), or null.</summary>
 		public T FindDefault<T>(string key) where T : class
 		{
-			return TryFindResource(key) as T;
+			return (TryFindResource(key) ?? DefaultTemplates.Find(key)) as T;
 		}
 
 		#endregion
@@ -259,11 +283,24 @@ namespace Northwoods.GoXam
 			if (mLayoutPending)
 				return;
 			mLayoutPending = true;
-			Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
-			{
-				mLayoutPending = false;
-				OnLayoutCompleted(new DiagramEventArgs());
-			}));
+			// After the parts are measured and their routes made (which run at Loaded priority).
+			Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(CompletePendingLayout));
+		}
+
+		/// <summary>
+		/// Lays the parts out, routes the links that have no route yet and raises a pending
+		/// LayoutCompleted now (used before rendering the diagram off screen).
+		/// </summary>
+		internal void CompletePendingLayout()
+		{
+			if (!mLayoutPending)
+				return;
+			mLayoutPending = false;
+			UpdateLayout();
+			foreach (Link link in Links)
+				if (link.Route.PointsCount == 0)
+					link.InvalidateRoute();
+			OnLayoutCompleted(new DiagramEventArgs());
 		}
 
 		protected virtual void OnLayoutCompleted(DiagramEventArgs e)
@@ -458,6 +495,22 @@ namespace Northwoods.GoXam
 		{
 			if (part == null)
 				return;
+			if (!(part is Adornment))
+			{
+				bool show = part.IsSelected && part.SelectionAdorned && part is Node;
+				Adornment adornment = null;
+				FrameworkElement elt = part.SelectionElement;
+				if (show && elt != null && Part.IsVisibleElement(elt))
+				{
+					adornment = part.GetAdornment("Selection");
+					DataTemplate templ = part.SelectionAdornmentTemplate ?? FindDefault<DataTemplate>("DefaultSelectionAdornmentTemplate");
+					if (adornment == null && templ != null)
+						adornment = part.MakeAdornment(elt, templ);
+				}
+				part.SetAdornment("Selection", adornment);
+				if (adornment != null)
+					adornment.UpdatePosition();
+			}
 			foreach (IDiagramTool tool in AllTools)
 				tool.UpdateAdornments(part);
 		}
@@ -574,33 +627,29 @@ namespace Northwoods.GoXam
 			}
 		}
 
-		protected override void OnMouseDown(MouseButtonEventArgs e)
+		private void onLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			base.OnMouseDown(e);
-			if (e.Handled)
-				return;
-			Focus();
 			LastMouseButtonArgs = e;
-			if (e.ChangedButton == MouseButton.Left && e.LeftButton == MouseButtonState.Pressed)
+			// A text box (such as the text editor) keeps the focus and the mouse.
+			bool inTextBox = e.OriginalSource is DependencyObject && TreeUtility.FindAncestor<System.Windows.Controls.Primitives.TextBoxBase>((DependencyObject)e.OriginalSource) != null;
+			if (!inTextBox)
 			{
+				if (mCurrentTool == mDefaultTool)
+					Focus();
 				CaptureMouse();
-				mCurrentTool.DoMouseDown();
 			}
+			mCurrentTool.DoMouseDown();
 		}
 
-		protected override void OnMouseMove(MouseEventArgs e)
+		private void onMouseMove(object sender, MouseEventArgs e)
 		{
-			base.OnMouseMove(e);
 			LastMousePointInModel = modelPoint(e);
 			LeftButtonDown = e.LeftButton == MouseButtonState.Pressed;
 			mCurrentTool.DoMouseMove();
 		}
 
-		protected override void OnMouseUp(MouseButtonEventArgs e)
+		private void onLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
-			base.OnMouseUp(e);
-			if (e.ChangedButton != MouseButton.Left)
-				return;
 			LastMousePointInModel = modelPoint(e);
 			LastMouseButtonArgs = e;
 			LeftButtonDown = false;

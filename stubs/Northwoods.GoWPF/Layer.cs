@@ -170,31 +170,87 @@ namespace Northwoods.GoXam
 				s = 1;
 			mScaleTransform.ScaleX = s;
 			mScaleTransform.ScaleY = s;
+			syncWithViewport();
 			var h = ScaleChanged;
 			if (h != null)
 				h(this, EventArgs.Empty);
 		}
 
-		private ScrollViewer ScrollViewer { get { return TreeUtility.FindAncestor<ScrollViewer>(VisualTreeHelper.GetParent(this)); } }
+		public static readonly DependencyProperty PositionProperty = DependencyProperty.Register("Position", typeof(Point), typeof(DiagramPanel),
+			new FrameworkPropertyMetadata(new Point(0, 0), (d, e) => ((DiagramPanel)d).onPositionChanged()));
+
+		private ScrollViewer mScrollViewer;
+		private bool mSyncingPosition;
+
+		private ScrollViewer ScrollViewer
+		{
+			get
+			{
+				ScrollViewer sv = TreeUtility.FindAncestor<ScrollViewer>(VisualTreeHelper.GetParent(this));
+				if (sv != mScrollViewer)
+				{
+					if (mScrollViewer != null)
+						mScrollViewer.ScrollChanged -= scrollViewer_ScrollChanged;
+					mScrollViewer = sv;
+					if (sv != null)
+						sv.ScrollChanged += scrollViewer_ScrollChanged;
+				}
+				return sv;
+			}
+		}
+
+		protected override void OnVisualParentChanged(DependencyObject oldParent)
+		{
+			base.OnVisualParentChanged(oldParent);
+			syncWithViewport();
+		}
+
+		private void scrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
+		{
+			syncWithViewport();
+		}
+
+		/// <summary>
+		/// Keeps Position on the viewport's top-left model point, and the panel at least as large
+		/// as the viewport, so elements sized to the panel span the visible area.
+		/// </summary>
+		private void syncWithViewport()
+		{
+			ScrollViewer sv = ScrollViewer;
+			if (sv == null)
+				return;
+			double s = Scale > 0 ? Scale : 1;
+			MinWidth = sv.ViewportWidth / s;
+			MinHeight = sv.ViewportHeight / s;
+			try
+			{
+				mSyncingPosition = true;
+				SetCurrentValue(PositionProperty, new Point(sv.HorizontalOffset / s, sv.VerticalOffset / s));
+			}
+			finally
+			{
+				mSyncingPosition = false;
+			}
+		}
+
+		private void onPositionChanged()
+		{
+			if (mSyncingPosition)
+				return;
+			ScrollViewer sv = ScrollViewer;
+			if (sv != null)
+			{
+				Point p = Position;
+				sv.ScrollToHorizontalOffset(p.X * Scale);
+				sv.ScrollToVerticalOffset(p.Y * Scale);
+			}
+		}
 
 		/// <summary>The model point shown at the top-left corner of the viewport.</summary>
 		public Point Position
 		{
-			get
-			{
-				ScrollViewer sv = ScrollViewer;
-				double s = Scale > 0 ? Scale : 1;
-				return sv == null ? new Point(0, 0) : new Point(sv.HorizontalOffset / s, sv.VerticalOffset / s);
-			}
-			set
-			{
-				ScrollViewer sv = ScrollViewer;
-				if (sv != null)
-				{
-					sv.ScrollToHorizontalOffset(value.X * Scale);
-					sv.ScrollToVerticalOffset(value.Y * Scale);
-				}
-			}
+			get { return (Point)GetValue(PositionProperty); }
+			set { SetValue(PositionProperty, value); }
 		}
 
 		/// <summary>The part of the model shown in the viewport.</summary>
@@ -287,11 +343,19 @@ namespace Northwoods.GoXam
 			return result;
 		}
 
-		/// <summary>Renders the model area of the given size at position, scaled, to a bitmap.</summary>
-		public BitmapSource MakeBitmap(Size pixelSize, double scale, Point position, double dpi)
+		/// <summary>
+		/// Renders the model area starting at position, at the given scale, to a bitmap of the
+		/// given pixel size and resolution. Pending routes and LayoutCompleted are finished first.
+		/// </summary>
+		public BitmapSource MakeBitmap(Size pixelSize, double dpi, Point position, double scale)
 		{
+			if (Diagram != null)
+				Diagram.CompletePendingLayout();
+			UpdateLayout();
 			if (dpi <= 0)
 				dpi = 96;
+			if (scale <= 0 || double.IsNaN(scale))
+				scale = 1;
 			int w = Math.Max(1, (int)Math.Ceiling(pixelSize.Width));
 			int h = Math.Max(1, (int)Math.Ceiling(pixelSize.Height));
 			var visual = new DrawingVisual();

@@ -20,6 +20,7 @@ using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services;
 using System.Windows.Browser;
 using System.Reflection;
+using Page = System.Windows.Controls.Navigation.Page;
 
 namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 {
@@ -86,7 +87,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
             {
                 if (e.Result)
                 {
-                    ReviewModel model = new ReviewModel(ReviewSources.Web);
+                    ReviewModel model = new ReviewModel(ReviewSources.WebServices);
                     // The ID is read again from the text box in the invariant culture and divided
                     // with integer division, so 1234567 gives 1234.
                     model.Id = long.Parse(txtReviewID.Text, CultureInfo.InvariantCulture) / 1000;

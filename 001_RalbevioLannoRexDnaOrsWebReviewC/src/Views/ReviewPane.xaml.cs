@@ -28,6 +28,9 @@ using FirstFloor.Documents.IO;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Commands;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.CustomAnnotations;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services;
+using Page = System.Windows.Controls.Navigation.Page;
+using TextPointer = FirstFloor.Documents.TextPointer;
+using TextRange = FirstFloor.Documents.TextRange;
 
 
 namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
@@ -823,7 +826,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 
         private void lstComments_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Control)
+            if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 mIsControlKeyDown = true;
             }
@@ -839,7 +842,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 
         private void lstComments_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Control)
+            if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 // Releasing Control ends the copy shortcut.
                 mIsControlKeyDown = false;

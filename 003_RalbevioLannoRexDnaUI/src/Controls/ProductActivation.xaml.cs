@@ -146,16 +146,16 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
                         pnlComplete.Visibility = Visibility.Visible;
                         break;
 
-                    case ActivationStatus.InvalidLicenseKey:
+                    case ActivationStatus.InvalidLicense:
                         MessageBox.Show(Properties.Resources.Activation_InvalidLicenseKey,
                             Properties.Resources.Activation_LicenseErrorTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                         break;
-                    case ActivationStatus.UnusableLicenseKey:
+                    case ActivationStatus.InvalidVersion:
                         MessageBox.Show(Properties.Resources.Activation_UnusableLicenseKey,
                             Properties.Resources.Activation_LicenseErrorTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                         break;
 
-                    case ActivationStatus.UnknownFailure:
+                    case ActivationStatus.Error:
                         MessageBox.Show(Properties.Resources.Activation_LicenseError,
                             Properties.Resources.Activation_LicenseErrorTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                         break;

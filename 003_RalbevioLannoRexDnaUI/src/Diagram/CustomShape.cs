@@ -158,7 +158,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 					case Shape.Preparation:
 						createPreparation(sgc);
 						break;
-					case Shape.Square:
+					case Shape.SquareRectangle:
 						createSquare(sgc, width, height);
 						break;
 					case Shape.Circle:

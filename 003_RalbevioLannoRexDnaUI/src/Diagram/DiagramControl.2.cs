@@ -22,8 +22,6 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
     using Northwoods.GoXam.Model;
     using Northwoods.GoXam.Tool;
     using Ralbevio.LannoRex.Dna.Diagram;
-    using Ralbevio.LannoRex.Dna.UI.Common;
-    using Ralbevio.LannoRex.Dna.UI.Diagram.Tools;
 
     public partial class DiagramControl : Northwoods.GoXam.Diagram, IWeakEventListener
 	{

@@ -729,7 +729,7 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
             /// instead.
             /// </summary>
             public bool CanSnap(DiagramControl diagram) {
-                return diagram != null && diagram.DiagramInfo.SnapMode == DiagramSnapMode.Snapline;
+                return diagram != null && diagram.DiagramInfo.SnapMode == DiagramSnapMode.Snaplines;
             }
             
             /// <summary>

@@ -394,7 +394,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                 {
                     Ralbevio.LannoRex.Dna.Diagram.DiagramLine linkdata = new Ralbevio.LannoRex.Dna.Diagram.DiagramLine(this.Info)
                     {
-                        LineType = this.mOverrideNewLineType.HasValue ? this.mOverrideNewLineType.GetValueOrDefault() : Ralbevio.LannoRex.Dna.Diagram.LineType.Directed
+                        LineType = this.mOverrideNewLineType.HasValue ? this.mOverrideNewLineType.GetValueOrDefault() : Ralbevio.LannoRex.Dna.Diagram.LineType.Direct
                     };
                     // Cleared right after use so the override applies to exactly one link.
                     this.mOverrideNewLineType = null;

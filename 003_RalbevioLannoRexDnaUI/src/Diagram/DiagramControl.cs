@@ -834,7 +834,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 						group.MouseOverIndex=MouseOverIndex;
 					}
 				}
-				if (result.VisualHit is DiagramPanel) {
+				if (result.VisualHit is Northwoods.GoXam.DiagramPanel) {
 					return HitTestResultBehavior.Stop;
 				}
 				return HitTestResultBehavior.Continue;

@@ -21,20 +21,13 @@ using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 
 using Ralbevio.LannoRex.Dna;
-using Ralbevio.LannoRex.Dna.Misc;
 using Ralbevio.LannoRex.Dna.Diagram;
 using Ralbevio.LannoRex.Dna.UI;
 using Ralbevio.LannoRex.Dna.UI.Controls;
-using Ralbevio.LannoRex.Dna.Resources.Images.Colorful16;
-using Ralbevio.LannoRex.Dna.Resources.Images.Diagram;
-using Ralbevio.LannoRex.Dna.DataTypes.Progress;
-using Ralbevio.LannoRex.Dna.BindingFacades;
-using Ralbevio.LannoRex.Dna.DataTypes.Classification;
 using Ralbevio.LannoRex.Dna.UI.Converters;
 using Northwoods.GoXam;
 using Northwoods.GoXam.Model;
 using Northwoods.GoXam.Tool;
-using Ralbevio.LannoRex.Dna.Resources;
 
 using Point = System.Windows.Point;
 using Color = System.Windows.Media.Color;
@@ -136,8 +129,6 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
         CustomPanel mHookedPanel;
 
-        DnaModel Model { get; set; }
-        
         DiagramLine mPrototypeLinkingLine = null;
 
         #endregion
@@ -189,7 +180,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
             {
                 Source = this,
                 Converter = new EqualityToBooleanConverter(),
-                ConverterParameter = DiagramSnapMode.Grid,
+                ConverterParameter = DiagramSnapMode.SnapToGrid,
             });
 
             this.SetBinding(GridSnapCellSizeProperty, new Binding("DiagramInfo.GridSize")
@@ -215,7 +206,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
             this.SelectionChanged += this_SelectionChanged;
 
-            mLastSelectedLineType = LineType.Orthogonal;
+            mLastSelectedLineType = LineType.RightAngle;
 
             var partManager = new CustomPartManager();
             this.PartManager = partManager;

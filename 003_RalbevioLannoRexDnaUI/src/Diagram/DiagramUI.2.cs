@@ -24,19 +24,11 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Xml;
-using ActiproSoftware.Components.ComponentModel;
-using ActiproSoftware.Components.Docking;
-using ActiproSoftware.Components.Docking.Content;
-using ActiproSoftware.Products.Spell;
 using ActiproSoftware.Windows.Controls.Docking;
-using Ralbevio.LannoRex.Dna.Commands;
 using Ralbevio.LannoRex.Dna.Diagram;
-using Ralbevio.LannoRex.Dna.Project;
 using Ralbevio.LannoRex.Dna.UI.Commands;
-using Ralbevio.LannoRex.Dna.UI.Media.Imaging.Converters;
 using Northwoods.GoXam;
 using Northwoods.GoXam.Model;
-using Northwoods.GoXam.Settings;
 using Northwoods.GoXam.Tool;
 using Northwoods.GoXam.Layout;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
@@ -45,8 +37,6 @@ using Color = System.Windows.Media.Color;
 using Image = System.Windows.Controls.Image;
 using Point = System.Windows.Point;
 using Size = System.Windows.Size;
-using Ralbevio.LannoRex.Dna.MailMerge;
-using Ralbevio.LannoRex.Dna.Presentation;
 using System.Threading;
 
 #endregion

@@ -652,7 +652,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				{
 					// Checked only when the snap mode is Grid, so it shows unchecked while
 					// snaplines are active.
-					param.IsChecked = (Diagram.SnapMode == DiagramSnapMode.Grid);
+					param.IsChecked = (Diagram.SnapMode == DiagramSnapMode.SnapToGrid);
 					param.Handled = true;
 				}
 				return true;
@@ -671,14 +671,14 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
 				{
 					bool? newValue;
-					if (Diagram.SnapMode == DiagramSnapMode.Grid)
+					if (Diagram.SnapMode == DiagramSnapMode.SnapToGrid)
 					{
 						Diagram.SnapMode = DiagramSnapMode.None;
 						newValue = false;
 					}
 					else
 					{
-						Diagram.SnapMode = DiagramSnapMode.Grid;
+						Diagram.SnapMode = DiagramSnapMode.SnapToGrid;
 						newValue = true;
 					}
 					ActiproSoftware.Windows.Controls.Ribbon.Input.ICheckableCommandParameter param = parameter as ActiproSoftware.Windows.Controls.Ribbon.Input.ICheckableCommandParameter;

@@ -22,8 +22,6 @@ using System.Windows.Media;
 
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using ActiproSoftware.Windows.Controls.Ribbon.Utility;
-using ActiproSoftware.Windows.Controls.Ribbon.Utility.Palettes;
 
 using Ralbevio.LannoRex.Dna.Diagram;
 using Northwoods.GoXam.Model;

@@ -19,15 +19,12 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
     using ActiproSoftware.Windows.Controls.Ribbon.Input;
 
-    using Ralbevio.LannoRex.Dna.BindingFacades;
-    using Ralbevio.LannoRex.Dna.Common;
     using Ralbevio.LannoRex.Dna.Diagram;
 
     using Northwoods.GoXam;
 
     using System.Windows.Media;
     using Ralbevio.LannoRex.Dna.UI.Controls;
-    using Ralbevio.LannoRex.Dna.UI.Printing.Commands;
 
     #endregion
 
@@ -185,7 +182,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
         {
             BrushValueCommandParameter colorParameter = parameter as BrushValueCommandParameter;
             if (this.Enabled && colorParameter != null
-                && colorParameter.Action == ValueCommandParameterAction.Execute)
+                && colorParameter.Action == ValueCommandParameterAction.Commit)
             {
                 // Only a SolidColorBrush carries the single colour that is stored. Any other brush
                 // type returns false before a transaction is opened.
@@ -373,7 +370,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
         {
             BrushValueCommandParameter colorParameter = parameter as BrushValueCommandParameter;
             if (this.Enabled && colorParameter != null
-                && colorParameter.Action == ValueCommandParameterAction.Execute)
+                && colorParameter.Action == ValueCommandParameterAction.Commit)
             {
                 SolidColorBrush brush = colorParameter.Value as SolidColorBrush;
                 if (brush == null)
@@ -510,7 +507,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
             // The is-double test guards the unboxing cast below. A boxed 2 (int) fails it and the
             // command returns false, while 2.0 passes and is applied.
             if (this.Enabled && weightParameter != null
-                && weightParameter.Action == ValueCommandParameterAction.Execute
+                && weightParameter.Action == ValueCommandParameterAction.Commit
                 && weightParameter.Value is double)
             {
                 {
@@ -596,7 +593,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
             // test guards the unboxing cast, and a value of any other type returns false.
             ObjectValueCommandParameter weightParameter = parameter as ObjectValueCommandParameter;
             if (this.Enabled && weightParameter != null
-                && weightParameter.Action == ValueCommandParameterAction.Execute
+                && weightParameter.Action == ValueCommandParameterAction.Commit
                 && weightParameter.Value is LineStyle)
             {
                 {

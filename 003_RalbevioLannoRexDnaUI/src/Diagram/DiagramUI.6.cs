@@ -76,7 +76,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             ObjectValueCommandParameter valueParameter = parameter as ObjectValueCommandParameter;
 
             if (Enabled && valueParameter != null) {
-                if (valueParameter.Action == ValueCommandParameterAction.SetValue && valueParameter.Value is ArrowheadSetup) {
+                if (valueParameter.Action == ValueCommandParameterAction.Commit && valueParameter.Value is ArrowheadSetup) {
                     ArrowheadSetup setup = (ArrowheadSetup) valueParameter.Value;
 
                     using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
@@ -151,7 +151,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             ObjectValueCommandParameter valueParameter = parameter as ObjectValueCommandParameter;
 
             if (Enabled && valueParameter != null) {
-                if (valueParameter.Action == ValueCommandParameterAction.SetValue && valueParameter.Value is LineType) {
+                if (valueParameter.Action == ValueCommandParameterAction.Commit && valueParameter.Value is LineType) {
                     LineType lineType = (LineType) valueParameter.Value;
 
                     using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
@@ -265,7 +265,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             ShapePaletteItemInfoCommandParameter shapeParameter = parameter as ShapePaletteItemInfoCommandParameter;
 
             if (Enabled && shapeParameter != null) {
-                if (shapeParameter.Action == ValueCommandParameterAction.SetValue && shapeParameter.Value != null) {
+                if (shapeParameter.Action == ValueCommandParameterAction.Commit && shapeParameter.Value != null) {
                     Shape shape = shapeParameter.Value.Shape;
 
                     using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {
@@ -382,7 +382,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
                 ImageSourceCommandParameter imageParameter = parameter as ImageSourceCommandParameter;
 
                 if (imageParameter != null) {
-                    if (imageParameter.Action == ValueCommandParameterAction.SetValue) {
+                    if (imageParameter.Action == ValueCommandParameterAction.Commit) {
                         ImageSource image = imageParameter.Value;
 
                         using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command))) {

@@ -15,7 +15,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using ActiproSoftware.Windows.Controls.Ribbon.Commands;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Ralbevio.LannoRex.Dna.Diagram;
 using Ralbevio.LannoRex.Dna.UI;
@@ -145,7 +144,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			BrushValueCommandParameter valueCommandParameter = parameter as BrushValueCommandParameter;
 			// Only the Apply action writes to the model; any other action falls through and
 			// returns false.
-			if (Enabled && valueCommandParameter != null && valueCommandParameter.Action == ValueCommandParameterAction.Apply)
+			if (Enabled && valueCommandParameter != null && valueCommandParameter.Action == ValueCommandParameterAction.Commit)
 			{
 				var brush = valueCommandParameter.Value as System.Windows.Media.SolidColorBrush;
 				// Only a SolidColorBrush has a single Color to apply, so any other brush returns

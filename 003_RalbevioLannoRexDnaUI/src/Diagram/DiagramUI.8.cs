@@ -20,13 +20,10 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 
 using Northwoods.GoXam;
-using Northwoods.GoXam.Behaviors;
 using Northwoods.GoXam.Model;
-using Northwoods.GoXam.PanelLayout;
 using Northwoods.GoXam.Tool;
 using System.Threading;
 using Ralbevio.LannoRex.Dna.Diagram;
-using Ralbevio.LannoRex.Dna.Diagram.Shapes;
 using Drawing = System.Drawing;
 using ActiproSoftware.Windows.Controls.Ribbon.UI;
 using System.IO.Packaging;

@@ -263,7 +263,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             
             // Palette items can be dragged out as copies and reordered, but not deleted by
             // dragging.
-            mDragController = new ListDragController(palette, allowsMove: true, allowsDeletion: false);
+            mDragController = new ListDragController(palette, enableDrag: true, enableDrop: false);
             mDragController.QueryBeginDrag += new EventHandler<BeginDragEventArgs>(mDragController_QueryBeginDrag);
         }
 
@@ -1179,7 +1179,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 
             // Four control points give the bezier curve its bend inside the same box.
             yield return new PaletteItem(new Ralbevio.LannoRex.Dna.Diagram.DiagramLine(paletteInfo) {
-                LineType = LineType.Bezier,
+                LineType = LineType.Curved,
                 Points = new PointList(new Point[] { new Point(0, 0), new Point(PaletteItemWidth * 0.5, PaletteItemHeight * 0.15), new Point(PaletteItemWidth * 0.85, PaletteItemHeight * 0.5), new Point(PaletteItemWidth, PaletteItemHeight) }),
                 ToArrowhead = Ralbevio.LannoRex.Dna.Diagram.Arrowhead.StickArrow
             }, Properties.Resources.DiagramPalette_Item_CurvedLine);
@@ -1358,7 +1358,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         /// grid size. This is then returned or "<paramref name="size"/>" is returned if snap mode is not enabled.
         /// </summary>
         private double snapSize(DiagramInfo info, double size) {
-            if (info.SnapMode == DiagramSnapMode.Enabled) {
+            if (info.SnapMode == DiagramSnapMode.SnapToGrid) {
                 // Example: a size of 95 with a grid size of 10 gives 95 + (10 - 5) = 100.
                 size += (info.GridSize - (size % info.GridSize));
             }

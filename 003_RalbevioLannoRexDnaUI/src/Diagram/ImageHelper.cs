@@ -7,7 +7,6 @@
  */
 using System;
 using Ralbevio.LannoRex.Dna.Diagram;
-using ActiproSoftware.Windows.Media.Imaging;
 using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using System.Windows;

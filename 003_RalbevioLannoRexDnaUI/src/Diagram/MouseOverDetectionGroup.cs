@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Northwoods.GoXam;
 using Northwoods.GoXam.Layout;
-using Northwoods.GoXam.PartManager;
+using static Northwoods.GoXam.PartManager;
 
 namespace Ralbevio.LannoRex.Dna.UI.Diagram
 {

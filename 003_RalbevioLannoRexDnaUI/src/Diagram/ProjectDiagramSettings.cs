@@ -24,7 +24,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			// since it creates the object with this constructor first.
 			mGridSize = 8;
 			mShowGrid = true;
-			mSnapMode = DiagramSnapMode.Grid;
+			mSnapMode = DiagramSnapMode.SnapToGrid;
 			mEnableAutoStyling = true;
 		}
 

@@ -432,7 +432,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 								StylingAttribute attribute = (StylingAttribute)attributes[0];
 								// A property whose flags include both Automatic and Copied lands
 								// in both tables. A property with neither flag lands in none.
-								if ((attribute.Styling & Styling.Automatic) == Styling.Automatic)
+								if ((attribute.Styling & StylingTypes.AutomaticStyling) == StylingTypes.AutomaticStyling)
 								{
 									HashSet<Type> types;
 									if (!autoStylePropertyTable.TryGetValue(property.Name, out types))
@@ -442,7 +442,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 									}
 									types.Add(type);
 								}
-								if ((attribute.Styling & Styling.Copied) == Styling.Copied)
+								if ((attribute.Styling & StylingTypes.CopiedStyling) == StylingTypes.CopiedStyling)
 								{
 									HashSet<Type> types;
 									if (!copiedStylePropertyTable.TryGetValue(property.Name, out types))

@@ -200,7 +200,7 @@ namespace Northwoods.GoXam.Model
 				return;
 			// Undoing an addition and redoing a removal take the data out; the other two put it
 			// back where it was.
-			bool remove = added == !undo;
+			bool remove = added == undo;
 			if (remove)
 			{
 				list.Remove(e.Data);

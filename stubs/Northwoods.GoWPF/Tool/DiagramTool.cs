@@ -183,28 +183,37 @@ namespace Northwoods.GoXam.Tool
 		}
 
 		/// <summary>
-		/// The smallest element of an adornment of the given category that lies under the model
-		/// point (a tool handle).
+		/// The tool handle under the model point among the adornments of the given category: the
+		/// smallest element without children of its own that is placed as a handle (by a
+		/// SpotPanel.Spot, on a Canvas, or named).
 		/// </summary>
 		protected FrameworkElement FindToolHandleAt(Point p, string category)
 		{
 			if (Diagram == null || Diagram.Panel == null)
 				return null;
-			Adornment adornment = Diagram.Panel.FindPartAt<Adornment>(p, a => a.Category == category, SearchLayers.Temporary);
-			if (adornment == null)
-				return null;
 			FrameworkElement best = null;
 			double bestArea = double.MaxValue;
-			foreach (FrameworkElement fe in TreeUtility.FindDescendants<FrameworkElement>(adornment))
+			foreach (NodeLayer layer in Diagram.Panel.Layers.OfType<NodeLayer>().Where(l => l.IsTemporary))
 			{
-				if (fe == adornment.VisualElement || fe.Visibility != Visibility.Visible)
-					continue;
-				Rect r = adornment.GetElementBounds(fe);
-				r.Inflate(1, 1);
-				if (r.Contains(p) && r.Width * r.Height < bestArea)
+				foreach (Adornment adornment in layer.Nodes.OfType<Adornment>().Where(a => a.Category == category && a.Visibility == Visibility.Visible))
 				{
-					best = fe;
-					bestArea = r.Width * r.Height;
+					foreach (FrameworkElement fe in TreeUtility.FindDescendants<FrameworkElement>(adornment))
+					{
+						if (fe.Visibility != Visibility.Visible || !fe.IsHitTestVisible || System.Windows.Media.VisualTreeHelper.GetChildrenCount(fe) > 0)
+							continue;
+						bool isHandle = fe.ReadLocalValue(SpotPanel.SpotProperty) != DependencyProperty.UnsetValue
+							|| System.Windows.Media.VisualTreeHelper.GetParent(fe) is System.Windows.Controls.Canvas
+							|| !string.IsNullOrEmpty(fe.Name);
+						if (!isHandle)
+							continue;
+						Rect r = adornment.GetElementBounds(fe);
+						r.Inflate(2, 2);
+						if (r.Contains(p) && r.Width * r.Height < bestArea)
+						{
+							best = fe;
+							bestArea = r.Width * r.Height;
+						}
+					}
 				}
 			}
 			return best;
@@ -276,17 +285,6 @@ namespace Northwoods.GoXam.Tool
 		{
 			if (Diagram != null)
 				tryStart(Diagram.MouseUpTools, t => t.DoMouseUp());
-		}
-
-		public override void DoKeyDown(KeyEventArgs e)
-		{
-			if (Diagram == null || e == null || e.Handled)
-				return;
-			if (e.Key == Key.Delete && Diagram.CommandHandler.CanDelete())
-			{
-				Diagram.CommandHandler.Delete();
-				e.Handled = true;
-			}
 		}
 	}
 }

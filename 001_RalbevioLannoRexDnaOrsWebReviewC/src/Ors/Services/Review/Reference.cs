@@ -5,7 +5,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="ClientReviewInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Review.Model")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ClientReviewInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
     public partial class ClientReviewInfo : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string AnonReferenceAdditionalInfoField;
@@ -1025,7 +1025,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="CommentInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Review.Model")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CommentInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
     public partial class CommentInfo : object, System.ComponentModel.INotifyPropertyChanged {
         
         private System.DateTime CommentDateField;
@@ -1130,7 +1130,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="ReviewerInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Review.Model")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ReviewerInfo", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
     public partial class ReviewerInfo : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string ForenameField;
@@ -1220,12 +1220,12 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
-    [System.Runtime.Serialization.DataContractAttribute(Name="ReviewerStatus", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Review.Model")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ReviewerStatus", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
     public partial class ReviewerStatus : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string ForenameField;
         
-        private System.Nullable<bool> IsOnlineField;
+        private bool IsOnlineField;
         
         private long ReviewerIdField;
         
@@ -1247,7 +1247,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
         }
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false)]
-        public System.Nullable<bool> IsOnline {
+        public bool IsOnline {
             get {
                 return this.IsOnlineField;
             }
@@ -1315,21 +1315,25 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
     [System.ServiceModel.ServiceContractAttribute(ConfigurationName="Ors.Services.Review.IReviewSvc")]
     public interface IReviewSvc {
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/GetReviewOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/GetReview", ReplyAction="http://tempuri.org/IReviewSvc/GetReviewResponse")]
         System.IAsyncResult BeginGetReview(long reviewId, System.AsyncCallback callback, object asyncState);
         
         ClientReviewInfo EndGetReview(System.IAsyncResult result);
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/GetCommentsOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/GetComments", ReplyAction="http://tempuri.org/IReviewSvc/GetCommentsResponse")]
         System.IAsyncResult BeginGetComments(long reviewId, long startingCommentId, System.AsyncCallback callback, object asyncState);
         
         System.Collections.Generic.List<CommentInfo> EndGetComments(System.IAsyncResult result);
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/AddCommentsOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/AddComments", ReplyAction="http://tempuri.org/IReviewSvc/AddCommentsResponse")]
         System.IAsyncResult BeginAddComments(System.Collections.Generic.List<CommentInfo> comments, long reviewId, System.AsyncCallback callback, object asyncState);
         
         void EndAddComments(System.IAsyncResult result);
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/DeleteCommentsOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/DeleteComments", ReplyAction="http://tempuri.org/IReviewSvc/DeleteCommentsResponse")]
         System.IAsyncResult BeginDeleteComments(System.Collections.Generic.List<CommentInfo> comments, long reviewId, System.AsyncCallback callback, object asyncState);
         
@@ -1340,6 +1344,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
         
         void EndReportError(System.IAsyncResult result);
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/GetReviewersOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/GetReviewers", ReplyAction="http://tempuri.org/IReviewSvc/GetReviewersResponse")]
         System.IAsyncResult BeginGetReviewers(long reviewId, System.AsyncCallback callback, object asyncState);
         
@@ -1350,6 +1355,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review {
         
         void EndClearOnlineStatus(System.IAsyncResult result);
         
+        [System.ServiceModel.FaultContractAttribute(typeof(OrsFault), Action="http://tempuri.org/IReviewSvc/GetReviewersStatusOrsFaultFault", Name="OrsFault", Namespace="http://schemas.datacontract.org/2004/07/Ralbevio.LannoRex.Dna.Ors.Web.Services")]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/IReviewSvc/GetReviewersStatus", ReplyAction="http://tempuri.org/IReviewSvc/GetReviewersStatusResponse")]
         System.IAsyncResult BeginGetReviewersStatus(long reviewId, System.AsyncCallback callback, object asyncState);
         

@@ -1,0 +1,45 @@
+/*
+ * Ink annotation of a comment: the strokes a reviewer drew on one page (PageNumber, 1-based).
+ * InkFactory turns it into XML and back for the comment's annotation data.
+ */
+using System.Windows.Ink;
+using System.Xml.Linq;
+using FirstFloor.Documents.Annotations;
+
+namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.CustomAnnotations
+{
+    public class Ink : Annotation
+    {
+        public static readonly XName TypeInk = XName.Get("Ink", "http://schemas.firstfloorsoftware.com/2009/annotations");
+
+        private StrokeCollection mStrokes = new StrokeCollection();
+        private int mPageNumber;
+
+        public Ink() : base(TypeInk)
+        {
+        }
+
+        public StrokeCollection Strokes
+        {
+            get { return mStrokes; }
+            set
+            {
+                mStrokes = value ?? new StrokeCollection();
+                OnPropertyChanged("Strokes");
+            }
+        }
+
+        public int PageNumber
+        {
+            get { return mPageNumber; }
+            set
+            {
+                if (mPageNumber != value)
+                {
+                    mPageNumber = value;
+                    OnPropertyChanged("PageNumber");
+                }
+            }
+        }
+    }
+}

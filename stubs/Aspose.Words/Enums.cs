@@ -1,0 +1,44 @@
+/*
+ * Stand-in for the Aspose.Words enumerations the program uses: the formats a document is loaded
+ * from and saved to, and the border line styles.
+ */
+namespace Aspose.Words
+{
+	/// <summary>Format of a document being loaded.</summary>
+	public enum LoadFormat
+	{
+		Auto,
+		Docx
+	}
+
+	/// <summary>Format of a document being saved.</summary>
+	public enum SaveFormat
+	{
+		Unknown,
+		Doc,
+		Docx,
+		WordML,
+		Rtf,
+		Epub,
+		Odt,
+		Mhtml,
+		Html,
+		Text,
+		Pdf,
+		Xps
+	}
+
+	/// <summary>Line style of a border.</summary>
+	public enum LineStyle
+	{
+		None,
+		Single,
+		Thick,
+		Double,
+		Dot,
+		DashSmallGap,
+		DashLargeGap,
+		Wave,
+		DoubleWave
+	}
+}
