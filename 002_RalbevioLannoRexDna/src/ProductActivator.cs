@@ -465,13 +465,14 @@ namespace Ralbevio.LannoRex.Dna
 
 		/// <summary>
 		/// Rebuilt on every call: activation.txt inside the folder named by the LPath resource,
-		/// under the user's local application data folder.
+		/// under the user's local application data folder. The folder is created when missing.
 		/// </summary>
 		internal static string activationFilePath
 		{
 			get
 			{
 				string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Properties.Resources.LPath);
+				Directory.CreateDirectory(path);
 				path = Path.Combine(path, "activation.txt");
 
 				return path;
