@@ -157,6 +157,15 @@ namespace Xceed.Wpf.DataGrid
 				bool isFixed = i < fixedCount;
 				cell.RenderTransform = isFixed ? grid.FixedTransform : Transform.Identity;
 				Panel.SetZIndex(cell, isFixed ? 1 : 0);
+				// Fixed data cells take the row's (opaque) background so the cells scrolled under them
+				// don't show through.
+				if (cell is DataCell)
+				{
+					if (isFixed)
+						BindingOperations.SetBinding(cell, BackgroundProperty, new Binding("Background") { Source = this });
+					else
+						BindingOperations.ClearBinding(cell, BackgroundProperty);
+				}
 			}
 		}
 
@@ -178,7 +187,7 @@ namespace Xceed.Wpf.DataGrid
 
 		public DataRow()
 		{
-			Background = Brushes.Transparent;
+			Background = SystemColors.WindowBrush;
 		}
 
 		public bool IsSelected
@@ -209,7 +218,7 @@ namespace Xceed.Wpf.DataGrid
 			}
 			else
 			{
-				row.Background = Brushes.Transparent;
+				row.Background = SystemColors.WindowBrush;
 				row.ClearValue(ForegroundProperty);
 			}
 		}
