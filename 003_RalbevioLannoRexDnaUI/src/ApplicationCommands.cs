@@ -63,7 +63,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			mBulletNone.Lock();
 
 			mNumberingNone = new ListStyleWrapper();
-			mNumberingNone.mNoneType = ListType.Numbering;
+			mNumberingNone.mNoneType = ListType.Numbered;
 			mNumberingNone.Lock();
 
 			mMultilevelNone = new ListStyleWrapper();
@@ -103,7 +103,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		/// agree on these fields, or equal wrappers would land in different hash buckets.
 		/// </summary>
 		public override int GetHashCode() {
-			if (this.NoneType != ListType.Default) {
+			if (this.NoneType != ListType.None) {
 				return (int)NoneType << 29;
 			}
 			else if (Style != null && Style.Formatting != null) {
@@ -131,7 +131,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			// When this wrapper is a none entry only the none types are compared; otherwise both
 			// styles must be null, or both must have null formatting, or the other's formatting
 			// must match this one's.
-			if (this.NoneType != ListType.Default) {
+			if (this.NoneType != ListType.None) {
 				return (other.mNoneType == mNoneType);
 			}
 			else {

@@ -41,7 +41,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				throw new ArgumentNullException ( "entry" );
 			}
 
-			return new AutocorrectTableChangedEventArgs ( AutocorrectTableChangeType.Add, entry.Before, oldName, entry.After );
+			return new AutocorrectTableChangedEventArgs ( AutocorrectTableChangeType.Change, entry.Before, oldName, entry.After );
 		}
 
 		public static AutocorrectTableChangedEventArgs CreateReset ()

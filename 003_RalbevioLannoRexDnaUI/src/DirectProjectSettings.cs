@@ -442,6 +442,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		private bool mAlwaysShowRequirementDescriptions;
 		private bool mIncludeRequirementTitlePage;
+		private GridSetupCollection mGridSetups;
 		/// <summary>
 		/// Read-only: the collection created in the constructor is returned on every call.
 		/// </summary>

@@ -39,9 +39,6 @@ using Ralbevio.LannoRex.Dna;
 using DXRichEdit = DevExpress.XtraRichEdit.API.Native;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 
-using Bits = Ralbevio.LannoRex.Dna.Bits;
-using DA = Ralbevio.LannoRex.Dna.UI.DA;
-using BA = Ralbevio.LannoRex.Dna.UI.Bits;
 using Color = System.Drawing.Color;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 using ICSharpCode.SharpZipLib.Zip;
@@ -49,6 +46,8 @@ using ICSharpCode.SharpZipLib.Zip;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
+	using ParagraphAlignment = DevExpress.XtraRichEdit.API.Native.ParagraphAlignment;
+
 	/// <summary>
 	/// An advanced content pane containing a rich-text editing surface which supports spell checking.
 	/// </summary>
@@ -604,7 +603,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 						LineSpacing? currentSpacing = DocumentUtility.GetLineSpacing(properties);
 						// Matching uses exact float equality, so a tag of 1.5 matches a stored
 						// amount of 1.5 but not one of 1.49.
-						if ((currentSpacing != null) && (currentSpacing.Value.Mode == LineSpacingMode.Multiple))
+						if ((currentSpacing != null) && (currentSpacing.Value.Mode == LineSpacingMode.Percentage))
 							return (currentSpacing.Value.Amount == (float)tag);
 						else
 							return false;
@@ -628,7 +627,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				float lineSpacingFactor = (float)commandParameter.Tag;
 				using (IDisposableParagraphProperties properties = editor.CreateParagraphUpdate(editor.SelectionRange))
 				{
-					DocumentUtility.ApplyLineSpacing(properties, new LineSpacing(LineSpacingMode.Multiple, lineSpacingFactor));
+					DocumentUtility.ApplyLineSpacing(properties, new LineSpacing(LineSpacingMode.Percentage, lineSpacingFactor));
 				}
 				// The parameter is marked checked straight away instead of waiting for the next
 				// can query.

@@ -830,7 +830,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 									DocumentStyle watchedStyle = oldPair.Value;
 									if(style != watchedStyle)
 									{
-										throw new InvalidOperationException(Resources.InvalidOperationException_RemovedItemNotFound);
+										throw new InvalidOperationException(Properties.Resources.InvalidOperationException_RemovedItemNotFound);
 									}
 									PropertyChangedEventManager.RemoveListener(watchedStyle, this, string.Empty);
 									mWatchedStyles.RemoveAt(e.OldStartingIndex);
@@ -872,7 +872,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 									// wrong entry.
 									if(style != e.OldItems[i])
 									{
-										throw new InvalidOperationException(Resources.InvalidOperationException_MovedItemNotFound);
+										throw new InvalidOperationException(Properties.Resources.InvalidOperationException_MovedItemNotFound);
 									}
 									mWatchedStyles.RemoveAt(e.OldStartingIndex + newStart);
 									mWatchedStyles.Insert(e.NewStartingIndex + startStart + newStart, new KeyValuePair<string, DocumentStyle>(style.Name, style));
@@ -892,7 +892,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 									DocumentStyle watchedStyle = mWatchedStyles[i].Value;
 									if(watchedStyle != e.OldItems[i - e.OldStartingIndex])
 									{
-										throw new InvalidOperationException(Resources.InvalidOperationException_ReplacedItemNotFound);
+										throw new InvalidOperationException(Properties.Resources.InvalidOperationException_ReplacedItemNotFound);
 									}
 									PropertyChangedEventManager.RemoveListener(watchedStyle, this, string.Empty);
 
@@ -1085,7 +1085,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 							// A parent change on any watched style is rejected, even while
 							// suspended; it escapes the throw only when no document is loaded,
 							// because of the early return above.
-							throw new InvalidOperationException(Resources.InvalidOperationException_CannotChangeParentOfActiveStyle);
+							throw new InvalidOperationException(Properties.Resources.InvalidOperationException_CannotChangeParentOfActiveStyle);
 						}
 				}
 			}

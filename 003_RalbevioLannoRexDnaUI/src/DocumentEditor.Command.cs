@@ -52,7 +52,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 {
                     // The last argument passes whether the selection is an empty caret of length
                     // 0.
-                    DocumentUtility.ApplyListStyle(this.editor, this.editor.SelectionRange, ListType.MultiLevel, null, listStyle.Style.Formatting, this.editor.SelectionRange.Length == 0);
+                    DocumentUtility.ApplyListStyle(this.editor, this.editor.SelectionRange, ListType.Multilevel, null, listStyle.Style.Formatting, this.editor.SelectionRange.Length == 0);
 
                     // ToggleStyle is remembered only for styles that belong to the current
                     // project; styles from other projects are applied but not stored.
@@ -106,7 +106,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
                 commandParameter.Handled = true;
 
-                return listType.HasValue && listType.Value == ListType.MultiLevel && !this.IsReadOnly;
+                return listType.HasValue && listType.Value == ListType.Multilevel && !this.IsReadOnly;
             }
 
             return false;
@@ -535,12 +535,12 @@ namespace Ralbevio.LannoRex.Dna.UI
                         // unchanged.
                         if (testLevel.HasType == true)
                         {
-                            if (testLevel.Type.Value == ListLevelType.Bulleted)
+                            if (testLevel.Type.Value == ListLevelType.BulletList)
                             {
                                 testLevel.NumberingStyle = matchingLevel.NumberingStyle;
                                 testLevel.FormatString = matchingLevel.FormatString;
                             }
-                            else if (testLevel.Type.Value == ListLevelType.Numbers)
+                            else if (testLevel.Type.Value == ListLevelType.NumberList)
                             {
                                 testLevel.Bullet = matchingLevel.Bullet;
                                 testLevel.BulletFontName = matchingLevel.BulletFontName;
@@ -819,7 +819,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 var selectedTableStyle = this.getSelectedTableStyle();
                 if (selectedTableStyle != null)
                 {
-                    ((ICheckableCommandParameter)parameter).IsChecked = this.getAreQuickTableBordersSet(selectedTableStyle, borders);
+                    ((ICheckableCommandParameter)parameter).IsChecked = getAreQuickTableBordersSet(selectedTableStyle, borders);
                     ((ICheckableCommandParameter)parameter).Handled = true;
                     return true;
                 }

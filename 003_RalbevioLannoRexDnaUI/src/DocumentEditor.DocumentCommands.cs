@@ -13,9 +13,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
     using ActiproSoftware.Windows.Controls.Ribbon.Input;
     using DevExpress.Office;
     using DevExpress.XtraRichEdit.API.Native;
-    using Ralbevio.LannoRex.Dna.BindingFacades;
     using Ralbevio.LannoRex.Dna.Diagram;
-    using Ralbevio.LannoRex.Dna.Input;
     using Ralbevio.LannoRex.Dna.UI.Commands;
     using Ralbevio.LannoRex.Dna.UI.Diagram;
     using Ralbevio.LannoRex.Dna.UI.Properties;
@@ -187,7 +185,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
             // Configure open file dialog box 
             OpenFileDialog dlg = new OpenFileDialog();
             // Restrict the image types that can be loaded
-            dlg.Filter = Resources.DocumentCommands_InsertPicture_Filter;
+            dlg.Filter = Properties.Resources.DocumentCommands_InsertPicture_Filter;
 
             // Show open file dialog box 
             bool? result = this.Context.ShowDialog(dlg);
@@ -281,7 +279,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
                 else {
                     // Reached for any caught exception, so an unreadable or missing file shows the
                     // same message as a file in a wrong format.
-                    this.Context.MessageBox(Resources.DocumentEditor_InvalidImage, Resources.DialogTitle, MessageBoxButton.OK);
+                    this.Context.MessageBox(Properties.Resources.DocumentEditor_InvalidImage, Properties.Resources.DialogTitle, MessageBoxButton.OK);
                 }
             }
 

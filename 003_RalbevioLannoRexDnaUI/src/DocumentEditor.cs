@@ -95,6 +95,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		private DocumentSpellChecker mAutomaticSpellChecker;
 		private ActiproSoftware.Windows.Controls.Ribbon.Controls.ContextMenu mContextMenu;
 		private ActiproSoftware.Windows.Controls.Ribbon.Controls.Menu mContextMenuInnerMenu;
+		private ContextMenuItemsSource mContextMenuItems;
 		private List<KeyboardCommand> mCustomCommands;
 		private int? mLastPageIndex = null;
 		private int? mLastPageCount = null;

@@ -15,7 +15,7 @@ using DevExpress.XtraRichEdit.API.Native;
 using System.Windows;
 using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using Ralbevio.LannoRex.Dna.UI.Commands.DocumentCommands;
+using static Ralbevio.LannoRex.Dna.UI.Commands.DocumentCommands;
 using System.Windows.Media;
 using System.Drawing;
 using DevExpress.XtraRichEdit.Commands;

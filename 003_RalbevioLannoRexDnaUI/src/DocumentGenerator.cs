@@ -36,6 +36,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 	using SaveFormat = Aspose.Words.SaveFormat;
 	using RichEditCharacterStyle = DevExpress.XtraRichEdit.API.Native.CharacterStyle;
 	using RichEditParagraphStyle = DevExpress.XtraRichEdit.API.Native.ParagraphStyle;
+	using CharacterStyle = Ralbevio.LannoRex.Dna.CharacterStyle;
+	using ParagraphStyle = Ralbevio.LannoRex.Dna.ParagraphStyle;
 
 	/// <summary>
 	/// Abstract generator that reports Progress from 0 to 100 while StartCore runs. The

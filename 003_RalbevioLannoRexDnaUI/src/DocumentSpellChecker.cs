@@ -229,7 +229,7 @@ namespace Ralbevio.LannoRex.Dna.UI
           // Only an insertion with an earlier collection is appended; every other change type
           // rebuilds. Example: after a reset with 3 entries, inserting one adds a 4th entry to the
           // same collection and resends it, while a removal rebuilds from all entries in mTable.
-          if (e.Type == AutocorrectTableChangedType.ItemInserted && this.mLastTable != null)
+          if (e.Type == AutocorrectTableChangeType.Add && this.mLastTable != null)
           {
             this.mLastTable.Add(e.Before, e.NewAfter);
             this.mService.SetReplaceTable(this.mLastTable);

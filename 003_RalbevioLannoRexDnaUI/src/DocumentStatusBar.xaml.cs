@@ -570,7 +570,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 				// of 10 pages is formatted as 3 and 10 through the resource string. Otherwise the
 				// label is emptied and the location item and its separator collapse.
 				if (validEditor.PageCount != null && validEditor.PageIndex != null) {
-					this.btnLocation.Label = String.Format(System.Globalization.CultureInfo.CurrentCulture, Resources.DocumentEditor_PagePositionFormat, validEditor.PageIndex.Value + 1, validEditor.PageCount.Value);
+					this.btnLocation.Label = String.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Resources.DocumentEditor_PagePositionFormat, validEditor.PageIndex.Value + 1, validEditor.PageCount.Value);
 					this.locationItem.Visibility = Visibility.Visible;
 					this.locationSeparator.Visibility = Visibility.Visible;
 				} else {

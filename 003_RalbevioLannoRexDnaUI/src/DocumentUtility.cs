@@ -37,6 +37,8 @@ using DevExpress.XtraRichEdit.API.Native.Implementation;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
+  using Section = DevExpress.XtraRichEdit.API.Native.Section;
+
   /// <summary>
   /// Static home for every conversion and formatting routine; its only state is the read-only
   /// converter, the list-format regex, the frozen text decorations and the lazily cached table-id
@@ -362,7 +364,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       UnderlineStyle underlineStyle;
       if (underline is UnderlineType)
       {
-        underlineStyle = (UnderlineType)underline;
+        underlineStyle = (UnderlineStyle)(UnderlineType)underline;
       }
       else if (underline is UnderlineStyle)
       {
@@ -414,21 +416,21 @@ namespace Ralbevio.LannoRex.Dna.UI
           drawingContext.DrawLine(new Pen(foregroundBrush, thickUnderlineSize) { DashCap = PenLineCap.Flat, DashStyle = new DashStyle(new double[] { 2.0, 2.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
-        case UnderlineStyle.DotDash:
+        case UnderlineStyle.DashDotted:
           // Pattern 3-on, 2-off, 0-on (a dot), 2-off, repeated; the DotDotDash case adds one more
           // dot-and-gap pair.
           drawingContext.DrawLine(new Pen(foregroundBrush, 1.0) { DashCap = PenLineCap.Round, DashStyle = new DashStyle(new double[] { 3.0, 2.0, 0.0, 2.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
-        case UnderlineStyle.ThickDotDash:
+        case UnderlineStyle.ThickDashDotted:
           drawingContext.DrawLine(new Pen(foregroundBrush, thickUnderlineSize) { DashCap = PenLineCap.Round, DashStyle = new DashStyle(new double[] { 3.0, 2.0, 0.0, 2.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
-        case UnderlineStyle.DotDotDash:
+        case UnderlineStyle.DashDotDotted:
           drawingContext.DrawLine(new Pen(foregroundBrush, 1.0) { DashCap = PenLineCap.Round, DashStyle = new DashStyle(new double[] { 3.0, 2.0, 0.0, 2.0, 0.0, 2.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
-        case UnderlineStyle.ThickDotDotDash:
+        case UnderlineStyle.ThickDashDotDotted:
           drawingContext.DrawLine(new Pen(foregroundBrush, thickUnderlineSize) { DashCap = PenLineCap.Round, DashStyle = new DashStyle(new double[] { 3.0, 2.0, 0.0, 2.0, 0.0, 2.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
@@ -440,7 +442,7 @@ namespace Ralbevio.LannoRex.Dna.UI
           drawingContext.DrawLine(new Pen(foregroundBrush, thickUnderlineSize) { DashCap = PenLineCap.Flat, DashStyle = new DashStyle(new double[] { 6.0, 3.0 }, 0) }, new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
-        case UnderlineStyle.Thick:
+        case UnderlineStyle.ThickSingle:
           drawingContext.DrawLine(new Pen(foregroundBrush, thickUnderlineSize), new Point(0, yPos), new Point(xEnd, yPos));
           break;
 
@@ -448,9 +450,9 @@ namespace Ralbevio.LannoRex.Dna.UI
         // (0,1) to (3,4) inside a transparent 6 by 6 square that keeps the drawing's bounds fixed.
         // The viewbox crops it to 3 by 5, and FlipX mirrors every second tile, so rising and
         // falling strokes alternate into a zigzag.
-        case UnderlineStyle.HeavyWave:
+        case UnderlineStyle.ThickWave:
         case UnderlineStyle.Wave:
-          double thickness = (underlineStyle == UnderlineStyle.HeavyWave ? thickUnderlineSize : 1.0);
+          double thickness = (underlineStyle == UnderlineStyle.ThickWave ? thickUnderlineSize : 1.0);
           Pen wavePen = new Pen(foregroundBrush, thickness) { StartLineCap = PenLineCap.Triangle, EndLineCap = PenLineCap.Triangle };
           DrawingGroup waveGeometry = new DrawingGroup();
           waveGeometry.Children.Add(new GeometryDrawing
@@ -527,7 +529,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       StrikethroughStyle strikethroughStyle;
       if (strikethrough is StrikeoutType)
       {
-        strikethroughStyle = (StrikeoutType)strikethrough;
+        strikethroughStyle = (StrikethroughStyle)(StrikeoutType)strikethrough;
       }
       else if (strikethrough is StrikethroughStyle)
       {
@@ -650,12 +652,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       if (props.Strikeout != null)
       {
-        style.StrikethroughStyle = props.Strikeout.Value;
+        style.StrikethroughStyle = (StrikethroughStyle)props.Strikeout.Value;
       }
 
       if (props.Underline != null)
       {
-        style.UnderlineStyle = props.Underline.Value;
+        style.UnderlineStyle = (UnderlineStyle)props.Underline.Value;
       }
 
       // An empty colour is mapped to the style's default here, and ApplyCharacterStyle maps the
@@ -803,7 +805,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       if (style.HasUnderlineStyle)
       {
-        UnderlineType underline = style.UnderlineStyle.Value;
+        UnderlineType underline = (UnderlineType)style.UnderlineStyle.Value;
         if (underline != props.Underline)
         {
           props.Underline = underline;
@@ -812,7 +814,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       if (style.HasStrikethroughStyle)
       {
-        StrikeoutType strikeout = style.StrikethroughStyle.Value;
+        StrikeoutType strikeout = (StrikeoutType)style.StrikethroughStyle.Value;
         if (strikeout != props.Strikeout)
         {
           props.Strikeout = strikeout;
@@ -913,7 +915,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       {
         if (props.Alignment != null)
         {
-          style.Alignment = props.Alignment.Value;
+          style.Alignment = (ParagraphAlignment)props.Alignment.Value;
         }
 
         if (props.SpacingBefore != null)
@@ -976,23 +978,23 @@ namespace Ralbevio.LannoRex.Dna.UI
       {
         if (props.LineSpacingType.Value == ParagraphLineSpacing.Single)
         {
-          return new LineSpacing(LineSpacingMode.Multiple, 1.0f);
+          return new LineSpacing(LineSpacingMode.Percentage, 1.0f);
         }
         if (props.LineSpacingType.Value == ParagraphLineSpacing.Sesquialteral)
         {
-          return new LineSpacing(LineSpacingMode.Multiple, 1.5f);
+          return new LineSpacing(LineSpacingMode.Percentage, 1.5f);
         }
         if (props.LineSpacingType.Value == ParagraphLineSpacing.Double)
         {
-          return new LineSpacing(LineSpacingMode.Multiple, 2.0f);
+          return new LineSpacing(LineSpacingMode.Percentage, 2.0f);
         }
         if (props.LineSpacingType.Value == ParagraphLineSpacing.Multiple && props.LineSpacingMultiplier != null)
         {
-          return new LineSpacing(LineSpacingMode.Multiple, props.LineSpacingMultiplier.Value);
+          return new LineSpacing(LineSpacingMode.Percentage, props.LineSpacingMultiplier.Value);
         }
         if (props.LineSpacingType.Value == ParagraphLineSpacing.Exactly && props.LineSpacing != null)
         {
-          return new LineSpacing(LineSpacingMode.Exactly, DocumentUtility.DocumentUnitsToTwips(props.LineSpacing.Value));
+          return new LineSpacing(LineSpacingMode.Exact, DocumentUtility.DocumentUnitsToTwips(props.LineSpacing.Value));
         }
         if (props.LineSpacingType.Value == ParagraphLineSpacing.AtLeast && props.LineSpacing != null)
         {
@@ -1025,7 +1027,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
               if (!tab.Deleted)
               {
-                style.TabStops.Add(new TabStop(tab.Alignment, tab.Leader, DocumentUtility.DocumentUnitsToTwips(tab.Position)));
+                style.TabStops.Add(new TabStop((TabStopType)tab.Alignment, (TabStopLeaderType)tab.Leader, DocumentUtility.DocumentUnitsToTwips(tab.Position)));
               }
             }
           }
@@ -1105,7 +1107,7 @@ namespace Ralbevio.LannoRex.Dna.UI
           }
           else if (list.NumberingType == NumberingType.Simple)
           {
-            listType2 = ListType.Number;
+            listType2 = ListType.Numbered;
           }
           else
           {
@@ -1169,7 +1171,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             OverrideListLevel levelProps = list.Levels[listLevel2];
 
-            ListLevelType type = levelProps.BulletLevel ? ListLevelType.Bullet : ListLevelType.Number;
+            ListLevelType type = levelProps.BulletLevel ? ListLevelType.BulletList : ListLevelType.NumberList;
             if (!hasType[listLevel2])
             {
               level.Type = type;
@@ -1187,7 +1189,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             // BulletFontName, so BulletNumberFormat compares only the remaining formatting across
             // paragraphs.
             string bulletFontName;
-            if (type == ListLevelType.Bullet)
+            if (type == ListLevelType.BulletList)
             {
               bulletFontName = characterStyle.FontFamily;
               characterStyle.FontFamily = null;
@@ -1217,7 +1219,7 @@ namespace Ralbevio.LannoRex.Dna.UI
               level.BulletNumberFormat = null;
             }
 
-            ListNumberStyle numberingStyle = levelProps.NumberingFormat;
+            ListNumberStyle numberingStyle = (ListNumberStyle)levelProps.NumberingFormat;
             // Only a value defined in ListNumberStyle is taken as the first recorded value; an
             // undefined value drops to the comparison branch instead.
             if (!hasNumberingStyle[listLevel2] && Enum.IsDefined(typeof(ListNumberStyle), numberingStyle))
@@ -1232,7 +1234,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             // The bullet is the first character of the level's display string. An empty string
             // leaves the bullet untouched, while a null string marks it as mixed.
-            if (type == ListLevelType.Bullet)
+            if (type == ListLevelType.BulletList)
             {
               if (levelProps.DisplayFormatString != null)
               {
@@ -1256,7 +1258,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 hasBullet[listLevel2] = true;
               }
             }
-            else if (type == ListLevelType.Number)
+            else if (type == ListLevelType.NumberList)
             {
               if (levelProps.DisplayFormatString != null)
               {
@@ -1541,7 +1543,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       if (style.HasAlignment)
       {
-        DevExpress.XtraRichEdit.API.Native.ParagraphAlignment alignment = style.Alignment.Value;
+        DevExpress.XtraRichEdit.API.Native.ParagraphAlignment alignment = (DevExpress.XtraRichEdit.API.Native.ParagraphAlignment)style.Alignment.Value;
         if (alignment != props.Alignment)
         {
           props.Alignment = alignment;
@@ -1660,7 +1662,7 @@ namespace Ralbevio.LannoRex.Dna.UI
     /// </summary>
     internal static void ApplyLineSpacing(ParagraphPropertiesBase props, LineSpacing spacing)
     {
-      if (spacing.Mode == LineSpacingMode.Multiple)
+      if (spacing.Mode == LineSpacingMode.Percentage)
       {
         if (spacing.Amount == 1.0f)
         {
@@ -1692,7 +1694,7 @@ namespace Ralbevio.LannoRex.Dna.UI
           }
         }
       }
-      else if (spacing.Mode == LineSpacingMode.Exactly)
+      else if (spacing.Mode == LineSpacingMode.Exact)
       {
         float exactly = DocumentUtility.TwipsToDocumentUnits(spacing.Amount);
         if (props.LineSpacingType != ParagraphLineSpacing.Exactly || props.LineSpacing != exactly)
@@ -1760,7 +1762,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                   foreach (TabStop tab in style.TabStops)
                   {
                     int position = (int)Math.Round(tab.Offset);
-                    setOfRequiredTabs.Add(position, new DevExpress.XtraRichEdit.Model.TabInfo(position, tab.TabType, tab.LeaderType));
+                    setOfRequiredTabs.Add(position, new DevExpress.XtraRichEdit.Model.TabInfo(position, (TabAlignmentType)tab.TabType, (TabLeaderType)tab.LeaderType));
                   }
 
                   // Now work out how this compares to the tabs we have
@@ -1925,8 +1927,8 @@ namespace Ralbevio.LannoRex.Dna.UI
           // as-is, but overwrite the alignment and leader - don't touch the position
           if (tab.Position == DocumentUtility.TwipsToDocumentUnits(tabStop.Offset))
           {
-            tab.Alignment = tabStop.TabType;
-            tab.Leader = tabStop.LeaderType;
+            tab.Alignment = (TabAlignmentType)tabStop.TabType;
+            tab.Leader = (TabLeaderType)tabStop.LeaderType;
             if (tab.Deleted)
             {
               // This tab is no longer deleted...
@@ -1953,8 +1955,8 @@ namespace Ralbevio.LannoRex.Dna.UI
       {
         TabInfo tab = new TabInfo();
         tab.Position = DocumentUtility.TwipsToDocumentUnits(tabStop.Offset);
-        tab.Alignment = tabStop.TabType;
-        tab.Leader = tabStop.LeaderType;
+        tab.Alignment = (TabAlignmentType)tabStop.TabType;
+        tab.Leader = (TabLeaderType)tabStop.LeaderType;
         tabs.Add(tab);
       }
     }
@@ -2239,11 +2241,11 @@ namespace Ralbevio.LannoRex.Dna.UI
 
           if (style.GetLevel(0).Type != null)
           {
-            if (style.GetLevel(0).Type.Value == ListLevelType.Bullet)
+            if (style.GetLevel(0).Type.Value == ListLevelType.BulletList)
             {
               list.NumberingType = NumberingType.Bullet;
             }
-            else if (style.GetLevel(0).Type.Value == ListLevelType.Number)
+            else if (style.GetLevel(0).Type.Value == ListLevelType.NumberList)
             {
               list.NumberingType = NumberingType.Simple;
             }
@@ -2270,7 +2272,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         if (levelInfo.HasType)
         {
-          if (levelInfo.Type.Value == ListLevelType.Bullet)
+          if (levelInfo.Type.Value == ListLevelType.BulletList)
           {
             if (levelInfo.HasBullet)
             {
@@ -2281,7 +2283,7 @@ namespace Ralbevio.LannoRex.Dna.UI
               levelProps.DisplayFormatString = ListLevelInfo.DefaultSimple.Bullet.GetValueOrDefault('•').ToString();
             }
           }
-          else if (levelInfo.Type.Value == ListLevelType.Number)
+          else if (levelInfo.Type.Value == ListLevelType.NumberList)
           {
             if (levelInfo.HasFormatString)
             {
@@ -2292,7 +2294,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         if (levelInfo.HasNumberingStyle)
         {
-          levelProps.NumberingFormat = levelInfo.NumberingStyle.Value;
+          levelProps.NumberingFormat = (NumberingFormat)levelInfo.NumberingStyle.Value;
         }
 
         if (levelInfo.HasConvertPreviousLevelToDecimal)
@@ -2359,7 +2361,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         // The bullet font stored apart by GetListStyle is added back only for bullet levels, after
         // the character style has been applied, so that style cannot overwrite it.
-        if (levelInfo.BulletFontName != null && levelInfo.HasType && levelInfo.Type == ListLevelType.Bullet)
+        if (levelInfo.BulletFontName != null && levelInfo.HasType && levelInfo.Type == ListLevelType.BulletList)
         {
           levelProps.CharacterProperties.FontName = levelInfo.BulletFontName;
         }
@@ -2394,7 +2396,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
           if (style.GetLevel(0).Type != null)
           {
-            if (style.GetLevel(0).Type.Value == ListLevelType.Bullet)
+            if (style.GetLevel(0).Type.Value == ListLevelType.BulletList)
             {
               // Simple bullet - they must be the same
               if (list.NumberingType != NumberingType.Bullet)
@@ -2402,7 +2404,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 return false;
               }
             }
-            else if (style.GetLevel(0).Type.Value == ListLevelType.Number)
+            else if (style.GetLevel(0).Type.Value == ListLevelType.NumberList)
             {
               // Number list - bullet lists don't match in this case
               if (list.NumberingType == NumberingType.Bullet)
@@ -2434,14 +2436,14 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         if (listInfo.HasType)
         {
-          if (listInfo.Type.Value == ListLevelType.Bullet)
+          if (listInfo.Type.Value == ListLevelType.BulletList)
           {
             if (!levelProps.BulletLevel)
             {
               return false;
             }
           }
-          else if (listInfo.Type.Value == ListLevelType.Number)
+          else if (listInfo.Type.Value == ListLevelType.NumberList)
           {
             if (levelProps.BulletLevel)
             {
@@ -2452,13 +2454,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         if (listInfo.HasNumberingStyle)
         {
-          if (levelProps.NumberingFormat != listInfo.NumberingStyle.Value)
+          if (levelProps.NumberingFormat != (NumberingFormat)listInfo.NumberingStyle.Value)
           {
             return false;
           }
         }
 
-        if (listInfo.HasType && listInfo.Type == ListLevelType.Bullet && listInfo.HasBullet)
+        if (listInfo.HasType && listInfo.Type == ListLevelType.BulletList && listInfo.HasBullet)
         {
           if (levelProps.DisplayFormatString == null || levelProps.DisplayFormatString.Length == 0 || levelProps.DisplayFormatString[0] != listInfo.Bullet.Value)
           {
@@ -2536,7 +2538,7 @@ namespace Ralbevio.LannoRex.Dna.UI
           }
         }
 
-        if (listInfo.HasType && listInfo.Type.Value == ListLevelType.Number && listInfo.HasFormatString)
+        if (listInfo.HasType && listInfo.Type.Value == ListLevelType.NumberList && listInfo.HasFormatString)
         {
           // The style's "#n" format is turned back into control form before the exact string
           // comparison with the level's display string.

@@ -444,7 +444,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // that clone, which later exports and change lookups read.
                 mGenerator = mGenerator.Clone(Context.Storage);
 
-                ProgressDialog generateProgress = new ProgressDialog(mGenerator, Resources.DocumentViewer_RegeneratingDocument);
+                ProgressDialog generateProgress = new ProgressDialog(mGenerator, Properties.Resources.DocumentViewer_RegeneratingDocument);
 
                 mGenerator.StartAsync();
                 // The dialog is shown after StartAsync so it can follow the running generator;
@@ -843,7 +843,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
                     // The exception message is placed into the localized export-error text and the
                     // command still counts as handled.
-                    Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Resources.Document_ExportError, ex.Message));
+                    Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Properties.Resources.Document_ExportError, ex.Message));
 
                     return true;
                 }
@@ -856,7 +856,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         private bool executeExportAsPdf(ICommand command, object parameter)
         {
             // Save on Pdf should not contain any callouts
-            return export(Resources.DocumentViewer_PdfFilter, "pdf", SaveFormat.Pdf);
+            return export(Properties.Resources.DocumentViewer_PdfFilter, "pdf", SaveFormat.Pdf);
         }
 
         /// <summary>
@@ -886,7 +886,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // which returns only once queued work of higher priority has run.
                 if (!MapiUtility.SendMail(this.getDefaultFileName(), tempPath))
                 {
-                    throw new InvalidOperationException(Resources.SpecCommands_SendEmailError);
+                    throw new InvalidOperationException(Properties.Resources.SpecCommands_SendEmailError);
                 }
                 File.Delete(tempPath);
             }
@@ -897,7 +897,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 {
                     throw;
                 }
-                Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Resources.Document_ExportError, ex.Message));
+                Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Properties.Resources.Document_ExportError, ex.Message));
                 return true;
             }
             return false;
@@ -924,7 +924,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
                 if (!MapiUtility.SendMail(this.getDefaultFileName(), tempPath))
                 {
-                    throw new InvalidOperationException(Resources.SpecCommands_SendEmailError);
+                    throw new InvalidOperationException(Properties.Resources.SpecCommands_SendEmailError);
                 }
                 File.Delete(tempPath);
             }
@@ -935,7 +935,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 {
                     throw;
                 }
-                Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Resources.Document_ExportError, ex.Message));
+                Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Properties.Resources.Document_ExportError, ex.Message));
                 return true;
             }
             return false;
@@ -946,25 +946,25 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             // Each format-specific export passes its own filter, default extension and Aspose
             // SaveFormat to the shared export flow.
-            return export(Resources.DocumentViewer_DocFilter, "doc", SaveFormat.Doc);
+            return export(Properties.Resources.DocumentViewer_DocFilter, "doc", SaveFormat.Doc);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool executeExportAsDocx(ICommand command, object parameter)
         {
-            return export(Resources.DocumentViewer_DocxFilter, "docx", SaveFormat.Docx);
+            return export(Properties.Resources.DocumentViewer_DocxFilter, "docx", SaveFormat.Docx);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool executeExportAsRtf(ICommand command, object parameter)
         {
-            return export(Resources.DocumentViewer_RtfFilter, "rtf", SaveFormat.Rtf);
+            return export(Properties.Resources.DocumentViewer_RtfFilter, "rtf", SaveFormat.Rtf);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool executeExportAsHtm(ICommand command, object parameter)
         {
-            return export(Resources.DocumentViewer_HtmlFilter, "html;htm", SaveFormat.Html);
+            return export(Properties.Resources.DocumentViewer_HtmlFilter, "html;htm", SaveFormat.Html);
         }
 
         /// <summary>
@@ -986,7 +986,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         private bool executeExport(ICommand command, object parameter)
         {
             Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
-            dialog.Filter = Resources.DocumentExport_SaveFilter;
+            dialog.Filter = Properties.Resources.DocumentExport_SaveFilter;
 
             if (Context.ShowDialog(dialog) ?? false)
             {
@@ -1012,7 +1012,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                         format = SaveFormat.Text;
                         break;
                     default:
-                        Context.MessageBox(Resources.DocumentExport_InvalidFormatError, Resources.DialogTitle);
+                        Context.MessageBox(Properties.Resources.DocumentExport_InvalidFormatError, Properties.Resources.DialogTitle);
                         return true;
                 }
 
@@ -1032,7 +1032,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                         throw;
                     }
 
-                    Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Resources.Document_ExportError, ex.Message));
+                    Context.MessageBox(string.Format(CultureInfo.CurrentCulture, Properties.Resources.Document_ExportError, ex.Message));
 
                     return true;
                 }

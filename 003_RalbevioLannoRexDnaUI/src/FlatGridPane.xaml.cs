@@ -41,6 +41,11 @@ namespace Ralbevio.LannoRex.Dna.UI
 	partial class FlatGridPane : ContentPane, IWeakEventListener, IDisposable
 	{
 		/// <summary>
+		/// The resource key of the grid's contextual ribbon tab, declared in the pane's resources.
+		/// </summary>
+		public static readonly System.Windows.ComponentResourceKey ContextRibbonKey = new System.Windows.ComponentResourceKey(typeof(FlatGridPane), "ContextRibbon");
+
+		/// <summary>
 		/// Weak event manager for RequirementProvider.Terminated, so a provider's handler list
 		/// never keeps a closed pane alive; the event reaches the pane through ReceiveWeakEvent,
 		/// which closes the pane.
@@ -2643,7 +2648,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 						// as that column would display it; an empty group gets an empty value.
 						string propertyName = grid.GroupLevelDescriptions[level].FieldName;
 
-						RequirementFacade facade = getFirstGroupItem(group);
+						GridRequirementFacade facade = getFirstGroupItem(group);
 						string strValue;
 						if (facade != null)
 						{

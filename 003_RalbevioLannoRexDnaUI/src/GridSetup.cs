@@ -637,6 +637,99 @@ namespace Ralbevio.LannoRex.Dna.UI
         #region IXmlSerializable Members
 
         /// <summary>
+        /// Serializes the fields into mSerializedData, in the shape deserialize reads back: one
+        /// element with the filter mode and frozen-column count as attributes, holding the
+        /// Columns, Sorts, Groups and AutoFilterColumns sections in that order.
+        /// </summary>
+        /// <param name="project">
+        /// The project whose custom property definitions write the filter values of custom
+        /// columns. May be <see langword="null" />; custom column filters are then left out.
+        /// </param>
+        private void serialize(Project project)
+        {
+            XmlSerializerNamespaces noNamespaces = new XmlSerializerNamespaces();
+            noNamespaces.Add(String.Empty, String.Empty);
+            XmlWriterSettings settings = new XmlWriterSettings();
+            settings.OmitXmlDeclaration = true;
+            settings.ConformanceLevel = ConformanceLevel.Fragment;
+
+            using (StringWriter sw = new StringWriter(System.Globalization.CultureInfo.InvariantCulture))
+            {
+                using (XmlWriter writer = XmlWriter.Create(sw, settings))
+                {
+                    writer.WriteStartElement("GridSetup");
+                    writer.WriteAttributeString("AutoFilterMode", mAutoFilterMode.ToString());
+                    writer.WriteAttributeString("FixedColumnCount", XmlConvert.ToString(mFixedColumnCount));
+
+                    XmlSerializer colSer = new XmlSerializer(typeof(ColumnSettings));
+                    writer.WriteStartElement("Columns");
+                    foreach (ColumnSettings column in mColumns)
+                    {
+                        colSer.Serialize(writer, column, noNamespaces);
+                    }
+                    writer.WriteEndElement();
+
+                    XmlSerializer sortSer = new XmlSerializer(typeof(GridSortInfo));
+                    writer.WriteStartElement("Sorts");
+                    foreach (GridSortInfo sort in mSorts)
+                    {
+                        sortSer.Serialize(writer, sort, noNamespaces);
+                    }
+                    writer.WriteEndElement();
+
+                    writer.WriteStartElement("Groups");
+                    foreach (string group in mGroups)
+                    {
+                        writer.WriteElementString("Group", group);
+                    }
+                    writer.WriteEndElement();
+
+                    writer.WriteStartElement("AutoFilterColumns");
+                    foreach (KeyValuePair<string, GridAutoFilterInfo> autoFilter in mAutoFilters)
+                    {
+                        // The counterpart of deserializeAutoFilters: custom columns write through
+                        // their definition, the others through their prototype; a key neither can
+                        // write is left out.
+                        Func<object, string> serializeMethod = null;
+                        if (ColumnHelper.IsCustomPropertyColumn(autoFilter.Key))
+                        {
+                            CustomPropertyDefinition propertyDefinition;
+                            if (project != null && project.CustomPropertyDefinitions.TryGetById(ColumnHelper.GetCustomPropertyId(autoFilter.Key), out propertyDefinition))
+                            {
+                                serializeMethod = propertyDefinition.SerializeValue;
+                            }
+                        }
+                        else
+                        {
+                            ColumnPrototype prototype;
+                            if (ColumnHelper.ColumnTable.TryGetValue(autoFilter.Key, out prototype))
+                            {
+                                serializeMethod = prototype.GetSerializedValue;
+                            }
+                        }
+
+                        if (serializeMethod != null)
+                        {
+                            writer.WriteStartElement("AutoFilterColumn");
+                            writer.WriteAttributeString("Key", autoFilter.Key);
+                            writer.WriteStartElement("Values");
+                            foreach (object value in autoFilter.Value.Values)
+                            {
+                                writer.WriteElementString("Value", serializeMethod(value));
+                            }
+                            writer.WriteEndElement();
+                            writer.WriteEndElement();
+                        }
+                    }
+                    writer.WriteEndElement();
+
+                    writer.WriteEndElement();
+                }
+                mSerializedData = sw.ToString();
+            }
+        }
+
+        /// <summary>
         /// Deserializes saved data.
         /// </summary>
         /// <param name="project">
@@ -781,6 +874,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 do
                 {
+                    int columnDepth = reader.Depth;
                     string key = reader.GetAttribute("Key");
 
                     Func<Project, string, object> deserializeMethod = null;
@@ -822,7 +916,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                                 do
                                 {
                                     values.Add(deserializeMethod(project, reader.ReadElementContentAsString()));
-                                } while (reader.ReadToNextSibling("Value"));
+                                } while ((reader.NodeType == XmlNodeType.Element && reader.LocalName == "Value") || reader.ReadToNextSibling("Value"));
                             }
                             info.Values = values.ToArray();
                         }
@@ -831,6 +925,11 @@ namespace Ralbevio.LannoRex.Dna.UI
                             info.Values = new object[0];
                         }
                         mAutoFilters[key] = info;
+                    }
+                    // Back up to this AutoFilterColumn's own level, so the next one is found as
+                    // its sibling rather than searched for among the Values.
+                    while (reader.Depth > columnDepth && reader.Read())
+                    {
                     }
                 } while (reader.ReadToNextSibling("AutoFilterColumn"));
             }

@@ -239,7 +239,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 						// A bullet level's font name replaces the merged font family, so the
 						// bullet glyph shows in its own font; numbered levels keep the merged
 						// family.
-						if (levelType == ListLevelType.Bullet && bulletFontName != null) {
+						if (levelType == ListLevelType.BulletList && bulletFontName != null) {
 							finalValue.FontFamily = bulletFontName;
 						}
 						return finalValue;
@@ -287,7 +287,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 							ListLevelType levelType = (ListLevelType)values[1];
 							char separator = (char)values[5];
 							string result;
-							if (levelType == ListLevelType.Bullet) {
+							if (levelType == ListLevelType.BulletList) {
 								if (!(values[2] is char))
 									return Binding.DoNothing;
 								result = ((char)values[2]).ToString();

@@ -12,7 +12,7 @@ namespace Ralbevio.LannoRex.Dna.UI
     /// </summary>
     internal partial class ListSetupDialog : System.Windows.Window, IDisposable
     {
-         public static System.Windows.DependencyProperty LevelProperty = System.Windows.DependencyProperty.Register("Level", typeof(Ralbevio.LannoRex.Dna.UI.ListLevelInfo), typeof(Ralbevio.LannoRex.Dna.UI.ListSetupDialog), new System.Windows.FrameworkPropertyMetadata(((System.Windows.PropertyChangedCallback)(null))));
+         public static System.Windows.DependencyProperty LevelProperty = System.Windows.DependencyProperty.Register("Level", typeof(Ralbevio.LannoRex.Dna.ListLevelInfo), typeof(Ralbevio.LannoRex.Dna.UI.ListSetupDialog), new System.Windows.FrameworkPropertyMetadata(((System.Windows.PropertyChangedCallback)(null))));
         /// <summary>
         /// Registered with a default of -1, so LevelIndex reads -1 until a caller sets it.
         /// </summary>
@@ -39,11 +39,11 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
         
-        public Ralbevio.LannoRex.Dna.UI.ListLevelInfo Level
+        public Ralbevio.LannoRex.Dna.ListLevelInfo Level
         {
             get
             {
-                return ((Ralbevio.LannoRex.Dna.UI.ListLevelInfo)(this.GetValue(ListSetupDialog.LevelProperty)));
+                return ((Ralbevio.LannoRex.Dna.ListLevelInfo)(this.GetValue(ListSetupDialog.LevelProperty)));
             }
             set
             {

@@ -218,7 +218,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				{
 					if (mListType == ListType.Bullet)
 						return ListStyleWrapper.BulletNone;
-					else if (mListType == ListType.Number)
+					else if (mListType == ListType.Numbered)
 						return ListStyleWrapper.NumberingNone;
 					else if (mListType == ListType.Multilevel)
 						return ListStyleWrapper.MultilevelNone;
@@ -390,9 +390,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 					else if (style.Formatting.IsSimpleList.Value)
 					{
 						if (mListType == ListType.Bullet)
-							return style.Formatting.Level0.Type.Value == ListLevelType.Bullet;
-						else if (mListType == ListType.Number)
-							return style.Formatting.Level0.Type.Value == ListLevelType.Number;
+							return style.Formatting.Level0.Type.Value == ListLevelType.BulletList;
+						else if (mListType == ListType.Numbered)
+							return style.Formatting.Level0.Type.Value == ListLevelType.NumberList;
 					}
 				}
 				return false;

@@ -1073,7 +1073,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					{
 						if (style.Formatting.Level0.HasType)
 						{
-							if (style.Formatting.Level0.Type == ListLevelType.Bullet)
+							if (style.Formatting.Level0.Type == ListLevelType.BulletList)
 							{
 								if (defaultBulletStyle == null)
 								{

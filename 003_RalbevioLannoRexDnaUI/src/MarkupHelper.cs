@@ -32,6 +32,9 @@ using DrawingMath = System.Math;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
+	using CharacterStyle = DevExpress.XtraRichEdit.API.Native.CharacterStyle;
+	using ParagraphStyle = DevExpress.XtraRichEdit.API.Native.ParagraphStyle;
+
 	/// <summary>
 	/// Defines various utilities for setting up a document for use as markup.
 	/// </summary>
@@ -198,7 +201,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				CharacterStyle parentStyle;
 				// The lookup runs on every pass, and only the character style it returns is used,
 				// as the parent.
-				StyleUtility.FindControlStyle( editor, project.GetStandardStyle( StandardStyleId.Normal ), out normalStyle, out parentStyle );
+				StyleUtility.FindControlStyle( editor, (Ralbevio.LannoRex.Dna.ParagraphStyle)project.GetStandardStyle( StandardStyleId.Normal ), out normalStyle, out parentStyle );
 				style.Parent = parentStyle;
 				// The style is added to the document before its formatting is applied.
 				editor.Document.CharacterStyles.Add( style );

@@ -402,7 +402,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 				// save the review model
 				if (Context.Storage != null) {
-					Context.GlobalScope.ExecuteCommand(ApplicationCommands.Save);
+					Context.GlobalScope.ExecuteCommand(ApplicationCommands.Save, null);
 				}
 			}
 

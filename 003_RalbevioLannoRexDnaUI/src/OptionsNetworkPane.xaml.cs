@@ -26,7 +26,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       /// Both decryptPassword and encryptPassword hand this same value to SymmetricEncryption, so a
       /// password is read back with the secret it was written with.
       /// </summary>
-      private string mProxySecret = "<proxy-encryption-secret>"; // used for encryption
+      private string mProxySecret = "PROXY_SECRET_PLACEHOLDER"; // used for encryption
 
       public OptionsNetworkPane()
       {

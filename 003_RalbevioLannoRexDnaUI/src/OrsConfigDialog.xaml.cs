@@ -116,7 +116,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         private void loadSettings()
         {
             // Decrypts the saved setting into mOrsPassword.
-            var crypto = new SymmetricEncryption("<passphrase>");
+            var crypto = new SymmetricEncryption("ENCRYPTION_KEY_PLACEHOLDER");
             string pass = Ralbevio.LannoRex.Dna.UI.Properties.Settings.Default.OrsPassword;
             this.mOrsPassword = crypto.Decrypt(pass);
         }

@@ -32,6 +32,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		private List<Reviewer> mNewReviewers;
 		private List<Reviewer> mDeletedReviewers;
 		private ApplicationContext mContext;
+		private ObservableCollection<Invitee> mAvailableInvitees;
 
 		public OrsInviteReviewersDialog( ApplicationContext context )
 		{

@@ -124,7 +124,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       // entry.
       try
       {
-        PageMediaSizeCollection availableSizes = LocalPrintServer.GetDefaultPrintQueue().GetPrintCapabilities().PageMediaSizeCapability;
+        System.Collections.ObjectModel.ReadOnlyCollection<PageMediaSize> availableSizes = LocalPrintServer.GetDefaultPrintQueue().GetPrintCapabilities().PageMediaSizeCapability;
         foreach( PageMediaSize size in availableSizes )
         {
           // PageMediaSize gives lengths in 1/96 inch. They are rounded to hundredths of an inch,

@@ -48,8 +48,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			} else {
 				switch(amount.Value.Mode) {
 					case LineSpacingMode.Exact: return 3;
-					case LineSpacingMode.Minimum: return 4;
-					case LineSpacingMode.Multiple:
+					case LineSpacingMode.AtLeast: return 4;
+					case LineSpacingMode.Percentage:
 						if(amount.Value.Amount == 1)
 							return 0;
 						if(amount.Value.Amount == 1.5)
@@ -199,9 +199,9 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					// and hide the field's value.
 					case 0:
 						if(this.CurrentStyle != null) {
-							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Multiple, 1);
+							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Percentage, 1);
 						}
-						binding.ConverterParameter = LineSpacingMode.Multiple;
+						binding.ConverterParameter = LineSpacingMode.Percentage;
 						setLineSpacingForPercent();
 						udLineSpacing.SetBinding(NumericUpDown.CurrentValueProperty, binding);
 						udLineSpacing.HideValue();
@@ -209,9 +209,9 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 					case 1:
 						if(this.CurrentStyle != null) {
-							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Multiple, 1.5f);
+							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Percentage, 1.5f);
 						}
-						binding.ConverterParameter = LineSpacingMode.Multiple;
+						binding.ConverterParameter = LineSpacingMode.Percentage;
 						setLineSpacingForPercent();
 						udLineSpacing.SetBinding(NumericUpDown.CurrentValueProperty, binding);
 						udLineSpacing.HideValue();
@@ -219,9 +219,9 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 					case 2:
 						if(this.CurrentStyle != null) {
-							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Multiple, 2);
+							this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Percentage, 2);
 						}
-						binding.ConverterParameter = LineSpacingMode.Multiple;
+						binding.ConverterParameter = LineSpacingMode.Percentage;
 						setLineSpacingForPercent();
 						udLineSpacing.SetBinding(NumericUpDown.CurrentValueProperty, binding);
 						udLineSpacing.HideValue();
@@ -232,7 +232,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					// a multiple is not a distance. At least below follows the same rule.
 					case 3:
 						if(this.CurrentStyle != null) {
-							if(this.CurrentStyle.LineSpacing != null && this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Multiple) {
+							if(this.CurrentStyle.LineSpacing != null && this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Percentage) {
 								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Exact, this.CurrentStyle.LineSpacing.Value.Amount);
 							} else {
 								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Exact, 240);
@@ -246,13 +246,13 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 					case 4:
 						if(this.CurrentStyle != null) {
-							if(this.CurrentStyle.LineSpacing != null && this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Multiple) {
-								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Minimum, this.CurrentStyle.LineSpacing.Value.Amount);
+							if(this.CurrentStyle.LineSpacing != null && this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Percentage) {
+								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.AtLeast, this.CurrentStyle.LineSpacing.Value.Amount);
 							} else {
-								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Minimum, 240);
+								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.AtLeast, 240);
 							}
 						}
-						binding.ConverterParameter = LineSpacingMode.Minimum;
+						binding.ConverterParameter = LineSpacingMode.AtLeast;
 						setLineSpacingForDistance();
 						udLineSpacing.UnhideValue();
 						udLineSpacing.SetBinding(NumericUpDown.CurrentValueProperty, binding);
@@ -262,11 +262,11 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					// distance value, with 1.
 					case 5:
 						if(this.CurrentStyle != null) {
-							if(this.CurrentStyle.LineSpacing == null || this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Multiple) {
-								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Multiple, 1);
+							if(this.CurrentStyle.LineSpacing == null || this.CurrentStyle.LineSpacing.Value.Mode != LineSpacingMode.Percentage) {
+								this.CurrentStyle.LineSpacing = new LineSpacing(LineSpacingMode.Percentage, 1);
 							}
 						}
-						binding.ConverterParameter = LineSpacingMode.Multiple;
+						binding.ConverterParameter = LineSpacingMode.Percentage;
 						setLineSpacingForPercent();
 						udLineSpacing.UnhideValue();
 						udLineSpacing.SetBinding(NumericUpDown.CurrentValueProperty, binding);
@@ -305,7 +305,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			udLineSpacing.Minimum = 0.01m;
 			udLineSpacing.Maximum = 100m;
 			udLineSpacing.Increment = 0.5m;
-			udLineSpacing.DisplayUnits = Controls.MeasureUnit.None;
+			udLineSpacing.DisplayUnits = Controls.MeasureUnit.NoUnit;
 		}
 		#endregion Support Functions
 
@@ -321,7 +321,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
 				if(value is LineSpacing) {
 					LineSpacing ls = (LineSpacing)value;
-					if(ls.Mode == LineSpacingMode.Multiple)
+					if(ls.Mode == LineSpacingMode.Percentage)
 						return (decimal)ls.Amount;
 					else
 						return (decimal)ls.Amount;
@@ -332,7 +332,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 				if((value is decimal) && (parameter is LineSpacingMode)) {
 					decimal amount = (decimal)value;
 					LineSpacingMode mode = (LineSpacingMode)parameter;
-					if(mode == LineSpacingMode.Multiple)
+					if(mode == LineSpacingMode.Percentage)
 						return new LineSpacing(mode, (float)amount);
 					else
 						return new LineSpacing(mode, (float)amount);

@@ -24,7 +24,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// Cached result of CreateListCore; null until List is first read, and it stays null if
         /// CreateListCore returned null.
         /// </summary>
-        private IList< Requirement> mList;
+        protected IList< Requirement> mList;
         private Project mProject;
 
 		/// <summary>

@@ -1458,8 +1458,8 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
 
         /// <summary>
-        /// Minimum width by custom property type: one inch for text, date and unknown types, three
-        /// quarters of an inch for numbers, and half an inch for lists and yes/no values.
+        /// Minimum width by custom property type: one inch for text and other types, three
+        /// quarters of an inch for numbers, and half an inch for yes/no values.
         /// </summary>
         private static int getCustomPropertyColumnWidth(ICustomPropertyInfo propertyDefinition)
         {
@@ -1469,12 +1469,8 @@ namespace Ralbevio.LannoRex.Dna.UI
                     return 1440; // one inch
                 case CustomPropertyType.Number:
                     return (int)(0.75 * 1440); // 3/4 inch
-                case CustomPropertyType.List:
+                case CustomPropertyType.Boolean:
                     return (int)(0.5 * 1440); // 1/2 inch
-                case CustomPropertyType.YesNo:
-                    return (int)(0.5 * 1440); // 1/2 inch
-                case CustomPropertyType.DateTime:
-                    return 1440; // one inch
                 default:
                     return 1440;
             }

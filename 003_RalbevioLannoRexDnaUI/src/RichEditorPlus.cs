@@ -829,7 +829,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       #region ParagraphPropertiesBase
 
-      public ParagraphAlignment? Alignment
+      public DevExpress.XtraRichEdit.API.Native.ParagraphAlignment? Alignment
       {
         get { return mInnerProperties.Alignment; }
         set { mInnerProperties.Alignment = value; }

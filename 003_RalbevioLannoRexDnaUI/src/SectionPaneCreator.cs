@@ -16,6 +16,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// set.
 		/// </summary>
 		public SectionPaneCreator() { }
+		public SectionPaneCreator(long sectionId) : this(sectionId, null) { }
 		public SectionPaneCreator(long sectionId, long? requirementId)
 		{
 			this.mSectionId = sectionId;

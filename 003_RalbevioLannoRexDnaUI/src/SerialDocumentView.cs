@@ -244,7 +244,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// Opens a pane for the editor. The follow-up linkEditor(false) then adopts any
 				// pane now showing the section, which swaps the ActivePane listener for a Closed
 				// listener.
-				NavigationUtility.EditSection(mContext.ContentPaneManager, mEditor);
+				NavigationUtility.EditSection(mContext.ContentPaneManager, mEditor, null);
 				this.linkEditor(false);
 			}
 			else

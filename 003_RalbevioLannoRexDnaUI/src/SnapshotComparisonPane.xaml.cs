@@ -527,7 +527,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					// as soon as its XPS bytes are taken.
 					using (SpecDocumentGenerator comparisonDocument = new SpecDocumentGenerator(Context.Storage, Context.SpecOptions, Context.DirectProjectSettings, Context.Project, Section, Snapshot.GetSectionBody(Section.Id),
 							new SpecComparisonOptions() { IncludeChangedRequirements = false, IncludeDeletedText = true, ShowDifferencesOnly = false }, true)) {
-						ProgressDialog dlg = new ProgressDialog(comparisonDocument, Resources.Document_ProgressDialogTitle);
+						ProgressDialog dlg = new ProgressDialog(comparisonDocument, UI.Properties.Resources.Document_ProgressDialogTitle);
 						// Generation starts asynchronously, the progress dialog tracks that
 						// generator, and the XPS is fetched once Context.ShowDialog returns.
 						comparisonDocument.StartAsync();
@@ -540,7 +540,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					// Plain view prints the snapshot's stored section body through a section
 					// document generator.
 					using (SectionDocumentGenerator generator = new SectionDocumentGenerator(Context.Project, Context.Storage, Snapshot.GetSectionBody(Section.Id), Context.DirectProjectSettings)) {
-						ProgressDialog dlg = new ProgressDialog(generator, Resources.Document_ProgressDialogTitle);
+						ProgressDialog dlg = new ProgressDialog(generator, UI.Properties.Resources.Document_ProgressDialogTitle);
 						generator.StartAsync();
 						Context.ShowDialog(dlg);
 						documentGenerated = generator.GetGeneratedXps();
@@ -792,7 +792,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 				for (int index = 0; index < count; index++) {
 					if (version != mVersion) {
-						throw new InvalidOperationException(Resources.InvalidOperationException_CannotEnumerateChangedCollection);
+						throw new InvalidOperationException(UI.Properties.Resources.InvalidOperationException_CannotEnumerateChangedCollection);
 					}
 					yield return this[index];
 				}

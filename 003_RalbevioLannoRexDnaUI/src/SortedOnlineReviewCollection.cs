@@ -13,7 +13,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 	/// <summary>
 	/// Wraps an instance of a <see cref="Project.OnlineReviews"/> so it is sorted by publish date.
 	/// </summary>
-	internal class SortedOnlineReviewCollection : SortedWrapperList<Ors.OnlineReview>
+	internal class SortedOnlineReviewCollection : SortedWrapperList<Dna.Ors.OnlineReview>
 	{
 		/// <summary>
 		/// Gets a sorted wrapper sharing the given project.
@@ -74,7 +74,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// zero if <paramref name="a"/> comes before <paramref name="b"/>.</returns>
 		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
 		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1")]
-		protected override int CompareItems(Ors.OnlineReview a, Ors.OnlineReview b)
+		protected override int CompareItems(Dna.Ors.OnlineReview a, Dna.Ors.OnlineReview b)
 		{
 			// The sign is flipped, so a later publish date compares as smaller and the newest
 			// review comes first.

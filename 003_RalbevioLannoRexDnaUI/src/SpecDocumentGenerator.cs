@@ -105,7 +105,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// The section that gets headers and footers; in title-page mode this is the second
 		/// section, so the title page has none.
 		/// </summary>
-		Section mFirstSection;
+		DevExpress.XtraRichEdit.API.Native.Section mFirstSection;
 		IDocumentSource mSingleDocument;
 		IDocumentSource mSingleDocumentBaseline;
 		bool mIncludeHeadersWithSingleDocumentComparison;

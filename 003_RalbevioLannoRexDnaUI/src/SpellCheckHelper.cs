@@ -555,7 +555,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				robustChecker.V2Parser = true;
 				robustChecker.ShowSuggestionsContextMenu = false;
 				robustChecker.AutoCorrectEnabled = true;
-				robustChecker.UnderlineStyle = UnderlineStyle.DotDot;
+				robustChecker.UnderlineStyle = Keyoti.RapidSpell.UnderlineStyle.DotDot;
 
 				// Set the context menu text
 				robustChecker.IgnoreAllMenuText = Resources.SpellCheck_Menu_IgnoreAll;

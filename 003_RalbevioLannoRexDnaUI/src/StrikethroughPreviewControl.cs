@@ -33,7 +33,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             // Register dependency properties
             StrikethroughStyleProperty = DependencyProperty.Register("StrikethroughStyle", typeof(object), typeof(StrikethroughPreviewControl),
-                new FrameworkPropertyMetadata(Ralbevio.LannoRex.Dna.UI.StrikethroughStyle.None, FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(Ralbevio.LannoRex.Dna.StrikethroughStyle.None, FrameworkPropertyMetadataOptions.AffectsRender));
 
             // Override dependency property metadata
             HeightProperty.OverrideMetadata(typeof(StrikethroughPreviewControl),
@@ -92,8 +92,8 @@ namespace Ralbevio.LannoRex.Dna.UI
             base.OnRender(drawingContext);
 
             // Strikethrough = none
-            if (((this.StrikethroughStyle is Ralbevio.LannoRex.Dna.UI.StrikethroughStyle == true) &&
-                ((Ralbevio.LannoRex.Dna.UI.StrikethroughStyle)this.StrikethroughStyle == Ralbevio.LannoRex.Dna.UI.StrikethroughStyle.None)) ||
+            if (((this.StrikethroughStyle is Ralbevio.LannoRex.Dna.StrikethroughStyle == true) &&
+                ((Ralbevio.LannoRex.Dna.StrikethroughStyle)this.StrikethroughStyle == Ralbevio.LannoRex.Dna.StrikethroughStyle.None)) ||
                 ((this.StrikethroughStyle is StrikeoutType == true) &&
                 ((StrikeoutType)this.StrikethroughStyle == StrikeoutType.None)))
             {

@@ -688,7 +688,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     // group.
                     using (DescriptionHelper helper2 = new DescriptionHelper(builder, Resources.StyleText_Header_LineSpacing))
                     {
-                        if (style.LineSpacing.Value.Mode == LineSpacingMode.Multiply)
+                        if (style.LineSpacing.Value.Mode == LineSpacingMode.Percentage)
                         {
                             // Exact float comparison picks the named cases. 1, 1.5 and 2 are
                             // exactly representable as floats, so stored amounts of those values
@@ -720,7 +720,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                                 MeasureHelper.ToString(MeasureHelper.Convert(style.LineSpacing.Value.Amount,
                                 MeasureUnit.Twips, MeasureUnit.Points), MeasureUnit.Points, 3));
                         }
-                        else if (style.LineSpacing.Value.Mode == LineSpacingMode.Exactly)
+                        else if (style.LineSpacing.Value.Mode == LineSpacingMode.Exact)
                         {
                             helper2.AddItem(Resources.StyleText_LineSpacing_ExactlyFormat,
                                 MeasureHelper.ToString(MeasureHelper.Convert(style.LineSpacing.Value.Amount,

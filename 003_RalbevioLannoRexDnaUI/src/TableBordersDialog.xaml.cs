@@ -53,10 +53,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		private void btnOK_Click(object sender, RoutedEventArgs e)
 		{
-			// The > comparison depends on the ordering of BorderLineStyle values. Only styles
+			// The > comparison depends on the ordering of TableBorderLineStyle values. Only styles
 			// ordered above None update the quick settings, and the editor's result is returned
 			// either way.
-			if (editor.CurrentBorderStyle > BorderLineStyle.None)
+			if (editor.CurrentBorderStyle > DevExpress.XtraRichEdit.API.Native.TableBorderLineStyle.None)
 			    DocumentEditor.UpdateQuickTableSettings(editor.CurrentBorderStyle, editor.CurrentBorderSize, editor.CurrentBorderColor);
 			// Setting DialogResult closes the window, and ShowDialog returns true.
 			DialogResult = true;

@@ -1,5 +1,5 @@
 /*
- * Immutable value that pairs a horizontal ParagraphAlignment with a TableCellVerticalAlignment and
+ * Immutable value that pairs a horizontal ParagraphAlignment with a DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment and
  * compares by value. Both Equals overloads and the == and != operators all go through the typed
  * Equals, which compares the two fields. GetHashCode packs both fields into one int, so equal
  * values always hash alike. A default instance holds the zero value of each enum.
@@ -21,7 +21,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// cannot change after it is built.
 		/// </summary>
 		private ParagraphAlignment mHorizontalAlignment;
-		private TableCellVerticalAlignment mVerticalAlignment;
+		private DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment mVerticalAlignment;
 
 		#endregion
 
@@ -32,7 +32,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// </summary>
 		/// <param name="horizontalAlignment">The horizontal alignment of the content.</param>
 		/// <param name="verticalAlignment">The vertical alignment of the content.</param>
-		public TableCellContentAlignment(ParagraphAlignment horizontalAlignment, TableCellVerticalAlignment verticalAlignment)
+		public TableCellContentAlignment(ParagraphAlignment horizontalAlignment, DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment verticalAlignment)
 		{
 		    mHorizontalAlignment = horizontalAlignment;
 		    mVerticalAlignment = verticalAlignment;
@@ -52,10 +52,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 		}
 
 		/// <summary>
-		/// Gets the <see cref="TableCellVerticalAlignment"/>.
+		/// Gets the <see cref="DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment"/>.
 		/// </summary>
-		/// <value>The <see cref="TableCellVerticalAlignment"/>.</value>
-		public TableCellVerticalAlignment VerticalAlignment
+		/// <value>The <see cref="DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment"/>.</value>
+		public DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment VerticalAlignment
 		{
 		    get { return mVerticalAlignment; }
 		}

@@ -30,7 +30,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// writing a column.
         /// </summary>
         bool mIsMergedUp = false;
-        TableCellVerticalAlignment mVerticalAlignment;
+        DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment mVerticalAlignment;
         /// <summary>
         /// Null in any of these fields means no value is held for that side; setters accept null
         /// like any other value, and lifted equality makes a null-to-null assignment a no-op.
@@ -93,7 +93,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             get { return this.mIsMergedUp; }
         }
-        public TableCellVerticalAlignment VerticalAlignment
+        public DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment VerticalAlignment
         {
             get { return this.mVerticalAlignment; }
             set
@@ -103,7 +103,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 if (value == this.mVerticalAlignment) return;
                 // The scope stays open across both the field write and OnPropertyChanged and is
                 // disposed after both have run, even if a handler throws.
-                using (this.mStyle.WatchSelectionProperty<TableCellVerticalAlignment?>("VerticalAlignment"))
+                using (this.mStyle.WatchSelectionProperty<DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment?>("VerticalAlignment"))
                 {
                     this.mVerticalAlignment = value;
                     OnPropertyChanged("VerticalAlignment");

@@ -693,9 +693,9 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// Shared alignment of the selected cells; neighbour cells are never read or written
         /// because the single-argument helpers pass allowOutside false.
         /// </summary>
-        public TableCellVerticalAlignment? VerticalAlignment
+        public DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment? VerticalAlignment
         {
-            get { return getCellValue(cell => (TableCellVerticalAlignment?)cell.VerticalAlignment); }
+            get { return getCellValue(cell => (DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment?)cell.VerticalAlignment); }
             set
             {
                 if (value.HasValue)

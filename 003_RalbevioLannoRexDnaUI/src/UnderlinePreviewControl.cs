@@ -24,7 +24,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				DependencyProperty.Register("UnderlineStyle",
 					typeof(object),
 					typeof(UnderlinePreviewControl),
-					new FrameworkPropertyMetadata(Ralbevio.LannoRex.Dna.UI.UnderlineStyle.None,
+					new FrameworkPropertyMetadata(Ralbevio.LannoRex.Dna.UnderlineStyle.None,
 						FrameworkPropertyMetadataOptions.AffectsRender));
 
 			// A default height of 16 means measuring uses 16 unless Height is cleared or set
@@ -75,7 +75,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			base.OnRender(drawingContext);
 
 			if (
-				(UnderlineStyle is Ralbevio.LannoRex.Dna.UI.UnderlineStyle && (Ralbevio.LannoRex.Dna.UI.UnderlineStyle)UnderlineStyle == Ralbevio.LannoRex.Dna.UI.UnderlineStyle.None) ||
+				(UnderlineStyle is Ralbevio.LannoRex.Dna.UnderlineStyle && (Ralbevio.LannoRex.Dna.UnderlineStyle)UnderlineStyle == Ralbevio.LannoRex.Dna.UnderlineStyle.None) ||
 				(UnderlineStyle is DevExpress.XtraRichEdit.API.Native.UnderlineType && (DevExpress.XtraRichEdit.API.Native.UnderlineType)UnderlineStyle == UnderlineType.None)
 				)
 			{

@@ -98,6 +98,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// </summary>
         private ActiproSoftware.Windows.Controls.Ribbon.Controls.ContextMenu mContextMenu;
         private ActiproSoftware.Windows.Controls.Ribbon.Controls.Menu mContextMenuInnerMenu;
+        private ContextMenuItemsSource mContextMenuItems;
         /// <summary>
         /// True only while Dispose is running. The finally block resets it, so Disposing reads
         /// false both before and after disposal.

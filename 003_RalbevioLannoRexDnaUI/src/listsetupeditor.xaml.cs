@@ -43,10 +43,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             ListLevelInfo info = e.NewValue as ListLevelInfo;
             if (info != null)
             {
-                // Exactly one option group becomes visible for Numbered or Bullette levels; any
+                // Exactly one option group becomes visible for NumberList or BulletList levels; any
                 // other type collapses both.
-                d.SetValue(NumberVisibilityPropertyKey, info.Type == ListLevelType.Numbered ? Visibility.Visible : Visibility.Collapsed);
-                d.SetValue(BulletVisibilityPropertyKey, info.Type == ListLevelType.Bullette ? Visibility.Visible : Visibility.Collapsed);
+                d.SetValue(NumberVisibilityPropertyKey, info.Type == ListLevelType.NumberList ? Visibility.Visible : Visibility.Collapsed);
+                d.SetValue(BulletVisibilityPropertyKey, info.Type == ListLevelType.BulletList ? Visibility.Visible : Visibility.Collapsed);
             }
             else
             {

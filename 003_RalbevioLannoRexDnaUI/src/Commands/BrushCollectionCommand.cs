@@ -114,6 +114,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands
       }
     }
 
+    private ObservableCollection<SolidColorBrush> mRecentBrushes;
+    private ReadOnlyObservableCollection<SolidColorBrush> mReadOnlyRecentBrushes;
     private int mMaxItems;
   }
 }

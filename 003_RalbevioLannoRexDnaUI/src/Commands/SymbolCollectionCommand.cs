@@ -22,6 +22,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands
 		/// Cap on the list length; zero turns trimming off, because limit skips any value that is
 		/// not positive.
 		/// </summary>
+		private ObservableCollection<SymbolInfo> mRecentSymbols;
+		private ReadOnlyObservableCollection<SymbolInfo> mReadOnlyRecentSymbols;
 		private int mMaxItems;
 
 		/// <summary>

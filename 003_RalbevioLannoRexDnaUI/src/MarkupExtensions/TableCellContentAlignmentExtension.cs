@@ -35,7 +35,7 @@ namespace Ralbevio.LannoRex.Dna.UI.MarkupExtensions
             set { mAlignment = new TableCellContentAlignment(value, mAlignment.VerticalAlignment); }
         }
 
-        public TableCellVerticalAlignment VerticalAlignment
+        public DevExpress.XtraRichEdit.API.Native.TableCellVerticalAlignment VerticalAlignment
         {
             get { return mAlignment.VerticalAlignment; }
             set { mAlignment = new TableCellContentAlignment(mAlignment.HorizontalAlignment, value); }

@@ -56,7 +56,7 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors
                     if (listStyleItem.NoneType != ListType.None)
                     {
                         // Unzoomed, Bullet maps to SimpleBulletNoneTemplate and both number kinds
-                        // map to NumberNoneTemplate. Zoomed, only MultilevelNumber has a template,
+                        // map to NumberNoneTemplate. Zoomed, only Multilevel has a template,
                         // so a zoomed Bullet item gets null.
                         if (!mZoomed)
                         {
@@ -64,14 +64,14 @@ namespace Ralbevio.LannoRex.Dna.UI.TemplateSelectors
                             {
                                 template = "SimpleBulletNoneTemplate";
                             }
-                            else if (listStyleItem.NoneType == ListType.SimpleNumber || listStyleItem.NoneType == ListType.MultilevelNumber)
+                            else if (listStyleItem.NoneType == ListType.Numbered || listStyleItem.NoneType == ListType.Multilevel)
                             {
                                 template = "NumberNoneTemplate";
                             }
                         }
                         else 
                         {
-                            if(listStyleItem.NoneType == ListType.MultilevelNumber)
+                            if(listStyleItem.NoneType == ListType.Multilevel)
                             {
                                 template = "NumberNoneZoomTemplate";
                             } 

@@ -1,0 +1,17 @@
+/*
+ * Paragraph properties of a document range that are being updated, ended by Dispose, so that a
+ * using block scopes the update (RichEditorPlus.CreateParagraphUpdate).
+ */
+using System;
+
+using DevExpress.XtraRichEdit.API.Native;
+
+namespace Ralbevio.LannoRex.Dna.UI
+{
+	/// <summary>
+	/// Paragraph properties whose update ends when they are disposed.
+	/// </summary>
+	internal interface IDisposableParagraphProperties : ParagraphProperties, IDisposable
+	{
+	}
+}

@@ -1,0 +1,12 @@
+/*
+ * Command parameter type that carries an optional UnderlineType value for ribbon value commands.
+ */
+using ActiproSoftware.Windows.Controls.Ribbon.Input;
+using DevExpress.XtraRichEdit.API.Native;
+
+namespace Ralbevio.LannoRex.Dna.UI
+{
+    internal class UnderlineStyleValueCommandParameter : ValueCommandParameter<UnderlineType?>
+    {
+    }
+}
