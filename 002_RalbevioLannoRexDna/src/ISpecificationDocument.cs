@@ -10,7 +10,7 @@ namespace Ralbevio.LannoRex.Dna
   /// <remarks>
   /// A specification document maps to a section in the Dna project
   /// </remarks>
-  public interface ISpecificationDocument
+  public interface ISpecificationDocument : IDocumentSource
 	{
     /// <summary>
     /// The IDPair identifying the source project section

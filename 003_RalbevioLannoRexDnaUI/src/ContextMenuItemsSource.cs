@@ -31,6 +31,22 @@ namespace Ralbevio.LannoRex.Dna.UI
 		public void SetCorrectionItems(IEnumerable items)
 		{
 			mCorrectionItems = toList(items);
+			// Windows Forms items (the text box spell checker's suggestions) become menu buttons
+			// whose click performs the item's own click.
+			for (int i = 0; i < mCorrectionItems.Count; i++)
+			{
+				System.Windows.Forms.ToolStripItem item = mCorrectionItems[i] as System.Windows.Forms.ToolStripItem;
+				if (item is System.Windows.Forms.ToolStripSeparator)
+					mCorrectionItems[i] = new Separator();
+				else if (item != null)
+				{
+					ActiproSoftware.Windows.Controls.Ribbon.Controls.Button button = new ActiproSoftware.Windows.Controls.Ribbon.Controls.Button();
+					button.Label = item.Text;
+					button.IsEnabled = item.Enabled;
+					button.Click += delegate { item.PerformClick(); };
+					mCorrectionItems[i] = button;
+				}
+			}
 			rebuild();
 		}
 

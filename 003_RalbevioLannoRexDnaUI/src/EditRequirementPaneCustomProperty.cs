@@ -93,7 +93,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// non-string value becomes null. Any other property type sets nothing.
 				switch (mDefinition.PropertyType)
 				{
-					case CustomPropertyType.String:
+					case CustomPropertyType.Text:
 						this.StringValue = mFacade.GetCustomProperty(mDefinition) as string;
 						break;
 					case CustomPropertyType.Number:
@@ -197,7 +197,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// Only the typed property that matches the definition's type produces an action; for
 			// example, setting BooleanValue on a String property changes nothing in the model.
 			if(prop != null
-				&& prop.PropertyType == CustomPropertyType.String
+				&& prop.PropertyType == CustomPropertyType.Text
 				&& !prop.mSuspendUpdates)
 			{
                 executeSetCustomPropertyValueAction(e, prop);

@@ -1227,7 +1227,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     }
                     else
                     {
-                        Ors.OnlineReview onlineReview = tree.SelectedItem as Ors.OnlineReview;
+                        Dna.Ors.OnlineReview onlineReview = tree.SelectedItem as Dna.Ors.OnlineReview;
                         if (onlineReview != null)
                         {
                             e.Data.SetData(DataFormats.Text, onlineReview.Title);
@@ -1587,7 +1587,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
         private bool deleteOnlineReview()
         {
-            Ors.OnlineReview review = tree.SelectedItem as Ors.OnlineReview;
+            Dna.Ors.OnlineReview review = tree.SelectedItem as Dna.Ors.OnlineReview;
             if (review != null)
             {
                 // Same prompt pattern as for snapshots, but with a fixed English message.
@@ -1619,7 +1619,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
         private bool isSelectionOnlineReview()
         {
-            return tree.SelectedItem is Ors.OnlineReview;
+            return tree.SelectedItem is Dna.Ors.OnlineReview;
         }
         #endregion
 
@@ -2285,7 +2285,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                         }
                         else
                         {
-                            Ors.OnlineReview review = e.Item as Ors.OnlineReview;
+                            Dna.Ors.OnlineReview review = e.Item as Dna.Ors.OnlineReview;
                             if (review != null)
                             {
                                 e.Text = review.Title;
@@ -2352,7 +2352,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                   e.Cancel = string.IsNullOrEmpty(e.Text); return;
                 }
 
-                Ors.OnlineReview review = e.Item as Ors.OnlineReview;
+                Dna.Ors.OnlineReview review = e.Item as Dna.Ors.OnlineReview;
                 if (review != null)
                 {
                     // Online reviews pass validation here; tree_ApplyEdit later ignores blank
@@ -2428,7 +2428,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                         }
                         else
                         {
-                            Ors.OnlineReview review = e.Item as Ors.OnlineReview;
+                            Dna.Ors.OnlineReview review = e.Item as Dna.Ors.OnlineReview;
                             if (review != null)
                             {
                                 if (e.Text != review.Title)
@@ -2481,7 +2481,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 return SortedSnapshotCollection.GetProjectList(snapshot.Project);
             }
-            Ors.OnlineReview onlineReview = item as Ors.OnlineReview;
+            Dna.Ors.OnlineReview onlineReview = item as Dna.Ors.OnlineReview;
             if (onlineReview != null)
             {
                 return SortedOnlineReviewCollection.GetProjectList(onlineReview.Project);
@@ -2548,7 +2548,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                             OnlineReviewPaneCreator orsCreator = creator as OnlineReviewPaneCreator;
                             if (orsCreator != null)
                             {
-                                Ors.OnlineReview review;
+                                Dna.Ors.OnlineReview review;
                                 if (Context.Project.OnlineReviews.TryGetById(orsCreator.OnlineReviewId, out review))
                                 {
                                     return getInfoForNode(review).TreeItem.Target;
@@ -2608,7 +2608,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 mNodeInfoList.Add(retVal);
                 return retVal;
             }
-            Ors.OnlineReview onlineReview = target as Ors.OnlineReview;
+            Dna.Ors.OnlineReview onlineReview = target as Dna.Ors.OnlineReview;
             if (onlineReview != null)
             {
                 TreeNodeWithPaneInfo retVal = new TreeNodeWithPaneInfo(target, new OnlineReviewPaneCreator(onlineReview.Id));
@@ -2669,7 +2669,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             if (panel != null)
             {
                 Project project = projectExplorer.Context.Project;
-                Ors.OnlineReview onlineReview = panel.DataContext as Ors.OnlineReview;
+                Dna.Ors.OnlineReview onlineReview = panel.DataContext as Dna.Ors.OnlineReview;
 
                 if (onlineReview != null)
                 {

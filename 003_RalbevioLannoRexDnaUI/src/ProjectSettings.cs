@@ -36,7 +36,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			// These defaults hold only until the setters replace them, as happens when stored
 			// settings contain these elements.
 			mMockupSettings = new Ralbevio.LannoRex.Dna.UI.Diagram.ProjectDiagramSettings() {
-				SnapMode = Ralbevio.LannoRex.Dna.Diagram.DiagramSnapMode.Grid,
+				SnapMode = Ralbevio.LannoRex.Dna.Diagram.DiagramSnapMode.SnapToGrid,
 				ShowGrid = false,
 			};
 		}

@@ -1,7 +1,7 @@
 /*
  * Walks the element trees. FindAncestor climbs from an element (itself included) through visual
  * parents, falling back to logical parents for content elements and popups, until it meets an
- * element of the asked type. FindDescendant searches the visual children depth first.
+ * element of the asked type, or gives up at a root it is given. FindDescendant searches the visual children depth first.
  */
 using System;
 using System.Windows;
@@ -15,10 +15,15 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		}
 
 		public static DependencyObject FindAncestor(DependencyObject element, Type type) {
+			return FindAncestor(element, type, null);
+		}
+
+		// Stops without a result on reaching root, so the search stays inside root's subtree.
+		public static DependencyObject FindAncestor(DependencyObject element, Type type, DependencyObject root) {
 			if (type == null) {
 				throw new ArgumentNullException("type");
 			}
-			for (DependencyObject current = element; current != null; current = getParent(current)) {
+			for (DependencyObject current = element; current != null && current != root; current = getParent(current)) {
 				if (type.IsInstanceOfType(current)) {
 					return current;
 				}

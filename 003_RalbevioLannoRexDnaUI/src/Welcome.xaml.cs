@@ -26,7 +26,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			WindowUtility.HideIcon(this);
 			InitializeComponent();
 
-			txtTipTitle.Text = Resources.Welcome_TipTitle;
+			txtTipTitle.Text = Properties.Resources.Welcome_TipTitle;
 			chkShowOnStartup.IsChecked = Settings.Default.ShowWelcomeOnStartup;
 			mTipIndex = new Random().Next(FirstTip, LastTip + 1);
 			showTip();
@@ -40,7 +40,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		}
 
 		private void showTip() {
-			txtTip.Text = Resources.ResourceManager.GetString("WelcomeTip" + mTipIndex.ToString(CultureInfo.InvariantCulture), CultureInfo.CurrentUICulture);
+			txtTip.Text = Properties.Resources.ResourceManager.GetString("WelcomeTip" + mTipIndex.ToString(CultureInfo.InvariantCulture), CultureInfo.CurrentUICulture);
 		}
 
 		private void lnkNextTip_Click(object sender, RoutedEventArgs e) {

@@ -23,5 +23,11 @@ namespace Ralbevio.LannoRex.Dna.UI.DifferenceAnalysis {
 		public int Length {
 			get { return mLength; }
 		}
+
+		/// <summary>Moves the change to a new start index and length.</summary>
+		public void Reset(int start, int length) {
+			mStartIndex = start;
+			mLength = length;
+		}
 	}
 }

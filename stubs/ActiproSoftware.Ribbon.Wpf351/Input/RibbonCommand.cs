@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -117,7 +118,7 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Input
 	}
 
 	/// <summary>A routed UI command carrying what ribbon controls show for it.</summary>
-	public class RibbonCommand : RoutedUICommand, IRibbonCommandUIProvider
+	public class RibbonCommand : RoutedUICommand, IRibbonCommandUIProvider, INotifyPropertyChanged
 	{
 		private readonly RibbonCommandUIProvider mProvider;
 
@@ -190,6 +191,16 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Input
 
 		/// <summary>Free data the program keeps with the command.</summary>
 		public object Tag { get; set; }
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		/// <summary>Raises PropertyChanged for the named property.</summary>
+		protected void NotifyPropertyChanged(string propertyName)
+		{
+			PropertyChangedEventHandler handler = PropertyChanged;
+			if (handler != null)
+				handler(this, new PropertyChangedEventArgs(propertyName));
+		}
 	}
 
 	/// <summary>Keeps the UI providers registered for commands that are not RibbonCommands.</summary>

@@ -29,7 +29,7 @@ namespace DevExpress.Utils.Commands
 	{
 		bool Enabled { get; set; }
 		bool Visible { get; set; }
-		bool? Checked { get; set; }
+		bool Checked { get; set; }
 		object EditValue { get; set; }
 	}
 
@@ -42,7 +42,7 @@ namespace DevExpress.Utils.Commands
 	{
 		public bool Enabled { get; set; } = true;
 		public bool Visible { get; set; } = true;
-		public bool? Checked { get; set; }
+		public bool Checked { get; set; }
 		public object EditValue { get; set; }
 	}
 
