@@ -1,6 +1,6 @@
 /*
  * Shows a number (a double, or null for no value) as text in the given culture, formatted with the
- * converter parameter when it is a format string; reading back parses the text in that culture,
+ * converter parameter when it is a composite format string such as "{0:N2}"; reading back parses the text in that culture,
  * empty text giving null.
  */
 using System;
@@ -19,8 +19,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Converters
 				return String.Empty;
 			}
 			double number = System.Convert.ToDouble(value, culture);
+			// Only a composite format such as "{0:N2}" is applied; a plain label passes no format.
 			string format = parameter as string;
-			return String.IsNullOrEmpty(format) ? number.ToString(culture) : number.ToString(format, culture);
+			return (format == null || !format.Contains("{0")) ? number.ToString(culture) : String.Format(culture, format, number);
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
