@@ -141,6 +141,10 @@ namespace Ralbevio.LannoRex.Dna.UI {
 				new CommandCallback(canApplicationProperties), new CommandCallback(executeApplicationProperties));
 			mCommandTable.AddCommand(ProjectCommands.Properties,
 				new CommandCallback(canProjectProperties), new CommandCallback(executeProjectProperties));
+			mCommandTable.AddCommand(ProjectCommands.EditCustomProperties,
+				new CommandCallback(canProjectProperties), new CommandCallback(executeEditCustomProperties));
+			mCommandTable.AddCommand(ProjectCommands.FlatRequirements,
+				new CommandCallback(canProjectProperties), new CommandCallback(executeFlatRequirements));
 			mCommandTable.AddCommand(ProjectCommands.GlobalRequirementSearch,
 				new CommandCallback(canGlobalRequirementSearch), new CommandCallback(executeGlobalRequirementSearch));
 
@@ -441,6 +445,31 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			// canProjectProperties having been consulted.
 			ProjectPropertiesDialog dialog = new ProjectPropertiesDialog(mContext);
 			mContext.ShowDialog(dialog, Resources.Project_EditProperties);
+			return true;
+		}
+
+		/// <summary>
+		/// Opens the project properties dialog on its custom properties tab, as the info pane's
+		/// define button does.
+		/// </summary>
+		[SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope")]
+		private bool executeEditCustomProperties(ICommand command, object parameter) {
+			if (!Enabled) return false;
+
+			ProjectPropertiesDialog dialog = new ProjectPropertiesDialog(mContext);
+			dialog.SelectCustomPropertiesTab();
+			mContext.ShowDialog(dialog, Resources.Project_EditProperties);
+			return true;
+		}
+
+		/// <summary>
+		/// Shows the grid of every requirement of the project, the pane MainWindow opens with each
+		/// project, reusing it when it is still open.
+		/// </summary>
+		private bool executeFlatRequirements(ICommand command, object parameter) {
+			if (!Enabled) return false;
+
+			mContext.ContentPaneManager.ShowPane(new CategoryGridPaneCreator(null, null));
 			return true;
 		}
 

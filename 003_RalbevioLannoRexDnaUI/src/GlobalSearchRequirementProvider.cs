@@ -121,6 +121,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			foreach ( Requirement item in project.Requirements )
 				if ( this.isMatch( item ) == true )
 					mList.Add( item );
+			CollectionChangedEventManager.AddListener( project.Requirements, this );
 			return mList;
 		}
 

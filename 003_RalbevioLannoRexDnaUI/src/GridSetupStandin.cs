@@ -26,5 +26,16 @@ namespace Ralbevio.LannoRex.Dna.UI
 				return mGridSetup;
 			}
 		}
+
+		/// <summary>
+		/// The setup's name, which the dialog's list shows and sorts by.
+		/// </summary>
+		public string Name
+		{
+			get
+			{
+				return mGridSetup.Name;
+			}
+		}
 	}
 }

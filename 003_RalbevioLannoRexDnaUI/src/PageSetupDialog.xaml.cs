@@ -2,7 +2,7 @@
  * Lets the user edit a copy of a page setup. The constructor fills the size combo box with a
  * Custom entry plus the default print queue's media sizes, puts a clone of the given setup in
  * DataContext, and selects the matching size. It also listens weakly for property changes named
- * PaperWidth and PaperHeight, which re-run the matching. Picking a size with real dimensions
+ * PageWidth and PageHeight, which re-run the matching. Picking a size with real dimensions
  * writes them into the copy, and callers read PageSetup once DialogResult is true.
  */
 using System;
@@ -37,8 +37,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 
       updateComboBox();
 
-      PropertyChangedEventManager.AddListener( pageSetup, this, "PaperWidth" );
-      PropertyChangedEventManager.AddListener( pageSetup, this, "PaperHeight" );
+      PropertyChangedEventManager.AddListener( pageSetup, this, "PageWidth" );
+      PropertyChangedEventManager.AddListener( pageSetup, this, "PageHeight" );
     }
 
 

@@ -3,7 +3,8 @@
  * the part manager makes for its model, in the layers of a DiagramPanel inside a scroll viewer.
  * It keeps the selection (raising SelectionChanged), the node, group and link templates, the grid
  * settings, and the tools: mouse and drag events go to the current tool, or to the first tool of
- * the mouse-down, mouse-move or mouse-up list that can start. There is no layout engine: once
+ * the mouse-down, mouse-move or mouse-up list that can start. Its command bindings hand Delete,
+ * SelectAll, Cut, Copy, Paste, Undo and Redo to the command handler. There is no layout engine: once
  * the parts of a model are made, LayoutCompleted is raised.
  */
 using System;
@@ -120,11 +121,26 @@ namespace Northwoods.GoXam
 			mMouseUpTools.Add(ClickSelectingTool = new ClickSelectingTool());
 
 			PartManager = new PartManager();
+			// The diagram's own edit commands (keys, context menus), carried out by its command handler.
+			addCommand(ApplicationCommands.Delete, () => CommandHandler.CanDelete(), () => CommandHandler.Delete());
+			addCommand(ApplicationCommands.SelectAll, () => CommandHandler.CanSelectAll(), () => CommandHandler.SelectAll());
+			addCommand(ApplicationCommands.Cut, () => CommandHandler.CanCut(), () => CommandHandler.Cut());
+			addCommand(ApplicationCommands.Copy, () => CommandHandler.CanCopy(), () => CommandHandler.Copy());
+			addCommand(ApplicationCommands.Paste, () => CommandHandler.CanPaste(), () => CommandHandler.Paste());
+			addCommand(ApplicationCommands.Undo, () => CommandHandler.CanUndo(), () => CommandHandler.Undo());
+			addCommand(ApplicationCommands.Redo, () => CommandHandler.CanRedo(), () => CommandHandler.Redo());
 			mSelectedParts.CollectionChanged += selectedParts_CollectionChanged;
 			// Parts' own controls may handle mouse events; the tools still see them.
 			AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(onLeftButtonDown), true);
 			AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(onLeftButtonUp), true);
 			AddHandler(MouseMoveEvent, new MouseEventHandler(onMouseMove), true);
+		}
+
+		private void addCommand(RoutedCommand command, Func<bool> canExecute, Action execute)
+		{
+			CommandBindings.Add(new CommandBinding(command,
+				(sender, e) => { execute(); e.Handled = true; },
+				(sender, e) => { e.CanExecute = canExecute(); e.Handled = true; }));
 		}
 
 		private static ControlTemplate makeDefaultTemplate()

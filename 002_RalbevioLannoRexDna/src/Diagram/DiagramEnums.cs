@@ -150,8 +150,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 	/// </summary>
 	public enum DiagramType
 	{
-		Diagram = 0,
-		Flowchart = 1,
+		Flowchart = 0,
 		Mockup = 2,
 		Map = 3,
 	}

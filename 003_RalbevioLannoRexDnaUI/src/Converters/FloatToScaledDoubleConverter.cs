@@ -1,8 +1,8 @@
 /*
  * Shows a float style value divided by the converter parameter: with 1 or -1 it shows an indent in
  * its own units with a chosen sign (so a hanging indent of -288 shows as 288), with a nominal size
- * such as 15 it gives a font size as a ratio to that size. No value leaves the target unset;
- * reading back multiplies by the parameter again.
+ * such as 15 it gives a font size as a ratio to that size, as a decimal for a decimal target. No
+ * value leaves the target unset; reading back multiplies by the parameter again.
  */
 using System;
 using System.Globalization;
@@ -25,7 +25,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Converters
 			{
 				return DependencyProperty.UnsetValue;
 			}
-			return System.Convert.ToDouble(value, CultureInfo.InvariantCulture) / getScale(parameter);
+			double result = System.Convert.ToDouble(value, CultureInfo.InvariantCulture) / getScale(parameter);
+			// An up-down's CurrentValue is a decimal property and takes no double.
+			return targetType == typeof(decimal) ? (object)System.Convert.ToDecimal(result) : result;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -38,7 +38,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
 			mInfo = info;
 
-			if (info.DiagramType == DiagramType.Diagram) {
+			if (info.DiagramType == DiagramType.Flowchart) {
 				Title = "Diagram Properties";
 			} else {
 				Title = "Mockup Properties";

@@ -170,7 +170,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             // Only the image group of the active mode is made visible and wired. The Tag chain
             // button to search box to gallery is what the search and popup-closed handlers follow
             // to find their gallery.
-            if (mDiagramType == DiagramType.Diagram) {
+            if (mDiagramType == DiagramType.Flowchart) {
                 grpFlowchartImage.Visibility = Visibility.Visible;
                 imageGallery.CategorizedItemsSource = mLibaryImageCollection;
                 
@@ -296,7 +296,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         /// </summary>
         private string DiagramOrMockup {
             get {
-                if (mDiagramType == Ralbevio.LannoRex.Dna.Diagram.DiagramType.Diagram) {
+                if (mDiagramType == Ralbevio.LannoRex.Dna.Diagram.DiagramType.Flowchart) {
                     return "Diagram";
                 } else {
                     return "Mockup";
@@ -818,7 +818,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             
             // Diagram mode follows PaletteShapes in order and emits a header whenever the category
             // changes.
-            if (mDiagramType == DiagramType.Diagram) {
+            if (mDiagramType == DiagramType.Flowchart) {
                 String lastCategory = null;
                 foreach (var item in PaletteShapes) {
                     var category = ActiproSoftware.Windows.Controls.Ribbon.Controls.PopupGallery.GetCategory(item);

@@ -57,10 +57,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 					Boolean isSelected = (Boolean)values[4];
 					Ralbevio.LannoRex.Dna.Diagram.DiagramType dt = (Ralbevio.LannoRex.Dna.Diagram.DiagramType)(values[5]);
 
-					// Ports show only when the diagram is not exporting, its type is Diagram, the
+					// Ports show only when the diagram is not exporting, its type is Flowchart, the
 					// data supports routing, and the node is hovered or selected or a link is
 					// being drawn. For example, a selected node in a mockup stays hidden.
-					Boolean vis = !isExporting && ((dt == Ralbevio.LannoRex.Dna.Diagram.DiagramType.Diagram) && ((supportsRouting != false) && (isMouseOver || isLinking || isSelected)));
+					Boolean vis = !isExporting && ((dt == Ralbevio.LannoRex.Dna.Diagram.DiagramType.Flowchart) && ((supportsRouting != false) && (isMouseOver || isLinking || isSelected)));
 
 					if (vis == true) {
 						return System.Windows.Visibility.Visible;

@@ -49,6 +49,34 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
          // The grid, not the pane, receives the column as DataContext, so bindings outside the
          // grid keep the pane's own context.
          editor.grid.DataContext = value;
+         editor.selectColumnType();
+      }
+
+      /// <summary>Selects the entry of the column's type, the one tied to its custom property when there is one.</summary>
+      private void selectColumnType()
+      {
+         object generic = null;
+         object linked = null;
+         if (this.Column != null)
+         {
+            foreach (object entry in this.cboType.Items)
+            {
+               if (entry is SelectableImportColumnType && ((SelectableImportColumnType)entry).ColumnType == this.Column.ColumnType)
+               {
+                  var definition = ((SelectableImportColumnType)entry).Definition;
+                  if (definition == null)
+                  {
+                     generic = entry;
+                  }
+                  else if (definition.Id == this.Column.CustomPropertyId)
+                  {
+                     linked = entry;
+                  }
+               }
+            }
+         }
+
+         this.cboType.SelectedItem = linked ?? generic;
       }
 
       /// <summary>Binds the pane to a new project.</summary>
@@ -106,6 +134,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
          this.cboType.Items.Add(new SelectableImportColumnType(ImportColumnTypes.CustomWholeNumber));
          this.cboType.Items.Add(new SelectableImportColumnType(ImportColumnTypes.CustomNumber));
          this.cboType.Items.Add(new SelectableImportColumnType(ImportColumnTypes.CustomBoolean));
+         this.selectColumnType();
       }
 
       /// <summary>Event handler for conversions button.</summary>
@@ -178,6 +207,17 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
                {
                   BindingOperations.SetBinding(this.cboType, Selector.SelectedItemProperty, storedBinding);
                }
+            }
+         }
+         else if (this.Column != null)
+         {
+            // An entry tied to a custom property of the project maps the column onto it; the
+            // others make the import define a new one.
+            this.Column.ColumnType = item.Value.ColumnType;
+            this.Column.CustomPropertyId = item.Value.Definition != null ? item.Value.Definition.Id : 0;
+            if (item.Value.Definition != null)
+            {
+               this.Column.CustomPropertyName = item.Value.Definition.Name;
             }
          }
       }

@@ -245,11 +245,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 						}
 						else if (gotFinalQuote)
 						{
-							// i is one past the closing quote, so i - 2 is the last character
-							// inside the quotes. In "ab",x the comma at 4 gives recordEnd 2 and
-							// the field ab. Anything between the closing quote and the separator
-							// is discarded.
-							int recordEnd = i - 2;
+							// i is one past the closing quote, so recordEnd is the closing quote,
+							// as at line end, which processRecord leaves out. In "ab",x the comma
+							// at 4 gives recordEnd 3 and the field ab. Anything between the
+							// closing quote and the separator is discarded.
+							int recordEnd = i - 1;
 
 							while (ch != mSeparator)
 							{

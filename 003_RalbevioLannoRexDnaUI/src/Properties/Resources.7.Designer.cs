@@ -668,7 +668,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Standard tab stop.
+        ///   Looks up a localized string similar to {0:0.##}&quot;.
         /// </summary>
         internal static string TabStopOffset_Standard {
             get {

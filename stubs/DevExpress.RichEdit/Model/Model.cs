@@ -18,11 +18,13 @@ namespace DevExpress.Office.History
 		internal byte[] mBefore;
 	}
 
-	/// <summary>Undo history: each recorded item keeps the document as it was before the change.</summary>
+	/// <summary>Undo history: each recorded item keeps the document as it was before the change;
+	/// an undone step keeps the document as it was before the undo, for redo.</summary>
 	public class DocumentHistory
 	{
 		private readonly Native.Document mDocument;
 		private readonly List<HistoryItem> mItems = new List<HistoryItem>();
+		private readonly List<byte[]> mRedoItems = new List<byte[]>();
 		private int mCurrent = -1;
 		private int mTransaction;
 		private int mDisabled;
@@ -36,7 +38,7 @@ namespace DevExpress.Office.History
 		public int CurrentIndex { get { return mCurrent; } }
 		public HistoryItem this[int index] { get { return mItems[index]; } }
 		public bool CanUndo { get { return mCurrent >= 0; } }
-		public bool CanRedo { get { return false; } }
+		public bool CanRedo { get { return mRedoItems.Count > 0; } }
 		internal bool Enabled { get; set; } = true;
 
 		/// <summary>Called before each change: stores the document once per transaction.</summary>
@@ -49,6 +51,7 @@ namespace DevExpress.Office.History
 			if (mCurrent < mItems.Count - 1) mItems.RemoveRange(mCurrent + 1, mItems.Count - mCurrent - 1);
 			mItems.Add(item);
 			mCurrent = mItems.Count - 1;
+			mRedoItems.Clear();
 			if (mTransaction == 0 && OperationCompleted != null) OperationCompleted(this, EventArgs.Empty);
 		}
 
@@ -63,13 +66,25 @@ namespace DevExpress.Office.History
 			HistoryItem item = mItems[mCurrent];
 			mItems.RemoveAt(mCurrent);
 			mCurrent--;
+			mRedoItems.Add(XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument));
 			mRestoring = true;
 			try { XtraRichEdit.Internal.DocumentContent.Restore(mDocument, item.mBefore); }
 			finally { mRestoring = false; }
 		}
 
-		public void Redo() { }
-		public void Clear() { mItems.Clear(); mCurrent = -1; }
+		public void Redo()
+		{
+			if (!CanRedo) return;
+			byte[] after = mRedoItems[mRedoItems.Count - 1];
+			mRedoItems.RemoveAt(mRedoItems.Count - 1);
+			mItems.Add(new HistoryItem { mDocument = mDocument, mBefore = XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument) });
+			mCurrent = mItems.Count - 1;
+			mRestoring = true;
+			try { XtraRichEdit.Internal.DocumentContent.Restore(mDocument, after); }
+			finally { mRestoring = false; }
+		}
+
+		public void Clear() { mItems.Clear(); mRedoItems.Clear(); mCurrent = -1; }
 	}
 }
 
