@@ -120,7 +120,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			return Math.Max(1f, (float)baseValue);
 		}
 
-		public static DependencyProperty UseTableWidthProperty = DependencyProperty.Register("UseTableWidth", typeof(bool?),
+		public static DependencyProperty UseTableWidthProperty = DependencyProperty.Register("UseWidth", typeof(bool?),
 			typeof(TableWidthEditor), new FrameworkPropertyMetadata((bool?)null, new PropertyChangedCallback(OnUseTableWidthChanged)));
 
 		/// <summary>

@@ -2,7 +2,8 @@
  * Edits one ImportColumn inside a docking pane. Setting Column rebinds the inner grid, and the
  * type list is rebuilt from the project's custom property definitions whenever a project is bound.
  * The conversion and filter buttons let dialogs work on a clone and copy the result back only on
- * confirmation. The type selection handler keeps separators from becoming the chosen type.
+ * confirmation. The type selection handler keeps separators from becoming the chosen type, and
+ * writes a chosen type, with the project's custom property it is tied to, back to the column.
  */
 namespace Ralbevio.LannoRex.Dna.UI.Importing
 {

@@ -545,7 +545,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			writer.WriteAttributeString("DataType", this.mDataType.ToString());
 			writer.WriteAttributeString("Operator", this.mOperator.ToString());
 			writer.WriteAttributeString("Value1", valueToXmlString(this.mValue1));
-			if (false)
+			if (this.HasValue2)
 				writer.WriteAttributeString("Value2", valueToXmlString(this.mValue2));
 		}
 
