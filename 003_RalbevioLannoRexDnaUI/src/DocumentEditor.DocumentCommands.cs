@@ -204,7 +204,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
                     string extension = Path.GetExtension(fileName);
                     // This branch decodes the file with WmpBitmapDecoder and re-encodes it as PNG
                     // in memory, then builds the Image from the PNG bytes.
-                    if (String.Compare(extension, "wmp", StringComparison.OrdinalIgnoreCase) == 0) {
+                    if (String.Compare(extension, ".wmp", StringComparison.OrdinalIgnoreCase) == 0) {
                         using (FileStream stream = File.Open(fileName, FileMode.Open, FileAccess.Read)) {
                             // The whole file is copied into a memory buffer sized to the file
                             // length; BitmapCacheOption.OnLoad makes the decoder read the pixels

@@ -2,7 +2,8 @@
  * Stand-in for the DevExpress rich-text import / export (document formats): copies content
  * between documents, and saves and loads plain text and .docx (OpenXml) — the form the program
  * stores — through the DocumentFormat.OpenXml package (see OpenXmlFormat.cs). Other formats are
- * read and written as plain text.
+ * read as plain text and written as their paragraphs' text: HTML and RTF (also for .doc) with one
+ * paragraph each, anything else as plain text.
  */
 using System;
 using System.Collections.Generic;
@@ -19,8 +20,33 @@ namespace DevExpress.XtraRichEdit.Internal
 		public static void Save(Document document, Stream stream, DocumentFormat format)
 		{
 			if (format == DocumentFormat.OpenXml) { OpenXmlFormat.Save(document, stream); return; }
-			byte[] bytes = Encoding.UTF8.GetBytes(document.GetText(document.Range));
+			string text = document.GetText(document.Range);
+			if (format == DocumentFormat.Html || format == DocumentFormat.Mht)
+				text = "<html><body>" + string.Concat(paragraphs(text).Select(p => "<p>" + System.Net.WebUtility.HtmlEncode(p) + "</p>")) + "</body></html>";
+			else if (format == DocumentFormat.Rtf || format == DocumentFormat.Doc)
+				text = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}" + string.Concat(paragraphs(text).Select(p => rtfEscape(p) + @"\par" + "\r\n")) + "}";
+			byte[] bytes = (format == DocumentFormat.Rtf || format == DocumentFormat.Doc ? Encoding.ASCII : Encoding.UTF8).GetBytes(text);
 			stream.Write(bytes, 0, bytes.Length);
+		}
+
+		/// <summary>The paragraphs of plain text, as HTML and RTF (and .doc, which Word opens as RTF) are written here.</summary>
+		private static IEnumerable<string> paragraphs(string text)
+		{
+			return text.Replace("\r\n", "\r").Split('\r', '\n');
+		}
+
+		private static string rtfEscape(string text)
+		{
+			var result = new StringBuilder();
+			foreach (char c in text)
+			{
+				if (c == '\\' || c == '{' || c == '}') result.Append('\\').Append(c);
+				else if (c == '\t') result.Append(@"\tab ");
+				else if (c == '\f') result.Append(@"\page ");
+				else if (c > 127) result.Append(@"\u").Append((int)(short)c).Append('?');
+				else if (c >= 32) result.Append(c);
+			}
+			return result.ToString();
 		}
 
 		public static Document Load(Stream stream, DocumentFormat format)

@@ -658,7 +658,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 		{
 			if (Main.mUpdateCount == 0) return;
 			Main.History.EndTransaction();
-			if (--Main.mUpdateCount == 0) Main.OnChanged();
+			if (--Main.mUpdateCount == 0 && Main.mChangedInUpdate) Main.OnChanged();
 		}
 
 		#endregion
@@ -671,6 +671,8 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal readonly ParaFormat mDefaultParaFormat = ParaFormat.Defaults();
 		internal readonly List<Section> mSections = new List<Section>();
 		internal int mUpdateCount;
+		/// <summary>Set by a change made inside BeginUpdate/EndUpdate, which then reports it once.</summary>
+		internal bool mChangedInUpdate;
 		internal DocumentRange mSelection;
 		private CharacterStyleCollection mCharacterStyles;
 		private ParagraphStyleCollection mParagraphStyles;
@@ -714,6 +716,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		internal void OnChanged()
 		{
+			mChangedInUpdate = mUpdateCount > 0;
 			if (mUpdateCount == 0 && ContentChanged != null) ContentChanged(this, EventArgs.Empty);
 		}
 
