@@ -1,0 +1,130 @@
+/*
+ * The online review account chain as the program runs it (OrsService, as OnlineReview and the
+ * account dialogs use it) against the stand-in online review service started in-process on
+ * loopback: a trial key is eligible, an account is created for it, the status check signs in and
+ * asks for the confirmed e-mail address, a wrong password fails, and after the validation mail's
+ * link the account can publish its one trial review, after which it can publish no more. The
+ * service's clients are pointed at the server as the OrsUrl setting does in the program; the
+ * server's self-signed certificate is accepted only inside the test and is kept in a temporary
+ * folder, as is the evaluation record the trial needs.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using OnlineReviewService;
+using Ralbevio.LannoRex.Dna.Ors;
+using Xunit;
+
+namespace Ralbevio.LannoRex.Dna.Tests
+{
+	public class OrsServiceTests
+	{
+		[Fact]
+		public void AccountIsCreatedAndSignedInThroughTheOnlineReviewService()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "dna-ors-" + Guid.NewGuid().ToString("N"));
+			string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+			var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
+			var oldContext = SynchronizationContext.Current;
+			var log = new StringWriter();
+			var server = new OrsServer(folder) { Log = TextWriter.Synchronized(log) };
+			Directory.CreateDirectory(folder);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			try
+			{
+				server.Start(0);
+				var certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(server.CertificatePath);
+				ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => certificate.Equals(cert);
+				SynchronizationContext.SetSynchronizationContext(null);
+
+				string trialKey = Guid.NewGuid().ToString("N");
+				var service = Connect(new OrsService("secret-1", null) { TrialKey = trialKey }, server.Url);
+				Assert.Equal(OrsAccountStatus.Eligible, Status(service));
+
+				var created = new TaskCompletionSource<AsyncCompletedEventArgs>();
+				service.CreateAccountCompleted += (s, e) => created.TrySetResult(e);
+				service.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey);
+				Assert.True(created.Task.Wait(TimeSpan.FromMinutes(1)));
+				Assert.Null(created.Task.Result.Error);
+
+				Assert.Equal(OrsAccountStatus.PasswordValidationRequired, Status(service));
+				Assert.True(service.IsAuthenticated);
+				Assert.Equal("ann@example.test", service.AccountInfo.Email);
+				Assert.Equal(OrsAccountStatus.LogonFailed, Status(Connect(new OrsService("wrong", null) { TrialKey = trialKey }, server.Url)));
+
+				// The validation mail went to the server's log; following its link confirms the address.
+				string link = Regex.Match(log.ToString(), @"/Validate\?\S+").Value;
+				Assert.Contains("confirmed", new WebClient().DownloadString(server.Url + link));
+				Assert.Equal(OrsAccountStatus.CanPublish, Status(service));
+				Assert.Equal(1, service.AccountInfo.ReviewLimit);
+
+				// Publishing (MTOM, streamed) uses up the trial's one review.
+				var document = new byte[5000];
+				new Random(1).NextBytes(document);
+				var invitees = new List<Reviewer> { new Reviewer("Rob Reviewer", "rob@example.test", false) };
+				service.PublishDocument(Guid.NewGuid(), 1, "Please review.", invitees, document.Length, false, "Spec", new MemoryStream(document));
+				Assert.Equal(1, service.GetLastPublishedReviewNumber() / 1000);
+				Assert.Contains("Mail to rob@example.test", log.ToString());
+				Assert.Equal(OrsAccountStatus.PublishLimited, Status(service));
+				Assert.Equal("Spec", Assert.Single(service.AccountInfo.ActiveReviews).Title);
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(oldContext);
+				ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+				server.Stop();
+				OrsAccountInfo.Instance.ActiveReviews.Clear();
+				typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+				Directory.Delete(folder, true);
+			}
+		}
+
+		/// <summary>
+		/// Points the service's clients at baseUrl, as the OrsUrl setting does in the program (the
+		/// test host's configuration can't be changed at run time under Mono).
+		/// </summary>
+		static OrsService Connect(OrsService service, string baseUrl)
+		{
+			foreach (FieldInfo field in typeof(OrsService).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (field.FieldType.BaseType.IsGenericType && field.FieldType.BaseType.GetGenericTypeDefinition() == typeof(ClientBase<>))
+				{
+					var endpoint = (ServiceEndpoint)field.FieldType.GetProperty("Endpoint").GetValue(field.GetValue(service));
+					endpoint.Address = new EndpointAddress(baseUrl + endpoint.Address.Uri.AbsolutePath);
+				}
+			}
+			return service;
+		}
+
+		/// <summary>
+		/// Runs the program's account status check and returns the status it reports.
+		/// </summary>
+		static OrsAccountStatus Status(OrsService service)
+		{
+			var done = new TaskCompletionSource<GetAccountStatusCompletedEventArgs>();
+			EventHandler<GetAccountStatusCompletedEventArgs> handler = (s, e) => done.TrySetResult(e);
+			service.GetAccountStatusCompleted += handler;
+			try
+			{
+				service.GetAccountStatusAsync();
+				Assert.True(done.Task.Wait(TimeSpan.FromMinutes(1)));
+				Assert.Null(done.Task.Result.Error);
+				return done.Task.Result.Result;
+			}
+			finally
+			{
+				service.GetAccountStatusCompleted -= handler;
+			}
+		}
+	}
+}
