@@ -9,15 +9,15 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Xml;
+using LoopbackHttp;
 
 namespace ActivationService
 {
 	/// <summary>
 	/// A loopback HTTP server answering the activation service's Activate operation, always refusing.
 	/// </summary>
-	public class ActivationServer
+	public class ActivationServer : LoopbackHttpServer
 	{
 		/// <summary>
 		/// XML namespace of the activation service.
@@ -29,16 +29,13 @@ namespace ActivationService
 		/// </summary>
 		public const string ServicePath = "/ProductActivation/ProductActivation.asmx";
 
-		HttpListener mListener;
-		Thread mThread;
-		int mPort;
 
 		/// <summary>
 		/// Gets the address clients use (ProductActivator.Url), or null while stopped.
 		/// </summary>
 		public string Url
 		{
-			get { return mListener == null ? null : string.Format("http://127.0.0.1:{0}{1}", mPort, ServicePath); }
+			get { return IsRunning ? string.Format("http://127.0.0.1:{0}{1}", Port, ServicePath) : null; }
 		}
 
 		/// <summary>
@@ -46,76 +43,7 @@ namespace ActivationService
 		/// </summary>
 		public int RequestCount { get; private set; }
 
-		/// <summary>
-		/// Starts listening on 127.0.0.1 at port.
-		/// </summary>
-		public void Start(int port)
-		{
-			if (mListener != null)
-			{
-				throw new InvalidOperationException("The server is already running.");
-			}
-			mPort = port;
-			mListener = new HttpListener();
-			mListener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-			mListener.Start();
-			mThread = new Thread(serve);
-			mThread.IsBackground = true;
-			mThread.Name = "ActivationServer";
-			mThread.Start();
-		}
-
-		/// <summary>
-		/// Stops listening.
-		/// </summary>
-		public void Stop()
-		{
-			if (mListener == null)
-			{
-				return;
-			}
-			HttpListener listener = mListener;
-			mListener = null;
-			listener.Close();
-			mThread.Join(5000);
-			mThread = null;
-		}
-
-		void serve()
-		{
-			HttpListener listener = mListener;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (HttpListenerException)
-				{
-					return;
-				}
-				catch (ObjectDisposedException)
-				{
-					return;
-				}
-				catch (InvalidOperationException)
-				{
-					return;
-				}
-				try
-				{
-					handle(context);
-				}
-				catch (Exception e)
-				{
-					Console.Error.WriteLine("ActivationServer: " + e.Message);
-					try { context.Response.Abort(); } catch (Exception) { }
-				}
-			}
-		}
-
-		void handle(HttpListenerContext context)
+		protected override void Handle(HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
 			if (request.HttpMethod != "POST" || !string.Equals(request.Url.AbsolutePath, ServicePath, StringComparison.OrdinalIgnoreCase))

@@ -13,10 +13,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Xml;
+using LoopbackHttp;
 
 namespace FogBugzServer
 {
@@ -24,7 +23,7 @@ namespace FogBugzServer
 	/// A loopback HTTP server answering the FogBugz XML API commands the program uses and the
 	/// BugzScout crash-report form.
 	/// </summary>
-	public class FogBugzApiServer
+	public class FogBugzApiServer : LoopbackHttpServer
 	{
 		/// <summary>
 		/// The port the program's BugReportUrl app setting names.
@@ -50,9 +49,6 @@ namespace FogBugzServer
 		string mUserName;
 		string mPassword;
 		string mCurrentFilter;
-		HttpListener mListener;
-		Thread mThread;
-		int mPort;
 
 		/// <summary>
 		/// Loads the user account, the saved filters and the cases from the data file.
@@ -99,7 +95,7 @@ namespace FogBugzServer
 		/// </summary>
 		public string Url
 		{
-			get { return mListener == null ? null : string.Format("http://127.0.0.1:{0}/", mPort); }
+			get { return BaseUrl; }
 		}
 
 		/// <summary>
@@ -107,86 +103,10 @@ namespace FogBugzServer
 		/// </summary>
 		public string ScoutUrl
 		{
-			get { return mListener == null ? null : Url + "scoutSubmit.asp"; }
+			get { return IsRunning ? Url + "scoutSubmit.asp" : null; }
 		}
 
-		/// <summary>
-		/// Starts listening on 127.0.0.1 at port; port 0 takes a free one.
-		/// </summary>
-		public void Start(int port)
-		{
-			if (mListener != null)
-			{
-				throw new InvalidOperationException("The server is already running.");
-			}
-			if (port == 0)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-			mPort = port;
-			mListener = new HttpListener();
-			mListener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-			mListener.Start();
-			mThread = new Thread(serve);
-			mThread.IsBackground = true;
-			mThread.Name = "FogBugzApiServer";
-			mThread.Start(mListener);
-		}
-
-		/// <summary>
-		/// Stops listening.
-		/// </summary>
-		public void Stop()
-		{
-			if (mListener == null)
-			{
-				return;
-			}
-			HttpListener listener = mListener;
-			mListener = null;
-			listener.Close();
-			mThread.Join(5000);
-			mThread = null;
-		}
-
-		void serve(object state)
-		{
-			HttpListener listener = (HttpListener)state;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (HttpListenerException)
-				{
-					return;
-				}
-				catch (ObjectDisposedException)
-				{
-					return;
-				}
-				catch (InvalidOperationException)
-				{
-					return;
-				}
-				try
-				{
-					handle(context);
-				}
-				catch (Exception e)
-				{
-					Console.Error.WriteLine("FogBugzApiServer: " + e.Message);
-					try { context.Response.Abort(); } catch (Exception) { }
-				}
-			}
-		}
-
-		void handle(HttpListenerContext context)
+		protected override void Handle(HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
 			string path = request.Url.AbsolutePath;

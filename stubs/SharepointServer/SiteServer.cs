@@ -12,8 +12,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Xml;
+using LoopbackHttp;
 using System.Xml.Linq;
 
 namespace SharepointServer
@@ -21,7 +21,7 @@ namespace SharepointServer
 	/// <summary>
 	/// A loopback HTTP server answering the Lists, Views and Authentication services of one site.
 	/// </summary>
-	public class SiteServer
+	public class SiteServer : LoopbackHttpServer
 	{
 		static readonly XNamespace SoapEnvelope = "http://schemas.xmlsoap.org/soap/envelope/";
 		/// <summary>
@@ -31,9 +31,6 @@ namespace SharepointServer
 
 		readonly SiteData mSite;
 		readonly HashSet<string> mTokens = new HashSet<string>();
-		HttpListener mListener;
-		Thread mThread;
-		int mPort;
 
 		/// <summary>
 		/// Serves the lists of the given data file.
@@ -65,79 +62,10 @@ namespace SharepointServer
 		/// </summary>
 		public string Url
 		{
-			get { return mListener == null ? null : string.Format("http://127.0.0.1:{0}/", mPort); }
+			get { return BaseUrl; }
 		}
 
-		/// <summary>
-		/// Starts listening on 127.0.0.1 at port.
-		/// </summary>
-		public void Start(int port)
-		{
-			if (mListener != null)
-			{
-				throw new InvalidOperationException("The server is already running.");
-			}
-			mPort = port;
-			mListener = new HttpListener();
-			mListener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-			mListener.Start();
-			mThread = new Thread(serve);
-			mThread.IsBackground = true;
-			mThread.Name = "SharepointServer";
-			mThread.Start();
-		}
-
-		/// <summary>
-		/// Stops listening.
-		/// </summary>
-		public void Stop()
-		{
-			if (mListener == null)
-			{
-				return;
-			}
-			HttpListener listener = mListener;
-			mListener = null;
-			listener.Close();
-			mThread.Join(5000);
-			mThread = null;
-		}
-
-		void serve()
-		{
-			HttpListener listener = mListener;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (HttpListenerException)
-				{
-					return;
-				}
-				catch (ObjectDisposedException)
-				{
-					return;
-				}
-				catch (InvalidOperationException)
-				{
-					return;
-				}
-				try
-				{
-					handle(context);
-				}
-				catch (Exception e)
-				{
-					Console.Error.WriteLine("SharepointServer: " + e.Message);
-					try { context.Response.Abort(); } catch (Exception) { }
-				}
-			}
-		}
-
-		void handle(HttpListenerContext context)
+		protected override void Handle(HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
 			string path = request.Url.AbsolutePath;

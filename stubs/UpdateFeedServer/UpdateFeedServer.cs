@@ -15,18 +15,17 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Xml;
+using LoopbackHttp;
 
 namespace UpdateFeedServer
 {
 	/// <summary>
 	/// A loopback HTTP server for the update feed and its packages, computed from a folder.
 	/// </summary>
-	public class UpdateFeedServer
+	public class UpdateFeedServer : LoopbackHttpServer
 	{
 		/// <summary>
 		/// The port the README's testerupdatelocation.txt names.
@@ -43,9 +42,6 @@ namespace UpdateFeedServer
 		readonly string mFolder;
 		readonly string mUserName;
 		readonly string mPassword;
-		HttpListener mListener;
-		Thread mThread;
-		int mPort;
 
 		/// <summary>
 		/// Serves the packages of folder; with a user name, only to that user and password.
@@ -62,86 +58,10 @@ namespace UpdateFeedServer
 		/// </summary>
 		public string Url
 		{
-			get { return mListener == null ? null : string.Format("http://127.0.0.1:{0}/", mPort); }
+			get { return BaseUrl; }
 		}
 
-		/// <summary>
-		/// Starts listening on 127.0.0.1 at port; port 0 takes a free one.
-		/// </summary>
-		public void Start(int port)
-		{
-			if (mListener != null)
-			{
-				throw new InvalidOperationException("The server is already running.");
-			}
-			if (port == 0)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-			mPort = port;
-			mListener = new HttpListener();
-			mListener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-			mListener.Start();
-			mThread = new Thread(serve);
-			mThread.IsBackground = true;
-			mThread.Name = "UpdateFeedServer";
-			mThread.Start(mListener);
-		}
-
-		/// <summary>
-		/// Stops listening.
-		/// </summary>
-		public void Stop()
-		{
-			if (mListener == null)
-			{
-				return;
-			}
-			HttpListener listener = mListener;
-			mListener = null;
-			listener.Close();
-			mThread.Join(5000);
-			mThread = null;
-		}
-
-		void serve(object state)
-		{
-			HttpListener listener = (HttpListener)state;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (HttpListenerException)
-				{
-					return;
-				}
-				catch (ObjectDisposedException)
-				{
-					return;
-				}
-				catch (InvalidOperationException)
-				{
-					return;
-				}
-				try
-				{
-					handle(context);
-				}
-				catch (Exception e)
-				{
-					Console.Error.WriteLine("UpdateFeedServer: " + e.Message);
-					try { context.Response.Abort(); } catch (Exception) { }
-				}
-			}
-		}
-
-		void handle(HttpListenerContext context)
+		protected override void Handle(HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
 			HttpListenerResponse response = context.Response;
