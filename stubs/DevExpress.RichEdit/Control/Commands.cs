@@ -327,84 +327,68 @@ namespace DevExpress.XtraRichEdit.Commands
 		public ToggleTextCaseCommand(IRichEditControl control) : base(control, RichEditCommandId.ToggleTextCase) { }
 	}
 
-	public class ChangeFontColorCommand : RichEditCommand
+	/// <summary>Shows and sets one character property of the selection through a value-based UI state.</summary>
+	public abstract class ChangeCharacterValueCommand<T> : RichEditCommand
+	{
+		protected ChangeCharacterValueCommand(IRichEditControl control) : base(control) { }
+		/// <summary>Reads the property; false when the selection has no single value.</summary>
+		protected abstract bool Read(CharacterProperties properties, out T value);
+		protected abstract void Write(CharacterProperties properties, T value);
+		public override ICommandUIState CreateDefaultCommandUIState() { return new DefaultValueBasedCommandUIState<T>(); }
+		protected bool GetCurrentPropertyValue(out T value)
+		{
+			return Read(Document.BeginUpdateCharacters(Document.Selection), out value);
+		}
+		public override void UpdateUIState(ICommandUIState state)
+		{
+			state.Enabled = CanExecute();
+			var s = state as IValueBasedCommandUIState<T>;
+			T value;
+			if (s != null && GetCurrentPropertyValue(out value)) s.Value = value;
+		}
+		public override void ForceExecute(ICommandUIState state)
+		{
+			var s = state as IValueBasedCommandUIState<T>;
+			if (s == null) return;
+			CharacterProperties properties = Document.BeginUpdateCharacters(Document.Selection);
+			Write(properties, s.Value);
+			Document.EndUpdateCharacters(properties);
+		}
+	}
+
+	public class ChangeFontColorCommand : ChangeCharacterValueCommand<Color>
 	{
 		public ChangeFontColorCommand(IRichEditControl control) : base(control) { }
-		public override ICommandUIState CreateDefaultCommandUIState() { return new DefaultValueBasedCommandUIState<Color>(); }
-		protected bool GetCurrentPropertyValue(out Color value)
+		protected override bool Read(CharacterProperties properties, out Color value)
 		{
-			Color? read = Document.BeginUpdateCharacters(Document.Selection).ForeColor;
+			Color? read = properties.ForeColor;
 			value = read ?? Color.Empty;
 			return read.HasValue;
 		}
-		public override void UpdateUIState(ICommandUIState state)
-		{
-			state.Enabled = CanExecute();
-			var s = state as IValueBasedCommandUIState<Color>;
-			Color value;
-			if (s != null && GetCurrentPropertyValue(out value)) s.Value = value;
-		}
-		public override void ForceExecute(ICommandUIState state)
-		{
-			var s = state as IValueBasedCommandUIState<Color>;
-			if (s == null) return;
-			CharacterProperties properties = Document.BeginUpdateCharacters(Document.Selection);
-			properties.ForeColor = s.Value;
-			Document.EndUpdateCharacters(properties);
-		}
+		protected override void Write(CharacterProperties properties, Color value) { properties.ForeColor = value; }
 	}
 
-	public class ChangeFontBackColorCommand : RichEditCommand
+	public class ChangeFontBackColorCommand : ChangeCharacterValueCommand<Color>
 	{
 		public ChangeFontBackColorCommand(IRichEditControl control) : base(control) { }
-		public override ICommandUIState CreateDefaultCommandUIState() { return new DefaultValueBasedCommandUIState<Color>(); }
-		protected bool GetCurrentPropertyValue(out Color value)
+		protected override bool Read(CharacterProperties properties, out Color value)
 		{
-			Color? read = Document.BeginUpdateCharacters(Document.Selection).BackColor;
+			Color? read = properties.BackColor;
 			value = read ?? Color.Empty;
 			return read.HasValue;
 		}
-		public override void UpdateUIState(ICommandUIState state)
-		{
-			state.Enabled = CanExecute();
-			var s = state as IValueBasedCommandUIState<Color>;
-			Color value;
-			if (s != null && GetCurrentPropertyValue(out value)) s.Value = value;
-		}
-		public override void ForceExecute(ICommandUIState state)
-		{
-			var s = state as IValueBasedCommandUIState<Color>;
-			if (s == null) return;
-			CharacterProperties properties = Document.BeginUpdateCharacters(Document.Selection);
-			properties.BackColor = s.Value;
-			Document.EndUpdateCharacters(properties);
-		}
+		protected override void Write(CharacterProperties properties, Color value) { properties.BackColor = value; }
 	}
 
-	public class ChangeFontNameCommand : RichEditCommand
+	public class ChangeFontNameCommand : ChangeCharacterValueCommand<string>
 	{
 		public ChangeFontNameCommand(IRichEditControl control) : base(control) { }
-		public override ICommandUIState CreateDefaultCommandUIState() { return new DefaultValueBasedCommandUIState<string>(); }
-		protected bool GetCurrentPropertyValue(out string value)
+		protected override bool Read(CharacterProperties properties, out string value)
 		{
-			value = Document.BeginUpdateCharacters(Document.Selection).FontName;
+			value = properties.FontName;
 			return value != null;
 		}
-		public override void UpdateUIState(ICommandUIState state)
-		{
-			state.Enabled = CanExecute();
-			var s = state as IValueBasedCommandUIState<string>;
-			string value;
-			if (s != null && GetCurrentPropertyValue(out value)) s.Value = value;
-		}
-		public override void ForceExecute(ICommandUIState state)
-		{
-			var s = state as IValueBasedCommandUIState<string>;
-			if (s == null) return;
-			CharacterProperties properties = Document.BeginUpdateCharacters(Document.Selection);
-			properties.FontName = s.Value;
-			Document.EndUpdateCharacters(properties);
-		}
+		protected override void Write(CharacterProperties properties, string value) { properties.FontName = value; }
 	}
 
 	public class ChangeFontSizeCommand : RichEditCommand
