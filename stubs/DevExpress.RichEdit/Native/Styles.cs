@@ -12,11 +12,13 @@ using DevExpress.XtraRichEdit.API.Native.Implementation;
 
 namespace DevExpress.XtraRichEdit.API.Native
 {
-	/// <summary>Character properties read and written straight on a formatting record.</summary>
-	internal class StyleCharacterProperties : CharacterPropertiesBase
+	/// <summary>Character properties read and written straight on a formatting record; the base of
+	/// the character and table styles, which keep their own record.</summary>
+	public class StyleCharacterProperties : CharacterPropertiesBase
 	{
-		internal CharFormat mFormat;
-		public StyleCharacterProperties(CharFormat format) { mFormat = format; }
+		internal CharFormat mFormat = new CharFormat();
+		internal StyleCharacterProperties() { }
+		internal StyleCharacterProperties(CharFormat format) { mFormat = format; }
 		public string FontName { get { return mFormat.FontName; } set { mFormat.FontName = value; } }
 		public float? FontSize { get { return mFormat.FontSize; } set { mFormat.FontSize = value; } }
 		public bool? Bold { get { return mFormat.Bold; } set { mFormat.Bold = value; } }
@@ -33,11 +35,10 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public void Reset() { mFormat = new CharFormat(); }
 	}
 
-	public class CharacterStyle : CharacterPropertiesBase
+	public class CharacterStyle : StyleCharacterProperties
 	{
 		internal Document mDocument;
 		internal string mName = "";
-		internal CharFormat mFormat = new CharFormat();
 		internal CharacterStyle mParent;
 		internal ParagraphStyle mLinkedStyle;
 
@@ -52,21 +53,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		}
 		public bool IsDeleted { get { return !mDocument.CharacterStyles.mItems.Contains(this); } }
 		public bool Primary { get; set; }
-
-		public string FontName { get { return mFormat.FontName; } set { mFormat.FontName = value; } }
-		public float? FontSize { get { return mFormat.FontSize; } set { mFormat.FontSize = value; } }
-		public bool? Bold { get { return mFormat.Bold; } set { mFormat.Bold = value; } }
-		public bool? Italic { get { return mFormat.Italic; } set { mFormat.Italic = value; } }
-		public UnderlineType? Underline { get { return mFormat.Underline; } set { mFormat.Underline = value; } }
-		public Color? UnderlineColor { get { return mFormat.UnderlineColor; } set { mFormat.UnderlineColor = value; } }
-		public StrikeoutType? Strikeout { get { return mFormat.Strikeout; } set { mFormat.Strikeout = value; } }
-		public Color? ForeColor { get { return mFormat.ForeColor; } set { mFormat.ForeColor = value; } }
-		public Color? BackColor { get { return mFormat.BackColor; } set { mFormat.BackColor = value; } }
-		public bool? AllCaps { get { return mFormat.AllCaps; } set { mFormat.AllCaps = value; } }
-		public bool? Hidden { get { return mFormat.Hidden; } set { mFormat.Hidden = value; } }
-		public bool? Subscript { get { return mFormat.Subscript; } set { mFormat.Subscript = value; } }
-		public bool? Superscript { get { return mFormat.Superscript; } set { mFormat.Superscript = value; } }
-		public void Reset() { mFormat = new CharFormat(); }
 	}
 
 	public abstract class ParagraphStyle : ParagraphPropertiesBase, CharacterPropertiesBase, ParagraphPropertiesWithTabs
@@ -131,27 +117,12 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public void Reset() { mParaFormat = new ParaFormat(); mCharFormat = new CharFormat(); }
 	}
 
-	public class TableStyle : CharacterPropertiesBase
+	public class TableStyle : StyleCharacterProperties
 	{
 		internal Document mDocument;
-		internal CharFormat mFormat = new CharFormat();
 		internal TableStyle(Document document) { mDocument = document; }
 		public string Name { get; set; } = "";
 		public TableStyle Parent { get; set; }
-		public string FontName { get { return mFormat.FontName; } set { mFormat.FontName = value; } }
-		public float? FontSize { get { return mFormat.FontSize; } set { mFormat.FontSize = value; } }
-		public bool? Bold { get { return mFormat.Bold; } set { mFormat.Bold = value; } }
-		public bool? Italic { get { return mFormat.Italic; } set { mFormat.Italic = value; } }
-		public UnderlineType? Underline { get { return mFormat.Underline; } set { mFormat.Underline = value; } }
-		public Color? UnderlineColor { get { return mFormat.UnderlineColor; } set { mFormat.UnderlineColor = value; } }
-		public StrikeoutType? Strikeout { get { return mFormat.Strikeout; } set { mFormat.Strikeout = value; } }
-		public Color? ForeColor { get { return mFormat.ForeColor; } set { mFormat.ForeColor = value; } }
-		public Color? BackColor { get { return mFormat.BackColor; } set { mFormat.BackColor = value; } }
-		public bool? AllCaps { get { return mFormat.AllCaps; } set { mFormat.AllCaps = value; } }
-		public bool? Hidden { get { return mFormat.Hidden; } set { mFormat.Hidden = value; } }
-		public bool? Subscript { get { return mFormat.Subscript; } set { mFormat.Subscript = value; } }
-		public bool? Superscript { get { return mFormat.Superscript; } set { mFormat.Superscript = value; } }
-		public void Reset() { mFormat = new CharFormat(); }
 	}
 
 	public abstract class StyleCollectionBase<T> : IEnumerable<T> where T : class
