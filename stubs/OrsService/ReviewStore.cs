@@ -363,7 +363,7 @@ namespace OnlineReviewService
 			{
 				throw new OrsFaultException("The review is closed.");
 			}
-			if (duration < review.Duration || duration > (review.Author.IsTrial ? 1 : MaxDuration))
+			if (duration < review.Duration || duration > MaxDuration)
 			{
 				throw new OrsFaultException("The review cannot run that long.");
 			}

@@ -93,7 +93,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		/// Points the service's clients at baseUrl, as the OrsUrl setting does in the program (the
 		/// test host's configuration can't be changed at run time under Mono).
 		/// </summary>
-		static OrsService Connect(OrsService service, string baseUrl)
+		internal static OrsService Connect(OrsService service, string baseUrl)
 		{
 			foreach (FieldInfo field in typeof(OrsService).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
 			{
@@ -109,7 +109,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		/// <summary>
 		/// Runs the program's account status check and returns the status it reports.
 		/// </summary>
-		static OrsAccountStatus Status(OrsService service)
+		internal static OrsAccountStatus Status(OrsService service)
 		{
 			var done = new TaskCompletionSource<GetAccountStatusCompletedEventArgs>();
 			EventHandler<GetAccountStatusCompletedEventArgs> handler = (s, e) => done.TrySetResult(e);
