@@ -18,6 +18,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
       public ForeignKeyPage()
       {
          this.InitializeComponent();
+         // Every choice, including no key column, is valid, so Next always applies.
+         this.CanMoveToNextPage = true;
       }
 
       /// <summary>Called when the page is about to be shown to the user.</summary>

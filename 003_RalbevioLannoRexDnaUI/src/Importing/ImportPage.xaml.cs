@@ -16,14 +16,16 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		public ImportPage()
 		{
 			InitializeComponent();
+			CanFinish = true;
 		}
 
 		protected override void OnShowing(EventArgs e)
 		{
 			base.OnShowing(e);
 
-			SharedData.Remove("Import");
-
+			// Stored here as well, because a box still checked from the last showing raises no
+			// Checked event.
+			SharedData["Import"] = true;
 			chkImport.IsChecked = true;
 		}
 

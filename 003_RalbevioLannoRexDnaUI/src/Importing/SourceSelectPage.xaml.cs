@@ -23,6 +23,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			InitializeComponent();
 
 			mContext = context;
+			// OnShowing always checks one of the sources, so Next applies from the start.
+			CanMoveToNextPage = true;
 		}
 
 		protected override void OnShowing(EventArgs e)
