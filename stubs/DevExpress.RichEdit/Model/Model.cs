@@ -586,14 +586,14 @@ namespace DevExpress.XtraRichEdit.Model
 		public void EndUpdate() { mDocument.EndUpdate(); }
 	}
 
-	/// <summary>Converts between document units (1/300 inch) and model units (twips).</summary>
+	/// <summary>Converts to and from the model units of a document model kept in document units (1/300 inch).</summary>
 	public class DocumentModelUnitDocumentConverter
 	{
-		public int TwipsToModelUnits(int value) { return value; }
-		public float InchesToModelUnitsF(float value) { return value * 1440f; }
-		public int ModelUnitsToTwips(int value) { return value; }
-		public int DocumentsToModelUnits(int value) { return (int)Math.Round(value * 4.8); }
-		public int ModelUnitsToDocuments(int value) { return (int)Math.Round(value / 4.8); }
+		public int TwipsToModelUnits(int value) { return (int)Math.Round(value / 4.8); }
+		public float InchesToModelUnitsF(float value) { return value * 300f; }
+		public int ModelUnitsToTwips(int value) { return (int)Math.Round(value * 4.8); }
+		public int DocumentsToModelUnits(int value) { return value; }
+		public int ModelUnitsToDocuments(int value) { return value; }
 	}
 
 	public static class RichEditAlgorithms

@@ -115,13 +115,13 @@ namespace DevExpress.XtraRichEdit.Internal
 				int ps = p.Start;
 				bool last = i == paragraphs.Count - 1;
 				bool markIncluded = ps + p.Length <= end;
-				if (markIncluded && ps + p.Length == source.TotalLength)
+				if (start <= ps && end >= ps + p.TextLength && ps + p.Length == source.TotalLength)
 				{
-					// The source's closing paragraph mark is not copied; an empty target paragraph takes its formatting.
+					// The source's closing paragraph mark is not copied; an empty target paragraph takes the formatting of that whole last paragraph.
 					markIncluded = false;
 					int offset;
 					NativeParagraph into = target.mParagraphs[target.Locate(position, out offset)];
-					if (into.TextLength == p.TextLength && offset == into.TextLength)
+					if (into.TextLength == 0)
 					{
 						into.mFormat = p.mFormat.Clone();
 						into.mStyle = mapPara(p.mStyle);
@@ -147,10 +147,6 @@ namespace DevExpress.XtraRichEdit.Internal
 						continue;
 					}
 					var format = new TextRun { Format = run.Format.Clone(), Style = mapChar(run.Style) };
-					if (options == InsertOptions.KeepSourceFormatting && source.Main != targetMain)
-					{
-						format.Format = source.EffectiveFormat(p, run);
-					}
 					if (options == InsertOptions.KeepTextOnly) format = null;
 					target.InsertTextCore(position, run.Text.Substring(a, b - a), format);
 					position += b - a;

@@ -438,7 +438,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 		{
 			var f = run != null ? run.Format.Clone() : new CharFormat();
 			for (CharacterStyle s = run != null ? run.Style : null; s != null; s = s.Parent) f.Inherit(s.mFormat);
-			for (ParagraphStyle s = paragraph.mStyle; s != null; s = s.Parent) f.Inherit(s.mCharFormat);
+			for (ParagraphStyle s = paragraph.mStyle; s != null; s = s.Parent) { if (s.LinkedStyle != null) f.Inherit(s.LinkedStyle.mFormat); f.Inherit(s.mCharFormat); }
 			f.Inherit(Main.mDefaultCharFormat);
 			return f;
 		}
@@ -482,7 +482,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 			int start = range.Start.ToInt();
 			TextRun format = RunsIn(start, start + Math.Max(1, range.Length)).Select(p => p.Value).FirstOrDefault();
 			DeleteCore(start, range.Length);
-			InsertTextCore(start, text, format);
+			range.End.mPos = InsertTextCore(start, text, format).End.ToInt();
 		}
 
 		public string GetText(DocumentRange range) { return PlainText(range.Start.ToInt(), range.End.ToInt(), null); }

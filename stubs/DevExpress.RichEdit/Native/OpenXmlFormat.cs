@@ -128,7 +128,9 @@ namespace DevExpress.XtraRichEdit.Internal
 				if (s.NextStyle != null && ids.ContainsKey(s.NextStyle)) style.Append(new W.NextParagraphStyle { Val = ids[s.NextStyle] });
 				if (s.LinkedStyle != null && ids.ContainsKey(s.LinkedStyle)) style.Append(new W.LinkedStyle { Val = ids[s.LinkedStyle] });
 				style.Append(new W.StyleParagraphProperties(ParaProps(s.mParaFormat, null, s.NumberingListIndex, s.ListLevelIndex).ChildElements.Select(e => e.CloneNode(true)).ToArray()));
-				style.Append(new W.StyleRunProperties(RunProps(s.mCharFormat, null).ChildElements.Select(e => e.CloneNode(true)).ToArray()));
+				CharFormat own = s.mCharFormat.Clone();
+				if (s.LinkedStyle != null) own.Inherit(s.LinkedStyle.mFormat);
+				style.Append(new W.StyleRunProperties(RunProps(own, null).ChildElements.Select(e => e.CloneNode(true)).ToArray()));
 				styles.Append(style);
 			}
 			foreach (CharacterStyle s in document.CharacterStyles.mItems)
@@ -211,6 +213,16 @@ namespace DevExpress.XtraRichEdit.Internal
 			foreach (Bookmark mark in document.mBookmarks) { document.IsolateRuns(mark.Range.Start.ToInt(), mark.Range.End.ToInt()); }
 			int bookmarkId = 0;
 			var bookmarkIds = document.mBookmarks.ToDictionary(m => m, m => bookmarkId++);
+			// Runs between a field's start and separator hold its code, written as w:instrText.
+			var codeRuns = new HashSet<TextRun>();
+			var open = new Stack<bool>();
+			foreach (TextRun r in document.mParagraphs.SelectMany(x => x.mRuns))
+			{
+				if (r.Mark == FieldMark.Start) open.Push(true);
+				else if (r.Mark == FieldMark.Separator && open.Count > 0) { open.Pop(); open.Push(false); }
+				else if (r.Mark == FieldMark.End && open.Count > 0) open.Pop();
+				else if (open.Count > 0 && open.Peek()) codeRuns.Add(r);
+			}
 			var styleIds = new Dictionary<object, string>();
 			int id = 0;
 			foreach (ParagraphStyle s in document.Main.ParagraphStyles.mItems) styleIds[s] = "P" + (id++);
@@ -255,7 +267,7 @@ namespace DevExpress.XtraRichEdit.Internal
 					container = cell;
 				}
 				else currentTable = null;
-				W.Paragraph written = WriteParagraph(document, part, p, styleIds, bookmarkIds);
+				W.Paragraph written = WriteParagraph(document, part, p, styleIds, bookmarkIds, codeRuns);
 				W.SectionProperties sectPr;
 				if (breaks != null && breaks.TryGetValue(p, out sectPr)) written.ParagraphProperties.Append(sectPr);
 				container.Append(written);
@@ -430,7 +442,7 @@ namespace DevExpress.XtraRichEdit.Internal
 		private static readonly string[] UnderlineNames = { "none", "single", "double", "thick", "dotted", "dottedHeavy", "dash", "dashedHeavy", "dotDash", "dashDotHeavy", "dotDotDash", "dashDotDotHeavy", "wave", "wavyHeavy", "wavyDouble", "dashLong", "dashLongHeavy", "dash" };
 		private static string UnderlineName(UnderlineType u) { int i = (int)u; return i >= 0 && i < UnderlineNames.Length ? UnderlineNames[i] : "single"; }
 
-		private static W.Paragraph WriteParagraph(SubDocument document, Pkg.OpenXmlPart part, NativeParagraph p, Dictionary<object, string> styleIds, Dictionary<Bookmark, int> bookmarkIds)
+		private static W.Paragraph WriteParagraph(SubDocument document, Pkg.OpenXmlPart part, NativeParagraph p, Dictionary<object, string> styleIds, Dictionary<Bookmark, int> bookmarkIds, HashSet<TextRun> codeRuns)
 		{
 			var para = new W.Paragraph();
 			para.Append(ParaProps(p.mFormat, p.mStyle != null && styleIds.ContainsKey(p.mStyle) ? styleIds[p.mStyle] : null, p.mListIndex, p.mListLevel));
@@ -467,14 +479,14 @@ namespace DevExpress.XtraRichEdit.Internal
 						para.Append(linkElement);
 					}
 				}
-				W.Run r = WriteRun(run, styleIds, part);
+				W.Run r = WriteRun(run, styleIds, part, codeRuns.Contains(run));
 				if (linkElement != null) linkElement.Append(r); else para.Append(r);
 				pos += run.Length;
 			}
 			return para;
 		}
 
-		private static W.Run WriteRun(TextRun run, Dictionary<object, string> styleIds, Pkg.OpenXmlPart part)
+		private static W.Run WriteRun(TextRun run, Dictionary<object, string> styleIds, Pkg.OpenXmlPart part, bool code)
 		{
 			var r = new W.Run(RunProps(run.Format, run.Style != null && styleIds.ContainsKey(run.Style) ? styleIds[run.Style] : null));
 			if (run.Mark != FieldMark.None)
@@ -492,7 +504,7 @@ namespace DevExpress.XtraRichEdit.Internal
 				{
 					if (i == run.Text.Length || run.Text[i] == '\t' || run.Text[i] == '\f')
 					{
-						if (i > start) r.Append(new W.Text { Text = run.Text.Substring(start, i - start), Space = OX.SpaceProcessingModeValues.Preserve });
+						if (i > start) r.Append(code ? (OX.OpenXmlElement)new W.FieldCode { Text = run.Text.Substring(start, i - start), Space = OX.SpaceProcessingModeValues.Preserve } : new W.Text { Text = run.Text.Substring(start, i - start), Space = OX.SpaceProcessingModeValues.Preserve });
 						if (i < run.Text.Length) r.Append(run.Text[i] == '\t' ? (OX.OpenXmlElement)new W.TabChar() : new W.Break { Type = W.BreakValues.Page });
 						start = i + 1;
 					}
