@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Aspose.Words
 {
@@ -406,18 +407,18 @@ namespace Aspose.Words
 
 		#region PDF (plain stand-in)
 
-		private const int PdfLinesPerPage = 60;
-		private const int PdfLineLength = 95;
-
-		/// <summary>Writes the text lines, wrapped, on A4 pages in Helvetica 10pt.</summary>
+		/// <summary>Writes the text lines, wrapped, in Helvetica 10pt on pages of the first section's size and margins.</summary>
 		private void writePdf(Stream stream)
 		{
+			double[] page = pageSetup();
+			int lineLength = Math.Max(1, (int)((page[0] - page[2] - page[4]) / 20 / 5.2));
+			int linesPerPage = Math.Max(1, (int)((page[1] - page[3] - page[5]) / 20 / 12));
 			List<string> lines = new List<string>();
 			foreach (string line in textLines())
-				lines.AddRange(wrap(line.Replace('\t', ' '), PdfLineLength));
+				lines.AddRange(wrap(line.Replace('\t', ' '), lineLength));
 			List<List<string>> pages = new List<List<string>>();
-			for (int i = 0; i < lines.Count || pages.Count == 0; i += PdfLinesPerPage)
-				pages.Add(lines.Skip(i).Take(PdfLinesPerPage).ToList());
+			for (int i = 0; i < lines.Count || pages.Count == 0; i += linesPerPage)
+				pages.Add(lines.Skip(i).Take(linesPerPage).ToList());
 
 			Encoding latin = Encoding.GetEncoding(1252);
 			List<byte[]> objects = new List<byte[]>();
@@ -432,8 +433,8 @@ namespace Aspose.Words
 			for (int i = 0; i < pageCount; i++)
 			{
 				objects.Add(latin.GetBytes(string.Format(CultureInfo.InvariantCulture,
-					"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {0} 0 R >>", 5 + 2 * i)));
-				StringBuilder text = new StringBuilder("BT /F1 10 Tf 12 TL 50 792 Td\n");
+					"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {1:0.##} {2:0.##}] /Resources << /Font << /F1 3 0 R >> >> /Contents {0} 0 R >>", 5 + 2 * i, page[0] / 20, page[1] / 20)));
+				StringBuilder text = new StringBuilder(string.Format(CultureInfo.InvariantCulture, "BT /F1 10 Tf 12 TL {0:0.##} {1:0.##} Td\n", page[2] / 20, (page[1] - page[3]) / 20));
 				foreach (string line in pages[i])
 					text.Append('(').Append(pdfEscape(line)).Append(") '\n");
 				text.Append("ET");
@@ -462,6 +463,26 @@ namespace Aspose.Words
 			writeBytes(pdf, latin.GetBytes(trailer.ToString()));
 			pdf.Position = 0;
 			pdf.CopyTo(stream);
+		}
+
+		/// <summary>
+		/// The page of the first section in twips: width, height and left, top, right and bottom
+		/// margins; A4 and one-inch margins for what the section leaves out.
+		/// </summary>
+		private double[] pageSetup()
+		{
+			W.SectionProperties properties = mDocument.Sections[0].Element as W.SectionProperties;
+			W.PageSize size = properties != null ? properties.GetFirstChild<W.PageSize>() : null;
+			W.PageMargin margin = properties != null ? properties.GetFirstChild<W.PageMargin>() : null;
+			return new double[]
+			{
+				size != null && size.Width != null ? size.Width.Value : 11906,
+				size != null && size.Height != null ? size.Height.Value : 16838,
+				margin != null && margin.Left != null ? margin.Left.Value : 1440,
+				margin != null && margin.Top != null ? Math.Abs(margin.Top.Value) : 1440,
+				margin != null && margin.Right != null ? margin.Right.Value : 1440,
+				margin != null && margin.Bottom != null ? Math.Abs(margin.Bottom.Value) : 1440,
+			};
 		}
 
 		private static void writeBytes(Stream stream, byte[] bytes)
@@ -516,13 +537,14 @@ namespace Aspose.Words
 		private void writeXps(Stream stream)
 		{
 			List<Node> content = blocks().ToList();
+			double[] page = pageSetup();
 			byte[] bytes = null;
 			Exception error = null;
 			Thread thread = new Thread(() =>
 			{
 				try
 				{
-					bytes = renderXps(content);
+					bytes = renderXps(content, page);
 				}
 				catch (Exception e)
 				{
@@ -537,12 +559,13 @@ namespace Aspose.Words
 			stream.Write(bytes, 0, bytes.Length);
 		}
 
-		private static byte[] renderXps(List<Node> content)
+		/// <summary>The page is given in twips (see pageSetup); WPF measures in 1/96 inch, 15 twips.</summary>
+		private static byte[] renderXps(List<Node> content, double[] page)
 		{
 			System.Windows.Documents.FlowDocument flow = new System.Windows.Documents.FlowDocument();
-			flow.PageWidth = 793.7;
-			flow.PageHeight = 1122.5;
-			flow.PagePadding = new System.Windows.Thickness(72);
+			flow.PageWidth = page[0] / 15;
+			flow.PageHeight = page[1] / 15;
+			flow.PagePadding = new System.Windows.Thickness(page[2] / 15, page[3] / 15, page[4] / 15, page[5] / 15);
 			flow.ColumnWidth = double.PositiveInfinity;
 			flow.FontFamily = new System.Windows.Media.FontFamily("Arial");
 			flow.FontSize = 13;

@@ -208,7 +208,7 @@ namespace Aspose.Words
 			}
 		}
 
-		/// <summary>The heading level (1-9) taken from a HeadingN style or outline level, else 0.</summary>
+		/// <summary>The heading level (1-9) taken from a HeadingN style, the paragraph's outline level or that of its style or the styles it is based on, else 0.</summary>
 		internal int HeadingLevel
 		{
 			get
@@ -221,8 +221,21 @@ namespace Aspose.Words
 				W.ParagraphProperties properties = Para.ParagraphProperties;
 				if (properties != null && properties.OutlineLevel != null && properties.OutlineLevel.Val != null && properties.OutlineLevel.Val.Value < 9)
 					return properties.OutlineLevel.Val.Value + 1;
+				DocumentFormat.OpenXml.Packaging.StyleDefinitionsPart styles = Document.Package.MainDocumentPart.StyleDefinitionsPart;
+				for (W.Style s = findStyle(styles, style); s != null; s = s.BasedOn != null ? findStyle(styles, s.BasedOn.Val) : null)
+				{
+					W.OutlineLevel outline = s.StyleParagraphProperties != null ? s.StyleParagraphProperties.OutlineLevel : null;
+					if (outline != null && outline.Val != null && outline.Val.Value < 9)
+						return outline.Val.Value + 1;
+				}
 				return 0;
 			}
+		}
+
+		private static W.Style findStyle(DocumentFormat.OpenXml.Packaging.StyleDefinitionsPart styles, string styleId)
+		{
+			return styleId == null || styles == null || styles.Styles == null ? null
+				: styles.Styles.Elements<W.Style>().FirstOrDefault(s => s.StyleId != null && s.StyleId.Value == styleId);
 		}
 	}
 
