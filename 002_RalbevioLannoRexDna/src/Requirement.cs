@@ -866,18 +866,23 @@ namespace Ralbevio.LannoRex.Dna
 			public void Save(IDnaSerializationContext context)
 			{
 				// Writes one Property item per stored value; nothing is written when no value was
-				// ever set.
+				// ever set, nor for a value pasted from another project that has no definition here.
 				if(mOwner.mCustomPropertyValues != null)
 				{
 					foreach(var refs in mOwner.mCustomPropertyValues.Values)
 					{
-						context.WriteItem("Property", new CustomPropertyValueSerializer(mOwner, refs));
+						if (refs.GetTarget(mOwner.Project) != null)
+							context.WriteItem("Property", new CustomPropertyValueSerializer(mOwner, refs));
 					}
 				}
 			}
 
 			public void Load(IDnaDeserializationContext context)
 			{
+				// Definition ids keep their saved number while the values are read, so values read
+				// from a clipboard image land on the project's definitions instead of on fresh ids.
+				context.MappingId += context_MappingId;
+
 				// Reads items for as long as the next item is named Property; Add throws if the
 				// same definition id appears twice.
 				while (context.NextItem() == "Property")
@@ -893,6 +898,14 @@ namespace Ralbevio.LannoRex.Dna
 					mOwner.Project.ReferenceManager.RegisterReference(customProp.Value);
 					mOwner.mCustomPropertyValues.Add(customProp.Id, customProp.Value);
 				}
+
+				context.MappingId -= context_MappingId;
+			}
+
+			void context_MappingId(object sender, MappingIdEventArgs e)
+			{
+				e.NewId = e.OriginalIdPair.Value;
+				e.Handled = true;
 			}
 		}
 
