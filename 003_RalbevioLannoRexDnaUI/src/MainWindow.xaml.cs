@@ -565,6 +565,21 @@ namespace Ralbevio.LannoRex.Dna.UI
 			}
 		}
 
+		// Wraps the active pane's requirement in the facade that the info pane's requirement part edits.
+		private class RequirementFacadeConverter : IValueConverter
+		{
+			public object? Convert(object value, Type targetType, object parameter, CultureInfo culture)
+			{
+				Requirement? requirement = value as Requirement;
+				return (requirement != null) ? FacadeBuilder.GetBindingFacade(requirement) : null;
+			}
+
+			public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+			{
+				return Binding.DoNothing;
+			}
+		}
+
 		// Generates menu items.
 		private class CloseAllMenuItem : MenuItem
 		{
@@ -600,6 +615,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 		private ContentPane? mClosingPane = null;
 
 		private ProjectExplorerTree mProjectTree;
+
+		// The active pane's own ribbon and the tabs of it shown in the main ribbon.
+		private Ribbon? mPaneRibbon = null;
+		private Tab[] mPaneRibbonTabs = new Tab[0];
 
 		#endregion
 
@@ -1468,6 +1487,56 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 				// For general.
 				SpecialContexts = SpecialContexts.None;
+			}
+
+			showPaneRibbonTabs(e.NewPane);
+			joinInfoPane(e.NewPane);
+		}
+
+		// Shows the tabs of the pane's own ribbon (its ContextRibbonKey resource) in the main ribbon
+		// while the pane is active, and puts the previous pane's tabs back into its ribbon.
+		private void showPaneRibbonTabs(ContentPane? pane)
+		{
+			foreach (Tab tab in mPaneRibbonTabs)
+			{
+				ribbon.Tabs.Remove(tab);
+				mPaneRibbon!.Tabs.Add(tab);
+			}
+			mPaneRibbon = (pane != null) ? pane.Resources[FlatGridPane.ContextRibbonKey] as Ribbon : null;
+			mPaneRibbonTabs = (mPaneRibbon != null) ? mPaneRibbon.Tabs.ToArray() : new Tab[0];
+			foreach (Tab tab in mPaneRibbonTabs)
+			{
+				mPaneRibbon!.Tabs.Remove(tab);
+				// The tab's bindings read the pane.
+				tab.DataContext = pane;
+				ribbon.Tabs.Add(tab);
+			}
+		}
+
+		// Joins the info pane to the active content pane's ActiveRequirement and ActiveSection;
+		// activating the info pane's own panes keeps what they show.
+		private void joinInfoPane(ContentPane? pane)
+		{
+			if ((pane == requirementPane) || (pane == sectionPane))
+				return;
+
+			if (pane != null)
+			{
+				Binding binding = new Binding();
+				binding.Path = new PropertyPath(ContentPane.ActiveRequirementProperty);
+				binding.Source = pane;
+				binding.Converter = new RequirementFacadeConverter();
+				requirementPane.SetBinding(EditRequirementPane.CurrentRequirementProperty, binding);
+
+				binding = new Binding();
+				binding.Path = new PropertyPath(ContentPane.ActiveSectionProperty);
+				binding.Source = pane;
+				sectionPane.SetBinding(RelatedRequirementsPane.SectionProperty, binding);
+			}
+			else
+			{
+				BindingOperations.ClearBinding(requirementPane, EditRequirementPane.CurrentRequirementProperty);
+				BindingOperations.ClearBinding(sectionPane, RelatedRequirementsPane.SectionProperty);
 			}
 		}
 
