@@ -8,7 +8,13 @@ namespace Ralbevio.LannoRex.Dna.UI
     /// Color dependency property with your own dialog.
     /// </summary>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+    // The members under KEPT_GENERATED_CODE are the generated code kept from before the view
+    // shipped as ColorPickerDialog.xaml; the XAML compiler now generates them, so they stay out.
+#if KEPT_GENERATED_CODE
+    public class ColorPickerDialog : System.Windows.Window, System.Windows.Markup.IComponentConnector
+#else
     public partial class ColorPickerDialog : System.Windows.Window
+#endif
     {
         
         #region BaseColorPositionAdorner
@@ -69,6 +75,25 @@ namespace Ralbevio.LannoRex.Dna.UI
         
         private bool mIsUpdatingColor;
         
+#if KEPT_GENERATED_CODE
+        internal System.Windows.Controls.Image grid;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udRed;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udGreen;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udBlue;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udHue;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udSat;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown udLum;
+        
+        internal Ralbevio.LannoRex.Dna.UI.Controls.PercentUpDown udTransparency;
+        
+        private bool _contentLoaded;
+#endif
         #endregion
         
         #region Properties
@@ -421,6 +446,68 @@ namespace Ralbevio.LannoRex.Dna.UI
             this.DialogResult = true;
         }
         #endregion
+#if KEPT_GENERATED_CODE
+        
+        #region IComponentConnector
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            System.Uri resourceLocator = new System.Uri("/Ralbevio.LannoRex.Dna.UI;component/colorpickerdialog.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocator);
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+            case 1:
+            this.grid = ((System.Windows.Controls.Image)(target));
+            this.grid.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.grid_MouseLeftButtonDown);
+            this.grid.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.grid_MouseLeftButtonUp);
+            this.grid.MouseMove += new System.Windows.Input.MouseEventHandler(this.grid_MouseMove);
+            this.grid.GotFocus += new System.Windows.RoutedEventHandler(this.grid_GotFocus);
+            this.grid.LostFocus += new System.Windows.RoutedEventHandler(this.grid_LostFocus);
+            this.grid.KeyDown += new System.Windows.Input.KeyEventHandler(this.grid_KeyDown);
+            return;
+            case 2:
+            this.udRed = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 3:
+            this.udGreen = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 4:
+            this.udBlue = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 5:
+            this.udHue = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 6:
+            this.udSat = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 7:
+            this.udLum = ((Ralbevio.LannoRex.Dna.UI.Controls.NumericUpDown)(target));
+            return;
+            case 8:
+            this.udTransparency = ((Ralbevio.LannoRex.Dna.UI.Controls.PercentUpDown)(target));
+            return;
+            case 9:
+            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.btnOK_Click);
+            return;
+            default:
+            this._contentLoaded = true;
+            return;
+            }
+        }
+        #endregion
+#endif
     }
 }
 
