@@ -1,9 +1,10 @@
 /*
  * Start line of the update feed server stand-in:
  * `mono UpdateFeedServer.exe [port] [packages folder] [user password]` (default port 18084, default
- * folder "packages" in the working folder). It serves the feed at http://127.0.0.1:PORT/updates.xml
- * and the package files beside it until Enter is pressed, or for good when started without console
- * input. Given a user and password it asks for them with Basic authentication.
+ * folder "packages" in the working folder, made when missing). It serves the feed at
+ * http://127.0.0.1:PORT/updates.xml and the package files beside it until Enter is pressed, or for
+ * good when started without console input. Given a user and password it asks for them with Basic
+ * authentication.
  */
 using System;
 using System.Globalization;
@@ -24,11 +25,7 @@ namespace UpdateFeedServer
 				return 2;
 			}
 			string folder = args.Length > 1 ? args[1] : "packages";
-			if (!Directory.Exists(folder))
-			{
-				Console.Error.WriteLine("UpdateFeedServer: no packages folder " + Path.GetFullPath(folder));
-				return 2;
-			}
+			Directory.CreateDirectory(folder);
 
 			UpdateFeedServer server = new UpdateFeedServer(folder, args.Length > 3 ? args[2] : null, args.Length > 3 ? args[3] : null);
 			server.Start(port);
