@@ -2,9 +2,9 @@
  * Stand-in for the licensing library's EvaluationMonitor, which keeps the date the product was
  * first used so the caller can count down its evaluation period. The first use is recorded on the
  * first run in a file under the user's local application data folder, named after the evaluation
- * id, together with a keyed hash of the date. The record is Invalid when it can't be read or
- * written, when the hash doesn't match (edited by hand), or when the clock is behind the recorded
- * first use.
+ * id, together with the date of the last run (updated on every run) and a keyed hash of both. The
+ * record is Invalid when it can't be read or written, when the hash doesn't match (edited by
+ * hand), or when the clock is behind the recorded first use or last run.
  */
 using System;
 using System.Globalization;
@@ -71,28 +71,36 @@ namespace Ralbevio.LannoRex.Dna
 			string path = RecordPath;
 			try
 			{
+				DateTime now = DateTime.UtcNow;
 				if (!File.Exists(path))
 				{
 					// First use: record now.
-					mFirstUseDate = DateTime.UtcNow;
-					string ticks = mFirstUseDate.Ticks.ToString(CultureInfo.InvariantCulture);
-					Directory.CreateDirectory(Path.GetDirectoryName(path));
-					File.WriteAllLines(path, new string[] { ticks, hash(ticks) });
-					return;
+					mFirstUseDate = now;
 				}
-
-				string[] lines = File.ReadAllLines(path);
-				long value;
-				if (lines.Length != 2 || lines[1] != hash(lines[0])
-					|| !long.TryParse(lines[0], NumberStyles.None, CultureInfo.InvariantCulture, out value)
-					|| value > DateTime.MaxValue.Ticks)
+				else
 				{
-					mInvalid = true;
-					return;
+					string[] lines = File.ReadAllLines(path);
+					long first, lastRun;
+					if (lines.Length != 3 || lines[2] != hash(lines[0] + "|" + lines[1])
+						|| !parseTicks(lines[0], out first) || !parseTicks(lines[1], out lastRun))
+					{
+						mInvalid = true;
+						return;
+					}
+					mFirstUseDate = new DateTime(first, DateTimeKind.Utc);
+					// A clock set back to before the first use or the last run would stretch the
+					// evaluation.
+					if (mFirstUseDate > now || lastRun > now.Ticks)
+					{
+						mInvalid = true;
+						return;
+					}
 				}
-				mFirstUseDate = new DateTime(value, DateTimeKind.Utc);
-				// A clock set back to before the first use would stretch the evaluation.
-				mInvalid = mFirstUseDate > DateTime.UtcNow;
+				// Every valid run records itself as the last run.
+				string firstTicks = mFirstUseDate.Ticks.ToString(CultureInfo.InvariantCulture);
+				string lastRunTicks = now.Ticks.ToString(CultureInfo.InvariantCulture);
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				File.WriteAllLines(path, new string[] { firstTicks, lastRunTicks, hash(firstTicks + "|" + lastRunTicks) });
 			}
 			catch (IOException)
 			{
@@ -102,6 +110,11 @@ namespace Ralbevio.LannoRex.Dna
 			{
 				mInvalid = true;
 			}
+		}
+
+		static bool parseTicks(string text, out long ticks)
+		{
+			return long.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out ticks) && ticks <= DateTime.MaxValue.Ticks;
 		}
 
 		string hash(string ticks)

@@ -63,16 +63,18 @@ namespace Ralbevio.LannoRex.Dna.Tests
 
 		/// <summary>
 		/// Writes a first-use record the way the evaluation monitor keeps it, as if the program
-		/// had first run the given number of days ago.
+		/// had first run the given number of days ago and last run lastRunDaysAgo days ago (a
+		/// negative number when the clock has since been set back before the last run).
 		/// </summary>
-		void FirstUsedDaysAgo(double days)
+		void FirstUsedDaysAgo(double days, double lastRunDaysAgo = 0)
 		{
-			string ticks = DateTime.UtcNow.AddDays(-days).Ticks.ToString(CultureInfo.InvariantCulture);
+			string first = DateTime.UtcNow.AddDays(-days).Ticks.ToString(CultureInfo.InvariantCulture);
+			string lastRun = DateTime.UtcNow.AddDays(-lastRunDaysAgo).Ticks.ToString(CultureInfo.InvariantCulture);
 			using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(EvaluationId)))
 			{
-				string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(ticks + "|" + Environment.MachineName)));
+				string hash = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(first + "|" + lastRun + "|" + Environment.MachineName)));
 				Directory.CreateDirectory(Path.GetDirectoryName(RecordPath));
-				File.WriteAllLines(RecordPath, new[] { ticks, hash });
+				File.WriteAllLines(RecordPath, new[] { first, lastRun, hash });
 			}
 		}
 
@@ -101,6 +103,17 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Equal(0, LicenseUtility.RemainingEvaluationDays);
 				Assert.False(LicenseUtility.CanOperate);
 			}
+		}
+
+		[Fact]
+		public void ClockSetBackBeforeTheLastRunStopsTheProgram()
+		{
+			// First used 5 days ago, last run 2 days "later" than the clock now shows.
+			FirstUsedDaysAgo(5, -2);
+			ForgetEvaluation();
+
+			Assert.Equal(0, LicenseUtility.RemainingEvaluationDays);
+			Assert.False(LicenseUtility.CanOperate);
 		}
 
 		[Fact]
