@@ -1,7 +1,9 @@
 /*
  * Stand-in for FirstFloor.Documents.TextRange and TextSelection: a stretch of fixed-document text
  * between two TextPointers. TextSelection is the viewer's live selection: it carries the selected
- * text and raises PropertyChanged for Start, End and Text when it is set or cleared.
+ * text and raises PropertyChanged for Start, End and Text when it is set or cleared. An empty
+ * selection is a range with equal ends (where the selection began, or the start of the page in
+ * view), never one without ends.
  */
 using System.ComponentModel;
 
@@ -41,7 +43,7 @@ namespace FirstFloor.Documents
 	{
 		private string mText = string.Empty;
 
-		public TextSelection() : base(null, null)
+		public TextSelection() : base(new TextPointer(1, 0), new TextPointer(1, 0))
 		{
 		}
 
@@ -64,10 +66,10 @@ namespace FirstFloor.Documents
 			OnPropertyChanged("Text");
 		}
 
-		/// <summary>Clears the selection.</summary>
+		/// <summary>Clears the selection, leaving both ends where it began.</summary>
 		public void Unselect()
 		{
-			Select(null, null, string.Empty);
+			Select(Start, Start, string.Empty);
 		}
 
 		protected void OnPropertyChanged(string propertyName)

@@ -1,7 +1,9 @@
 /*
- * Ink annotation of a comment: the strokes a reviewer drew on one page (PageNumber, 1-based).
- * InkFactory turns it into XML and back for the comment's annotation data.
+ * Ink annotation of a comment: the strokes a reviewer drew on one page (PageNumber, 1-based), in
+ * that page's coordinates, drawn there when the viewer shows it. InkFactory turns it into XML and
+ * back for the comment's annotation data.
  */
+using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Xml.Linq;
 using FirstFloor.Documents.Annotations;
@@ -39,6 +41,14 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.CustomAnnotations
                     mPageNumber = value;
                     OnPropertyChanged("PageNumber");
                 }
+            }
+        }
+
+        protected override void RenderPageAnnotation(AnnotationRenderContext context)
+        {
+            if (context.PageNumber == PageNumber)
+            {
+                context.AnnotationLayer.Children.Add(new InkPresenter { Strokes = Strokes });
             }
         }
     }

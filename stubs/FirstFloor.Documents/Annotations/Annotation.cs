@@ -1,6 +1,7 @@
 /*
  * Stand-in for FirstFloor.Documents.Annotations.Annotation and TextAnnotation. An annotation has a
- * type name and a list of authors and reports property changes. A text annotation covers one or
+ * type name and a list of authors and reports property changes; one not tied to text (such as ink)
+ * draws itself on each page through RenderPageAnnotation. A text annotation covers one or
  * more text ranges and draws itself over each run of glyphs it covers through
  * RenderGlyphsAnnotation, which the annotation service calls while it renders a page.
  */
@@ -31,6 +32,19 @@ namespace FirstFloor.Documents.Annotations
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
+
+		/// <summary>
+		/// Draws an annotation that is not tied to text on a page the viewer shows; draws nothing by
+		/// default.
+		/// </summary>
+		protected virtual void RenderPageAnnotation(AnnotationRenderContext context)
+		{
+		}
+
+		internal void RenderPage(AnnotationRenderContext context)
+		{
+			RenderPageAnnotation(context);
+		}
 
 		protected virtual void OnPropertyChanged(string propertyName)
 		{

@@ -3,7 +3,7 @@
  * a store on the pages of a document viewer. For each page the viewer shows, it adds an annotation
  * layer and an adorner layer on top of the page and lets every text annotation draw itself over
  * the glyph runs its ranges cover (character positions count through the page's Glyphs elements
- * in order). Pages are drawn again when the store or an annotation changes.
+ * in order), and every other annotation (such as ink) draw itself on the page. Pages are drawn again when the store or an annotation changes.
  */
 using System;
 using System.Collections.Generic;
@@ -147,6 +147,7 @@ namespace FirstFloor.Documents.Annotations
 				TextAnnotation textAnnotation = annotation as TextAnnotation;
 				if (textAnnotation == null)
 				{
+					annotation.RenderPage(context);
 					continue;
 				}
 				foreach (TextRange range in textAnnotation.TextRanges)

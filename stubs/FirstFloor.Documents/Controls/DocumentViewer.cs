@@ -82,6 +82,17 @@ namespace FirstFloor.Documents.Controls
 			VerticalOffset = VerticalOffset + offset.Y * Zoom / 100.0;
 		}
 
+		/// <summary>An empty selection follows the page in view, so it stands for that page.</summary>
+		protected override void OnMasterPageNumberChanged()
+		{
+			base.OnMasterPageNumberChanged();
+			if (mSelection.IsEmpty && mSelection.Start.PageNumber != PageNumber && PageNumber > 0)
+			{
+				TextPointer pageStart = new TextPointer(PageNumber, 0);
+				mSelection.Select(pageStart, pageStart, string.Empty);
+			}
+		}
+
 		private static void OnDataSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			DocumentViewer viewer = (DocumentViewer)d;
