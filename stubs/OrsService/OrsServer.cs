@@ -520,7 +520,7 @@ namespace OnlineReviewService
 					new XElement(Soap + "Fault",
 						new XElement("faultcode", "s:Client"),
 						new XElement("faultstring", message),
-						new XElement("detail", new XElement(ReviewStore.DataContracts + "OrsFault")))));
+						new XElement("detail", new XElement(ReviewStore.DataContracts + "OrsFault", new XElement(ReviewStore.DataContracts + "Content", message))))));
 		}
 
 		/// <summary>

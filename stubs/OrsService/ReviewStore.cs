@@ -3,13 +3,19 @@
  * login, account, author, publish and review endpoints, kept in memory. An account belongs to a
  * trial key (the service cannot check licence keys, so it opens no account for one and accepts no
  * subscription or maintenance key); its e-mail address is confirmed through the link of the
- * validation mail, which goes to the log. Reviews are numbered review id * 1000 + suffix.
+ * validation mail, which goes to the log. Reviews are numbered review id * 1000 + suffix. An
+ * invited reviewer signs in with e-mail address and review number (custom credential "Reviewer");
+ * the invitation mail carries the link the web review client opens for that sign-in. A reviewer
+ * reads no comments or reviewer status of a closed review; the author still does (the final
+ * retrieval).
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -50,6 +56,12 @@ namespace OnlineReviewService
 
 		const int TrialReviewLimit = 1;
 		const int MaxDuration = 14;
+		const string ClosedMessage = "Review is closed.";
+
+		/// <summary>
+		/// The key phrase the web review client decrypts an invitation link's params with.
+		/// </summary>
+		const string InvitationKey = "YOUR_ENCRYPTION_KEY";
 
 		class Account
 		{
@@ -133,7 +145,7 @@ namespace OnlineReviewService
 				switch (contract + "." + operation)
 				{
 					case "AuthenticationService.Login":
-						return result(login(text(request, "username"), text(request, "password"), out setCookie));
+						return result(login(text(request, "username"), text(request, "password"), text(request, "customCredential"), out setCookie));
 					case "AuthenticationService.Logout":
 						if (session != null)
 						{
@@ -193,7 +205,7 @@ namespace OnlineReviewService
 						return clientReviewInfo(visibleReview(user, request));
 					case "IReviewSvc.GetComments":
 						long startingId = number(request, "startingCommentId");
-						return list(visibleReview(user, request).Comments.Where(c => c.ServerId >= startingId).Select(commentInfo));
+						return list(openReview(user, request).Comments.Where(c => c.ServerId >= startingId).Select(commentInfo));
 					case "IReviewSvc.AddComments":
 						addComments(visibleReview(user, request), request);
 						return null;
@@ -201,10 +213,12 @@ namespace OnlineReviewService
 						deleteComments(visibleReview(user, request), request);
 						return null;
 					case "IReviewSvc.ReportError":
-						write("Error report from " + user.Key + ": " + text(request, "errorText"));
+						write("Error report from " + (user.Key ?? user.Email) + ": " + text(request, "errorText"));
 						return null;
 					case "IReviewSvc.GetReviewers":
-						return list(visibleReview(user, request).Reviewers.Select(r => new XElement(DataContracts + "ReviewerInfo",
+						Review shown = visibleReview(user, request);
+						Reviewer author = new Reviewer { Name = shown.Author.Name, Email = shown.Author.Email, ActivityStamp = shown.Created };
+						return list(new[] { author }.Concat(shown.Reviewers).Select(r => new XElement(DataContracts + "ReviewerInfo",
 							member("ActivityStamp", r.ActivityStamp), member("Email", r.Email), member("HasViewed", r.HasViewed),
 							member("IsOnline", r.IsOnline), member("IsRemoved", r.IsRemoved), member("Name", r.Name))));
 					case "IReviewSvc.ClearOnlineStatus":
@@ -216,7 +230,7 @@ namespace OnlineReviewService
 						}
 						return null;
 					case "IReviewSvc.GetReviewersStatus":
-						return list(visibleReview(user, request).Reviewers.Where(r => !r.IsRemoved).Select(r => new XElement(DataContracts + "ReviewerStatus",
+						return list(openReview(user, request).Reviewers.Where(r => !r.IsRemoved).Select(r => new XElement(DataContracts + "ReviewerStatus",
 							member("Email", r.Email), member("IsMarkedComplete", r.IsMarkedComplete), member("IsOnline", r.IsOnline))));
 				}
 				throw new OrsFaultException("Unknown operation " + operation + ".");
@@ -244,11 +258,19 @@ namespace OnlineReviewService
 
 		#region Operations
 
-		bool login(string key, string password, out string setCookie)
+		bool login(string key, string password, string customCredential, out string setCookie)
 		{
 			setCookie = null;
 			Account account;
-			if (key == null || !mAccounts.TryGetValue(key, out account) || account.Password != password)
+			if (customCredential == "Reviewer")
+			{
+				account = invitedReviewer(key, password);
+				if (account == null)
+				{
+					return false;
+				}
+			}
+			else if (key == null || !mAccounts.TryGetValue(key, out account) || account.Password != password)
 			{
 				return false;
 			}
@@ -347,8 +369,10 @@ namespace OnlineReviewService
 					{
 						known.IsRemoved = false;
 					}
+					long reviewNumber = review.Id * 1000 + review.Suffix;
 					write("Mail to " + reviewer.Email + ": " + review.Author.Name + " invites you to review \"" + review.Title + "\" (review number "
-						+ (review.Id * 1000 + review.Suffix) + "). " + review.InviteMessage);
+						+ reviewNumber + "). " + review.InviteMessage + " Open the review at " + BaseUrl + "/?params="
+						+ Uri.EscapeDataString(invitationParams(reviewNumber, reviewer.Email)));
 				}
 				else if (known != null)
 				{
@@ -419,7 +443,7 @@ namespace OnlineReviewService
 		{
 			if (review.IsClosed)
 			{
-				throw new OrsFaultException("The review is closed.");
+				throw new OrsFaultException(ClosedMessage);
 			}
 			foreach (XElement c in request.Elements().First(e => e.Name.LocalName == "comments").Elements())
 			{
@@ -435,7 +459,7 @@ namespace OnlineReviewService
 		{
 			if (review.IsClosed)
 			{
-				throw new OrsFaultException("The review is closed.");
+				throw new OrsFaultException(ClosedMessage);
 			}
 			foreach (XElement c in request.Elements().First(e => e.Name.LocalName == "comments").Elements())
 			{
@@ -510,6 +534,57 @@ namespace OnlineReviewService
 				reviewer.ActivityStamp = DateTime.UtcNow;
 			}
 			return review;
+		}
+
+		/// <summary>
+		/// The review as visibleReview gives it, for reading its comments or reviewer status: a
+		/// reviewer reads a closed review no more, while its author still retrieves the last comments.
+		/// </summary>
+		Review openReview(Account user, XElement request)
+		{
+			Review review = visibleReview(user, request);
+			if (review.IsClosed && review.Author != user)
+			{
+				throw new OrsFaultException(ClosedMessage);
+			}
+			return review;
+		}
+
+		/// <summary>
+		/// A signed-in user for the reviewer invited under email to the review numbered reviewNumber,
+		/// or null when there is no such review or the reviewer is not invited to it or removed.
+		/// </summary>
+		Account invitedReviewer(string email, string reviewNumber)
+		{
+			long number;
+			Review review;
+			if (email == null || !long.TryParse(reviewNumber, NumberStyles.None, CultureInfo.InvariantCulture, out number)
+				|| !mReviews.TryGetValue(number / 1000, out review) || review.Suffix != number % 1000)
+			{
+				return null;
+			}
+			Reviewer reviewer = review.Reviewers.FirstOrDefault(r => !r.IsRemoved && string.Equals(r.Email, email.Trim(), StringComparison.OrdinalIgnoreCase));
+			return reviewer == null ? null : new Account { Name = reviewer.Name, Email = reviewer.Email };
+		}
+
+		/// <summary>
+		/// The params of an invitation link as the web review client reads them: "ReviewNumber=N;Email=E"
+		/// as UTF-16, AES-encrypted with the key and vector that are the two halves of the SHA-256 of
+		/// the client's key phrase (as UTF-16), in base64.
+		/// </summary>
+		static string invitationParams(long reviewNumber, string email)
+		{
+			byte[] hash;
+			using (SHA256 sha = SHA256.Create())
+			{
+				hash = sha.ComputeHash(Encoding.Unicode.GetBytes(InvitationKey));
+			}
+			byte[] plain = Encoding.Unicode.GetBytes("ReviewNumber=" + reviewNumber.ToString(CultureInfo.InvariantCulture) + ";Email=" + email);
+			using (Aes aes = Aes.Create())
+			using (ICryptoTransform encryptor = aes.CreateEncryptor(hash.Take(16).ToArray(), hash.Skip(16).ToArray()))
+			{
+				return Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length));
+			}
 		}
 
 		Review findReview(XElement request)
