@@ -150,7 +150,7 @@ namespace DevExpress.XtraRichEdit.Internal
 			{
 				var abs = new W.AbstractNum { AbstractNumberId = list.Index };
 				abs.Append(new W.MultiLevelType { Val = list.NumberingType == NumberingType.MultiLevel ? W.MultiLevelValues.Multilevel : W.MultiLevelValues.SingleLevel });
-				for (int i = 0; i < list.Levels.Count; i++) abs.Append(WriteLevel(list.Levels[i], i));
+				for (int i = 0; i < list.Levels.Count; i++) abs.Append(WriteLevel(list.Levels[i], i, list.NumberingType == NumberingType.Bullet));
 				numbering.Append(abs);
 			}
 			foreach (NumberingList list in document.NumberingLists.mItems)
@@ -161,7 +161,7 @@ namespace DevExpress.XtraRichEdit.Internal
 				{
 					var over = new W.LevelOverride { LevelIndex = i };
 					if (list.Levels[i].OverrideStart) over.Append(new W.StartOverrideNumberingValue { Val = list.Levels[i].NewStart });
-					over.Append(WriteLevel(list.Levels[i], i));
+					over.Append(WriteLevel(list.Levels[i], i, list.NumberingType == NumberingType.Bullet));
 					num.Append(over);
 				}
 				numbering.Append(num);
@@ -171,11 +171,12 @@ namespace DevExpress.XtraRichEdit.Internal
 
 		private static readonly string[] FormatNames = { "decimal", "lowerLetter", "upperLetter", "lowerRoman", "upperRoman", "bullet", "none" };
 
-		private static W.Level WriteLevel(ListLevel level, int index)
+		/// <summary>The levels of a bullet list are written as bullets, which is how reading knows the list again.</summary>
+		private static W.Level WriteLevel(ListLevel level, int index, bool bulletList)
 		{
 			var l = new W.Level { LevelIndex = index };
 			l.Append(new W.StartNumberingValue { Val = level.Start });
-			l.Append(new W.NumberingFormat { Val = new OX.EnumValue<W.NumberFormatValues>(new W.NumberFormatValues(FormatNames[(int)level.NumberingFormat])) });
+			l.Append(new W.NumberingFormat { Val = new OX.EnumValue<W.NumberFormatValues>(new W.NumberFormatValues(FormatNames[bulletList ? (int)NumberingFormat.Bullet : (int)level.NumberingFormat])) });
 			if (level.SuppressRestart) l.Append(new W.LevelRestart { Val = 0 });
 			if (level.ConvertPreviousLevelNumberingToDecimal) l.Append(new W.IsLegalNumberingStyle());
 			l.Append(new W.LevelSuffix { Val = level.Separator == ' ' ? W.LevelSuffixValues.Space : level.Separator == '\0' ? W.LevelSuffixValues.Nothing : W.LevelSuffixValues.Tab });
