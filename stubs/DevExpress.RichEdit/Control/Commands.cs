@@ -184,6 +184,8 @@ namespace DevExpress.XtraRichEdit.Commands
 		public MultiCommand(IRichEditControl control) : base(control) { }
 		protected List<Command> Commands { get; } = new List<Command>();
 		protected virtual void CreateCommands() { }
+		/// <summary>Runs when one of its commands can (the hyperlink one runs only in a read-only control).</summary>
+		public override bool CanExecute() { Commands.Clear(); CreateCommands(); return Commands.Any(c => c.CanExecute()); }
 		protected override void ExecuteCore()
 		{
 			Commands.Clear();

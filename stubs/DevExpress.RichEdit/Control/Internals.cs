@@ -97,7 +97,16 @@ namespace DevExpress.XtraRichEdit.Internal
 
 		protected virtual void OnInnerSelectionChanged(object sender, EventArgs e) { }
 
-		protected virtual void OnDragDrop(System.Windows.Forms.DragEventArgs e) { }
+		/// <summary>A drop on the control: dropped text goes in at the selection.</summary>
+		protected virtual void OnDragDrop(System.Windows.Forms.DragEventArgs e)
+		{
+			string text = e.Data == null ? null : e.Data.GetData(System.Windows.Forms.DataFormats.UnicodeText) as string;
+			if (text == null || IsReadOnly) return;
+			Document.InsertText(Document.Selection.Start, text);
+			e.Effect = System.Windows.Forms.DragDropEffects.Copy;
+		}
+
+		internal void RaiseDragDrop(System.Windows.Forms.DragEventArgs e) { OnDragDrop(e); }
 
 		private class KeyHashProvider : DevExpress.Utils.KeyboardHandler.IKeyHashProvider { }
 	}
@@ -135,6 +144,11 @@ namespace DevExpress.XtraRichEdit.Keyboard
 		public void UnregisterKeyHandler(DevExpress.Utils.KeyboardHandler.IKeyHashProvider provider, System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifier)
 		{
 			mKeys.Remove(Tuple.Create(key, modifier));
+		}
+
+		internal bool TryGetCommand(System.Windows.Forms.Keys key, System.Windows.Forms.Keys modifier, out Commands.RichEditCommandId id)
+		{
+			return mKeys.TryGetValue(Tuple.Create(key, modifier), out id);
 		}
 
 		public virtual DevExpress.Utils.Commands.Command CreateHandlerCommand(Commands.RichEditCommandId id)
@@ -487,8 +501,16 @@ namespace DevExpress.XtraRichEdit.Menu
 
 	public class SpellCheckerCommandBuilder
 	{
-		public SpellCheckerCommandBuilder(object control, XpfRichEditMenuBuilderUIFactory factory) { }
-		public void PopulatePopupMenu(object menu) { }
+		private readonly object mControl;
+		public SpellCheckerCommandBuilder(object control, XpfRichEditMenuBuilderUIFactory factory) { mControl = control; }
+
+		/// <summary>Adds the spelling items for the marked word at the caret.</summary>
+		public void PopulatePopupMenu(object menu)
+		{
+			var control = mControl as Xpf.RichEdit.RichEditControl;
+			var popup = menu as DevExpress.Utils.Menu.IDXPopupMenu<Commands.RichEditCommandId>;
+			if (control != null && popup != null) control.AddSpellingItems(popup);
+		}
 	}
 }
 
@@ -565,8 +587,20 @@ namespace DevExpress.XtraSpellChecker
 		event EventHandler OptionChanged;
 	}
 
+	/// <summary>The spell checker the control calls as the user types and from its context menu.</summary>
 	public interface ISpellChecker
 	{
+		System.Globalization.CultureInfo Culture { get; set; }
+		SpellCheckMode SpellCheckMode { get; set; }
+		ICheckSpellingResult CheckText(object control, string text, int index, System.Globalization.CultureInfo culture);
+		Suggestions GetSuggestions(string word, System.Globalization.CultureInfo culture);
+		void IgnoreAll(object control, string word);
+		void AddToDictionary(string word);
+		void RegisterIgnoreList(object control, IIgnoreList ignoreList);
+		void UnregisterIgnoreList(object control);
+		event EventHandler SpellCheckModeChanged;
+		event WordAddedEventHandler WordAdded;
+		event AfterCheckWordEventHandler AfterCheckWord;
 	}
 }
 

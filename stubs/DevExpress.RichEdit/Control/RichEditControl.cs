@@ -2,7 +2,8 @@
  * Stand-in for the DevExpress WPF rich-text editor (Xpf.RichEdit.RichEditControl and the inner
  * control, views, options, services and the DevExpress.XtraRichEdit enums it uses). It is a plain
  * WPF control that holds a document (XtraRichEdit.API.Native.Document) and offers the members
- * the program calls; no layout or rendering engine is rebuilt.
+ * the program calls; no layout or rendering engine is rebuilt: the document is shown and edited
+ * in a WPF RichTextBox (RichEditControl.Editing.cs, DocumentView.cs).
  */
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Internal;
@@ -42,7 +44,12 @@ namespace DevExpress.XtraRichEdit
 	{
 		internal RichEditView(IRichEditControl control) { Control = control; CaretPosition = new Layout.CaretPosition(this as PrintLayoutView); }
 		public IRichEditControl Control { get; private set; }
-		public float ZoomFactor { get; set; } = 1.0f;
+		private float mZoomFactor = 1.0f;
+		public float ZoomFactor
+		{
+			get { return mZoomFactor; }
+			set { if (mZoomFactor == value) return; mZoomFactor = value; var c = Control as Xpf.RichEdit.RichEditControl; if (c != null && c.ActiveView == this) c.RaiseZoomChanged(); }
+		}
 		internal Layout.CaretPosition CaretPosition { get; private set; }
 		public virtual RichEditViewType Type { get { return RichEditViewType.Simple; } }
 	}
@@ -134,7 +141,7 @@ namespace DevExpress.Xpf.RichEdit
 	}
 
 	/// <summary>The WPF rich-text control: holds a document and the editing services.</summary>
-	public class RichEditControl : Control, IRichEditControl, IDisposable
+	public partial class RichEditControl : Control, IRichEditControl, IDisposable
 	{
 		private InnerRichEditControl mInnerControl;
 		private readonly Dictionary<Type, object> mServices = new Dictionary<Type, object>();
@@ -150,6 +157,7 @@ namespace DevExpress.Xpf.RichEdit
 			AddServicesPlatformSpecific();
 			mActiveView = new Views.XpfPrintLayoutView(this);
 			Options.DocumentCapabilities.UndoChanged = value => { Document.History.Enabled = value != DocumentCapability.Disabled && value != DocumentCapability.Hidden; if (!Document.History.Enabled) Document.History.Clear(); };
+			InitializeView();
 		}
 
 		protected virtual InnerRichEditControl CreateInnerControl() { return new InnerRichEditControl(this); }
@@ -187,7 +195,6 @@ namespace DevExpress.Xpf.RichEdit
 		public bool IsUpdateLocked { get { return mUpdateCount > 0; } }
 		public bool CanUndo { get { return Document.History.CanUndo; } }
 		public bool CanRedo { get { return Document.History.CanRedo; } }
-		public object SpellChecker { get; set; }
 		public RichEditScrollbarVisibility HorizontalScrollBarVisibility { get; set; }
 		public RichEditScrollbarVisibility VerticalScrollBarVisibility { get; set; }
 		public ScrollBar HorizontalScrollBar { get { return null; } }
@@ -209,7 +216,7 @@ namespace DevExpress.Xpf.RichEdit
 
 		public void AddService(Type serviceType, object service) { mServices[serviceType] = service; }
 		public void RemoveService(Type serviceType) { mServices.Remove(serviceType); }
-		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? s as T : null; }
+		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? s as T : mInnerControl.GetService<T>(); }
 		public object GetService(Type serviceType) { object s; return mServices.TryGetValue(serviceType, out s) ? s : null; }
 
 		public virtual void CreateNewDocument() { mInnerControl.CreateNewDocument(); Modified = false; }
@@ -226,12 +233,18 @@ namespace DevExpress.Xpf.RichEdit
 		public void RefreshView(RefreshAction action) { }
 		public void Print() { }
 		public System.Drawing.Rectangle GetLayoutPhysicalBoundsFromPosition(DocumentPosition position) { return System.Drawing.Rectangle.Empty; }
-		public void ScrollToCaret() { }
+		/// <summary>Scrolls the view so the caret shows.</summary>
+		public void ScrollToCaret()
+		{
+			Rect caret = mBox.CaretPosition.GetCharacterRect(LogicalDirection.Forward);
+			if (caret.Bottom > mBox.ViewportHeight) mBox.ScrollToVerticalOffset(mBox.VerticalOffset + caret.Bottom - mBox.ViewportHeight);
+			else if (caret.Top < 0) mBox.ScrollToVerticalOffset(mBox.VerticalOffset + caret.Top);
+		}
 
 		protected virtual void OnPopupMenu(Point point) { }
 		protected virtual void OnContentChanged(RichEditDocumentContent oldValue, RichEditDocumentContent newValue) { }
 
-		internal void RaiseZoomChanged() { if (ZoomChanged != null) ZoomChanged(this, EventArgs.Empty); }
+		internal void RaiseZoomChanged() { ApplyZoom(); if (ZoomChanged != null) ZoomChanged(this, EventArgs.Empty); }
 
 		public void Dispose() { IsDisposed = true; }
 	}
