@@ -52,7 +52,7 @@ namespace DevExpress.Xpf.RichEdit
 			AddVisualChild(mBox);
 			mBox.SelectionChanged += box_SelectionChanged;
 			Document.ContentChanged += (s, e) => ScheduleRebuild();
-			Document.SelectionChanged += (s, e) => { if (mRebuildPending || Document.mUpdateCount > 0) ScheduleRebuild(); else if (!mSelecting) ShowSelection(); };
+			Document.SelectionChanged += document_SelectionChanged;
 			ActiveViewChanged += (s, e) => { ApplyZoom(); ScheduleRebuild(); };
 			AddHandler(CommandManager.PreviewCanExecuteEvent, new CanExecuteRoutedEventHandler(OnPreviewCanExecute));
 			AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler(OnPreviewExecuted));
@@ -146,6 +146,17 @@ namespace DevExpress.Xpf.RichEdit
 			mSelecting = true;
 			try { mBox.Selection.Select(start, end); }
 			finally { mSelecting = false; }
+		}
+
+		/// <summary>A selection the document is given is shown, and scrolled to.</summary>
+		private void document_SelectionChanged(object sender, EventArgs e)
+		{
+			if (mSelecting) return;
+			mScrollToCaret = true;
+			if (mRebuildPending || Document.mUpdateCount > 0) { ScheduleRebuild(); return; }
+			ShowSelection();
+			mScrollToCaret = false;
+			Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(ScrollToCaret));
 		}
 
 		private void box_SelectionChanged(object sender, RoutedEventArgs e)

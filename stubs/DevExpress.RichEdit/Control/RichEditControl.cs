@@ -227,8 +227,9 @@ namespace DevExpress.Xpf.RichEdit
 
 		public void BeginUpdate() { mUpdateCount++; Document.BeginUpdate(); }
 		public void EndUpdate() { if (mUpdateCount > 0) mUpdateCount--; Document.EndUpdate(); }
-		public void Undo() { Document.History.Undo(); }
-		public void Redo() { Document.History.Redo(); }
+		/// <summary>Undo and redo restore the whole document; the caret stays where it was.</summary>
+		public void Undo() { int caret = Document.Selection.Start.ToInt(); Document.History.Undo(); Document.CaretPosition = Document.CreatePosition(caret); }
+		public void Redo() { int caret = Document.Selection.Start.ToInt(); Document.History.Redo(); Document.CaretPosition = Document.CreatePosition(caret); }
 		public void ClearUndo() { Document.History.Clear(); }
 		public void RefreshView(RefreshAction action) { }
 		public void Print() { }
