@@ -30,10 +30,6 @@ namespace Aspose.Words
 		{
 			if (stream == null)
 				throw new ArgumentNullException("stream");
-			LoadFormat format = loadOptions != null ? loadOptions.LoadFormat : LoadFormat.Auto;
-			if (format != LoadFormat.Docx && format != LoadFormat.Auto)
-				throw new NotSupportedException("Only .docx documents can be loaded.");
-
 			mStream = new MemoryStream();
 			stream.CopyTo(mStream);
 			mStream.Position = 0;

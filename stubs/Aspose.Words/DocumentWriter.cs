@@ -188,20 +188,7 @@ namespace Aspose.Words
 
 		private static string cssStyle(LineStyle style)
 		{
-			switch (style)
-			{
-				case LineStyle.Double:
-				case LineStyle.Wave:
-				case LineStyle.DoubleWave:
-					return "double";
-				case LineStyle.Dot:
-					return "dotted";
-				case LineStyle.DashLargeGap:
-				case LineStyle.DashSmallGap:
-					return "dashed";
-				default:
-					return "solid";
-			}
+			return style == LineStyle.Wave ? "double" : "solid";
 		}
 
 		#endregion
@@ -290,17 +277,7 @@ namespace Aspose.Words
 
 		private static string rtfStyle(LineStyle style)
 		{
-			switch (style)
-			{
-				case LineStyle.Thick: return "\\brdrth";
-				case LineStyle.Double: return "\\brdrdb";
-				case LineStyle.Dot: return "\\brdrdot";
-				case LineStyle.DashSmallGap: return "\\brdrdashsm";
-				case LineStyle.DashLargeGap: return "\\brdrdash";
-				case LineStyle.Wave: return "\\brdrwavy";
-				case LineStyle.DoubleWave: return "\\brdrwavydb";
-				default: return "\\brdrs";
-			}
+			return style == LineStyle.Wave ? "\\brdrwavy" : "\\brdrs";
 		}
 
 		private static string rtfEscape(string text)

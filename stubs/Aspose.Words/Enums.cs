@@ -7,14 +7,12 @@ namespace Aspose.Words
 	/// <summary>Format of a document being loaded.</summary>
 	public enum LoadFormat
 	{
-		Auto,
 		Docx
 	}
 
 	/// <summary>Format of a document being saved.</summary>
 	public enum SaveFormat
 	{
-		Unknown,
 		Doc,
 		Docx,
 		WordML,
@@ -33,12 +31,6 @@ namespace Aspose.Words
 	{
 		None,
 		Single,
-		Thick,
-		Double,
-		Dot,
-		DashSmallGap,
-		DashLargeGap,
-		Wave,
-		DoubleWave
+		Wave
 	}
 }

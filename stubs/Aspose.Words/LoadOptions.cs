@@ -10,23 +10,12 @@ namespace Aspose.Words
 	/// <summary>Options for loading a document.</summary>
 	public class LoadOptions
 	{
-		public LoadOptions()
-		{
-			LoadFormat = LoadFormat.Auto;
-		}
-
 		public LoadFormat LoadFormat { get; set; }
 	}
 
 	/// <summary>Licence of the library. No licence is ever accepted.</summary>
 	public class License
 	{
-		/// <summary>Always false: no licence is accepted.</summary>
-		public static bool IsLicensed
-		{
-			get { return false; }
-		}
-
 		/// <summary>
 		/// Reads the offered licence and accepts none of them; the library stays unlicensed.
 		/// </summary>

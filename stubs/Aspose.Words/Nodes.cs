@@ -49,23 +49,6 @@ namespace Aspose.Words
 			}
 		}
 
-		public Node PreviousSibling
-		{
-			get
-			{
-				if (ParentNode == null)
-					return null;
-				List<Node> siblings = ParentNode.Children;
-				int index = siblings.IndexOf(this);
-				return index > 0 ? siblings[index - 1] : null;
-			}
-		}
-
-		/// <summary>The plain text of the node.</summary>
-		public virtual string GetText()
-		{
-			return string.Empty;
-		}
 	}
 
 	/// <summary>A node that holds other nodes.</summary>
@@ -88,28 +71,10 @@ namespace Aspose.Words
 			get { return mChildren.Count > 0 ? mChildren[0] : null; }
 		}
 
-		public Node LastChild
-		{
-			get { return mChildren.Count > 0 ? mChildren[mChildren.Count - 1] : null; }
-		}
-
-		public bool HasChildNodes
-		{
-			get { return mChildren.Count > 0; }
-		}
-
 		internal void Add(Node child)
 		{
 			child.ParentNode = this;
 			mChildren.Add(child);
-		}
-
-		public override string GetText()
-		{
-			StringBuilder text = new StringBuilder();
-			foreach (Node child in mChildren)
-				text.Append(child.GetText());
-			return text.ToString();
 		}
 
 		public IEnumerator<Node> GetEnumerator()
@@ -192,12 +157,6 @@ namespace Aspose.Words
 
 		public ParagraphFormat ParagraphFormat { get; private set; }
 
-		/// <summary>The paragraph's text, ending with a paragraph break.</summary>
-		public override string GetText()
-		{
-			return base.GetText() + "\r";
-		}
-
 		/// <summary>The style id of the paragraph, or null.</summary>
 		internal string StyleId
 		{
@@ -252,12 +211,8 @@ namespace Aspose.Words
 			get { return (W.Run)Element; }
 		}
 
-		public string Text
-		{
-			get { return GetText(); }
-		}
-
-		public override string GetText()
+		/// <summary>The plain text of the run.</summary>
+		public string GetText()
 		{
 			StringBuilder text = new StringBuilder();
 			foreach (OpenXmlElement child in Element.ChildElements)
@@ -341,36 +296,28 @@ namespace Aspose.Words
 		public BorderCollection Borders { get; private set; }
 	}
 
-	/// <summary>The four borders of a paragraph.</summary>
+	/// <summary>The borders of a paragraph.</summary>
 	public class BorderCollection
 	{
 		internal BorderCollection(Paragraph paragraph)
 		{
-			Left = new Border(paragraph, "left");
-			Right = new Border(paragraph, "right");
-			Top = new Border(paragraph, "top");
-			Bottom = new Border(paragraph, "bottom");
+			Left = new Border(paragraph);
 		}
 
 		public Border Left { get; private set; }
-		public Border Right { get; private set; }
-		public Border Top { get; private set; }
-		public Border Bottom { get; private set; }
 	}
 
 	/// <summary>
-	/// One border of a paragraph, kept in the paragraph's Open XML properties (w:pBdr): the width
-	/// in eighths of a point, the distance from the text in points.
+	/// The left border of a paragraph, kept in the paragraph's Open XML properties (w:pBdr): the
+	/// width in eighths of a point, the distance from the text in points.
 	/// </summary>
 	public class Border
 	{
 		private readonly Paragraph mParagraph;
-		private readonly string mSide;
 
-		internal Border(Paragraph paragraph, string side)
+		internal Border(Paragraph paragraph)
 		{
 			mParagraph = paragraph;
-			mSide = side;
 		}
 
 		public LineStyle LineStyle
@@ -428,15 +375,7 @@ namespace Aspose.Words
 		{
 			W.ParagraphProperties properties = mParagraph.Para.ParagraphProperties;
 			W.ParagraphBorders borders = properties != null ? properties.ParagraphBorders : null;
-			if (borders == null)
-				return null;
-			switch (mSide)
-			{
-				case "left": return borders.LeftBorder;
-				case "right": return borders.RightBorder;
-				case "top": return borders.TopBorder;
-				default: return borders.BottomBorder;
-			}
+			return borders != null ? borders.LeftBorder : null;
 		}
 
 		private W.BorderType ensure()
@@ -449,14 +388,7 @@ namespace Aspose.Words
 				properties = mParagraph.Para.PrependChild(new W.ParagraphProperties());
 			if (properties.ParagraphBorders == null)
 				properties.ParagraphBorders = new W.ParagraphBorders();
-			W.ParagraphBorders borders = properties.ParagraphBorders;
-			switch (mSide)
-			{
-				case "left": border = borders.LeftBorder = new W.LeftBorder(); break;
-				case "right": border = borders.RightBorder = new W.RightBorder(); break;
-				case "top": border = borders.TopBorder = new W.TopBorder(); break;
-				default: border = borders.BottomBorder = new W.BottomBorder(); break;
-			}
+			border = properties.ParagraphBorders.LeftBorder = new W.LeftBorder();
 			border.Val = new EnumValue<W.BorderValues> { InnerText = "single" };
 			border.Size = (UInt32Value)4U;
 			border.Space = (UInt32Value)0U;
@@ -467,13 +399,7 @@ namespace Aspose.Words
 		{
 			{ LineStyle.None, "nil" },
 			{ LineStyle.Single, "single" },
-			{ LineStyle.Thick, "thick" },
-			{ LineStyle.Double, "double" },
-			{ LineStyle.Dot, "dotted" },
-			{ LineStyle.DashSmallGap, "dashSmallGap" },
-			{ LineStyle.DashLargeGap, "dashed" },
 			{ LineStyle.Wave, "wave" },
-			{ LineStyle.DoubleWave, "doubleWave" },
 		};
 	}
 }
