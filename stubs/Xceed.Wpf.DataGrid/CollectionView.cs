@@ -19,7 +19,6 @@ namespace Xceed.Wpf.DataGrid
 	/// <summary>How the auto-filters of several properties combine.</summary>
 	public enum AutoFilterMode
 	{
-		None,
 		And,
 		Or
 	}
@@ -47,16 +46,6 @@ namespace Xceed.Wpf.DataGrid
 		public string Name
 		{
 			get { return Descriptor.Name; }
-		}
-
-		public Type DataType
-		{
-			get { return Descriptor.PropertyType; }
-		}
-
-		public bool IsReadOnly
-		{
-			get { return Descriptor.IsReadOnly; }
 		}
 
 		/// <summary>Whether the distinct values of the property are offered for filtering.</summary>
@@ -172,8 +161,6 @@ namespace Xceed.Wpf.DataGrid
 
 		private bool passesAutoFilters(object item)
 		{
-			if (mAutoFilterMode == AutoFilterMode.None)
-				return true;
 			bool anyFilter = false;
 			foreach (DataGridItemPropertyBase property in mItemProperties)
 			{

@@ -8,9 +8,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -25,8 +23,7 @@ namespace Xceed.Wpf.DataGrid
 	}
 
 	/// <summary>A column width in pixels, or a share (star) of the width left by the others.</summary>
-	[TypeConverter(typeof(ColumnWidthConverter))]
-	public struct ColumnWidth : IEquatable<ColumnWidth>
+	public struct ColumnWidth
 	{
 		private readonly double mValue;
 		private readonly ColumnWidthUnitType mUnitType;
@@ -69,64 +66,14 @@ namespace Xceed.Wpf.DataGrid
 			return width.mValue;
 		}
 
-		public bool Equals(ColumnWidth other)
-		{
-			return mValue == other.mValue && mUnitType == other.mUnitType;
-		}
-
 		public override bool Equals(object obj)
 		{
-			return obj is ColumnWidth && Equals((ColumnWidth)obj);
+			return obj is ColumnWidth && mValue == ((ColumnWidth)obj).mValue && mUnitType == ((ColumnWidth)obj).mUnitType;
 		}
 
 		public override int GetHashCode()
 		{
 			return mValue.GetHashCode() ^ (int)mUnitType;
-		}
-
-		public static bool operator ==(ColumnWidth a, ColumnWidth b)
-		{
-			return a.Equals(b);
-		}
-
-		public static bool operator !=(ColumnWidth a, ColumnWidth b)
-		{
-			return !a.Equals(b);
-		}
-
-		public override string ToString()
-		{
-			string value = mValue.ToString(CultureInfo.InvariantCulture);
-			return mUnitType == ColumnWidthUnitType.Star ? (mValue == 1 ? "*" : value + "*") : value;
-		}
-	}
-
-	/// <summary>Reads "120", "*" and "2*" as column widths (for XAML).</summary>
-	public class ColumnWidthConverter : TypeConverter
-	{
-		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
-		{
-			return sourceType == typeof(string) || sourceType == typeof(double) || sourceType == typeof(int) || base.CanConvertFrom(context, sourceType);
-		}
-
-		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
-		{
-			if (value is double)
-				return new ColumnWidth((double)value);
-			if (value is int)
-				return new ColumnWidth((int)value);
-			string text = value as string;
-			if (text != null)
-			{
-				text = text.Trim();
-				if (text.EndsWith("*", StringComparison.Ordinal))
-				{
-					string share = text.Substring(0, text.Length - 1);
-					return new ColumnWidth(share.Length == 0 ? 1.0 : double.Parse(share, CultureInfo.InvariantCulture), ColumnWidthUnitType.Star);
-				}
-				return new ColumnWidth(double.Parse(text, CultureInfo.InvariantCulture));
-			}
-			return base.ConvertFrom(context, culture, value);
 		}
 	}
 
@@ -135,12 +82,7 @@ namespace Xceed.Wpf.DataGrid
 	public enum CellEditorDisplayConditions
 	{
 		None = 0,
-		RowIsBeingEdited = 1,
-		MouseOverCell = 2,
-		MouseOverRow = 4,
-		RowIsCurrent = 8,
-		CellIsCurrent = 16,
-		Always = 32
+		MouseOverCell = 2
 	}
 
 	/// <summary>The editor of a column's cells: the template shown while a cell is edited.</summary>
@@ -193,30 +135,17 @@ namespace Xceed.Wpf.DataGrid
 		public PropertyPath Path { get; set; }
 		public IValueConverter Converter { get; set; }
 		public object ConverterParameter { get; set; }
-		public CultureInfo ConverterCulture { get; set; }
 		public bool ReadOnly { get; set; }
 	}
 
 	/// <summary>Settings of the groups made from a column.</summary>
 	public class GroupConfiguration : DependencyObject
 	{
-		public static readonly DependencyProperty InitiallyExpandedProperty = DependencyProperty.Register(
-			"InitiallyExpanded", typeof(bool), typeof(GroupConfiguration), new FrameworkPropertyMetadata(true));
-
-		public bool InitiallyExpanded
-		{
-			get { return (bool)GetValue(InitiallyExpandedProperty); }
-			set { SetValue(InitiallyExpandedProperty, value); }
-		}
 	}
 
 	/// <summary>Groups the items of a grid by the value of one property.</summary>
 	public class DataGridGroupDescription : PropertyGroupDescription
 	{
-		public DataGridGroupDescription()
-		{
-		}
-
 		public DataGridGroupDescription(string propertyName)
 			: base(propertyName)
 		{
@@ -250,7 +179,7 @@ namespace Xceed.Wpf.DataGrid
 	}
 
 	/// <summary>A column of a grid.</summary>
-	public abstract class ColumnBase : DependencyObject, INotifyPropertyChanged
+	public abstract class ColumnBase : DependencyObject
 	{
 		/// <summary>The position used by columns whose position was never set.</summary>
 		internal const int UnsetPosition = int.MaxValue;
@@ -277,7 +206,7 @@ namespace Xceed.Wpf.DataGrid
 			"ReadOnly", typeof(bool), typeof(ColumnBase), new FrameworkPropertyMetadata(false));
 
 		public static readonly DependencyProperty CellContentTemplateProperty = DependencyProperty.Register(
-			"CellContentTemplate", typeof(DataTemplate), typeof(ColumnBase), new FrameworkPropertyMetadata(null, onCellPropertyChanged));
+			"CellContentTemplate", typeof(DataTemplate), typeof(ColumnBase), new FrameworkPropertyMetadata(null, onLayoutPropertyChanged));
 
 		public static readonly DependencyProperty GroupValueTemplateProperty = DependencyProperty.Register(
 			"GroupValueTemplate", typeof(DataTemplate), typeof(ColumnBase), new FrameworkPropertyMetadata(null));
@@ -291,20 +220,8 @@ namespace Xceed.Wpf.DataGrid
 		public static readonly DependencyProperty AutoFilterControlStyleProperty = DependencyProperty.Register(
 			"AutoFilterControlStyle", typeof(Style), typeof(ColumnBase), new FrameworkPropertyMetadata(null));
 
-		private string mFieldName;
-
-		public event PropertyChangedEventHandler PropertyChanged;
-
 		/// <summary>The name of the item property the column shows.</summary>
-		public string FieldName
-		{
-			get { return mFieldName; }
-			set
-			{
-				mFieldName = value;
-				raise("FieldName");
-			}
-		}
+		public string FieldName { get; set; }
 
 		public object Title
 		{
@@ -394,29 +311,8 @@ namespace Xceed.Wpf.DataGrid
 		private static void onLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			ColumnBase column = (ColumnBase)d;
-			column.raise(e.Property.Name);
 			if (column.DataGridControl != null)
 				column.DataGridControl.OnColumnLayoutChanged();
-		}
-
-		private static void onCellPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-		{
-			ColumnBase column = (ColumnBase)d;
-			column.raise(e.Property.Name);
-			if (column.DataGridControl != null)
-				column.DataGridControl.OnColumnLayoutChanged();
-		}
-
-		private void raise(string name)
-		{
-			PropertyChangedEventHandler handler = PropertyChanged;
-			if (handler != null)
-				handler(this, new PropertyChangedEventArgs(name));
-		}
-
-		public override string ToString()
-		{
-			return Title != null ? Title.ToString() : (mFieldName ?? base.ToString());
 		}
 	}
 
@@ -441,7 +337,6 @@ namespace Xceed.Wpf.DataGrid
 			{
 				binding.Converter = info.Converter;
 				binding.ConverterParameter = info.ConverterParameter;
-				binding.ConverterCulture = info.ConverterCulture;
 			}
 			bool readOnly = (info != null && info.ReadOnly) || isReadOnlyProperty(item, path.Path);
 			binding.Mode = readOnly ? BindingMode.OneWay : BindingMode.TwoWay;
@@ -514,11 +409,9 @@ namespace Xceed.Wpf.DataGrid
 	}
 
 	/// <summary>The visible columns of a grid in their visible order.</summary>
-	public class ReadOnlyColumnCollection : IEnumerable<ColumnBase>, INotifyCollectionChanged
+	public class ReadOnlyColumnCollection : IEnumerable<ColumnBase>
 	{
 		private readonly List<ColumnBase> mColumns = new List<ColumnBase>();
-
-		public event NotifyCollectionChangedEventHandler CollectionChanged;
 
 		public int Count
 		{
@@ -540,17 +433,11 @@ namespace Xceed.Wpf.DataGrid
 			return mColumns.ToArray();
 		}
 
-		internal bool Update(IEnumerable<ColumnBase> columns)
+		internal void Update(IEnumerable<ColumnBase> columns)
 		{
 			List<ColumnBase> list = columns.ToList();
-			if (list.SequenceEqual(mColumns))
-				return false;
 			mColumns.Clear();
 			mColumns.AddRange(list);
-			NotifyCollectionChangedEventHandler handler = CollectionChanged;
-			if (handler != null)
-				handler(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-			return true;
 		}
 
 		public IEnumerator<ColumnBase> GetEnumerator()

@@ -30,42 +30,22 @@ namespace Xceed.Wpf.DataGrid
 	[Flags]
 	public enum EditTriggers
 	{
-		None = 0,
 		BeginEditCommand = 1,
 		ClickOnCurrentCell = 2,
-		SingleClick = 4,
-		CellIsCurrent = 8,
-		ActivationGesture = 16,
-		RowIsCurrent = 32
+		ActivationGesture = 16
 	}
 
 	/// <summary>When the rows follow the scroll bar.</summary>
 	public enum ItemScrollingBehavior
 	{
-		Immediate,
 		Deferred
 	}
 
 	/// <summary>An error of the grid, such as ending an edit whose value is not valid.</summary>
-	[Serializable]
 	public class DataGridException : Exception
 	{
-		public DataGridException()
-		{
-		}
-
 		public DataGridException(string message)
 			: base(message)
-		{
-		}
-
-		public DataGridException(string message, Exception innerException)
-			: base(message, innerException)
-		{
-		}
-
-		protected DataGridException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-			: base(info, context)
 		{
 		}
 	}
@@ -79,12 +59,6 @@ namespace Xceed.Wpf.DataGrid
 		{
 			get { return sLicenseKey; }
 			set { sLicenseKey = value; }
-		}
-
-		/// <summary>Always false: the stand-in accepts no licence key.</summary>
-		public static bool IsLicensed
-		{
-			get { return false; }
 		}
 	}
 
@@ -112,9 +86,6 @@ namespace Xceed.Wpf.DataGrid
 
 		public static readonly DependencyProperty AutoCreateColumnsProperty = DependencyProperty.Register(
 			"AutoCreateColumns", typeof(bool), typeof(DataGridControl), new FrameworkPropertyMetadata(true));
-
-		public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register(
-			"ReadOnly", typeof(bool), typeof(DataGridControl), new FrameworkPropertyMetadata(false));
 
 		private readonly ColumnCollection mColumns;
 		private readonly ReadOnlyColumnCollection mVisibleColumns = new ReadOnlyColumnCollection();
@@ -310,7 +281,6 @@ namespace Xceed.Wpf.DataGrid
 		public int SelectedIndex
 		{
 			get { return SelectedItem != null ? Items.IndexOf(SelectedItem) : -1; }
-			set { SelectedItem = value >= 0 && value < Items.Count ? Items[value] : null; }
 		}
 
 		public object CurrentItem
@@ -335,12 +305,6 @@ namespace Xceed.Wpf.DataGrid
 		{
 			get { return (bool)GetValue(AutoCreateColumnsProperty); }
 			set { SetValue(AutoCreateColumnsProperty, value); }
-		}
-
-		public bool ReadOnly
-		{
-			get { return (bool)GetValue(ReadOnlyProperty); }
-			set { SetValue(ReadOnlyProperty, value); }
 		}
 
 		public EditTriggers EditTriggers { get; set; }

@@ -30,11 +30,6 @@ namespace Xceed.Wpf.DataGrid
 			get { return mCells; }
 		}
 
-		public int Count
-		{
-			get { return mCells.Count; }
-		}
-
 		/// <summary>The cell of the column with the field name, or null.</summary>
 		public Cell this[string fieldName]
 		{
@@ -330,13 +325,6 @@ namespace Xceed.Wpf.DataGrid
 		public bool IsBeingEdited
 		{
 			get { return mIsBeingEdited; }
-			set
-			{
-				if (value)
-					BeginEdit();
-				else
-					EndEdit();
-			}
 		}
 
 		/// <summary>Whether the value doesn't pass the binding's validation.</summary>
@@ -354,15 +342,12 @@ namespace Xceed.Wpf.DataGrid
 			IsCurrent = grid != null && Equals(grid.CurrentItem, item) && grid.CurrentColumn == column;
 		}
 
-		/// <summary>Whether the value can't be changed here: cell, column, grid or binding forbid it.</summary>
+		/// <summary>Whether the value can't be changed here: cell, column or binding forbid it.</summary>
 		internal bool IsEffectivelyReadOnly
 		{
 			get
 			{
 				if (ReadOnly || ParentColumn == null || ParentColumn.ReadOnly)
-					return true;
-				DataGridControl grid = ParentRow != null ? ParentRow.DataGridControl : null;
-				if (grid != null && grid.ReadOnly)
 					return true;
 				BindingExpression expression = BindingOperations.GetBindingExpression(this, ContentProperty);
 				return expression == null || expression.ParentBinding.Mode != BindingMode.TwoWay;

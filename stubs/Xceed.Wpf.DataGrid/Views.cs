@@ -12,10 +12,7 @@ namespace Xceed.Wpf.DataGrid.Views
 	/// <summary>How a tableflow view stretches its columns into spare width.</summary>
 	public enum ColumnStretchMode
 	{
-		None,
-		All,
-		First,
-		Last
+		None
 	}
 
 	/// <summary>The base of grid views.</summary>
