@@ -1,8 +1,8 @@
 /*
  * Stands in for Actipro's editors (ActiproSoftware.Windows.Controls.Editors): DoubleEditBox is a
  * text box editing a nullable double, taking typed text as its value when the user presses Enter
- * or leaves it, and showing its value as text; IStringValueConverter is the interface of the
- * editors' text converters.
+ * or leaves it, and showing its value as text (through its StringValueConverter when it has one);
+ * IStringValueConverter is the interface of the editors' text converters.
  */
 using System;
 using System.Globalization;
@@ -43,6 +43,9 @@ namespace ActiproSoftware.Windows.Controls.Editors
 			set { SetValue(ValueProperty, value); }
 		}
 
+		/// <summary>Turns the value into text and typed text into the value, when set.</summary>
+		public Primitives.IStringValueConverter<double?> StringValueConverter { get; set; }
+
 		public event EventHandler<PropertyChangedRoutedEventArgs<double?>> ValueChanged
 		{
 			add { AddHandler(ValueChangedEvent, value); }
@@ -77,6 +80,11 @@ namespace ActiproSoftware.Windows.Controls.Editors
 			double value;
 			if (string.IsNullOrWhiteSpace(this.Text))
 				this.Value = null;
+			else if (this.StringValueConverter != null)
+			{
+				if (this.StringValueConverter.CanConvertFromString(this.Text))
+					this.Value = this.StringValueConverter.ConvertFromString(this.Text);
+			}
 			else if (double.TryParse(this.Text, NumberStyles.Any, CultureInfo.CurrentCulture, out value))
 				this.Value = value;
 			ShowValue();
@@ -85,7 +93,9 @@ namespace ActiproSoftware.Windows.Controls.Editors
 		private void ShowValue()
 		{
 			double? value = this.Value;
-			string text = value.HasValue ? value.Value.ToString(CultureInfo.CurrentCulture) : string.Empty;
+			string text = !value.HasValue ? string.Empty
+				: (this.StringValueConverter != null) ? this.StringValueConverter.ConvertToString(value)
+				: value.Value.ToString(CultureInfo.CurrentCulture);
 			if (this.Text != text)
 				this.Text = text;
 		}

@@ -623,6 +623,8 @@ namespace Northwoods.GoXam
 		public Point LastMousePointInModel { get; private set; }
 
 		internal MouseButtonEventArgs LastMouseButtonArgs { get; private set; }
+		/// <summary>Whether a control inside a part took the last left button press.</summary>
+		internal bool MouseDownHandled { get; private set; }
 		internal bool LeftButtonDown { get; private set; }
 		internal int ClickCount { get; private set; }
 
@@ -646,6 +648,7 @@ namespace Northwoods.GoXam
 		private void onLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			LastMouseButtonArgs = e;
+			MouseDownHandled = e.Handled;
 			// A text box (such as the text editor) keeps the focus and the mouse.
 			bool inTextBox = e.OriginalSource is DependencyObject && TreeUtility.FindAncestor<System.Windows.Controls.Primitives.TextBoxBase>((DependencyObject)e.OriginalSource) != null;
 			if (!inTextBox)

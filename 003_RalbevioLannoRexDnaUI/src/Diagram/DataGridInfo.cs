@@ -76,6 +76,23 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			get { return mRows; }
 		}
 
+		/// <summary>
+		/// Gets the cells of all rows, row by row, as one grid panel lays them out.
+		/// </summary>
+		public IEnumerable<DataGridColumnInfo> Cells
+		{
+			get
+			{
+				foreach (DataGridItemInfo row in mRows)
+				{
+					foreach (DataGridColumnInfo cell in row.Columns)
+					{
+						yield return cell;
+					}
+				}
+			}
+		}
+
 		public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
 		{
 			if (managerType != typeof(PropertyChangedEventManager))

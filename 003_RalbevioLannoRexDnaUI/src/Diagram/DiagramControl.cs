@@ -335,6 +335,14 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 			/// </summary>
 			private System.Nullable<Visibility> mOldVisibility;
 
+			/// <summary>
+			/// The editor template is drawn for the edit's context: the node, the element the editor
+			/// covers, the edited TextBlock and the part.
+			/// </summary>
+			protected override object MakeEditorContent() {
+				return new TextEditorContext(AdornedPart as Node, EditorAdornment.AdornedElement, TextBlock, AdornedPart);
+			}
+
 			public override void DoActivate() {
 				// Repeated activation while the tool is active is ignored, so the saved
 				// visibilities are not overwritten with Hidden.

@@ -161,6 +161,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                 HasUndoManager = true,
             };
 
+            // The transaction name of a click on a list row, for the list templates' converter; in
+            // the resources before the templates that use it are read.
+            this.Resources.Add("ListItemToggleText", Ralbevio.LannoRex.Dna.UI.Properties.Resources.Diagram_Overlay_ToggleListBoxItem);
+
             InitializeComponent();
 
             this.Padding = new Thickness(20);
@@ -228,6 +232,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
             };
 
             this.TextEditingTool = new CustomTextEditingTool();
+            this.TextEditingTool.EditorTemplate = FindResource("TextEditorTemplate") as DataTemplate;
             this.RotatingTool = new CustomRotatingTool();
             this.ResizingTool = new CustomResizingTool(manager);
             this.DraggingTool = new CustomDraggingTool(manager)

@@ -4,7 +4,8 @@
  * node that allows it; dragging a "Resize" handle (a SpotPanel.Spot of the adorned element) sets
  * the element's new size and the node's location, dragging the "Rotate" handle sets the angle of
  * the element. The text-editing tool puts a TextBox over a clicked, editable TextBlock of a
- * selected part and writes the text back through the TextBlock's binding.
+ * selected part (or the TextBox of its editor template) and writes the text back through the
+ * TextBlock's binding.
  */
 using System;
 using System.Linq;
@@ -255,9 +256,19 @@ namespace Northwoods.GoXam.Tool
 		public Part AdornedPart { get; protected set; }
 		public Adornment EditorAdornment { get; protected set; }
 
+		/// <summary>Draws the editor when set (its TextBox edits the text); else a plain TextBox does.</summary>
+		public DataTemplate EditorTemplate { get; set; }
+
+		/// <summary>What the editor template is drawn for: the adorned part's data unless overridden.</summary>
+		protected virtual object MakeEditorContent()
+		{
+			return EditorAdornment.Content;
+		}
+
 		public override bool CanStart()
 		{
-			if (!base.CanStart() || Diagram.IsReadOnly || IsBeyondDragSize() || Model == null || !Model.Modifiable)
+			// A click that a control of the part took (such as a button) is the control's.
+			if (!base.CanStart() || Diagram.IsReadOnly || Diagram.MouseDownHandled || IsBeyondDragSize() || Model == null || !Model.Modifiable)
 				return false;
 			return findTextBlock(Diagram.LastMousePointInModel) != null;
 		}
@@ -281,17 +292,27 @@ namespace Northwoods.GoXam.Tool
 				return;
 			}
 			StartTransaction("TextEdit");
-			mEditor = new TextBox()
+			EditorAdornment = AdornedPart.MakeAdornment(TextBlock, EditorTemplate);
+			if (EditorTemplate != null)
 			{
-				Text = TextBlock.Text,
-				AcceptsReturn = TextBlock.TextWrapping != TextWrapping.NoWrap,
-				TextWrapping = TextBlock.TextWrapping,
-				MinWidth = 20,
-			};
+				EditorAdornment.Content = MakeEditorContent();
+				EditorAdornment.DataContext = EditorAdornment.Content;
+				EditorAdornment.ApplyTemplate();
+				mEditor = EditorAdornment.FindDescendant(fe => fe is TextBox) as TextBox;
+			}
+			if (mEditor == null)
+			{
+				mEditor = new TextBox()
+				{
+					AcceptsReturn = TextBlock.TextWrapping != TextWrapping.NoWrap,
+					TextWrapping = TextBlock.TextWrapping,
+					MinWidth = 20,
+				};
+				EditorAdornment.Content = mEditor;
+			}
+			mEditor.Text = TextBlock.Text;
 			mEditor.KeyDown += editor_KeyDown;
 			mEditor.LostKeyboardFocus += editor_LostKeyboardFocus;
-			EditorAdornment = AdornedPart.MakeAdornment(TextBlock, null);
-			EditorAdornment.Content = mEditor;
 			EditorAdornment.LocationSpot = Spot.Center;
 			EditorAdornment.Location = AdornedPart.GetElementPoint(TextBlock, Spot.Center);
 			AdornedPart.SetAdornment(ToolCategory, EditorAdornment);
