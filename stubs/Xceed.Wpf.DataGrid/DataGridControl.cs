@@ -5,8 +5,8 @@
  * (single, multiple or extended), keeps a current item and column, edits cells (F2, typing, click
  * on the current cell, double click), sorts on header clicks, groups (group area and group headers
  * that expand and collapse), filters through its DataGridCollectionView, and raises the selection
- * change of its SelectedItem property. Also EditTriggers, ItemScrollingBehavior, DataGridException
- * and the Licenser, which accepts no key.
+ * change of its SelectedItem property and PropertyChanged for its CurrentColumn. Also EditTriggers,
+ * ItemScrollingBehavior, DataGridException and the Licenser, which accepts no key.
  */
 using System;
 using System.Collections;
@@ -63,7 +63,7 @@ namespace Xceed.Wpf.DataGrid
 	}
 
 	/// <summary>A grid of items.</summary>
-	public partial class DataGridControl : ItemsControl
+	public partial class DataGridControl : ItemsControl, INotifyPropertyChanged
 	{
 		internal const double RowSelectorWidth = 14;
 
@@ -103,6 +103,9 @@ namespace Xceed.Wpf.DataGrid
 		private object mAnchorItem;
 		private bool mUpdatingSelection;
 		private bool mLayoutPending;
+
+		/// <summary>Raised when the current column changes.</summary>
+		public event PropertyChangedEventHandler PropertyChanged;
 
 		static DataGridControl()
 		{
@@ -867,6 +870,8 @@ namespace Xceed.Wpf.DataGrid
 				foreach (DataCell cell in row.Cells.OfType<DataCell>())
 					cell.IsCurrent = isCurrentRow && cell.ParentColumn == column;
 			}
+			if (e.Property == CurrentColumnProperty && grid.PropertyChanged != null)
+				grid.PropertyChanged(grid, new PropertyChangedEventArgs("CurrentColumn"));
 		}
 
 		/// <summary>A click on a cell: it becomes current and its row is selected as the mode and keys say.</summary>
