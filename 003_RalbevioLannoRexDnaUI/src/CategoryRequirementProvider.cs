@@ -1,22 +1,19 @@
 /*
  * Lists the requirements of one category and of its subcategories for a grid pane. New
  * requirements made from the pane go into the category; deleting removes them from the project,
- * as the all-requirements grid does. The list is built when the pane first asks for it and then
- * follows the project: requirements added, removed or moved into or out of the category.
+ * as the all-requirements grid does. The list, a CategorizedRequirementCollection, is built when
+ * the pane first asks for it and then follows the project: requirements added, removed or moved
+ * into or out of the category.
  */
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Globalization;
-using System.Windows;
 using System.Windows.Media;
 using Ralbevio.LannoRex.Dna.Actions;
 using Ralbevio.LannoRex.Dna.UI.Properties;
 
 namespace Ralbevio.LannoRex.Dna.UI {
-	internal class CategoryRequirementProvider : RequirementProvider, IWeakEventListener {
+	internal class CategoryRequirementProvider : RequirementProvider {
 		private Category mCategory;
 
 		public CategoryRequirementProvider(ApplicationContext context, Category category)
@@ -53,68 +50,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		}
 
 		protected override IList<Requirement> CreateListCore(Project project) {
-			ObservableCollection<Requirement> list = new ObservableCollection<Requirement>();
-			foreach (Requirement requirement in project.Requirements) {
-				PropertyChangedEventManager.AddListener(requirement, this, "Category");
-				if (isInCategory(requirement)) {
-					list.Add(requirement);
-				}
-			}
-			CollectionChangedEventManager.AddListener(project.Requirements, this);
-			return list;
-		}
-
-		private bool isInCategory(Requirement requirement) {
-			for (Category category = requirement.Category; category != null; category = category.ParentCategory) {
-				if (category == mCategory) {
-					return true;
-				}
-			}
-			return false;
-		}
-
-		/// <summary>
-		/// Adds the requirement to the list or takes it out, as its category now says.
-		/// </summary>
-		private void update(Requirement requirement) {
-			bool listed = mList.Contains(requirement);
-			if (isInCategory(requirement)) {
-				if (!listed) mList.Add(requirement);
-			}
-			else if (listed) {
-				mList.Remove(requirement);
-			}
-		}
-
-		public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e) {
-			if (managerType == typeof(CollectionChangedEventManager)) {
-				NotifyCollectionChangedEventArgs changed = (NotifyCollectionChangedEventArgs)e;
-				if (changed.OldItems != null) {
-					foreach (Requirement requirement in changed.OldItems) {
-						PropertyChangedEventManager.RemoveListener(requirement, this, "Category");
-						mList.Remove(requirement);
-					}
-				}
-				if (changed.NewItems != null) {
-					foreach (Requirement requirement in changed.NewItems) {
-						PropertyChangedEventManager.AddListener(requirement, this, "Category");
-						update(requirement);
-					}
-				}
-				if (changed.Action == NotifyCollectionChangedAction.Reset) {
-					mList.Clear();
-					foreach (Requirement requirement in (IEnumerable<Requirement>)sender) {
-						PropertyChangedEventManager.AddListener(requirement, this, "Category");
-						update(requirement);
-					}
-				}
-				return true;
-			}
-			if (managerType == typeof(PropertyChangedEventManager)) {
-				update((Requirement)sender);
-				return true;
-			}
-			return false;
+			return new CategorizedRequirementCollection(project) { Category = mCategory };
 		}
 
 		protected override bool CanAddRequirementCore(ApplicationContext context) {
