@@ -95,7 +95,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Converters
                     return Binding.DoNothing;
                 if (values[index + 1] is TableBorderLineStyle)
                     styles[i] = (TableBorderLineStyle)(values[index + 1]);
-                else if (values[index] == null)
+                else if (values[index + 1] == null)
                     styles[i] = null;
                 else
                     return Binding.DoNothing;
@@ -103,7 +103,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Converters
                 // getRenderer fall back to the system grey text colour.
                 if (values[index + 2] is ColorInfo)
                     colors[i] = (ColorInfo)(values[index + 2]);
-                else if (values[index] == null)
+                else if (values[index + 2] == null)
                     colors[i] = null;
                 else
                     return Binding.DoNothing;
