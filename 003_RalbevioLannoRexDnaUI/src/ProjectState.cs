@@ -1,7 +1,8 @@
 /*
  * Remembers, for one open project, where the user was in each document the document editor
  * showed (caret and scroll position), so that coming back to a document puts the user back there.
- * The project is held weakly, because the editor keeps this state in a static field.
+ * The project is held weakly (ProjectLinkedState), because the editor keeps this state in a static
+ * field.
  */
 using System;
 using System.Collections.Generic;
@@ -11,22 +12,14 @@ namespace Ralbevio.LannoRex.Dna.UI
 	/// <summary>
 	/// The saved document positions of one project.
 	/// </summary>
-	internal sealed class ProjectState
+	internal sealed class ProjectState : ProjectLinkedState
 	{
 		/// <summary>
 		/// Initializes a new, empty state for the project.
 		/// </summary>
 		public ProjectState(Project project)
+			: base(project)
 		{
-			mProject = new WeakReference(project);
-		}
-
-		/// <summary>
-		/// Gets whether this state belongs to the given project.
-		/// </summary>
-		public bool MatchesProject(Project project)
-		{
-			return project != null && ReferenceEquals(mProject.Target, project);
 		}
 
 		/// <summary>
@@ -61,7 +54,6 @@ namespace Ralbevio.LannoRex.Dna.UI
 			public long Scroll;
 		}
 
-		private readonly WeakReference mProject;
 		private readonly Dictionary<IdPair, SavedPosition> mPositions = new Dictionary<IdPair, SavedPosition>();
 	}
 }
