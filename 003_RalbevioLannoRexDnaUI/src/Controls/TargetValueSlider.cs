@@ -1,6 +1,7 @@
 /*
  * The zoom slider of the status bar and the diagram window. Dragging it close to its target value
- * (100, the actual size) snaps it there, so the natural size is easy to hit.
+ * (100, the actual size) snaps it there, so the natural size is easy to hit. As a TrackSlider it drags
+ * its thumb from any press (the template in themes/generic.xaml).
  */
 using System;
 using System.Windows;
@@ -8,7 +9,7 @@ using System.Windows.Controls;
 
 namespace Ralbevio.LannoRex.Dna.UI.Controls
 {
-	public class TargetValueSlider : Slider
+	public class TargetValueSlider : TrackSlider
 	{
 		public static readonly DependencyProperty TargetValueProperty = DependencyProperty.Register(
 			"TargetValue", typeof(double), typeof(TargetValueSlider), new FrameworkPropertyMetadata(100.0));
