@@ -17,10 +17,6 @@ namespace Northwoods.GoXam
 		private static IDataCollection sCopied;
 		private static string sCopiedFormat;
 
-		public CommandHandler()
-		{
-		}
-
 		internal CommandHandler(Diagram diagram)
 		{
 			Diagram = diagram;

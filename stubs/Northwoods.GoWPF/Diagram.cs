@@ -41,13 +41,6 @@ namespace Northwoods.GoXam
 		public DiagramEventArgs()
 		{
 		}
-
-		public DiagramEventArgs(RoutedEvent routedEvent)
-			: base(routedEvent)
-		{
-		}
-
-		public Part Part { get; set; }
 	}
 
 	public class Diagram : Control
@@ -461,11 +454,6 @@ namespace Northwoods.GoXam
 			mSelectedParts.Clear();
 		}
 
-		public void Select(Part part)
-		{
-			SelectedPart = part;
-		}
-
 		/// <summary>Called by a part whose IsSelected changed.</summary>
 		internal void OnPartSelectionChanged(Part part)
 		{
@@ -569,8 +557,6 @@ namespace Northwoods.GoXam
 				}
 			}
 		}
-
-		public IDiagramTool DefaultTool { get { return mDefaultTool; } }
 
 		private T replaceTool<T>(T old, T value) where T : class, IDiagramTool
 		{

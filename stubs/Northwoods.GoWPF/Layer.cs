@@ -17,12 +17,10 @@ namespace Northwoods.GoXam
 	[Flags]
 	public enum SearchLayers
 	{
-		None = 0,
 		Nodes = 1,
 		Links = 2,
 		Parts = Nodes | Links,
-		Temporary = 4,
-		All = Nodes | Links | Temporary
+		Temporary = 4
 	}
 
 	public abstract class Layer : Panel
@@ -262,23 +260,6 @@ namespace Northwoods.GoXam
 				double s = Scale > 0 ? Scale : 1;
 				Size size = sv != null ? new Size(sv.ViewportWidth, sv.ViewportHeight) : RenderSize;
 				return new Rect(Position, new Size(size.Width / s, size.Height / s));
-			}
-		}
-
-		/// <summary>The union of the bounds of all non-temporary parts.</summary>
-		public Rect DiagramBounds
-		{
-			get
-			{
-				Rect r = Rect.Empty;
-				foreach (Layer layer in Layers.Where(l => !l.IsTemporary))
-					foreach (Part part in layer.Parts)
-					{
-						Rect b = part.Bounds;
-						if (!b.IsEmpty)
-							r.Union(b);
-					}
-				return r;
 			}
 		}
 

@@ -16,8 +16,7 @@ namespace Northwoods.GoXam
 	public enum Routing
 	{
 		Normal,
-		Orthogonal,
-		AvoidsNodes
+		Orthogonal
 	}
 
 	public class Link : Part
@@ -147,8 +146,6 @@ namespace Northwoods.GoXam
 		}
 
 		public int PointsCount { get { return mPoints.Count; } }
-
-		public Point GetPoint(int i) { return mPoints[i]; }
 
 		public void SetPoint(int i, Point p)
 		{

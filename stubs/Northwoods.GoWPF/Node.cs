@@ -37,24 +37,11 @@ namespace Northwoods.GoXam
 
 		public static Point GetLocation(DependencyObject d) { return (Point)d.GetValue(LocationProperty); }
 		public static void SetLocation(DependencyObject d, Point v) { d.SetValue(LocationProperty, v); }
-		public static Spot GetLocationSpot(DependencyObject d) { return (Spot)d.GetValue(LocationSpotProperty); }
-		public static void SetLocationSpot(DependencyObject d, Spot v) { d.SetValue(LocationSpotProperty, v); }
-		public static string GetLocationElementName(DependencyObject d) { return (string)d.GetValue(LocationElementNameProperty); }
-		public static void SetLocationElementName(DependencyObject d, string v) { d.SetValue(LocationElementNameProperty, v); }
 		public static double GetAngle(DependencyObject d) { return (double)d.GetValue(AngleProperty); }
 		public static void SetAngle(DependencyObject d, double v) { d.SetValue(AngleProperty, v); }
-		public static bool GetIsLinkLabel(DependencyObject d) { return (bool)d.GetValue(IsLinkLabelProperty); }
-		public static void SetIsLinkLabel(DependencyObject d, bool v) { d.SetValue(IsLinkLabelProperty, v); }
 		public static Size GetMinSize(DependencyObject d) { return (Size)d.GetValue(MinSizeProperty); }
-		public static void SetMinSize(DependencyObject d, Size v) { d.SetValue(MinSizeProperty, v); }
 		public static Size GetMaxSize(DependencyObject d) { return (Size)d.GetValue(MaxSizeProperty); }
-		public static void SetMaxSize(DependencyObject d, Size v) { d.SetValue(MaxSizeProperty, v); }
 		public static string GetPortId(DependencyObject d) { return (string)d.GetValue(PortIdProperty); }
-		public static void SetPortId(DependencyObject d, string v) { d.SetValue(PortIdProperty, v); }
-		public static Spot GetFromSpot(DependencyObject d) { return (Spot)d.GetValue(FromSpotProperty); }
-		public static void SetFromSpot(DependencyObject d, Spot v) { d.SetValue(FromSpotProperty, v); }
-		public static Spot GetToSpot(DependencyObject d) { return (Spot)d.GetValue(ToSpotProperty); }
-		public static void SetToSpot(DependencyObject d, Spot v) { d.SetValue(ToSpotProperty, v); }
 		public static bool? GetLinkableFrom(DependencyObject d) { return (bool?)d.GetValue(LinkableFromProperty); }
 		public static void SetLinkableFrom(DependencyObject d, bool? v) { d.SetValue(LinkableFromProperty, v); }
 		public static bool? GetLinkableTo(DependencyObject d) { return (bool?)d.GetValue(LinkableToProperty); }
@@ -220,12 +207,6 @@ namespace Northwoods.GoXam
 					result.Add(VisualElement);
 				return result;
 			}
-		}
-
-		/// <summary>The links connected to this node.</summary>
-		public IEnumerable<Link> LinksConnected
-		{
-			get { return Diagram != null && Diagram.PartManager != null ? Diagram.PartManager.GetLinksConnected(this) : Enumerable.Empty<Link>(); }
 		}
 
 		/// <summary>The group whose member this node's data is.</summary>

@@ -19,20 +19,13 @@ namespace Northwoods.GoXam
 	public enum Arrowhead
 	{
 		None,
-		Standard,
-		Triangle,
-		OpenTriangle,
-		Circle,
-		Diamond,
-		Line
+		Standard
 	}
 
 	public class LinkPanel : Panel
 	{
 		public static readonly DependencyProperty OffsetProperty = DependencyProperty.RegisterAttached("Offset", typeof(Point), typeof(LinkPanel),
 			new FrameworkPropertyMetadata(new Point(0, 0), FrameworkPropertyMetadataOptions.AffectsParentArrange));
-		public static readonly DependencyProperty FractionProperty = DependencyProperty.RegisterAttached("Fraction", typeof(double), typeof(LinkPanel),
-			new FrameworkPropertyMetadata(0.5, FrameworkPropertyMetadataOptions.AffectsParentArrange));
 		public static readonly DependencyProperty ToArrowProperty = DependencyProperty.RegisterAttached("ToArrow", typeof(Arrowhead), typeof(LinkPanel),
 			new FrameworkPropertyMetadata(Arrowhead.None, FrameworkPropertyMetadataOptions.AffectsParentArrange));
 		public static readonly DependencyProperty FromArrowProperty = DependencyProperty.RegisterAttached("FromArrow", typeof(Arrowhead), typeof(LinkPanel),
@@ -40,8 +33,6 @@ namespace Northwoods.GoXam
 
 		public static Point GetOffset(DependencyObject d) { return (Point)d.GetValue(OffsetProperty); }
 		public static void SetOffset(DependencyObject d, Point v) { d.SetValue(OffsetProperty, v); }
-		public static double GetFraction(DependencyObject d) { return (double)d.GetValue(FractionProperty); }
-		public static void SetFraction(DependencyObject d, double v) { d.SetValue(FractionProperty, v); }
 		public static Arrowhead GetToArrow(DependencyObject d) { return (Arrowhead)d.GetValue(ToArrowProperty); }
 		public static void SetToArrow(DependencyObject d, Arrowhead v) { d.SetValue(ToArrowProperty, v); }
 		public static Arrowhead GetFromArrow(DependencyObject d) { return (Arrowhead)d.GetValue(FromArrowProperty); }
@@ -152,7 +143,6 @@ namespace Northwoods.GoXam
 		public static Spot GetSpot(DependencyObject d) { return (Spot)d.GetValue(SpotProperty); }
 		public static void SetSpot(DependencyObject d, Spot v) { d.SetValue(SpotProperty, v); }
 		public static Spot GetAlignment(DependencyObject d) { return (Spot)d.GetValue(AlignmentProperty); }
-		public static void SetAlignment(DependencyObject d, Spot v) { d.SetValue(AlignmentProperty, v); }
 
 		protected override Size MeasureOverride(Size availableSize)
 		{
@@ -204,21 +194,6 @@ namespace Northwoods.GoXam
 		public Geometry MakeGeometry(Rect r) { return mMake(r); }
 
 		public static readonly NodeFigure Rectangle = new NodeFigure("Rectangle", r => new RectangleGeometry(r));
-		public static readonly NodeFigure RoundedRectangle = new NodeFigure("RoundedRectangle", r => new RectangleGeometry(r, Math.Min(r.Width, r.Height) / 8, Math.Min(r.Width, r.Height) / 8));
-		public static readonly NodeFigure Ellipse = new NodeFigure("Ellipse", r => new EllipseGeometry(r));
-		public static readonly NodeFigure Diamond = new NodeFigure("Diamond", r => polygon(new Point(r.X + r.Width / 2, r.Y), new Point(r.Right, r.Y + r.Height / 2), new Point(r.X + r.Width / 2, r.Bottom), new Point(r.X, r.Y + r.Height / 2)));
-		public static readonly NodeFigure Triangle = new NodeFigure("Triangle", r => polygon(new Point(r.X + r.Width / 2, r.Y), new Point(r.Right, r.Bottom), new Point(r.X, r.Bottom)));
-
-		private static Geometry polygon(params Point[] pts)
-		{
-			var geo = new StreamGeometry();
-			using (StreamGeometryContext ctx = geo.Open())
-			{
-				ctx.BeginFigure(pts[0], true, true);
-				ctx.PolyLineTo(pts.Skip(1).ToList(), true, true);
-			}
-			return geo;
-		}
 
 		public override string ToString() { return Name; }
 	}
@@ -230,7 +205,6 @@ namespace Northwoods.GoXam
 			new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.AffectsMeasure));
 
 		public static NodeFigure GetFigure(DependencyObject d) { return (NodeFigure)d.GetValue(FigureProperty); }
-		public static void SetFigure(DependencyObject d, NodeFigure v) { d.SetValue(FigureProperty, v); }
 
 		protected override Size MeasureOverride(Size availableSize)
 		{

@@ -39,22 +39,14 @@ namespace Northwoods.GoXam
 		public static readonly DependencyProperty SelectionAdornedProperty = DependencyProperty.RegisterAttached("SelectionAdorned", typeof(bool), typeof(Part), new FrameworkPropertyMetadata(false));
 		public static readonly DependencyProperty SelectionElementNameProperty = DependencyProperty.RegisterAttached("SelectionElementName", typeof(string), typeof(Part), new FrameworkPropertyMetadata(null));
 		public static readonly DependencyProperty ResizeElementNameProperty = DependencyProperty.RegisterAttached("ResizeElementName", typeof(string), typeof(Part), new FrameworkPropertyMetadata(null));
-		public static readonly DependencyProperty RotateElementNameProperty = DependencyProperty.RegisterAttached("RotateElementName", typeof(string), typeof(Part), new FrameworkPropertyMetadata(null));
 		public static readonly DependencyProperty SelectionAdornmentTemplateProperty = DependencyProperty.RegisterAttached("SelectionAdornmentTemplate", typeof(DataTemplate), typeof(Part), new FrameworkPropertyMetadata(null));
 		public static readonly DependencyProperty ResizeAdornmentTemplateProperty = DependencyProperty.RegisterAttached("ResizeAdornmentTemplate", typeof(DataTemplate), typeof(Part), new FrameworkPropertyMetadata(null));
 		public static readonly DependencyProperty RotateAdornmentTemplateProperty = DependencyProperty.RegisterAttached("RotateAdornmentTemplate", typeof(DataTemplate), typeof(Part), new FrameworkPropertyMetadata(null));
-		public static readonly DependencyProperty ReshapeAdornmentTemplateProperty = DependencyProperty.RegisterAttached("ReshapeAdornmentTemplate", typeof(DataTemplate), typeof(Part), new FrameworkPropertyMetadata(null));
 
 		public static string GetLayerName(DependencyObject d) { return (string)d.GetValue(LayerNameProperty); }
 		public static void SetLayerName(DependencyObject d, string v) { d.SetValue(LayerNameProperty, v); }
 		public static bool GetSelectable(DependencyObject d) { return (bool)d.GetValue(SelectableProperty); }
 		public static void SetSelectable(DependencyObject d, bool v) { d.SetValue(SelectableProperty, v); }
-		public static bool GetDeletable(DependencyObject d) { return (bool)d.GetValue(DeletableProperty); }
-		public static void SetDeletable(DependencyObject d, bool v) { d.SetValue(DeletableProperty, v); }
-		public static bool GetCopyable(DependencyObject d) { return (bool)d.GetValue(CopyableProperty); }
-		public static void SetCopyable(DependencyObject d, bool v) { d.SetValue(CopyableProperty, v); }
-		public static bool GetMovable(DependencyObject d) { return (bool)d.GetValue(MovableProperty); }
-		public static void SetMovable(DependencyObject d, bool v) { d.SetValue(MovableProperty, v); }
 		public static bool GetResizable(DependencyObject d) { return (bool)d.GetValue(ResizableProperty); }
 		public static void SetResizable(DependencyObject d, bool v) { d.SetValue(ResizableProperty, v); }
 		public static bool GetRotatable(DependencyObject d) { return (bool)d.GetValue(RotatableProperty); }
@@ -65,20 +57,6 @@ namespace Northwoods.GoXam
 		public static void SetTextEditable(DependencyObject d, bool v) { d.SetValue(TextEditableProperty, v); }
 		public static bool GetSelectionAdorned(DependencyObject d) { return (bool)d.GetValue(SelectionAdornedProperty); }
 		public static void SetSelectionAdorned(DependencyObject d, bool v) { d.SetValue(SelectionAdornedProperty, v); }
-		public static string GetSelectionElementName(DependencyObject d) { return (string)d.GetValue(SelectionElementNameProperty); }
-		public static void SetSelectionElementName(DependencyObject d, string v) { d.SetValue(SelectionElementNameProperty, v); }
-		public static string GetResizeElementName(DependencyObject d) { return (string)d.GetValue(ResizeElementNameProperty); }
-		public static void SetResizeElementName(DependencyObject d, string v) { d.SetValue(ResizeElementNameProperty, v); }
-		public static string GetRotateElementName(DependencyObject d) { return (string)d.GetValue(RotateElementNameProperty); }
-		public static void SetRotateElementName(DependencyObject d, string v) { d.SetValue(RotateElementNameProperty, v); }
-		public static DataTemplate GetSelectionAdornmentTemplate(DependencyObject d) { return (DataTemplate)d.GetValue(SelectionAdornmentTemplateProperty); }
-		public static void SetSelectionAdornmentTemplate(DependencyObject d, DataTemplate v) { d.SetValue(SelectionAdornmentTemplateProperty, v); }
-		public static DataTemplate GetResizeAdornmentTemplate(DependencyObject d) { return (DataTemplate)d.GetValue(ResizeAdornmentTemplateProperty); }
-		public static void SetResizeAdornmentTemplate(DependencyObject d, DataTemplate v) { d.SetValue(ResizeAdornmentTemplateProperty, v); }
-		public static DataTemplate GetRotateAdornmentTemplate(DependencyObject d) { return (DataTemplate)d.GetValue(RotateAdornmentTemplateProperty); }
-		public static void SetRotateAdornmentTemplate(DependencyObject d, DataTemplate v) { d.SetValue(RotateAdornmentTemplateProperty, v); }
-		public static DataTemplate GetReshapeAdornmentTemplate(DependencyObject d) { return (DataTemplate)d.GetValue(ReshapeAdornmentTemplateProperty); }
-		public static void SetReshapeAdornmentTemplate(DependencyObject d, DataTemplate v) { d.SetValue(ReshapeAdornmentTemplateProperty, v); }
 
 		#endregion
 
@@ -143,12 +121,6 @@ namespace Northwoods.GoXam
 		{
 			get { return GetOption<DataTemplate>(RotateAdornmentTemplateProperty); }
 			set { SetValue(RotateAdornmentTemplateProperty, value); }
-		}
-
-		public DataTemplate ReshapeAdornmentTemplate
-		{
-			get { return GetOption<DataTemplate>(ReshapeAdornmentTemplateProperty); }
-			set { SetValue(ReshapeAdornmentTemplateProperty, value); }
 		}
 
 		public bool SelectionAdorned { get { return GetOption<bool>(SelectionAdornedProperty); } }

@@ -31,8 +31,6 @@ namespace Northwoods.GoXam
 
 		public double X { get { return mX; } }
 		public double Y { get { return mY; } }
-		public double OffsetX { get { return mOffsetX; } }
-		public double OffsetY { get { return mOffsetY; } }
 
 		/// <summary>True for the default (no spot) value.</summary>
 		public bool IsNoSpot { get { return double.IsNaN(mX) || double.IsNaN(mY); } }
@@ -41,13 +39,9 @@ namespace Northwoods.GoXam
 		public static readonly Spot TopLeft = new Spot(0, 0);
 		public static readonly Spot TopCenter = new Spot(0.5, 0);
 		public static readonly Spot MiddleTop = TopCenter;
-		public static readonly Spot TopRight = new Spot(1, 0);
 		public static readonly Spot MiddleLeft = new Spot(0, 0.5);
-		public static readonly Spot LeftCenter = MiddleLeft;
 		public static readonly Spot Center = new Spot(0.5, 0.5);
 		public static readonly Spot MiddleRight = new Spot(1, 0.5);
-		public static readonly Spot RightCenter = MiddleRight;
-		public static readonly Spot BottomLeft = new Spot(0, 1);
 		public static readonly Spot BottomCenter = new Spot(0.5, 1);
 		public static readonly Spot MiddleBottom = BottomCenter;
 		public static readonly Spot BottomRight = new Spot(1, 1);
@@ -67,8 +61,6 @@ namespace Northwoods.GoXam
 
 		public override bool Equals(object obj) { return obj is Spot && Equals((Spot)obj); }
 		public override int GetHashCode() { return mX.GetHashCode() ^ (mY.GetHashCode() * 31) ^ mOffsetX.GetHashCode() ^ mOffsetY.GetHashCode(); }
-		public static bool operator ==(Spot a, Spot b) { return a.Equals(b); }
-		public static bool operator !=(Spot a, Spot b) { return !a.Equals(b); }
 
 		public override string ToString()
 		{

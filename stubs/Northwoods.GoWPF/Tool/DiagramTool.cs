@@ -167,7 +167,6 @@ namespace Northwoods.GoXam.Tool
 
 		protected static bool IsControlKeyDown() { return (Keyboard.Modifiers & ModifierKeys.Control) != 0; }
 		protected static bool IsShiftKeyDown() { return (Keyboard.Modifiers & ModifierKeys.Shift) != 0; }
-		protected static bool IsAltKeyDown() { return (Keyboard.Modifiers & ModifierKeys.Alt) != 0; }
 
 		protected bool IsDoubleClick()
 		{

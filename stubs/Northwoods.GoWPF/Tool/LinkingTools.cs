@@ -41,11 +41,6 @@ namespace Northwoods.GoXam.Tool
 		/// <summary>The link drawn while the tool runs; its Data is a stand-in Link the code may tag.</summary>
 		public Link TemporaryLink { get; protected set; }
 
-		protected static bool IsPort(FrameworkElement e)
-		{
-			return e != null && e.ReadLocalValue(Node.PortIdProperty) != DependencyProperty.UnsetValue;
-		}
-
 		/// <summary>The port under the point that links may start from (or, for toEnd, end at).</summary>
 		protected FrameworkElement FindPortAt(Point p, bool toEnd, double gravity)
 		{
