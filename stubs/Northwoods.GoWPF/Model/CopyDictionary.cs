@@ -12,8 +12,6 @@ namespace Northwoods.GoXam.Model
 	{
 		IEnumerable<object> Nodes { get; }
 		IEnumerable<object> Links { get; }
-		bool ContainsNode(object nodedata);
-		bool ContainsLink(object linkdata);
 	}
 
 	public interface ICopyDictionary
@@ -47,9 +45,6 @@ namespace Northwoods.GoXam.Model
 			if (linkdata != null && !mLinks.Contains(linkdata))
 				mLinks.Add(linkdata);
 		}
-
-		public bool ContainsNode(object nodedata) { return mNodes.Contains(nodedata); }
-		public bool ContainsLink(object linkdata) { return mLinks.Contains(linkdata); }
 	}
 
 	public class CopyDictionary : ICopyDictionary

@@ -27,8 +27,6 @@ namespace Northwoods.GoXam.Model
 		public event EventHandler<ModelChangedEventArgs> Changed;
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		public string Name { get; set; }
-
 		/// <summary>The clipboard and drag-and-drop format of copied data.</summary>
 		public string DataFormat { get; set; }
 
@@ -79,8 +77,6 @@ namespace Northwoods.GoXam.Model
 					UndoManager = null;
 			}
 		}
-
-		public bool IsInTransaction { get { return mUndoManager != null && mUndoManager.IsInTransaction; } }
 
 		public bool StartTransaction(string tname)
 		{

@@ -356,12 +356,6 @@ namespace Northwoods.GoXam.Model
 
 		#region Lookup
 
-		public IEnumerable<NodeType> Nodes { get { return mNodes; } }
-		public IEnumerable<LinkType> Links { get { return mLinks; } }
-
-		public bool IsNodeType(object nodedata) { return nodedata is NodeType; }
-		public bool IsLinkType(object linkdata) { return linkdata is LinkType; }
-
 		public bool ContainsNode(NodeType nodedata) { return nodedata != null && mNodes.Contains(nodedata); }
 		public bool ContainsLink(LinkType linkdata) { return linkdata != null && mLinks.Contains(linkdata); }
 
@@ -381,16 +375,8 @@ namespace Northwoods.GoXam.Model
 			return EqualityComparer<NodeKey>.Default.Equals(key, default(NodeKey)) ? default(NodeType) : FindNodeByKey(key);
 		}
 
-		public IEnumerable<NodeType> GetMemberNodesForGroup(NodeType groupdata)
-		{
-			NodeKey key = FindKeyForNode(groupdata);
-			return mNodes.Where(n => EqualityComparer<NodeKey>.Default.Equals(FindGroupKeyForNode(n), key) && !ReferenceEquals(n, groupdata)).ToList();
-		}
-
 		public NodeType GetFromNodeForLink(LinkType linkdata) { return linkdata == null ? default(NodeType) : FindNodeByKey(FindFromNodeKeyForLink(linkdata)); }
 		public NodeType GetToNodeForLink(LinkType linkdata) { return linkdata == null ? default(NodeType) : FindNodeByKey(FindToNodeKeyForLink(linkdata)); }
-		public PortKey GetFromParameterForLink(LinkType linkdata) { return FindFromParameterForLink(linkdata); }
-		public PortKey GetToParameterForLink(LinkType linkdata) { return FindToParameterForLink(linkdata); }
 
 		public IEnumerable<LinkType> GetLinksForNode(NodeType nodedata)
 		{

@@ -62,18 +62,12 @@ namespace Northwoods.GoXam.Model
 
 	public enum ValidCycle
 	{
-		All,
-		NotDirected,
-		NotDirectedFast,
-		NotUndirected,
-		DestinationTree,
-		SourceTree
+		All
 	}
 
 	public enum ValidUnconnectedLinks
 	{
 		None,
-		Allowed,
 		Any
 	}
 }

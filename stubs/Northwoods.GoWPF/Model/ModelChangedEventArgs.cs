@@ -44,11 +44,6 @@ namespace Northwoods.GoXam.Model
 	/// </summary>
 	public class ModelChangedEventArgs : PropertyChangedEventArgs, IUndoableEdit
 	{
-		public ModelChangedEventArgs()
-			: base(null)
-		{
-		}
-
 		/// <summary>A property change of the given data object.</summary>
 		public ModelChangedEventArgs(string propertyName, object data, object oldValue, object newValue)
 			: base(propertyName)
@@ -112,15 +107,6 @@ namespace Northwoods.GoXam.Model
 		public object GetParam(bool undo)
 		{
 			return undo ? OldParam : NewParam;
-		}
-
-		public bool IsTransactionFinished
-		{
-			get
-			{
-				return Change == ModelChange.CommittedTransaction || Change == ModelChange.RolledBackTransaction
-					|| Change == ModelChange.FinishedUndo || Change == ModelChange.FinishedRedo;
-			}
 		}
 
 		#region IUndoableEdit

@@ -98,15 +98,11 @@ namespace Northwoods.GoXam.Model
 		/// <summary>The compound edit collecting the changes of the running transaction.</summary>
 		public CompoundEdit CurrentEdit { get; set; }
 
-		public IEnumerable<IDiagramModel> Models { get { return mModels; } }
-
 		public bool IsUndoingRedoing { get; private set; }
 
 		public bool IsInTransaction { get { return TransactionLevel > 0; } }
 
 		public int TransactionLevel { get; private set; }
-
-		public IList<string> NestedTransactionNames { get { return mNestedTransactionNames; } }
 
 		public string CurrentTransactionName
 		{
