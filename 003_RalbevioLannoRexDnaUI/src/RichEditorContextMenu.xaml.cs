@@ -6,7 +6,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.RichEdit;
-using DevExpress.Xpf.RichEdit.ContextMenu;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

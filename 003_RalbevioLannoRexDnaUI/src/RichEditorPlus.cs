@@ -27,7 +27,6 @@ using DevExpress.Utils.Commands;
 using DevExpress.Utils.KeyboardHandler;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Commands;
-using DevExpress.XtraRichEdit.Commands.Internal;
 using DevExpress.XtraRichEdit.Drawing;
 using DevExpress.XtraRichEdit.Export;
 using DevExpress.XtraRichEdit.Internal;

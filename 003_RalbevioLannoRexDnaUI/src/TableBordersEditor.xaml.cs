@@ -20,7 +20,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DevExpress.Office.Utils;
 using DevExpress.Xpf.RichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;

@@ -27,7 +27,6 @@ using System.Runtime.CompilerServices;
 using Northwoods.GoXam.Model;
 using System.Windows.Input.StylusPlugIns;
 using Northwoods.GoXam;
-using DevExpress.XtraRichEdit.Forms;
 using System.Windows.Controls.Primitives;
 using System.Resources;
 using System.Windows.Automation;

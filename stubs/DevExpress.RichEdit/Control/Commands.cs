@@ -600,9 +600,6 @@ namespace DevExpress.XtraRichEdit.Commands
 	}
 }
 
-namespace DevExpress.XtraRichEdit.Commands.Internal { internal class Placeholder { } }
-namespace DevExpress.XtraRichEdit.Commands.Section { internal class Placeholder { } }
-
 namespace DevExpress.XtraRichEdit.Services
 {
 	public interface IRichEditCommandFactoryService

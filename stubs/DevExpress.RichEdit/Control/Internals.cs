@@ -611,12 +611,3 @@ namespace DevExpress.XtraSpellChecker.Parser
 		public static readonly Position Null = new Position();
 	}
 }
-
-namespace DevExpress.XtraRichEdit.Forms { internal class Placeholder { } }
-namespace DevExpress.XtraRichEdit.Options { internal class Placeholder { } }
-namespace DevExpress.XtraPrinting { internal class Placeholder { } }
-namespace DevExpress.Data { internal class Placeholder { } }
-namespace DevExpress.Office.Utils { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.Services { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.HyperlinkEdit { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.ContextMenu { internal class Placeholder { } }
