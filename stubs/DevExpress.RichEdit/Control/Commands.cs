@@ -9,12 +9,11 @@ using System.Drawing;
 using System.Linq;
 using DevExpress.Utils.Commands;
 using DevExpress.XtraRichEdit.API.Native;
-using DevExpress.XtraRichEdit.Internal;
 using DevExpress.XtraRichEdit.Model;
 
 namespace DevExpress.Utils
 {
-	public enum DefaultBoolean { True, False, Default }
+	public enum DefaultBoolean { True, False }
 
 	public interface IConvertToInt<T>
 	{
@@ -28,9 +27,7 @@ namespace DevExpress.Utils.Commands
 	public interface ICommandUIState
 	{
 		bool Enabled { get; set; }
-		bool Visible { get; set; }
 		bool Checked { get; set; }
-		object EditValue { get; set; }
 	}
 
 	public interface IValueBasedCommandUIState<T> : ICommandUIState
@@ -41,9 +38,7 @@ namespace DevExpress.Utils.Commands
 	public class DefaultCommandUIState : ICommandUIState
 	{
 		public bool Enabled { get; set; } = true;
-		public bool Visible { get; set; } = true;
 		public bool Checked { get; set; }
-		public object EditValue { get; set; }
 	}
 
 	public class DefaultValueBasedCommandUIState<T> : DefaultCommandUIState, IValueBasedCommandUIState<T>
@@ -156,7 +151,6 @@ namespace DevExpress.XtraRichEdit.Commands
 		internal RichEditCommand(IRichEditControl control, RichEditCommandId id) { Control = control; mId = id; }
 
 		public IRichEditControl Control { get; private set; }
-		protected InnerRichEditControl InnerControl { get { return Control.InnerControl; } }
 		protected DocumentModel DocumentModel { get { return Control.InnerControl.Model; } }
 		protected Document Document { get { return Control.InnerControl.Document; } }
 		protected PieceTable ActivePieceTable { get { return DocumentModel.MainPieceTable; } }

@@ -47,7 +47,6 @@ namespace DevExpress.XtraRichEdit.Internal
 		public Document Document { get { return mDocument; } }
 		public bool IsReadOnly { get { var c = Owner as Xpf.RichEdit.RichEditControl; return c != null && c.ReadOnly; } }
 		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? (T)s : null; }
-		public void AddService(Type type, object service) { mServices[type] = service; }
 		public void BeginInitialize() { }
 		public void Dispose() { }
 		public void EndInitialize() { }
@@ -237,16 +236,14 @@ namespace DevExpress.XtraRichEdit.Drawing
 
 namespace DevExpress.XtraRichEdit.Layout
 {
-	public enum DocumentLayoutDetailsLevel { None, Page, Row, Character }
+	public enum DocumentLayoutDetailsLevel { None, Page }
 
-	/// <summary>Converts document units (1/300 inch) to layout units (here the same).</summary>
+	/// <summary>The layout unit converter the program hands on; layout units are document units (1/300 inch) here.</summary>
 	public class DocumentLayoutUnitConverter
 	{
-		public int DocumentsToLayoutUnits(int value) { return value; }
-		public int LayoutUnitsToDocuments(int value) { return value; }
 	}
 
-	public class BoxBounds { public int Top { get; set; } public int Bottom { get; set; } public int Left { get; set; } public int Right { get; set; } }
+	public class BoxBounds { public int Top { get; set; } public int Bottom { get; set; } }
 
 	public class Box { public BoxBounds Bounds { get; } = new BoxBounds(); }
 
@@ -257,14 +254,12 @@ namespace DevExpress.XtraRichEdit.Layout
 	public class LayoutPosition
 	{
 		public LayoutPage Page { get; } = new LayoutPage();
-		public bool IsValid(DocumentLayoutDetailsLevel level) { return true; }
 	}
 
 	public class CaretPosition
 	{
 		private readonly RichEditView mView;
 		public CaretPosition(PrintLayoutView view) { mView = view; }
-		internal CaretPosition(RichEditView view) { mView = view; }
 		public LayoutPosition LayoutPosition { get; } = new LayoutPosition();
 		public bool Update(DocumentLayoutDetailsLevel level) { return true; }
 
@@ -305,7 +300,6 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 		{
 			{ BorderLineStyle.None, new WordProcessingMLValue("none") }, { BorderLineStyle.Nil, new WordProcessingMLValue("nil") },
 		};
-		internal static string NameOfNone { get { return borderLineStyleTable[BorderLineStyle.None].Value; } }
 	}
 }
 
@@ -372,8 +366,6 @@ namespace DevExpress.XtraRichEdit.Tables.Native
 		public int RowsCount { get { return mRows.Count; } }
 		public SelectedCellsIntervalInRow this[int index] { get { return mRows[index]; } }
 		public SelectedCellsIntervalInRow NormalizedFirst { get { return mRows.FirstOrDefault(); } }
-		public SelectedCellsIntervalInRow First { get { return mRows.FirstOrDefault(); } }
-		public bool IsNotEmpty { get { return mRows.Count > 0; } }
 	}
 }
 
@@ -383,7 +375,6 @@ namespace DevExpress.XtraRichEdit.Utils
 
 	public class RichEditCursor
 	{
-		public RichEditCursor(System.Windows.Input.Cursor cursor) { Cursor = cursor; }
 		public System.Windows.Input.Cursor Cursor { get; private set; }
 	}
 
@@ -517,9 +508,9 @@ namespace DevExpress.XtraRichEdit.Menu
 namespace DevExpress.XtraSpellChecker
 {
 	public enum SpellCheckMode { OnDemand, AsYouType }
-	public enum CheckSpellingResultType { Correct, Misspelled, Repeated, Ignored }
+	public enum CheckSpellingResultType { Correct, Misspelled, Repeated }
 
-	public enum SpellCheckOperation { Cancel, Change, ChangeAll, Delete, Ignore, IgnoreAll, AddToDictionary, Recheck, Undo, SilentChange, SilentIgnore, Options, AutoCorrect }
+	public enum SpellCheckOperation { Cancel, Ignore, IgnoreAll }
 
 	public class AfterCheckWordEventArgs : EventArgs
 	{
@@ -558,7 +549,6 @@ namespace DevExpress.XtraSpellChecker
 	{
 		void Add(string word);
 		void Add(Parser.Position start, Parser.Position end, string word);
-		bool Contains(string word);
 	}
 
 	public interface ICheckSpellingResult

@@ -20,11 +20,11 @@ using DevExpress.XtraRichEdit.Model;
 namespace DevExpress.XtraRichEdit
 {
 	public enum DocumentFormat { Undefined, PlainText, Rtf, Html, OpenXml, Mht, WordML, OpenDocument, Doc, ePub }
-	public enum DocumentUnit { Document, Inch, Millimeter, Centimeter, Point }
-	public enum DocumentCapability { Default, Disabled, Enabled, Hidden }
+	public enum DocumentUnit { Document }
+	public enum DocumentCapability { Default, Disabled, Hidden }
 	public enum RichEditViewType { Simple, Draft, PrintLayout }
 	public enum RichEditRulerVisibility { Auto, Visible, Hidden }
-	public enum RichEditScrollbarVisibility { Auto, Visible, Hidden }
+	public enum RichEditScrollbarVisibility { Auto, Hidden }
 	public enum RichEditTableGridLinesVisibility { Auto, Visible, Hidden }
 
 	public interface IRichEditControl
@@ -51,7 +51,6 @@ namespace DevExpress.XtraRichEdit
 			set { if (mZoomFactor == value) return; mZoomFactor = value; var c = Control as Xpf.RichEdit.RichEditControl; if (c != null && c.ActiveView == this) c.RaiseZoomChanged(); }
 		}
 		internal Layout.CaretPosition CaretPosition { get; private set; }
-		public virtual RichEditViewType Type { get { return RichEditViewType.Simple; } }
 	}
 
 	public class PageBasedRichEditView : RichEditView
@@ -64,7 +63,6 @@ namespace DevExpress.XtraRichEdit
 	public class PrintLayoutView : PageBasedRichEditView
 	{
 		internal PrintLayoutView(IRichEditControl control) : base(control) { }
-		public override RichEditViewType Type { get { return RichEditViewType.PrintLayout; } }
 	}
 
 	public class AutoCorrectOptions
@@ -118,7 +116,7 @@ namespace DevExpress.XtraRichEdit
 
 namespace DevExpress.Xpf.RichEdit
 {
-	public enum RefreshAction { AllDocument, Selection, Zoom }
+	public enum RefreshAction { AllDocument, Selection }
 
 	public class RichEditDocumentContent
 	{
@@ -196,28 +194,19 @@ namespace DevExpress.Xpf.RichEdit
 		public bool CanUndo { get { return Document.History.CanUndo; } }
 		public bool CanRedo { get { return Document.History.CanRedo; } }
 		public RichEditScrollbarVisibility HorizontalScrollBarVisibility { get; set; }
-		public RichEditScrollbarVisibility VerticalScrollBarVisibility { get; set; }
 		public ScrollBar HorizontalScrollBar { get { return null; } }
 		public ScrollBar VerticalScrollBar { get { return null; } }
 		public FrameworkElement HorizontalRuler { get { return null; } }
 		public FrameworkElement VerticalRuler { get { return null; } }
 		public Panel Surface { get { return null; } }
-		public string Text { get { return Document.Text; } set { Document.Text = value; } }
 
 		public event EventHandler ContentChanged;
 		public event EventHandler ModifiedChanged;
 		public event EventHandler ActiveViewChanged;
 		public event EventHandler ZoomChanged;
-		public event EventHandler SelectionChanged
-		{
-			add { Document.SelectionChanged += value; }
-			remove { Document.SelectionChanged -= value; }
-		}
 
 		public void AddService(Type serviceType, object service) { mServices[serviceType] = service; }
-		public void RemoveService(Type serviceType) { mServices.Remove(serviceType); }
 		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? s as T : mInnerControl.GetService<T>(); }
-		public object GetService(Type serviceType) { object s; return mServices.TryGetValue(serviceType, out s) ? s : null; }
 
 		public virtual void CreateNewDocument() { mInnerControl.CreateNewDocument(); Modified = false; }
 
@@ -232,7 +221,6 @@ namespace DevExpress.Xpf.RichEdit
 		public void Redo() { int caret = Document.Selection.Start.ToInt(); Document.History.Redo(); Document.CaretPosition = Document.CreatePosition(caret); }
 		public void ClearUndo() { Document.History.Clear(); }
 		public void RefreshView(RefreshAction action) { }
-		public void Print() { }
 		public System.Drawing.Rectangle GetLayoutPhysicalBoundsFromPosition(DocumentPosition position) { return System.Drawing.Rectangle.Empty; }
 		/// <summary>Scrolls the view so the caret shows.</summary>
 		public void ScrollToCaret()
@@ -288,14 +276,12 @@ namespace DevExpress.Xpf.RichEdit.Views
 	{
 		internal XpfDraftView(IRichEditControl control) : base(control) { }
 		public Thickness Padding { get; set; }
-		public override RichEditViewType Type { get { return RichEditViewType.Draft; } }
 	}
 
 	public class XpfSimpleView : PageBasedRichEditView
 	{
 		internal XpfSimpleView(IRichEditControl control) : base(control) { }
 		public Thickness Padding { get; set; }
-		public override RichEditViewType Type { get { return RichEditViewType.Simple; } }
 	}
 }
 

@@ -108,7 +108,6 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		private readonly int mValue;
 		private UnderlineType(int value) { mValue = value; }
-		public static readonly UnderlineType None = new UnderlineType(0);
 		public static readonly UnderlineType Single = new UnderlineType(1);
 		public int ToInt() { return mValue; }
 		public UnderlineType FromInt(int value) { return new UnderlineType(value); }
@@ -125,7 +124,6 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		private readonly int mValue;
 		private StrikeoutType(int value) { mValue = value; }
-		public static readonly StrikeoutType None = new StrikeoutType(0);
 		public static readonly StrikeoutType Single = new StrikeoutType(1);
 		public int ToInt() { return mValue; }
 		public StrikeoutType FromInt(int value) { return new StrikeoutType(value); }
@@ -144,11 +142,8 @@ namespace DevExpress.XtraRichEdit.Model
 		public int CompareTo(ParagraphIndex other) { return mValue.CompareTo(other.mValue); }
 		public static implicit operator int(ParagraphIndex index) { return index.mValue; }
 		public static ParagraphIndex operator ++(ParagraphIndex index) { return new ParagraphIndex(index.mValue + 1); }
-		public static ParagraphIndex operator ~(ParagraphIndex index) { return new ParagraphIndex(~index.mValue); }
 		public static bool operator ==(ParagraphIndex a, ParagraphIndex b) { return a.mValue == b.mValue; }
 		public static bool operator !=(ParagraphIndex a, ParagraphIndex b) { return a.mValue != b.mValue; }
-		public static bool operator <(ParagraphIndex a, ParagraphIndex b) { return a.mValue < b.mValue; }
-		public static bool operator >(ParagraphIndex a, ParagraphIndex b) { return a.mValue > b.mValue; }
 		public static bool operator <=(ParagraphIndex a, ParagraphIndex b) { return a.mValue <= b.mValue; }
 		public static bool operator >=(ParagraphIndex a, ParagraphIndex b) { return a.mValue >= b.mValue; }
 		public override bool Equals(object obj) { return obj is ParagraphIndex && ((ParagraphIndex)obj).mValue == mValue; }
@@ -160,7 +155,6 @@ namespace DevExpress.XtraRichEdit.Model
 		private readonly int mValue;
 		public RunIndex(int value) { mValue = value; }
 		public int CompareTo(RunIndex other) { return mValue.CompareTo(other.mValue); }
-		public static implicit operator int(RunIndex index) { return index.mValue; }
 		public static bool operator <(RunIndex a, RunIndex b) { return a.mValue < b.mValue; }
 		public static bool operator >(RunIndex a, RunIndex b) { return a.mValue > b.mValue; }
 		public static bool operator <=(RunIndex a, RunIndex b) { return a.mValue <= b.mValue; }
@@ -175,7 +169,6 @@ namespace DevExpress.XtraRichEdit.Model
 		public int CompareTo(DocumentLogPosition other) { return mValue.CompareTo(other.mValue); }
 		public static implicit operator int(DocumentLogPosition position) { return position.mValue; }
 		public static DocumentLogPosition operator -(DocumentLogPosition p, int n) { return new DocumentLogPosition(p.mValue - n); }
-		public static DocumentLogPosition operator +(DocumentLogPosition p, int n) { return new DocumentLogPosition(p.mValue + n); }
 		public static bool operator ==(DocumentLogPosition a, DocumentLogPosition b) { return a.mValue == b.mValue; }
 		public static bool operator !=(DocumentLogPosition a, DocumentLogPosition b) { return a.mValue != b.mValue; }
 		public override bool Equals(object obj) { return obj is DocumentLogPosition && ((DocumentLogPosition)obj).mValue == mValue; }
@@ -206,7 +199,6 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		internal readonly Native.NumberingList mList;
 		internal NumberingList(Native.NumberingList list) { mList = list; }
-		public AbstractNumberingList AbstractNumberingList { get { return new AbstractNumberingList((NativeAbstractNumberingList)mList.AbstractNumberingList); } }
 	}
 
 	public class TabInfo
@@ -310,7 +302,6 @@ namespace DevExpress.XtraRichEdit.Model
 		public bool UseTopMargin { get { return mCell.mUseTopMargin; } }
 		public bool UseRightMargin { get { return mCell.mUseRightMargin; } }
 		public bool UseBottomMargin { get { return mCell.mUseBottomMargin; } }
-		public bool UseBackgroundColor { get { return mCell.mUseBackgroundColor; } }
 	}
 
 	public class TableCell
@@ -326,11 +317,8 @@ namespace DevExpress.XtraRichEdit.Model
 			get { return mCell.mUseBackgroundColor ? mCell.BackgroundColor : (System.Drawing.Color?)null; }
 			set { if (value.HasValue) mCell.BackgroundColor = value.Value; else mCell.mUseBackgroundColor = false; }
 		}
-		public int IndexInRow { get { return mCell.Index; } }
 		public bool IsFirstCellInRow { get { return mCell.Index == 0; } }
 		public bool IsLastCellInRow { get { return mCell.Index == mCell.mRow.mCells.Count - 1; } }
-		public TableRow Row { get { return new TableRow((NativeTableRow)mCell.mRow); } }
-		public Table Table { get { return new Table((NativeTable)mCell.Table); } }
 		public override bool Equals(object obj) { var o = obj as TableCell; return o != null && o.mCell == mCell; }
 		public override int GetHashCode() { return mCell.GetHashCode(); }
 	}
@@ -339,10 +327,7 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		private readonly Native.TableRow mRow;
 		internal TableCellCollection(Native.TableRow row) { mRow = row; }
-		public int Count { get { return mRow.mCells.Count; } }
 		public TableCell this[int index] { get { return new TableCell(mRow.mCells[index]); } }
-		public TableCell First { get { return this[0]; } }
-		public TableCell Last { get { return this[Count - 1]; } }
 	}
 
 	public class TableRow
@@ -353,24 +338,12 @@ namespace DevExpress.XtraRichEdit.Model
 		public bool Header { get { return mRow.mHeader; } set { mRow.mHeader = value; } }
 		public int IndexInTable { get { return mRow.Index; } }
 		public TableCellCollection Cells { get { return new TableCellCollection(mRow); } }
-		public Table Table { get { return new Table((NativeTable)mRow.Table); } }
-	}
-
-	public class TableRowCollection
-	{
-		private readonly Native.Table mTable;
-		internal TableRowCollection(Native.Table table) { mTable = table; }
-		public int Count { get { return mTable.mRows.Count; } }
-		public TableRow this[int index] { get { return new TableRow(mTable.mRows[index]); } }
-		public TableRow First { get { return this[0]; } }
-		public TableRow Last { get { return this[Count - 1]; } }
 	}
 
 	public class Table
 	{
 		internal readonly NativeTable mTable;
 		internal Table(NativeTable table) { mTable = table; }
-		public TableRowCollection Rows { get { return new TableRowCollection(mTable); } }
 	}
 
 	public class InlinePictureProperties
@@ -405,12 +378,8 @@ namespace DevExpress.XtraRichEdit.Model
 		internal Paragraph(NativeParagraph paragraph) { mParagraph = paragraph; }
 		public int Length { get { return mParagraph.Length; } }
 		public DocumentLogPosition LogPosition { get { return new DocumentLogPosition(mParagraph.Start); } }
-		public DocumentLogPosition EndLogPosition { get { return new DocumentLogPosition(mParagraph.Start + mParagraph.Length - 1); } }
-		public ParagraphIndex Index { get { return new ParagraphIndex(mParagraph.Index); } }
 		public NumberingListIndex NumberingListIndex { get { return mParagraph.mListIndex >= 0 ? new NumberingListIndex(mParagraph.mListIndex) : NumberingListIndex.NoNumberingList; } }
 		public int GetOwnListLevelIndex() { return mParagraph.mListLevel; }
-		public int GetListLevelIndex() { return mParagraph.mListLevel; }
-		public bool IsInList() { return mParagraph.mListIndex >= 0; }
 		public ParagraphStyle ParagraphStyle { get { return mParagraph.mStyle == null ? null : new ParagraphStyle { mStyle = mParagraph.mStyle, StyleName = mParagraph.mStyle.Name }; } }
 		public TableCell GetCell() { return mParagraph.mCell == null ? null : new TableCell(mParagraph.mCell); }
 		public Layout.BoxCollection BoxCollection { get { return new Layout.BoxCollection(); } }
@@ -439,9 +408,6 @@ namespace DevExpress.XtraRichEdit.Model
 		internal ParagraphCollection(Native.SubDocument document) { mDocument = document; }
 		public int Count { get { return mDocument.mParagraphs.Count; } }
 		public Paragraph this[ParagraphIndex index] { get { return new Paragraph(mDocument.mParagraphs[index]); } }
-		public Paragraph this[int index] { get { return new Paragraph(mDocument.mParagraphs[index]); } }
-		public Paragraph First { get { return this[0]; } }
-		public Paragraph Last { get { return this[Count - 1]; } }
 	}
 
 	public class RunCollection
@@ -457,7 +423,6 @@ namespace DevExpress.XtraRichEdit.Model
 		internal PieceTable(Native.SubDocument document) { mDocument = document; }
 		public ParagraphCollection Paragraphs { get { return new ParagraphCollection(mDocument); } }
 		public RunCollection Runs { get { return new RunCollection(); } }
-		public DocumentModel DocumentModel { get { return new DocumentModel(mDocument.Main); } }
 
 		public void ApplyCharacterStyle(DocumentLogPosition position, int length, int styleIndex)
 		{
@@ -539,7 +504,6 @@ namespace DevExpress.XtraRichEdit.Model
 		public DocumentLogPosition End { get { return new DocumentLogPosition(mDocument.Selection.End.ToInt()); } }
 		public DocumentLogPosition NormalizedStart { get { return Start; } }
 		public DocumentLogPosition NormalizedEnd { get { return End; } }
-		public int Length { get { return mDocument.Selection.Length; } }
 		public Tables.Native.SelectedCellsCollection SelectedCells { get { return new Tables.Native.SelectedCellsCollection(mDocument); } }
 	}
 
@@ -547,7 +511,6 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		private readonly Native.Document mDocument;
 		internal NumberingListCollection(Native.Document document) { mDocument = document; }
-		public int Count { get { return mDocument.NumberingLists.Count; } }
 		public NumberingList this[NumberingListIndex index] { get { return new NumberingList(mDocument.NumberingLists[index]); } }
 	}
 
@@ -566,24 +529,14 @@ namespace DevExpress.XtraRichEdit.Model
 		public DocumentProperties DocumentProperties { get; } = new DocumentProperties();
 		public Layout.DocumentLayoutUnitConverter LayoutUnitConverter { get; } = new Layout.DocumentLayoutUnitConverter();
 		public Layout.DocumentLayoutUnitConverter ToDocumentLayoutUnitConverter { get { return LayoutUnitConverter; } }
-		public DocumentModelUnitDocumentConverter UnitConverter { get; } = new DocumentModelUnitDocumentConverter();
 
 		public StyleCollectionBase<CharacterStyle> CharacterStyles
 		{
 			get { return new StyleCollectionBase<CharacterStyle>(mDocument.CharacterStyles.mItems.Select(s => new CharacterStyle { mStyle = s, StyleName = s.Name }).ToList()); }
 		}
 
-		public StyleCollectionBase<ParagraphStyle> ParagraphStyles
-		{
-			get { return new StyleCollectionBase<ParagraphStyle>(mDocument.ParagraphStyles.mItems.Select(s => new ParagraphStyle { mStyle = s, StyleName = s.Name }).ToList()); }
-		}
-
 		private readonly Dictionary<Type, object> mServices = new Dictionary<Type, object>();
 		public void AddService(Type type, object service) { mServices[type] = service; }
-		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? (T)s : null; }
-
-		public void BeginUpdate() { mDocument.BeginUpdate(); }
-		public void EndUpdate() { mDocument.EndUpdate(); }
 	}
 
 	/// <summary>Converts to and from the model units of a document model kept in document units (1/300 inch).</summary>
@@ -591,9 +544,6 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		public int TwipsToModelUnits(int value) { return (int)Math.Round(value / 4.8); }
 		public float InchesToModelUnitsF(float value) { return value * 300f; }
-		public int ModelUnitsToTwips(int value) { return (int)Math.Round(value * 4.8); }
-		public int DocumentsToModelUnits(int value) { return value; }
-		public int ModelUnitsToDocuments(int value) { return value; }
 	}
 
 	public static class RichEditAlgorithms

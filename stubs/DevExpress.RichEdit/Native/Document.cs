@@ -63,8 +63,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public DocumentPosition End { get { return mEnd; } }
 		public int Length { get { return Math.Max(0, mEnd.mPos - mStart.mPos); } }
 		public bool Contains(DocumentPosition position) { return position.mPos >= mStart.mPos && position.mPos <= mEnd.mPos; }
-		public SubDocument BeginUpdateDocument() { return mDocument; }
-		public void EndUpdateDocument(SubDocument document) { }
 		public override string ToString() { return string.Format("[{0}, {1})", mStart.mPos, mEnd.mPos); }
 	}
 
@@ -471,10 +469,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public DocumentRange AppendText(string text) { return InsertTextCore(TotalLength - 1, text); }
 
-		public DocumentRange InsertParagraph(DocumentPosition position) { return InsertTextCore(position.ToInt(), "\r"); }
-
-		public DocumentRange AppendParagraph() { return InsertTextCore(TotalLength - 1, "\r"); }
-
 		public void Delete(DocumentRange range) { DeleteCore(range.Start.ToInt(), range.Length); }
 
 		public void Replace(DocumentRange range, string text)
@@ -499,8 +493,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public HyperlinkCollection Hyperlinks { get { return mHyperlinkCollection ?? (mHyperlinkCollection = new HyperlinkCollection(this)); } }
 
-		public DocumentImageCollection Images { get { return GetImages(Range); } }
-
 		public NativeParagraph GetParagraph(DocumentPosition position)
 		{
 			int offset;
@@ -515,7 +507,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public TableCell GetTableCell(DocumentPosition position) { return GetParagraph(position).mCell; }
 
 		public CharacterProperties BeginUpdateCharacters(DocumentRange range) { return new RangeCharacterProperties(this, range.Start.ToInt(), range.End.ToInt()); }
-		public CharacterProperties BeginUpdateCharacters(int start, int length) { return new RangeCharacterProperties(this, start, start + length); }
 		public void EndUpdateCharacters(CharacterProperties properties) { Changed(); }
 
 		public ParagraphProperties BeginUpdateParagraphs(DocumentRange range) { return new RangeParagraphProperties(this, range.Start.ToInt(), range.End.ToInt()); }
@@ -543,8 +534,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			documentImage.mRange = new DocumentRange(this, position.ToInt(), 1);
 			return documentImage;
 		}
-
-		public DocumentImage InsertImage(DocumentPosition position, DocumentImageSource source) { return InsertImage(position, source.mImage); }
 
 		public Bookmark CreateBookmark(DocumentRange range, string name) { return Bookmarks.Create(range, name); }
 		public Bookmark CreateBookmark(DocumentPosition start, int length, string name) { return Bookmarks.Create(CreateRange(start, length), name); }
@@ -575,27 +564,15 @@ namespace DevExpress.XtraRichEdit.API.Native
 			return result.ToArray();
 		}
 
-		public DocumentRange[] FindAll(Regex regex) { return FindAll(regex, Range); }
-
-		public DocumentRange[] FindAll(Regex regex, DocumentRange range)
-		{
-			int start = range.Start.ToInt();
-			return regex.Matches(RawText(start, range.End.ToInt())).Cast<Match>().Select(m => new DocumentRange(this, start + m.Index, m.Length)).ToArray();
-		}
-
 		private static bool IsWholeWord(string text, int index, int length)
 		{
 			return (index == 0 || !char.IsLetterOrDigit(text[index - 1])) && (index + length >= text.Length || !char.IsLetterOrDigit(text[index + length]));
 		}
 
-		public ISearchResult StartSearch(string text) { return StartSearch(text, SearchOptions.None, SearchDirection.Forward, Range); }
-
 		public ISearchResult StartSearch(string text, SearchOptions options, SearchDirection direction, DocumentRange range)
 		{
 			return new SearchResult(this, FindAll(text, options, range), direction == SearchDirection.Backward);
 		}
-
-		public IRegexSearchResult StartSearch(Regex regex) { return StartSearch(regex, Range); }
 
 		public IRegexSearchResult StartSearch(Regex regex, DocumentRange range)
 		{
@@ -603,8 +580,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			var found = regex.Matches(RawText(start, range.End.ToInt())).Cast<Match>().ToList();
 			return new SearchResult(this, found.Select(m => new DocumentRange(this, start + m.Index, m.Length)).ToArray(), false, found.ToArray());
 		}
-
-		public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange source) { return InsertDocumentContent(position, source, InsertOptions.KeepSourceFormatting); }
 
 		public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange source, InsertOptions options)
 		{
@@ -619,27 +594,9 @@ namespace DevExpress.XtraRichEdit.API.Native
 			return DocumentContent.Copy(source, 0, source.TotalLength - 1, this, position.ToInt(), options);
 		}
 
-		public DocumentRange InsertDocumentContent(DocumentPosition position, string content, DocumentFormat format) { return InsertDocumentContent(position, content, format, InsertOptions.KeepSourceFormatting); }
-
-		public DocumentRange InsertDocumentContent(DocumentPosition position, string content, DocumentFormat format, InsertOptions options)
-		{
-			return InsertDocumentContent(position, new MemoryStream(Encoding.UTF8.GetBytes(content ?? "")), format, options);
-		}
-
-		public DocumentRange AppendDocumentContent(DocumentRange source) { return AppendDocumentContent(source, InsertOptions.KeepSourceFormatting); }
-
 		public DocumentRange AppendDocumentContent(DocumentRange source, InsertOptions options) { return InsertDocumentContent(CreatePosition(TotalLength - 1), source, options); }
 
 		public DocumentRange AppendDocumentContent(Stream stream, DocumentFormat format) { return InsertDocumentContent(CreatePosition(TotalLength - 1), stream, format); }
-
-		public DocumentRange AppendDocumentContent(Stream stream, DocumentFormat format, InsertOptions options) { return InsertDocumentContent(CreatePosition(TotalLength - 1), stream, format, options); }
-
-		public DocumentRange AppendDocumentContent(string fileName, DocumentFormat format)
-		{
-			using (FileStream stream = File.OpenRead(fileName)) return AppendDocumentContent(stream, format);
-		}
-
-		public string GetOpenXmlText(DocumentRange range) { return Encoding.UTF8.GetString(GetOpenXmlBytes(range)); }
 
 		public byte[] GetOpenXmlBytes(DocumentRange range)
 		{
@@ -649,9 +606,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			copy.SaveDocument(stream, DocumentFormat.OpenXml);
 			return stream.ToArray();
 		}
-
-		public string GetRtfText(DocumentRange range) { return GetText(range); }
-		public string GetHtmlText(DocumentRange range, object uriProvider) { return System.Net.WebUtility.HtmlEncode(GetText(range)); }
 
 		public void BeginUpdate() { Main.mUpdateCount++; Main.History.BeginTransaction(); }
 		public void EndUpdate()
@@ -745,12 +699,9 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public CharacterStyleCollection CharacterStyles { get { return mCharacterStyles; } }
 		public ParagraphStyleCollection ParagraphStyles { get { return mParagraphStyles; } }
-		public TableStyleCollection TableStyles { get { return mTableStyles; } }
 		public NativeNumberingListCollection NumberingLists { get { return mNumberingLists; } }
 		public NativeAbstractNumberingListCollection AbstractNumberingLists { get { return mAbstractNumberingLists; } }
 		public SectionCollection Sections { get { return mSectionCollection; } }
-
-		public CharacterPropertiesBase DefaultCharacterProperties { get { return new StyleCharacterProperties(mDefaultCharFormat); } }
 
 		public Section GetSection(DocumentPosition position)
 		{
@@ -776,17 +727,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			return section;
 		}
 
-		public Section InsertSection(DocumentPosition position)
-		{
-			NativeParagraph next = SplitParagraph(position.ToInt());
-			var section = new Section(this) { mFirstParagraph = next };
-			section.CopyPageFrom(GetSection(position));
-			mSections.Add(section);
-			mSections.Sort((a, b) => (a.mFirstParagraph == null ? 0 : IndexOf(a.mFirstParagraph)).CompareTo(b.mFirstParagraph == null ? 0 : IndexOf(b.mFirstParagraph)));
-			Changed();
-			return section;
-		}
-
 		public void SaveDocument(Stream stream, DocumentFormat format) { DocumentContent.Save(this, stream, format); }
 
 		public void LoadDocument(Stream stream, DocumentFormat format)
@@ -794,8 +734,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			Document loaded = DocumentContent.Load(stream, format);
 			TakeContentFrom(loaded);
 		}
-
-		public string Text { get { return GetText(Range); } set { ResetContent(); InsertTextCore(0, value); } }
 
 		/// <summary>Moves another document's whole content into this one.</summary>
 		internal void TakeContentFrom(Document other)
@@ -832,12 +770,10 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		DocumentRange CurrentResult { get; }
 		bool FindNext();
-		void Replace(string text);
 	}
 
 	public interface IRegexSearchResult : ISearchResult
 	{
-		Match Match { get; }
 	}
 
 	internal class SearchResult : IRegexSearchResult
@@ -854,9 +790,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 		}
 
 		public DocumentRange CurrentResult { get { return mIndex >= 0 && mIndex < mFound.Length ? mFound[Slot] : null; } }
-		public Match Match { get { return mMatches != null && mIndex >= 0 && mIndex < mFound.Length ? mMatches[Slot] : null; } }
 		private int Slot { get { return mBackward ? mFound.Length - 1 - mIndex : mIndex; } }
 		public bool FindNext() { mIndex++; return mIndex < mFound.Length; }
-		public void Replace(string text) { if (CurrentResult != null) mDocument.Replace(CurrentResult, text); }
 	}
 }

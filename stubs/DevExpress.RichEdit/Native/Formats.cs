@@ -18,12 +18,12 @@ namespace DevExpress.XtraRichEdit.API.Native
 	public enum StrikeoutType { None, Single, Double }
 	public enum SearchOptions { None = 0, CaseSensitive = 1, WholeWord = 2 }
 	public enum SearchDirection { Forward, Backward }
-	public enum InsertOptions { KeepSourceFormatting, MergeFormatting, KeepTextOnly, UseDestinationStyles }
+	public enum InsertOptions { KeepSourceFormatting, MergeFormatting, KeepTextOnly }
 	public enum HeaderFooterType { First, Odd, Primary = Odd, Even }
 	public enum HeightType { Auto, AtLeast, Exact }
 	public enum WidthType { None, Auto, FiftiethsOfPercent, Fixed }
 	public enum TableLayoutType { Fixed, Autofit }
-	public enum TableRowAlignment { Both, Center, Distribute, Left, NumTab, Right }
+	public enum TableRowAlignment { Both, Center, Left, Right }
 	public enum TableHorizontalAlignment { Left, Center, Right }
 	public enum TableCellVerticalAlignment { Top, Center, Bottom }
 	public enum AutoFitBehaviorType { AutoFitToContents, AutoFitToWindow, FixedColumnWidth }
@@ -124,13 +124,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public StrikeoutType? Strikeout;
 
 		public CharFormat Clone() { return (CharFormat)MemberwiseClone(); }
-
-		public bool SameAs(CharFormat o)
-		{
-			return FontName == o.FontName && FontSize == o.FontSize && Bold == o.Bold && Italic == o.Italic && AllCaps == o.AllCaps
-				&& Hidden == o.Hidden && Subscript == o.Subscript && Superscript == o.Superscript && Underline == o.Underline
-				&& UnderlineColor == o.UnderlineColor && ForeColor == o.ForeColor && BackColor == o.BackColor && Strikeout == o.Strikeout;
-		}
 
 		/// <summary>Fills the values not set here from another record.</summary>
 		public void Inherit(CharFormat o)

@@ -37,17 +37,11 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public int ListLevel { get { return mListLevel; } set { mOwner.Main.History.Record(); mListLevel = value; mOwner.Changed(); } }
 
 		private ParaFormat Effective { get { return mOwner.EffectiveParaFormat((NativeParagraph)this); } }
-		public ParagraphAlignment Alignment { get { return Effective.Alignment.Value; } set { mFormat.Alignment = value; } }
 		public float LeftIndent { get { return Effective.LeftIndent.Value; } set { mFormat.LeftIndent = value; } }
-		public float RightIndent { get { return Effective.RightIndent.Value; } set { mFormat.RightIndent = value; } }
 		public float FirstLineIndent { get { return Effective.FirstLineIndent.Value; } set { mFormat.FirstLineIndent = value; } }
 		public ParagraphFirstLineIndent FirstLineIndentType { get { return Effective.FirstLineIndentType.Value; } set { mFormat.FirstLineIndentType = value; } }
 		public float SpacingBefore { get { return Effective.SpacingBefore.Value; } set { mFormat.SpacingBefore = value; } }
 		public float SpacingAfter { get { return Effective.SpacingAfter.Value; } set { mFormat.SpacingAfter = value; } }
-		public ParagraphLineSpacing LineSpacingType { get { return Effective.LineSpacingType.Value; } set { mFormat.LineSpacingType = value; } }
-		public float LineSpacing { get { return Effective.LineSpacing.Value; } set { mFormat.LineSpacing = value; } }
-		public float LineSpacingMultiplier { get { return Effective.LineSpacingMultiplier.Value; } set { mFormat.LineSpacingMultiplier = value; } }
-		public int OutlineLevel { get { return Effective.OutlineLevel.Value; } set { mFormat.OutlineLevel = value; } }
 
 		public TabInfoCollection BeginUpdateTabs(bool onlyOwnTabs)
 		{
@@ -137,9 +131,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal ParagraphCollection(SubDocument document) { mDocument = document; }
 		public int Count { get { return mDocument.mParagraphs.Count; } }
 		public NativeParagraph this[int index] { get { return mDocument.mParagraphs[index]; } }
-		public NativeParagraph Get(DocumentPosition position) { return mDocument.GetParagraph(position); }
-		public NativeParagraph Insert(DocumentPosition position) { mDocument.InsertTextCore(position.ToInt(), "\r"); return mDocument.GetParagraph(position); }
-		public NativeParagraph Append() { mDocument.AppendParagraph(); return mDocument.mParagraphs[mDocument.mParagraphs.Count - 1]; }
 		public IEnumerator<Paragraph> GetEnumerator() { return mDocument.mParagraphs.Cast<Paragraph>().ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -149,9 +140,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		private readonly List<Paragraph> mItems;
 		internal ReadOnlyParagraphCollection(List<Paragraph> items) { mItems = items; }
 		public int Count { get { return mItems.Count; } }
-		public Paragraph this[int index] { get { return mItems[index]; } }
-		public Paragraph First { get { return mItems.FirstOrDefault(); } }
-		public Paragraph Last { get { return mItems.LastOrDefault(); } }
 		public IEnumerator<Paragraph> GetEnumerator() { return mItems.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}

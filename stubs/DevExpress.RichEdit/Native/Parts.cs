@@ -34,7 +34,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public bool SuppressBulletResize { get; set; }
 		public bool SuppressRestart { get; set; }
 		public int RelativeRestartLevel { get; set; }
-		public ParagraphStyle ParagraphStyle { get; set; }
 
 		internal void CopyFrom(ListLevel o)
 		{
@@ -81,7 +80,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public int Index { get { return mDocument.AbstractNumberingLists.mItems.IndexOf((NativeAbstractNumberingList)this); } }
 		public NumberingType NumberingType { get; set; } = NumberingType.Simple;
 		public ListLevelCollection<ListLevel> Levels { get; } = new ListLevelCollection<ListLevel>();
-		public string Id { get; set; }
 	}
 
 	public class NumberingList
@@ -131,8 +129,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public DocumentRange CodeRange { get { int s = S + 1; return mDocument.CreateRange(s, P - s); } }
 		public DocumentRange ResultRange { get { int s = P + 1; return mDocument.CreateRange(s, E - s); } }
 		public bool ShowCodes { get; set; }
-		public bool Locked { get; set; }
-		public Field Parent { get { return null; } }
 
 		/// <summary>Works the result out from the code (page fields give 1; others keep their result).</summary>
 		public void Update()
@@ -157,8 +153,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		private readonly SubDocument mDocument;
 		internal FieldCollection(SubDocument document) { mDocument = document; }
-		public int Count { get { return mDocument.mFields.Count; } }
-		public Field this[int index] { get { return mDocument.mFields.OrderBy(f => f.Range.Start.ToInt()).ElementAt(index); } }
 
 		/// <summary>Makes the text of the range the code of a new field.</summary>
 		public Field Add(DocumentRange range)
@@ -181,8 +175,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			DocumentRange range = mDocument.InsertText(position, code);
 			return Add(range);
 		}
-
-		public void Update() { foreach (Field f in mDocument.mFields.ToList()) f.Update(); }
 		public IEnumerator<Field> GetEnumerator() { return mDocument.mFields.OrderBy(f => f.Range.Start.ToInt()).ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -198,9 +190,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		private readonly SubDocument mDocument;
 		internal BookmarkCollection(SubDocument document) { mDocument = document; }
-		public int Count { get { return mDocument.mBookmarks.Count; } }
-		public Bookmark this[int index] { get { return mDocument.mBookmarks[index]; } }
-		public Bookmark this[string name] { get { return mDocument.mBookmarks.FirstOrDefault(b => b.Name == name); } }
 		public Bookmark Create(DocumentRange range, string name)
 		{
 			mDocument.mBookmarks.RemoveAll(b => b.Name == name);
@@ -208,7 +197,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			mDocument.mBookmarks.Add(bookmark);
 			return bookmark;
 		}
-		public void Remove(Bookmark bookmark) { mDocument.mBookmarks.Remove(bookmark); }
 		public IEnumerator<Bookmark> GetEnumerator() { return mDocument.mBookmarks.ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -231,20 +219,8 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		private readonly SubDocument mDocument;
 		internal HyperlinkCollection(SubDocument document) { mDocument = document; }
-		public int Count { get { return mDocument.mHyperlinks.Count; } }
-		public Hyperlink this[int index] { get { return mDocument.mHyperlinks[index]; } }
-		public void Remove(Hyperlink link) { mDocument.mHyperlinks.Remove(link); }
 		public IEnumerator<Hyperlink> GetEnumerator() { return mDocument.mHyperlinks.ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-	}
-
-	public class DocumentImageSource
-	{
-		internal Image mImage;
-		private DocumentImageSource(Image image) { mImage = image; }
-		public static DocumentImageSource FromImage(Image image) { return new DocumentImageSource(image); }
-		public static DocumentImageSource FromStream(System.IO.Stream stream) { return new DocumentImageSource(Image.FromStream(stream)); }
-		public static DocumentImageSource FromFile(string fileName) { return new DocumentImageSource(Image.FromFile(fileName)); }
 	}
 
 	public class DocumentImage
@@ -266,7 +242,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			get { SizeF o = OriginalSize; return new SizeF(o.Width * mScaleX, o.Height * mScaleY); }
 			set { SizeF o = OriginalSize; if (o.Width > 0) mScaleX = value.Width / o.Width; if (o.Height > 0) mScaleY = value.Height / o.Height; }
 		}
-		public string Uri { get; set; }
 	}
 
 	public class DocumentImageCollection : IEnumerable<DocumentImage>
@@ -339,10 +314,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		private readonly Document mDocument;
 		internal SectionCollection(Document document) { mDocument = document; }
-		public int Count { get { return mDocument.mSections.Count; } }
 		public Section this[int index] { get { return mDocument.mSections[index]; } }
-		public Section First { get { return mDocument.mSections[0]; } }
-		public Section Last { get { return mDocument.mSections[mDocument.mSections.Count - 1]; } }
 		public IEnumerator<Section> GetEnumerator() { return mDocument.mSections.ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -361,10 +333,7 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
 		internal readonly List<NativeAbstractNumberingList> mItems = new List<NativeAbstractNumberingList>();
 		private readonly Document mDocument;
 		internal NativeAbstractNumberingListCollection(Document document) { mDocument = document; }
-		public int Count { get { return mItems.Count; } }
-		public AbstractNumberingList this[int index] { get { return mItems[index]; } }
 		public AbstractNumberingList CreateNew() { var list = new NativeAbstractNumberingList(mDocument); mItems.Add(list); return list; }
-		public AbstractNumberingList Add() { return CreateNew(); }
 		internal void Invalidate() { }
 		public IEnumerator<AbstractNumberingList> GetEnumerator() { return mItems.Cast<AbstractNumberingList>().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -383,7 +352,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
 			mItems.Add(list);
 			return list;
 		}
-		public NumberingList Add(int abstractNumberingListIndex) { return CreateNew(abstractNumberingListIndex); }
 		internal void Invalidate() { }
 		public IEnumerator<NumberingList> GetEnumerator() { return mItems.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }

@@ -51,8 +51,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			get { return mLinkedStyle; }
 			set { if (mLinkedStyle != null) mLinkedStyle.mLinkedStyle = null; mLinkedStyle = value; if (value != null) value.mLinkedStyle = this; }
 		}
-		public bool IsDeleted { get { return !mDocument.CharacterStyles.mItems.Contains(this); } }
-		public bool Primary { get; set; }
 	}
 
 	public abstract class ParagraphStyle : ParagraphPropertiesBase, CharacterPropertiesBase, ParagraphPropertiesWithTabs
@@ -75,13 +73,8 @@ namespace DevExpress.XtraRichEdit.API.Native
 			get { return mLinkedStyle; }
 			set { if (mLinkedStyle != null) mLinkedStyle.mLinkedStyle = null; mLinkedStyle = value; if (value != null) value.mLinkedStyle = this; }
 		}
-		public bool IsDeleted { get { return !mDocument.ParagraphStyles.mItems.Contains(this); } }
-		public bool Primary { get; set; }
 		public int NumberingListIndex { get; set; } = -1;
 		public int ListLevelIndex { get; set; }
-
-		public ParagraphPropertiesBase ParagraphFormatting { get { return this; } }
-		public CharacterPropertiesBase CharacterFormatting { get { return this; } }
 
 		public ParagraphAlignment? Alignment { get { return mParaFormat.Alignment; } set { mParaFormat.Alignment = value; } }
 		public float? LeftIndent { get { return mParaFormat.LeftIndent; } set { mParaFormat.LeftIndent = value; } }
@@ -122,7 +115,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal Document mDocument;
 		internal TableStyle(Document document) { mDocument = document; }
 		public string Name { get; set; } = "";
-		public TableStyle Parent { get; set; }
 	}
 
 	public abstract class StyleCollectionBase<T> : IEnumerable<T> where T : class

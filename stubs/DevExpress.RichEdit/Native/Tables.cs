@@ -58,12 +58,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public float RightPadding { get; set; } = 5.4f;
 		public float TopPadding { get; set; }
 		public float BottomPadding { get; set; }
-		public TableStyle Style { get; set; }
-		public Table NestingLevelTable { get { return null; } }
-		public int NestingLevel { get { return 0; } }
-
-		public TableRow FirstRow { get { return mRows.FirstOrDefault(); } }
-		public TableRow LastRow { get { return mRows.LastOrDefault(); } }
 
 		public DocumentRange Range
 		{
@@ -88,22 +82,12 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public void SetPreferredWidth(float width, WidthType type) { PreferredWidth = width; PreferredWidthType = type; }
 
-		public TableCell Cell(int row, int column) { return mRows[row].mCells[column]; }
-
 		public void ForEachCell(TableCellProcessorDelegate processor)
 		{
 			for (int r = 0; r < mRows.Count; r++)
 				for (int c = 0; c < mRows[r].mCells.Count; c++)
 					processor(mRows[r].mCells[c], r, c);
 		}
-
-		public void ForEachRow(Action<TableRow, int> processor)
-		{
-			for (int r = 0; r < mRows.Count; r++) processor(mRows[r], r);
-		}
-
-		public void BeginUpdate() { }
-		public void EndUpdate() { mDocument.Changed(); }
 
 		public void MergeCells(TableCell from, TableCell to)
 		{
@@ -129,18 +113,10 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal bool mCantSplit, mHeader;
 
 		internal TableRow(Table table) { mTable = table; }
-
-		public Table Table { get { return mTable; } }
 		public TableCellCollection Cells { get { return mCellCollection ?? (mCellCollection = new TableCellCollection(this)); } }
 		public int Index { get { return mTable.mRows.IndexOf((NativeTableRow)this); } }
 		public HeightType HeightType { get; set; } = HeightType.Auto;
 		public float Height { get; set; }
-		public bool IsFirst { get { return Index == 0; } }
-		public bool IsLast { get { return Index == mTable.mRows.Count - 1; } }
-		public TableCell FirstCell { get { return mCells.FirstOrDefault(); } }
-		public TableCell LastCell { get { return mCells.LastOrDefault(); } }
-		public TableRow Previous { get { int i = Index; return i > 0 ? mTable.mRows[i - 1] : null; } }
-		public TableRow Next { get { int i = Index; return i + 1 < mTable.mRows.Count ? mTable.mRows[i + 1] : null; } }
 
 		public DocumentRange Range
 		{
@@ -186,10 +162,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public float TopPadding { get { return mTopPadding; } set { mTopPadding = value; mUseTopMargin = true; } }
 		public float RightPadding { get { return mRightPadding; } set { mRightPadding = value; mUseRightMargin = true; } }
 		public float BottomPadding { get { return mBottomPadding; } set { mBottomPadding = value; mUseBottomMargin = true; } }
-		public float Height { get { return mRow.Height; } set { mRow.Height = value; } }
-		public HeightType HeightType { get { return mRow.HeightType; } set { mRow.HeightType = value; } }
-		public TableCell Previous { get { int i = Index; return i > 0 ? mRow.mCells[i - 1] : null; } }
-		public TableCell Next { get { int i = Index; return i + 1 < mRow.mCells.Count ? mRow.mCells[i + 1] : null; } }
 
 		/// <summary>The cell's paragraphs, end mark of the last one included.</summary>
 		public DocumentRange Range { get { return ContentRange(); } }
@@ -222,7 +194,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public int Count { get { return mTable.mRows.Count; } }
 		public TableRow this[int index] { get { return mTable.mRows[index]; } }
 		public TableRow First { get { return mTable.mRows.FirstOrDefault(); } }
-		public TableRow Last { get { return mTable.mRows.LastOrDefault(); } }
 
 		/// <summary>Adds a row after the last one, with the same cells as it.</summary>
 		public TableRow Append() { return InsertAfter(mTable.mRows.Count - 1); }
@@ -239,7 +210,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public int Count { get { return mRow.mCells.Count; } }
 		public TableCell this[int index] { get { return mRow.mCells[index]; } }
 		public TableCell First { get { return mRow.mCells.FirstOrDefault(); } }
-		public TableCell Last { get { return mRow.mCells.LastOrDefault(); } }
 		public IEnumerator<TableCell> GetEnumerator() { return mRow.mCells.Cast<TableCell>().ToList().GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -248,10 +218,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		private readonly SubDocument mDocument;
 		internal TableCollection(SubDocument document) { mDocument = document; }
-		public int Count { get { return mDocument.mTables.Count; } }
-		public Table this[int index] { get { return Ordered[index]; } }
-		public Table First { get { return Ordered.FirstOrDefault(); } }
-		public Table Last { get { return Ordered.LastOrDefault(); } }
 
 		private List<NativeTable> Ordered
 		{
