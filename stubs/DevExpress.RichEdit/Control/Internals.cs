@@ -209,8 +209,7 @@ namespace DevExpress.Xpf.RichEdit
 
 	public class XpfPainterOverwrite : XtraRichEdit.Drawing.Painter
 	{
-		public XpfPainterOverwrite(XtraRichEdit.Layout.DocumentLayoutUnitConverter converter, XpfDrawingSurface surface) { Surface = surface; }
-		public XpfDrawingSurface Surface { get; private set; }
+		public XpfPainterOverwrite(XtraRichEdit.Layout.DocumentLayoutUnitConverter converter, XpfDrawingSurface surface) { }
 		protected virtual System.Windows.Shapes.Rectangle CreateRectangle() { return new System.Windows.Shapes.Rectangle(); }
 		public virtual void DrawImage(XtraRichEdit.Utils.RichEditImage img, Rectangle bounds) { CreateRectangle(); }
 		protected void SetMatrixTransform(System.Windows.Media.MatrixTransform transform, double scale, int offsetX, int offsetY) { }
@@ -289,8 +288,7 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 {
 	public class WordProcessingMLValue
 	{
-		public WordProcessingMLValue(string value) { Value = value; }
-		public string Value { get; private set; }
+		public WordProcessingMLValue(string value) { }
 	}
 
 	/// <summary>The .docx writer's border names, as the program patches them.</summary>
@@ -380,9 +378,8 @@ namespace DevExpress.XtraRichEdit.Utils
 
 	public class LanguageId
 	{
-		private LanguageId(int id) { Id = id; }
-		public int Id { get; private set; }
-		public static readonly LanguageId English = new LanguageId(1033);
+		private LanguageId() { }
+		public static readonly LanguageId English = new LanguageId();
 	}
 
 	/// <summary>An image held in a document.</summary>
@@ -514,30 +511,20 @@ namespace DevExpress.XtraSpellChecker
 
 	public class AfterCheckWordEventArgs : EventArgs
 	{
-		public AfterCheckWordEventArgs(object editControl, string originalWord, string word, SpellCheckOperation result, Parser.Position startPosition)
-		{
-			EditControl = editControl; OriginalWord = originalWord; Word = word; Operation = result; StartPosition = startPosition;
-		}
-		public object EditControl { get; private set; }
-		public string OriginalWord { get; private set; }
-		public string Word { get; private set; }
-		public SpellCheckOperation Operation { get; private set; }
-		public Parser.Position StartPosition { get; private set; }
+		public AfterCheckWordEventArgs(object editControl, string originalWord, string word, SpellCheckOperation result, Parser.Position startPosition) { }
 	}
 	public delegate void AfterCheckWordEventHandler(object sender, AfterCheckWordEventArgs e);
 
 	public class WordAddedEventArgs : EventArgs
 	{
-		public WordAddedEventArgs(string word) { Word = word; }
-		public string Word { get; private set; }
+		public WordAddedEventArgs(string word) { }
 	}
 	public delegate void WordAddedEventHandler(object sender, WordAddedEventArgs e);
 
 	public class SuggestionBase
 	{
-		public SuggestionBase(string suggestion, int distance) { Suggestion = suggestion; Distance = distance; }
+		public SuggestionBase(string suggestion, int distance) { Suggestion = suggestion; }
 		public string Suggestion { get; private set; }
-		public int Distance { get; private set; }
 	}
 
 	public class Suggestions : List<SuggestionBase>

@@ -14,7 +14,6 @@ namespace DevExpress.Office.History
 {
 	public class HistoryItem
 	{
-		internal Native.Document mDocument;
 		internal byte[] mBefore;
 	}
 
@@ -47,7 +46,7 @@ namespace DevExpress.Office.History
 			if (mRestoring || mDisabled > 0 || !Enabled) return;
 			if (mTransaction > 0 && mRecordedInTransaction) return;
 			mRecordedInTransaction = mTransaction > 0;
-			var item = new HistoryItem { mDocument = mDocument, mBefore = XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument) };
+			var item = new HistoryItem { mBefore = XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument) };
 			if (mCurrent < mItems.Count - 1) mItems.RemoveRange(mCurrent + 1, mItems.Count - mCurrent - 1);
 			mItems.Add(item);
 			mCurrent = mItems.Count - 1;
@@ -77,7 +76,7 @@ namespace DevExpress.Office.History
 			if (!CanRedo) return;
 			byte[] after = mRedoItems[mRedoItems.Count - 1];
 			mRedoItems.RemoveAt(mRedoItems.Count - 1);
-			mItems.Add(new HistoryItem { mDocument = mDocument, mBefore = XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument) });
+			mItems.Add(new HistoryItem { mBefore = XtraRichEdit.Internal.DocumentContent.Snapshot(mDocument) });
 			mCurrent = mItems.Count - 1;
 			mRestoring = true;
 			try { XtraRichEdit.Internal.DocumentContent.Restore(mDocument, after); }
@@ -239,14 +238,13 @@ namespace DevExpress.XtraRichEdit.Model
 
 	public class CharacterStyle : StyleBase<CharacterStyle>
 	{
-		internal Native.CharacterStyle mStyle;
 	}
 
 	public class ParagraphStyle : StyleBase<ParagraphStyle>
 	{
 		internal Native.ParagraphStyle mStyle;
 		public bool HasLinkedStyle { get { return mStyle.LinkedStyle != null; } }
-		public CharacterStyle LinkedStyle { get { return mStyle.LinkedStyle == null ? null : new CharacterStyle { mStyle = mStyle.LinkedStyle, StyleName = mStyle.LinkedStyle.Name }; } }
+		public CharacterStyle LinkedStyle { get { return mStyle.LinkedStyle == null ? null : new CharacterStyle { StyleName = mStyle.LinkedStyle.Name }; } }
 	}
 
 	public class StyleCollectionBase<T> : IEnumerable<T> where T : StyleBase<T>
@@ -452,12 +450,10 @@ namespace DevExpress.XtraRichEdit.Model
 	{
 		internal DocumentModelPosition(PieceTable pieceTable, int position)
 		{
-			PieceTable = pieceTable;
 			int offset;
 			ParagraphIndex = new ParagraphIndex(pieceTable.mDocument.Locate(position, out offset));
 			LogPosition = new DocumentLogPosition(position);
 		}
-		public PieceTable PieceTable { get; private set; }
 		public ParagraphIndex ParagraphIndex { get; private set; }
 		public DocumentLogPosition LogPosition { get; private set; }
 		public static DocumentModelPosition FromRunStart(PieceTable pieceTable, RunIndex runIndex) { return new DocumentModelPosition(pieceTable, 0); }
@@ -532,7 +528,7 @@ namespace DevExpress.XtraRichEdit.Model
 
 		public StyleCollectionBase<CharacterStyle> CharacterStyles
 		{
-			get { return new StyleCollectionBase<CharacterStyle>(mDocument.CharacterStyles.mItems.Select(s => new CharacterStyle { mStyle = s, StyleName = s.Name }).ToList()); }
+			get { return new StyleCollectionBase<CharacterStyle>(mDocument.CharacterStyles.mItems.Select(s => new CharacterStyle { StyleName = s.Name }).ToList()); }
 		}
 
 		private readonly Dictionary<Type, object> mServices = new Dictionary<Type, object>();

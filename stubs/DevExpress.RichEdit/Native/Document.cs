@@ -571,14 +571,14 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public ISearchResult StartSearch(string text, SearchOptions options, SearchDirection direction, DocumentRange range)
 		{
-			return new SearchResult(this, FindAll(text, options, range), direction == SearchDirection.Backward);
+			return new SearchResult(FindAll(text, options, range), direction == SearchDirection.Backward);
 		}
 
 		public IRegexSearchResult StartSearch(Regex regex, DocumentRange range)
 		{
 			int start = range.Start.ToInt();
 			var found = regex.Matches(RawText(start, range.End.ToInt())).Cast<Match>().ToList();
-			return new SearchResult(this, found.Select(m => new DocumentRange(this, start + m.Index, m.Length)).ToArray(), false, found.ToArray());
+			return new SearchResult(found.Select(m => new DocumentRange(this, start + m.Index, m.Length)).ToArray(), false);
 		}
 
 		public DocumentRange InsertDocumentContent(DocumentPosition position, DocumentRange source, InsertOptions options)
@@ -657,9 +657,9 @@ namespace DevExpress.XtraRichEdit.API.Native
 			mCharacterStyles.mItems.Clear(); mParagraphStyles.mItems.Clear(); mTableStyles.mItems.Clear();
 			mNumberingLists.mItems.Clear(); mAbstractNumberingLists.mItems.Clear();
 			mSections.Clear();
-			var defaultCharacter = new CharacterStyle(this) { mName = "Default Paragraph Font" };
+			var defaultCharacter = new CharacterStyle { mName = "Default Paragraph Font" };
 			mCharacterStyles.mItems.Add(defaultCharacter);
-			var normal = new NativeParagraphStyle(this) { mName = "Normal" };
+			var normal = new NativeParagraphStyle { mName = "Normal" };
 			mParagraphStyles.mItems.Add(normal);
 			var paragraph = new NativeParagraph(this) { mStyle = normal };
 			mParagraphs.Add(paragraph);
@@ -748,8 +748,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 			mCharacterStyles.mItems.Clear(); mCharacterStyles.mItems.AddRange(other.mCharacterStyles.mItems);
 			mParagraphStyles.mItems.Clear(); mParagraphStyles.mItems.AddRange(other.mParagraphStyles.mItems);
 			mTableStyles.mItems.Clear(); mTableStyles.mItems.AddRange(other.mTableStyles.mItems);
-			foreach (CharacterStyle s in mCharacterStyles.mItems) s.mDocument = this;
-			foreach (ParagraphStyle s in mParagraphStyles.mItems) s.mDocument = this;
 			mAbstractNumberingLists.mItems.AddRange(other.mAbstractNumberingLists.mItems);
 			mNumberingLists.mItems.AddRange(other.mNumberingLists.mItems);
 			mSections.Clear();
@@ -778,15 +776,13 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 	internal class SearchResult : IRegexSearchResult
 	{
-		private readonly SubDocument mDocument;
 		private readonly DocumentRange[] mFound;
-		private readonly Match[] mMatches;
 		private readonly bool mBackward;
 		private int mIndex = -1;
 
-		public SearchResult(SubDocument document, DocumentRange[] found, bool backward, Match[] matches = null)
+		public SearchResult(DocumentRange[] found, bool backward)
 		{
-			mDocument = document; mFound = found; mBackward = backward; mMatches = matches;
+			mFound = found; mBackward = backward;
 		}
 
 		public DocumentRange CurrentResult { get { return mIndex >= 0 && mIndex < mFound.Length ? mFound[Slot] : null; } }

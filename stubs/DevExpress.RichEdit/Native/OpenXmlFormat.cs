@@ -751,8 +751,8 @@ namespace DevExpress.XtraRichEdit.Internal
 				if (s.NextParagraphStyle != null && map.TryGetValue(s.NextParagraphStyle.Val.Value, out other) && style is ParagraphStyle && other is ParagraphStyle) ((ParagraphStyle)style).NextStyle = (ParagraphStyle)other;
 				if (s.LinkedStyle != null && map.TryGetValue(s.LinkedStyle.Val.Value, out other) && style is ParagraphStyle && other is CharacterStyle) ((ParagraphStyle)style).LinkedStyle = (CharacterStyle)other;
 			}
-			if (document.ParagraphStyles.mItems.Count == 0) document.ParagraphStyles.mItems.Add(new NativeParagraphStyle(document) { mName = "Normal" });
-			if (document.CharacterStyles.mItems.Count == 0) document.CharacterStyles.mItems.Add(new CharacterStyle(document) { mName = "Default Paragraph Font" });
+			if (document.ParagraphStyles.mItems.Count == 0) document.ParagraphStyles.mItems.Add(new NativeParagraphStyle { mName = "Normal" });
+			if (document.CharacterStyles.mItems.Count == 0) document.CharacterStyles.mItems.Add(new CharacterStyle { mName = "Default Paragraph Font" });
 		}
 
 		private static void ReadNumbering(Document document, W.Numbering numbering)

@@ -259,7 +259,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		public float Width { get; set; } = 2550f;
 		public float Height { get; set; } = 3300f;
 		public bool Landscape { get; set; }
-		public System.Drawing.Printing.PaperKind PaperKind { get; set; } = System.Drawing.Printing.PaperKind.Letter;
 	}
 
 	public class SectionMargins
@@ -288,7 +287,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		internal void CopyPageFrom(Section o)
 		{
-			Page.Width = o.Page.Width; Page.Height = o.Page.Height; Page.Landscape = o.Page.Landscape; Page.PaperKind = o.Page.PaperKind;
+			Page.Width = o.Page.Width; Page.Height = o.Page.Height; Page.Landscape = o.Page.Landscape;
 			Margins.Left = o.Margins.Left; Margins.Right = o.Margins.Right; Margins.Top = o.Margins.Top; Margins.Bottom = o.Margins.Bottom;
 			Margins.HeaderOffset = o.Margins.HeaderOffset; Margins.FooterOffset = o.Margins.FooterOffset;
 		}

@@ -37,12 +37,11 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 	public class CharacterStyle : StyleCharacterProperties
 	{
-		internal Document mDocument;
 		internal string mName = "";
 		internal CharacterStyle mParent;
 		internal ParagraphStyle mLinkedStyle;
 
-		internal CharacterStyle(Document document) { mDocument = document; }
+		internal CharacterStyle() { }
 
 		public string Name { get { return mName; } set { mName = value ?? ""; } }
 		public CharacterStyle Parent { get { return mParent; } set { mParent = value; } }
@@ -55,7 +54,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 	public abstract class ParagraphStyle : ParagraphPropertiesBase, CharacterPropertiesBase, ParagraphPropertiesWithTabs
 	{
-		internal Document mDocument;
 		internal string mName = "";
 		internal ParaFormat mParaFormat = new ParaFormat();
 		internal CharFormat mCharFormat = new CharFormat();
@@ -63,7 +61,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal ParagraphStyle mNextStyle;
 		internal CharacterStyle mLinkedStyle;
 
-		internal ParagraphStyle(Document document) { mDocument = document; }
+		internal ParagraphStyle() { }
 
 		public string Name { get { return mName; } set { mName = value ?? ""; } }
 		public ParagraphStyle Parent { get { return mParent; } set { mParent = value; } }
@@ -112,8 +110,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 	public class TableStyle : StyleCharacterProperties
 	{
-		internal Document mDocument;
-		internal TableStyle(Document document) { mDocument = document; }
+		internal TableStyle() { }
 		public string Name { get; set; } = "";
 	}
 
@@ -137,21 +134,21 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		internal CharacterStyleCollection(Document document) : base(document) { }
 		internal override string NameOf(CharacterStyle style) { return style.Name; }
-		public override CharacterStyle CreateNew() { return new CharacterStyle(mDocument); }
+		public override CharacterStyle CreateNew() { return new CharacterStyle(); }
 	}
 
 	public class ParagraphStyleCollection : StyleCollectionBase<ParagraphStyle>
 	{
 		internal ParagraphStyleCollection(Document document) : base(document) { }
 		internal override string NameOf(ParagraphStyle style) { return style.Name; }
-		public override ParagraphStyle CreateNew() { return new NativeParagraphStyle(mDocument); }
+		public override ParagraphStyle CreateNew() { return new NativeParagraphStyle(); }
 	}
 
 	public class TableStyleCollection : StyleCollectionBase<TableStyle>
 	{
 		internal TableStyleCollection(Document document) : base(document) { }
 		internal override string NameOf(TableStyle style) { return style.Name; }
-		public override TableStyle CreateNew() { return new TableStyle(mDocument); }
+		public override TableStyle CreateNew() { return new TableStyle(); }
 	}
 }
 
@@ -159,6 +156,6 @@ namespace DevExpress.XtraRichEdit.API.Native.Implementation
 {
 	public class NativeParagraphStyle : ParagraphStyle
 	{
-		internal NativeParagraphStyle(Document document) : base(document) { }
+		internal NativeParagraphStyle() { }
 	}
 }
