@@ -47,7 +47,6 @@ namespace DevExpress.XtraRichEdit.Internal
 		public Document Document { get { return mDocument; } }
 		public bool IsReadOnly { get { var c = Owner as Xpf.RichEdit.RichEditControl; return c != null && c.ReadOnly; } }
 		public T GetService<T>() where T : class { object s; return mServices.TryGetValue(typeof(T), out s) ? (T)s : null; }
-		public void AddService(Type type, object service) { mServices[type] = service; }
 		public void BeginInitialize() { }
 		public void Dispose() { }
 		public void EndInitialize() { }
@@ -210,8 +209,7 @@ namespace DevExpress.Xpf.RichEdit
 
 	public class XpfPainterOverwrite : XtraRichEdit.Drawing.Painter
 	{
-		public XpfPainterOverwrite(XtraRichEdit.Layout.DocumentLayoutUnitConverter converter, XpfDrawingSurface surface) { Surface = surface; }
-		public XpfDrawingSurface Surface { get; private set; }
+		public XpfPainterOverwrite(XtraRichEdit.Layout.DocumentLayoutUnitConverter converter, XpfDrawingSurface surface) { }
 		protected virtual System.Windows.Shapes.Rectangle CreateRectangle() { return new System.Windows.Shapes.Rectangle(); }
 		public virtual void DrawImage(XtraRichEdit.Utils.RichEditImage img, Rectangle bounds) { CreateRectangle(); }
 		protected void SetMatrixTransform(System.Windows.Media.MatrixTransform transform, double scale, int offsetX, int offsetY) { }
@@ -237,16 +235,14 @@ namespace DevExpress.XtraRichEdit.Drawing
 
 namespace DevExpress.XtraRichEdit.Layout
 {
-	public enum DocumentLayoutDetailsLevel { None, Page, Row, Character }
+	public enum DocumentLayoutDetailsLevel { None, Page }
 
-	/// <summary>Converts document units (1/300 inch) to layout units (here the same).</summary>
+	/// <summary>The layout unit converter the program hands on; layout units are document units (1/300 inch) here.</summary>
 	public class DocumentLayoutUnitConverter
 	{
-		public int DocumentsToLayoutUnits(int value) { return value; }
-		public int LayoutUnitsToDocuments(int value) { return value; }
 	}
 
-	public class BoxBounds { public int Top { get; set; } public int Bottom { get; set; } public int Left { get; set; } public int Right { get; set; } }
+	public class BoxBounds { public int Top { get; set; } public int Bottom { get; set; } }
 
 	public class Box { public BoxBounds Bounds { get; } = new BoxBounds(); }
 
@@ -257,14 +253,12 @@ namespace DevExpress.XtraRichEdit.Layout
 	public class LayoutPosition
 	{
 		public LayoutPage Page { get; } = new LayoutPage();
-		public bool IsValid(DocumentLayoutDetailsLevel level) { return true; }
 	}
 
 	public class CaretPosition
 	{
 		private readonly RichEditView mView;
 		public CaretPosition(PrintLayoutView view) { mView = view; }
-		internal CaretPosition(RichEditView view) { mView = view; }
 		public LayoutPosition LayoutPosition { get; } = new LayoutPosition();
 		public bool Update(DocumentLayoutDetailsLevel level) { return true; }
 
@@ -294,8 +288,7 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 {
 	public class WordProcessingMLValue
 	{
-		public WordProcessingMLValue(string value) { Value = value; }
-		public string Value { get; private set; }
+		public WordProcessingMLValue(string value) { }
 	}
 
 	/// <summary>The .docx writer's border names, as the program patches them.</summary>
@@ -305,7 +298,6 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 		{
 			{ BorderLineStyle.None, new WordProcessingMLValue("none") }, { BorderLineStyle.Nil, new WordProcessingMLValue("nil") },
 		};
-		internal static string NameOfNone { get { return borderLineStyleTable[BorderLineStyle.None].Value; } }
 	}
 }
 
@@ -372,8 +364,6 @@ namespace DevExpress.XtraRichEdit.Tables.Native
 		public int RowsCount { get { return mRows.Count; } }
 		public SelectedCellsIntervalInRow this[int index] { get { return mRows[index]; } }
 		public SelectedCellsIntervalInRow NormalizedFirst { get { return mRows.FirstOrDefault(); } }
-		public SelectedCellsIntervalInRow First { get { return mRows.FirstOrDefault(); } }
-		public bool IsNotEmpty { get { return mRows.Count > 0; } }
 	}
 }
 
@@ -383,15 +373,13 @@ namespace DevExpress.XtraRichEdit.Utils
 
 	public class RichEditCursor
 	{
-		public RichEditCursor(System.Windows.Input.Cursor cursor) { Cursor = cursor; }
 		public System.Windows.Input.Cursor Cursor { get; private set; }
 	}
 
 	public class LanguageId
 	{
-		private LanguageId(int id) { Id = id; }
-		public int Id { get; private set; }
-		public static readonly LanguageId English = new LanguageId(1033);
+		private LanguageId() { }
+		public static readonly LanguageId English = new LanguageId();
 	}
 
 	/// <summary>An image held in a document.</summary>
@@ -517,36 +505,26 @@ namespace DevExpress.XtraRichEdit.Menu
 namespace DevExpress.XtraSpellChecker
 {
 	public enum SpellCheckMode { OnDemand, AsYouType }
-	public enum CheckSpellingResultType { Correct, Misspelled, Repeated, Ignored }
+	public enum CheckSpellingResultType { Correct, Misspelled, Repeated }
 
-	public enum SpellCheckOperation { Cancel, Change, ChangeAll, Delete, Ignore, IgnoreAll, AddToDictionary, Recheck, Undo, SilentChange, SilentIgnore, Options, AutoCorrect }
+	public enum SpellCheckOperation { Cancel, Ignore, IgnoreAll }
 
 	public class AfterCheckWordEventArgs : EventArgs
 	{
-		public AfterCheckWordEventArgs(object editControl, string originalWord, string word, SpellCheckOperation result, Parser.Position startPosition)
-		{
-			EditControl = editControl; OriginalWord = originalWord; Word = word; Operation = result; StartPosition = startPosition;
-		}
-		public object EditControl { get; private set; }
-		public string OriginalWord { get; private set; }
-		public string Word { get; private set; }
-		public SpellCheckOperation Operation { get; private set; }
-		public Parser.Position StartPosition { get; private set; }
+		public AfterCheckWordEventArgs(object editControl, string originalWord, string word, SpellCheckOperation result, Parser.Position startPosition) { }
 	}
 	public delegate void AfterCheckWordEventHandler(object sender, AfterCheckWordEventArgs e);
 
 	public class WordAddedEventArgs : EventArgs
 	{
-		public WordAddedEventArgs(string word) { Word = word; }
-		public string Word { get; private set; }
+		public WordAddedEventArgs(string word) { }
 	}
 	public delegate void WordAddedEventHandler(object sender, WordAddedEventArgs e);
 
 	public class SuggestionBase
 	{
-		public SuggestionBase(string suggestion, int distance) { Suggestion = suggestion; Distance = distance; }
+		public SuggestionBase(string suggestion, int distance) { Suggestion = suggestion; }
 		public string Suggestion { get; private set; }
-		public int Distance { get; private set; }
 	}
 
 	public class Suggestions : List<SuggestionBase>
@@ -558,7 +536,6 @@ namespace DevExpress.XtraSpellChecker
 	{
 		void Add(string word);
 		void Add(Parser.Position start, Parser.Position end, string word);
-		bool Contains(string word);
 	}
 
 	public interface ICheckSpellingResult
@@ -611,12 +588,3 @@ namespace DevExpress.XtraSpellChecker.Parser
 		public static readonly Position Null = new Position();
 	}
 }
-
-namespace DevExpress.XtraRichEdit.Forms { internal class Placeholder { } }
-namespace DevExpress.XtraRichEdit.Options { internal class Placeholder { } }
-namespace DevExpress.XtraPrinting { internal class Placeholder { } }
-namespace DevExpress.Data { internal class Placeholder { } }
-namespace DevExpress.Office.Utils { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.Services { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.HyperlinkEdit { internal class Placeholder { } }
-namespace DevExpress.Xpf.RichEdit.ContextMenu { internal class Placeholder { } }
