@@ -606,6 +606,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 				// unhandled.
 				if ( fault != null && fault.Detail.Content == "Review is closed." )
 				{
+					// No comments come for a closed review, so the comment load ends here.
+					GetCommentsIsBusy = false;
 					if ( !IsReadOnly )
 					{
 						IsReadOnly = true;
