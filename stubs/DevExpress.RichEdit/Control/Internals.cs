@@ -288,7 +288,8 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 {
 	public class WordProcessingMLValue
 	{
-		public WordProcessingMLValue(string value) { }
+		public WordProcessingMLValue(string value) { Value = value; }
+		internal string Value { get; }
 	}
 
 	/// <summary>The .docx writer's border names, as the program patches them.</summary>
@@ -298,6 +299,13 @@ namespace DevExpress.XtraRichEdit.Export.OpenXml
 		{
 			{ BorderLineStyle.None, new WordProcessingMLValue("none") }, { BorderLineStyle.Nil, new WordProcessingMLValue("nil") },
 		};
+
+		/// <summary>The name written for a border style: the table's, where the program may have patched it.</summary>
+		internal static string BorderName(BorderLineStyle style, string name)
+		{
+			WordProcessingMLValue value;
+			return borderLineStyleTable.TryGetValue(style, out value) ? value.Value : name;
+		}
 	}
 }
 

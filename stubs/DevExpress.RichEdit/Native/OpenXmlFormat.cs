@@ -286,7 +286,7 @@ namespace DevExpress.XtraRichEdit.Internal
 		private static T Border<T>(T element, TableBorder border) where T : W.BorderType
 		{
 			int style = (int)border.LineStyle;
-			element.Val = new OX.EnumValue<W.BorderValues>(new W.BorderValues(style >= 0 && style < BorderNames.Length ? BorderNames[style] : "nil"));
+			element.Val = new OX.EnumValue<W.BorderValues>(new W.BorderValues(DevExpress.XtraRichEdit.Export.OpenXml.WordProcessingMLBaseExporter.BorderName((DevExpress.XtraRichEdit.Model.BorderLineStyle)style, style >= 0 && style < BorderNames.Length ? BorderNames[style] : "nil")));
 			element.Color = Hex(border.LineColor);
 			element.Size = (OX.UInt32Value)(uint)Math.Round(border.LineThickness * 8);
 			return element;
