@@ -126,7 +126,7 @@ namespace OnlineReviewService
 			if (!File.Exists(pfxPath))
 			{
 				Directory.CreateDirectory(mCertificateFolder);
-				using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048))
+				using (RSACryptoServiceProvider rsa = makeKey())
 				{
 					X509Certificate2 made;
 					try
@@ -143,6 +143,24 @@ namespace OnlineReviewService
 				}
 			}
 			return new X509Certificate2(pfxPath, string.Empty, X509KeyStorageFlags.Exportable);
+		}
+
+		/// <summary>
+		/// A 2048-bit key none of whose private numbers begins with a zero byte: Mono writes such a
+		/// number into the .pfx unshortened, and its TLS then finds no private key to answer with.
+		/// </summary>
+		static RSACryptoServiceProvider makeKey()
+		{
+			while (true)
+			{
+				RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(2048);
+				RSAParameters key = rsa.ExportParameters(true);
+				if (new[] { key.D, key.P, key.Q, key.DP, key.DQ, key.InverseQ }.All(n => n[0] != 0))
+				{
+					return rsa;
+				}
+				rsa.Dispose();
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
