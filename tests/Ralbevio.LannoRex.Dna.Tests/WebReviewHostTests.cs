@@ -19,7 +19,6 @@ using System.Net.Security;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -111,7 +110,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		/// The stand-in service with an author's account and one published review (number
 		/// ReviewNumber) to which rob@example.test and eve@example.test are invited.
 		/// </summary>
-		sealed class ReviewSite : IDisposable
+		internal sealed class ReviewSite : IDisposable
 		{
 			static readonly FieldInfo EvaluationMonitor = typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic);
 
@@ -137,15 +136,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				SynchronizationContext.SetSynchronizationContext(null);
 
 				string trialKey = Guid.NewGuid().ToString("N");
-				Author = new OrsService("secret-1", null) { TrialKey = trialKey };
-				foreach (FieldInfo field in typeof(OrsService).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-				{
-					if (field.FieldType.BaseType.IsGenericType && field.FieldType.BaseType.GetGenericTypeDefinition() == typeof(ClientBase<>))
-					{
-						var endpoint = (ServiceEndpoint)field.FieldType.GetProperty("Endpoint").GetValue(field.GetValue(Author));
-						endpoint.Address = new EndpointAddress(Url + endpoint.Address.Uri.AbsolutePath);
-					}
-				}
+				Author = OrsServiceTests.Connect(new OrsService("secret-1", null) { TrialKey = trialKey }, Url);
 				Wait<AsyncCompletedEventArgs>(h => Author.CreateAccountCompleted += h, () => Author.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey));
 				new WebClient().DownloadString(Url + Regex.Match(Log.ToString(), @"/Validate\?\S+").Value);
 				Wait<GetAccountStatusCompletedEventArgs>(h => Author.GetAccountStatusCompleted += h, Author.GetAccountStatusAsync);
