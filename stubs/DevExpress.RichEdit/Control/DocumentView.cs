@@ -42,10 +42,9 @@ namespace DevExpress.Xpf.RichEdit
 		private Dictionary<XtraRichEdit.Utils.RichEditImage, ImageSource> mImages = new Dictionary<XtraRichEdit.Utils.RichEditImage, ImageSource>();
 
 		/// <summary>Texts of the paragraphs as the spell checker sees them: shown text, anything else a space.</summary>
-		public static List<KeyValuePair<int, string>> CheckTexts(Document document)
+		public static List<KeyValuePair<int, string>> CheckTexts(Document document, Dictionary<TextRun, bool> shown)
 		{
 			var result = new List<KeyValuePair<int, string>>();
-			var shown = Shown(document);
 			int pos = 0;
 			foreach (NativeParagraph p in document.mParagraphs)
 			{
@@ -58,7 +57,7 @@ namespace DevExpress.Xpf.RichEdit
 		}
 
 		/// <summary>Whether each run is shown: not a field mark, not in a field code, not hidden.</summary>
-		private static Dictionary<TextRun, bool> Shown(Document document)
+		public static Dictionary<TextRun, bool> Shown(Document document)
 		{
 			var result = new Dictionary<TextRun, bool>();
 			var codes = new Stack<bool>();
@@ -73,8 +72,8 @@ namespace DevExpress.Xpf.RichEdit
 			return result;
 		}
 
-		/// <summary>Fills the FlowDocument from the document; marked ranges (start, length) get the spelling underline.</summary>
-		public void Build(Document document, FlowDocument flow, IList<KeyValuePair<int, int>> marks, bool printLayout)
+		/// <summary>Fills the FlowDocument from the document's shown runs; marked ranges (start, length) get the spelling underline.</summary>
+		public void Build(Document document, Dictionary<TextRun, bool> shown, FlowDocument flow, IList<KeyValuePair<int, int>> marks, bool printLayout)
 		{
 			mParagraphs.Clear();
 			mByBlock.Clear();
@@ -86,7 +85,6 @@ namespace DevExpress.Xpf.RichEdit
 			XtraRichEdit.API.Native.Section section = document.mSections[0];
 			flow.PageWidth = printLayout ? section.Page.Width * UnitsToPixels : double.NaN;
 			flow.PagePadding = printLayout ? new Thickness(section.Margins.Left * UnitsToPixels, section.Margins.Top * UnitsToPixels, section.Margins.Right * UnitsToPixels, section.Margins.Bottom * UnitsToPixels) : new Thickness(8);
-			var shown = Shown(document);
 			var counters = new Dictionary<int, int[]>();
 			var cells = new Dictionary<XtraRichEdit.API.Native.TableCell, WpfTableCell>();
 			int pos = 0;

@@ -128,8 +128,9 @@ namespace DevExpress.Xpf.RichEdit
 			mSelecting = true;
 			try
 			{
-				mMarks = CheckSpelling();
-				mView.Build(Document, mBox.Document, mMarks, ActiveViewType == RichEditViewType.PrintLayout);
+				Dictionary<TextRun, bool> shown = DocumentView.Shown(Document);
+				mMarks = CheckSpelling(shown);
+				mView.Build(Document, shown, mBox.Document, mMarks, ActiveViewType == RichEditViewType.PrintLayout);
 			}
 			finally { mSelecting = false; }
 			ShowSelection();
@@ -175,14 +176,14 @@ namespace DevExpress.Xpf.RichEdit
 		#region Spelling
 
 		/// <summary>The reported words of each paragraph, but for the word the user is still typing and ignored words.</summary>
-		private List<KeyValuePair<int, int>> CheckSpelling()
+		private List<KeyValuePair<int, int>> CheckSpelling(Dictionary<TextRun, bool> shown)
 		{
 			var marks = new List<KeyValuePair<int, int>>();
 			int typedAt = mTypedAt;
 			mTypedAt = -1;
 			if (mSpellChecker == null || mSpellChecker.SpellCheckMode != SpellCheckMode.AsYouType) return marks;
 			var spelling = new Dictionary<string, List<KeyValuePair<int, int>>>();
-			foreach (KeyValuePair<int, string> paragraph in DocumentView.CheckTexts(Document))
+			foreach (KeyValuePair<int, string> paragraph in DocumentView.CheckTexts(Document, shown))
 			{
 				List<KeyValuePair<int, int>> found;
 				if (!spelling.TryGetValue(paragraph.Value, out found) && !mSpelling.TryGetValue(paragraph.Value, out found)) found = CheckText(paragraph.Value);
