@@ -73,16 +73,16 @@ namespace DevExpress.Xpf.RichEdit
 				if (mSpellChecker != null)
 				{
 					mSpellChecker.SpellCheckModeChanged -= spellChecker_Changed;
-					mSpellChecker.WordAdded -= spellChecker_WordAdded;
-					mSpellChecker.AfterCheckWord -= spellChecker_AfterCheckWord;
+					mSpellChecker.WordAdded -= spellChecker_Changed;
+					mSpellChecker.AfterCheckWord -= spellChecker_Changed;
 					mSpellChecker.UnregisterIgnoreList(this);
 				}
 				mSpellChecker = value;
 				if (value != null)
 				{
 					value.SpellCheckModeChanged += spellChecker_Changed;
-					value.WordAdded += spellChecker_WordAdded;
-					value.AfterCheckWord += spellChecker_AfterCheckWord;
+					value.WordAdded += spellChecker_Changed;
+					value.AfterCheckWord += spellChecker_Changed;
 					value.RegisterIgnoreList(this, mIgnoreList);
 				}
 				spellChecker_Changed(this, EventArgs.Empty);
@@ -90,8 +90,6 @@ namespace DevExpress.Xpf.RichEdit
 		}
 
 		private void spellChecker_Changed(object sender, EventArgs e) { mSpelling.Clear(); ScheduleRebuild(); }
-		private void spellChecker_WordAdded(object sender, WordAddedEventArgs e) { spellChecker_Changed(sender, e); }
-		private void spellChecker_AfterCheckWord(object sender, AfterCheckWordEventArgs e) { spellChecker_Changed(sender, e); }
 
 		#region View
 
