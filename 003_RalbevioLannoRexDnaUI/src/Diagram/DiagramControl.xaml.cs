@@ -161,10 +161,6 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                 HasUndoManager = true,
             };
 
-            // The transaction name of a click on a list row, for the list templates' converter; in
-            // the resources before the templates that use it are read.
-            this.Resources.Add("ListItemToggleText", Ralbevio.LannoRex.Dna.UI.Properties.Resources.Diagram_Overlay_ToggleListBoxItem);
-
             InitializeComponent();
 
             this.Padding = new Thickness(20);
