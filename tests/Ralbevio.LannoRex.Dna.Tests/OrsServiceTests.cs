@@ -13,7 +13,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Text.RegularExpressions;
@@ -30,31 +32,13 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		[Fact]
 		public void AccountIsCreatedAndSignedInThroughTheOnlineReviewService()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "dna-ors-" + Guid.NewGuid().ToString("N"));
-			string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-			var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
-			var oldContext = SynchronizationContext.Current;
-			var log = new StringWriter();
-			var server = new OrsServer(folder) { Log = TextWriter.Synchronized(log) };
-			Directory.CreateDirectory(folder);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-			typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			try
+			using (var server = new ServiceSite())
 			{
-				server.Start(0);
-				var certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(server.CertificatePath);
-				ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => certificate.Equals(cert);
-				SynchronizationContext.SetSynchronizationContext(null);
-
 				string trialKey = Guid.NewGuid().ToString("N");
 				var service = Connect(new OrsService("secret-1", null) { TrialKey = trialKey }, server.Url);
 				Assert.Equal(OrsAccountStatus.Eligible, Status(service));
 
-				var created = new TaskCompletionSource<AsyncCompletedEventArgs>();
-				service.CreateAccountCompleted += (s, e) => created.TrySetResult(e);
-				service.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey);
-				Assert.True(created.Task.Wait(TimeSpan.FromMinutes(1)));
-				Assert.Null(created.Task.Result.Error);
+				server.Wait<AsyncCompletedEventArgs>(h => service.CreateAccountCompleted += h, () => service.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey));
 
 				Assert.Equal(OrsAccountStatus.PasswordValidationRequired, Status(service));
 				Assert.True(service.IsAuthenticated);
@@ -62,7 +46,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Equal(OrsAccountStatus.LogonFailed, Status(Connect(new OrsService("wrong", null) { TrialKey = trialKey }, server.Url)));
 
 				// The validation mail went to the server's log; following its link confirms the address.
-				string link = Regex.Match(log.ToString(), @"/Validate\?\S+").Value;
+				string link = Regex.Match(server.Log.ToString(), @"/Validate\?\S+").Value;
 				Assert.Contains("confirmed", new WebClient().DownloadString(server.Url + link));
 				Assert.Equal(OrsAccountStatus.CanPublish, Status(service));
 				Assert.Equal(1, service.AccountInfo.ReviewLimit);
@@ -73,19 +57,9 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				var invitees = new List<Reviewer> { new Reviewer("Rob Reviewer", "rob@example.test", false) };
 				service.PublishDocument(Guid.NewGuid(), 1, "Please review.", invitees, document.Length, false, "Spec", new MemoryStream(document));
 				Assert.Equal(1, service.GetLastPublishedReviewNumber() / 1000);
-				Assert.Contains("Mail to rob@example.test", log.ToString());
+				Assert.Contains("Mail to rob@example.test", server.Log.ToString());
 				Assert.Equal(OrsAccountStatus.PublishLimited, Status(service));
 				Assert.Equal("Spec", Assert.Single(service.AccountInfo.ActiveReviews).Title);
-			}
-			finally
-			{
-				SynchronizationContext.SetSynchronizationContext(oldContext);
-				ServicePointManager.ServerCertificateValidationCallback = oldCallback;
-				server.Stop();
-				OrsAccountInfo.Instance.ActiveReviews.Clear();
-				typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-				Directory.Delete(folder, true);
 			}
 		}
 
@@ -124,6 +98,62 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			finally
 			{
 				service.GetAccountStatusCompleted -= handler;
+			}
+		}
+
+		/// <summary>
+		/// The stand-in service started on loopback, its certificate accepted and its mails in Log,
+		/// with the certificate and the trial's evaluation record in a temporary folder, until
+		/// disposed.
+		/// </summary>
+		internal class ServiceSite : IDisposable
+		{
+			static readonly FieldInfo EvaluationMonitor = typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic);
+
+			readonly string mFolder = Path.Combine(Path.GetTempPath(), "dna-ors-" + Guid.NewGuid().ToString("N"));
+			readonly string mOldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+			readonly RemoteCertificateValidationCallback mOldCallback = ServicePointManager.ServerCertificateValidationCallback;
+			readonly SynchronizationContext mOldContext = SynchronizationContext.Current;
+			readonly OrsServer mServer;
+
+			public readonly StringWriter Log = new StringWriter();
+
+			public ServiceSite()
+			{
+				mServer = new OrsServer(mFolder) { Log = TextWriter.Synchronized(Log) };
+				Directory.CreateDirectory(mFolder);
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", mFolder);
+				EvaluationMonitor.SetValue(null, null);
+				mServer.Start(0);
+				var certificate = new X509Certificate2(mServer.CertificatePath);
+				ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => certificate.Equals(cert);
+				SynchronizationContext.SetSynchronizationContext(null);
+			}
+
+			public string Url
+			{
+				get { return mServer.Url; }
+			}
+
+			public T Wait<T>(Action<EventHandler<T>> subscribe, Action start) where T : AsyncCompletedEventArgs
+			{
+				var done = new TaskCompletionSource<T>();
+				subscribe((sender, e) => done.TrySetResult(e));
+				start();
+				Assert.True(done.Task.Wait(TimeSpan.FromMinutes(1)));
+				Assert.Null(done.Task.Result.Error);
+				return done.Task.Result;
+			}
+
+			public void Dispose()
+			{
+				SynchronizationContext.SetSynchronizationContext(mOldContext);
+				ServicePointManager.ServerCertificateValidationCallback = mOldCallback;
+				mServer.Stop();
+				OrsAccountInfo.Instance.ActiveReviews.Clear();
+				EvaluationMonitor.SetValue(null, null);
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", mOldDataHome);
+				Directory.Delete(mFolder, true);
 			}
 		}
 	}

@@ -15,13 +15,8 @@ using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Security;
-using System.Reflection;
-using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Browser;
 using OnlineReviewService;
 using Ralbevio.LannoRex.Dna.Ors;
@@ -110,31 +105,13 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		/// The stand-in service with an author's account and one published review (number
 		/// ReviewNumber) to which rob@example.test and eve@example.test are invited.
 		/// </summary>
-		internal sealed class ReviewSite : IDisposable
+		internal sealed class ReviewSite : OrsServiceTests.ServiceSite
 		{
-			static readonly FieldInfo EvaluationMonitor = typeof(LicenseUtility).GetField("mEvaluationMonitor", BindingFlags.Static | BindingFlags.NonPublic);
-
-			readonly string mFolder = Path.Combine(Path.GetTempPath(), "dna-web-" + Guid.NewGuid().ToString("N"));
-			readonly string mOldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-			readonly RemoteCertificateValidationCallback mOldCallback = ServicePointManager.ServerCertificateValidationCallback;
-			readonly SynchronizationContext mOldContext = SynchronizationContext.Current;
-			readonly OrsServer mServer;
-
-			public readonly StringWriter Log = new StringWriter();
 			public readonly OrsService Author;
 			public readonly long ReviewNumber;
 
 			public ReviewSite()
 			{
-				mServer = new OrsServer(mFolder) { Log = TextWriter.Synchronized(Log) };
-				Directory.CreateDirectory(mFolder);
-				Environment.SetEnvironmentVariable("XDG_DATA_HOME", mFolder);
-				EvaluationMonitor.SetValue(null, null);
-				mServer.Start(0);
-				var certificate = new X509Certificate2(mServer.CertificatePath);
-				ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => certificate.Equals(cert);
-				SynchronizationContext.SetSynchronizationContext(null);
-
 				string trialKey = Guid.NewGuid().ToString("N");
 				Author = OrsServiceTests.Connect(new OrsService("secret-1", null) { TrialKey = trialKey }, Url);
 				Wait<AsyncCompletedEventArgs>(h => Author.CreateAccountCompleted += h, () => Author.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey));
@@ -143,11 +120,6 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				var invitees = new List<Reviewer> { new Reviewer("Rob Reviewer", "rob@example.test", false), new Reviewer("Eve", "eve@example.test", false) };
 				Author.PublishDocument(Guid.NewGuid(), 1, "Please review.", invitees, 3, false, "Spec", new MemoryStream(new byte[] { 1, 2, 3 }));
 				ReviewNumber = Author.GetLastPublishedReviewNumber();
-			}
-
-			public string Url
-			{
-				get { return mServer.Url; }
 			}
 
 			public long ReviewId
@@ -173,27 +145,6 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				var client = new ReviewSvcClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress(Url + "/Services/ReviewSvc.svc"));
 				client.Endpoint.Behaviors.Add(new BrowserCookies());
 				return client;
-			}
-
-			public T Wait<T>(Action<EventHandler<T>> subscribe, Action start) where T : AsyncCompletedEventArgs
-			{
-				var done = new TaskCompletionSource<T>();
-				subscribe((sender, e) => done.TrySetResult(e));
-				start();
-				Assert.True(done.Task.Wait(TimeSpan.FromMinutes(1)));
-				Assert.Null(done.Task.Result.Error);
-				return done.Task.Result;
-			}
-
-			public void Dispose()
-			{
-				SynchronizationContext.SetSynchronizationContext(mOldContext);
-				ServicePointManager.ServerCertificateValidationCallback = mOldCallback;
-				mServer.Stop();
-				OrsAccountInfo.Instance.ActiveReviews.Clear();
-				EvaluationMonitor.SetValue(null, null);
-				Environment.SetEnvironmentVariable("XDG_DATA_HOME", mOldDataHome);
-				Directory.Delete(mFolder, true);
 			}
 		}
 	}
