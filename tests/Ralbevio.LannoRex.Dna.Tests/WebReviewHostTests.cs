@@ -116,7 +116,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Author = OrsServiceTests.Connect(new OrsService("secret-1", null) { TrialKey = trialKey }, Url);
 				Wait<AsyncCompletedEventArgs>(h => Author.CreateAccountCompleted += h, () => Author.CreateAccountAsync("Ann Author", "ann@example.test", "secret-1", trialKey));
 				new WebClient().DownloadString(Url + Regex.Match(Log.ToString(), @"/Validate\?\S+").Value);
-				Wait<GetAccountStatusCompletedEventArgs>(h => Author.GetAccountStatusCompleted += h, Author.GetAccountStatusAsync);
+				OrsServiceTests.Status(Author);
 				var invitees = new List<Reviewer> { new Reviewer("Rob Reviewer", "rob@example.test", false), new Reviewer("Eve", "eve@example.test", false) };
 				Author.PublishDocument(Guid.NewGuid(), 1, "Please review.", invitees, 3, false, "Spec", new MemoryStream(new byte[] { 1, 2, 3 }));
 				ReviewNumber = Author.GetLastPublishedReviewNumber();
