@@ -39,10 +39,8 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Equal(new Uri(site.Url), new Uri(HtmlPage.Document.DocumentUri.GetComponents(UriComponents.SchemeAndServer, UriFormat.Unescaped)));
 
 				// As MainPage reads it: "ReviewNumber=N;Email=E", encrypted with the client's key phrase.
-				Type encryptionType = typeof(ReviewSvcClient).Assembly.GetType("Ralbevio.LannoRex.Dna.Ors.WebReviewClient.SymmetricEncryption", true);
-				object encryption = Activator.CreateInstance(encryptionType, "YOUR_ENCRYPTION_KEY");
-				string[] values = ((string)encryptionType.GetMethod("Decrypt", new[] { typeof(string) })
-					.Invoke(encryption, new object[] { HtmlPage.Document.QueryString["params"] })).Split(';');
+				object encryption = Activator.CreateInstance(typeof(ReviewSvcClient).Assembly.GetType("Ralbevio.LannoRex.Dna.Ors.WebReviewClient.SymmetricEncryption", true), "YOUR_ENCRYPTION_KEY");
+				string[] values = WebReviewTests.Call(encryption, "Decrypt", HtmlPage.Document.QueryString["params"]).Split(';');
 				long reviewNumber = long.Parse(values[0].Substring(13), CultureInfo.InvariantCulture);
 				Assert.Equal(site.ReviewNumber, reviewNumber);
 				Assert.True(site.SignIn(values[1].Substring(6), reviewNumber.ToString(CultureInfo.InvariantCulture)));

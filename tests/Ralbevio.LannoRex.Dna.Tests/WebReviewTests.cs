@@ -19,7 +19,7 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			return Activator.CreateInstance(assembly.GetType(typeName, true), Passcode);
 		}
 
-		static T Call<T>(object encryption, string method, T value)
+		internal static T Call<T>(object encryption, string method, T value)
 		{
 			return (T)encryption.GetType().GetMethod(method, new[] { typeof(T) }).Invoke(encryption, new object[] { value });
 		}
