@@ -117,11 +117,11 @@ namespace Ralbevio.LannoRex.Dna
 			return long.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out ticks) && ticks <= DateTime.MaxValue.Ticks;
 		}
 
-		string hash(string ticks)
+		string hash(string dates)
 		{
 			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(mEvaluationId)))
 			{
-				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(ticks + "|" + Environment.MachineName)));
+				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(dates + "|" + Environment.MachineName)));
 			}
 		}
 	}
