@@ -54,6 +54,8 @@ namespace DevExpress.XtraRichEdit.Internal
 					Pkg.NumberingDefinitionsPart numberingPart = main.AddNewPart<Pkg.NumberingDefinitionsPart>();
 					numberingPart.Numbering = WriteNumbering(document);
 				}
+				// No pages are laid out here, so page fields hold 1: Word is asked to update the fields on open.
+				if (document.mFields.Count > 0) main.AddNewPart<Pkg.DocumentSettingsPart>().Settings = new W.Settings(new W.UpdateFieldsOnOpen { Val = true });
 				var body = new W.Body();
 				// Each section but the last ends in a paragraph whose properties carry its settings.
 				var breaks = new Dictionary<NativeParagraph, W.SectionProperties>();
