@@ -74,7 +74,7 @@ namespace OnlineReviewService
 		class Reviewer
 		{
 			public string Name, Email;
-			public bool HasViewed, IsOnline, IsRemoved, IsMarkedComplete;
+			public bool IsOnline, IsRemoved, IsMarkedComplete;
 			public DateTime ActivityStamp;
 		}
 
@@ -218,15 +218,16 @@ namespace OnlineReviewService
 					case "IReviewSvc.GetReviewers":
 						Review shown = visibleReview(user, request);
 						Reviewer author = new Reviewer { Name = shown.Author.Name, Email = shown.Author.Email, ActivityStamp = shown.Created };
+						// HasViewed carries the complete mark the reviewer last reported on leaving.
 						return list(new[] { author }.Concat(shown.Reviewers).Select(r => new XElement(DataContracts + "ReviewerInfo",
-							member("ActivityStamp", r.ActivityStamp), member("Email", r.Email), member("HasViewed", r.HasViewed),
+							member("ActivityStamp", r.ActivityStamp), member("Email", r.Email), member("HasViewed", r.IsMarkedComplete),
 							member("IsOnline", r.IsOnline), member("IsRemoved", r.IsRemoved), member("Name", r.Name))));
 					case "IReviewSvc.ClearOnlineStatus":
 						Reviewer self = reviewerOf(user, visibleReview(user, request));
 						if (self != null)
 						{
 							self.IsOnline = false;
-							self.IsMarkedComplete |= bool.Parse(text(request, "isComplete"));
+							self.IsMarkedComplete = bool.Parse(text(request, "isComplete"));
 						}
 						return null;
 					case "IReviewSvc.GetReviewersStatus":
@@ -518,7 +519,7 @@ namespace OnlineReviewService
 
 		/// <summary>
 		/// The review named by the request's reviewId when user wrote it or is invited to it; an
-		/// invited reviewer is marked as having seen it and online.
+		/// invited reviewer is marked online.
 		/// </summary>
 		Review visibleReview(Account user, XElement request)
 		{
@@ -530,7 +531,7 @@ namespace OnlineReviewService
 			}
 			if (reviewer != null)
 			{
-				reviewer.HasViewed = reviewer.IsOnline = true;
+				reviewer.IsOnline = true;
 				reviewer.ActivityStamp = DateTime.UtcNow;
 			}
 			return review;

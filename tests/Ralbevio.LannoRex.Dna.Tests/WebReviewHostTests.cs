@@ -4,10 +4,11 @@
  * them: an invited reviewer follows the invitation mail's link (handed to the page as the host does
  * and read as the client's start page reads it) and signs in with e-mail address and review number;
  * the sign-in cookie then opens the review and its reviewers, the author among them, to the review
- * proxy; a sign-in for another review or by a reviewer not (or no longer) invited fails; and once
- * the author ends the review, the reviewer's comment calls fail with the fault that turns the
- * client read-only, while the review itself still opens. The author's account and review are set
- * up through the program's own OrsService, as in OrsServiceTests.
+ * proxy, each reviewer marked complete only as it last reported on leaving; a sign-in for another
+ * review or by a reviewer not (or no longer) invited fails; and once the author ends the review,
+ * the reviewer's comment calls fail with the fault that turns the client read-only, while the
+ * review itself still opens. The author's account and review are set up through the program's own
+ * OrsService, as in OrsServiceTests.
  */
 using System;
 using System.Collections.Generic;
@@ -60,6 +61,16 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Equal("Spec", review.EndGetReview(review.BeginGetReview(site.ReviewId, null, null)).Title);
 				List<ReviewerInfo> reviewers = review.EndGetReviewers(review.BeginGetReviewers(site.ReviewId, null, null));
 				Assert.Equal(new[] { "ann@example.test", "rob@example.test", "eve@example.test" }, reviewers.ConvertAll(r => r.Email));
+
+				// HasViewed is the reviewer's complete mark (ReviewModel's IsMarkedComplete): only what it reported on leaving.
+				Func<bool, bool> leave = isComplete =>
+				{
+					review.EndClearOnlineStatus(review.BeginClearOnlineStatus(site.ReviewId, isComplete, null, null));
+					return review.EndGetReviewers(review.BeginGetReviewers(site.ReviewId, null, null))[1].HasViewed;
+				};
+				Assert.False(reviewers[1].HasViewed);
+				Assert.True(leave(true));
+				Assert.False(leave(false));
 			}
 		}
 
