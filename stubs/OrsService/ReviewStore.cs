@@ -227,6 +227,7 @@ namespace OnlineReviewService
 						if (self != null)
 						{
 							self.IsOnline = false;
+							self.ActivityStamp = DateTime.UtcNow;
 							self.IsMarkedComplete = bool.Parse(text(request, "isComplete"));
 						}
 						return null;
@@ -532,7 +533,6 @@ namespace OnlineReviewService
 			if (reviewer != null)
 			{
 				reviewer.IsOnline = true;
-				reviewer.ActivityStamp = DateTime.UtcNow;
 			}
 			return review;
 		}

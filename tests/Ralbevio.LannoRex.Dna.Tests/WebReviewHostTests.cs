@@ -69,6 +69,8 @@ namespace Ralbevio.LannoRex.Dna.Tests
 					return review.EndGetReviewers(review.BeginGetReviewers(site.ReviewId, null, null))[1].HasViewed;
 				};
 				Assert.False(reviewers[1].HasViewed);
+				// ActivityStamp is where the last session ended (comments posted since show as new); opening the review leaves it.
+				Assert.Equal(DateTime.MinValue, reviewers[1].ActivityStamp);
 				Assert.True(leave(true));
 				Assert.False(leave(false));
 			}
