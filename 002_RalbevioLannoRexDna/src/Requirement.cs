@@ -879,9 +879,11 @@ namespace Ralbevio.LannoRex.Dna
 
 			public void Load(IDnaDeserializationContext context)
 			{
-				// Definition ids keep their saved number while the values are read, so values read
-				// from a clipboard image land on the project's definitions instead of on fresh ids.
-				context.MappingId += context_MappingId;
+				// Definition ids keep their saved number while the values are read only when the data
+				// comes from this project, so its values land on its own definitions; values from
+				// another project get fresh ids that match no definition here.
+				if (context.ProjectId == mOwner.Project.Id)
+					context.MappingId += context_MappingId;
 
 				// Reads items for as long as the next item is named Property; Add throws if the
 				// same definition id appears twice.

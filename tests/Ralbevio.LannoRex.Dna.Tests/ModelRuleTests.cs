@@ -103,6 +103,8 @@ namespace Ralbevio.LannoRex.Dna.Tests
 
 			project.Run(RequirementPropertyActions.Name(requirement, "Login"));
 			Assert.Equal(date, requirement.DateLastModified);
+			ActionController controller = project.Controller();
+			Assert.Equal("Rename requirement to 'Login'", controller.ActionJournal[controller.CurrentActionIndex].Description);
 
 			project.Run(RequirementPropertyActions.Description(requirement, "Users sign in"));
 			Assert.True(requirement.DateLastModified > date);

@@ -3,6 +3,7 @@
  * ClipboardUtility packs the requirements into a MemoryDataImage as the grid's Copy does, and
  * AddRequirementsFromImageAction adds them to a project as the grid's Paste does.
  */
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Ralbevio.LannoRex.Dna.Actions;
@@ -37,8 +38,14 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			return requirement;
 		}
 
+		// Writes the whole project as saving writes its root slot.
+		static void Save(Project project)
+		{
+			new DnaSerializer(new MemoryStream()).Serialize(project, project, null, "Project");
+		}
+
 		[Fact]
-		public void PasteKeepsCustomValuesInTheSameAndInAnotherProject()
+		public void PasteKeepsCustomValuesOnlyInTheSameProject()
 		{
 			var source = new Project();
 			Requirement login = RequirementWithValues(source);
@@ -48,18 +55,18 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			Assert.NotEqual(login.Id, pasted.Id);
 			Assert.Equal("Ann", pasted.GetCustomProperty(source.CustomPropertyDefinitions[0]));
 			Assert.Equal(true, pasted.GetCustomProperty(source.CustomPropertyDefinitions[1]));
+			Save(source);
 
+			// The other project numbers its properties the other way round: yes/no first, then text.
 			var target = new Project();
-			target.AddRequirement("Logout");
-			Requirement other = RequirementWithValues(target);
+			Requirement other = target.AddRequirement("Logout");
+			target.Run(new AddBooleanPropertyDefinitionAction(target));
+			target.Run(new AddTextPropertyDefinitionAction(target));
 			Requirement copy = Paste(target, image);
 			Assert.NotEqual(other.Id, copy.Id);
-			Assert.Equal("Ann", copy.GetCustomProperty(target.CustomPropertyDefinitions[0]));
-			Assert.Equal(true, copy.GetCustomProperty(target.CustomPropertyDefinitions[1]));
-
-			// The pasted requirements are written again, as saving and copying do.
-			Assert.True(Copy(pasted).HasRequirements);
-			Assert.True(Copy(copy).HasRequirements);
+			Assert.False(copy.HasCustomProperty(target.CustomPropertyDefinitions[0]));
+			Assert.False(copy.HasCustomProperty(target.CustomPropertyDefinitions[1]));
+			Save(target);
 		}
 
 		[Fact]

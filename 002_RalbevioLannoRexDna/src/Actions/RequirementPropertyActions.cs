@@ -143,6 +143,14 @@ namespace Ralbevio.LannoRex.Dna.Actions
             public DateTimeOffset? OriginalModifiedDate { get { return mOriginalModifiedDate; } }
 
             /// <summary>
+            /// The value as the descriptions show it, formatted as String.Format would format it.
+            /// </summary>
+            public override string ToString()
+            {
+                return Convert.ToString(mValue, CultureInfo.CurrentCulture);
+            }
+
+            /// <summary>
             /// Lets the factory methods assign a bare value to NewValue. The result always carries
             /// a null date.
             /// </summary>
@@ -247,8 +255,8 @@ namespace Ralbevio.LannoRex.Dna.Actions
             {
                 get
                 {
-                    // The format argument is NewValue itself, that is, the RequirementValue
-                    // wrapper.
+                    // The format argument is the RequirementValue wrapper, whose ToString gives
+                    // the value.
                     return String.Format(CultureInfo.CurrentCulture,
                         Resources.Requirement_ChangeNameAction,
                         NewValue);
