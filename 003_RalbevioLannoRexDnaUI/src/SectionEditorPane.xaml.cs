@@ -293,6 +293,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// The defining prompt therefore reflects whether the new section already contains that
 			// requirement.
 			updateDefiningRequirement();
+			secondEditor.Section = newSection;
 			
 			if (newSection != null)
 			{
