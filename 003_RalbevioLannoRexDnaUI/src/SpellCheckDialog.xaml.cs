@@ -222,6 +222,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			commandTable.AddCommand (ChangeAll, canChangeAll, executeChangeAll);
 			commandTable.AddCommand (MakeAutomatic, canMakeAutomatic, executeMakeAutomatic);
 			commandTable.AddCommand (Options, canOptions, executeOptions);
+			commandTable.AddCommand (Undo, canUndo, executeUndo);
 
 			foreach (ICommand command in commandTable.HandledCommands)
 				CommandBindings.Add (new CommandBinding (command, command_Executed, command_CanExecute));
@@ -520,6 +521,21 @@ namespace Ralbevio.LannoRex.Dna.UI
 		private bool executeOptions (ICommand command, object parameter)
 		{
 			showOptions ();
+
+			return true;
+		}
+
+		private bool canUndo (ICommand command, object parameter)
+		{
+			if (!ensureCanSearch ())
+				return false;
+
+			return mUndoStack.Count > 0;
+		}
+
+		private bool executeUndo (ICommand command, object parameter)
+		{
+			undo ();
 
 			return true;
 		}

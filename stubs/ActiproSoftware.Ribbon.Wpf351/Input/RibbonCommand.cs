@@ -144,7 +144,7 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Input
 		public string Label
 		{
 			get { return mProvider.Label; }
-			set { mProvider.Label = value; this.Text = value ?? string.Empty; }
+			set { mProvider.Label = value; this.Text = value ?? string.Empty; NotifyPropertyChanged("Label"); }
 		}
 
 		public ImageSource ImageSourceLarge
