@@ -1,7 +1,7 @@
 /*
  * Loads the two report settings from the project settings into checkboxes and, on OK, writes both
- * back. It marks the project dirty only if SpecOptions raised PropertyChanged while the two values
- * were being assigned.
+ * back. It marks the project dirty only if DirectProjectSettings raised PropertyChanged while the
+ * two values were being assigned.
  */
 using System;
 using System.ComponentModel;
@@ -31,12 +31,12 @@ namespace Ralbevio.LannoRex.Dna.UI
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             bool hasChange = false;
-            // The lambda captures the local flag, so any PropertyChanged that SpecOptions raises
-            // during the two assignments below sets it to true.
+            // The lambda captures the local flag, so any PropertyChanged that DirectProjectSettings
+            // raises during the two assignments below sets it to true.
             PropertyChangedEventHandler changedHandler = (s, args) => hasChange = true;
             try
             {
-                mContext.SpecOptions.PropertyChanged += changedHandler;
+                mContext.DirectProjectSettings.PropertyChanged += changedHandler;
                 // GetValueOrDefault turns an unchecked or indeterminate (null) checkbox into
                 // false.
                 mContext.DirectProjectSettings.IncludeRequirementTitlePage = this.chkTitlePage.IsChecked.GetValueOrDefault();
@@ -44,9 +44,9 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
             finally
             {
-                // Detaching in finally means the handler never stays attached to SpecOptions, even
-                // if a setter throws.
-                mContext.SpecOptions.PropertyChanged -= changedHandler;
+                // Detaching in finally means the handler never stays attached to
+                // DirectProjectSettings, even if a setter throws.
+                mContext.DirectProjectSettings.PropertyChanged -= changedHandler;
             }
 
             if (hasChange)

@@ -2,8 +2,8 @@
  * Shows six project-level specification settings as checkboxes and writes them back when OK is
  * pressed. The constructor copies each value from the context's DirectProjectSettings into its
  * checkbox. The OK handler assigns every value back while listening to PropertyChanged on the
- * context's SpecOptions, and calls ForceDirty only if at least one event fired. Pressing OK with
- * nothing altered therefore leaves the project unmarked, and closing the dialog any other way
+ * same DirectProjectSettings, and calls ForceDirty only if at least one event fired. Pressing OK
+ * with nothing altered therefore leaves the project unmarked, and closing the dialog any other way
  * writes nothing back.
  */
 using System;
@@ -66,7 +66,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             PropertyChangedEventHandler handler = (s, args) => { hasChange = true; };
             try
             {
-                mContext.SpecOptions.PropertyChanged += handler;
+                mContext.DirectProjectSettings.PropertyChanged += handler;
 
                 // IsChecked is a nullable bool; comparing with true maps both false and the
                 // indeterminate null to false.
@@ -82,8 +82,8 @@ namespace Ralbevio.LannoRex.Dna.UI
             finally
             {
                 // Unsubscribing in finally removes the handler even if a setter throws, so later,
-                // unrelated changes to SpecOptions cannot reach this handler.
-                mContext.SpecOptions.PropertyChanged -= handler;
+                // unrelated changes to DirectProjectSettings cannot reach this handler.
+                mContext.DirectProjectSettings.PropertyChanged -= handler;
             }
 
             if (hasChange)
