@@ -1,8 +1,10 @@
 /*
  * Edits one custom property definition, held in the CurrentProperty dependency property, through a
- * name box and min/max checkboxes. A coercion callback clears any definition that is not in the
- * pane's current project, and BindToProject re-runs that coercion on every project change so a
- * stale value is dropped. Dispose stops spell checking on the name box.
+ * name box and the limits of its type, all bound to CurrentFacade, the definition's binding facade,
+ * so each edit runs as an undoable action; only the limits of the definition's type are shown. A
+ * coercion callback clears any definition that is not in the pane's current project, and
+ * BindToProject re-runs that coercion on every project change so a stale value is dropped. Dispose
+ * stops spell checking on the name box.
  */
 using System;
 using System.Windows;
@@ -43,7 +45,43 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		public static readonly DependencyProperty CurrentPropertyProperty =
 			DependencyProperty.Register("CurrentProperty", typeof(CustomPropertyDefinition), typeof(EditCustomPropertyPane),
-				new FrameworkPropertyMetadata(null, OnCoerceCurrentProperty));
+				new FrameworkPropertyMetadata(OnCurrentPropertyChanged, OnCoerceCurrentProperty));
+
+		public object CurrentFacade
+		{
+			get { return GetValue(CurrentFacadeProperty); }
+			private set { SetValue(CurrentFacadeProperty, value); }
+		}
+
+		public static readonly DependencyProperty CurrentFacadeProperty =
+			DependencyProperty.Register("CurrentFacade", typeof(object), typeof(EditCustomPropertyPane));
+
+		private static void OnCurrentPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			EditCustomPropertyPane pane = (EditCustomPropertyPane)d;
+			object facade = null;
+			if (e.NewValue is TextPropertyDefinition)
+			{
+				facade = FacadeBuilder.GetBindingFacade((TextPropertyDefinition)e.NewValue);
+			}
+			else if (e.NewValue is WholeNumberPropertyDefinition)
+			{
+				facade = FacadeBuilder.GetBindingFacade((WholeNumberPropertyDefinition)e.NewValue);
+			}
+			else if (e.NewValue is NumberPropertyDefinition)
+			{
+				facade = FacadeBuilder.GetBindingFacade((NumberPropertyDefinition)e.NewValue);
+			}
+			else if (e.NewValue is BooleanPropertyDefinition)
+			{
+				facade = FacadeBuilder.GetBindingFacade((BooleanPropertyDefinition)e.NewValue);
+			}
+			pane.CurrentFacade = facade;
+
+			pane.textPanel.Visibility = (facade is TextPropertyDefinitionFacade) ? Visibility.Visible : Visibility.Collapsed;
+			pane.wholeNumberPanel.Visibility = (facade is WholeNumberPropertyDefinitionFacade) ? Visibility.Visible : Visibility.Collapsed;
+			pane.numberPanel.Visibility = (facade is NumberPropertyDefinitionFacade) ? Visibility.Visible : Visibility.Collapsed;
+		}
 
 		private static object OnCoerceCurrentProperty(DependencyObject d, object baseValue)
 		{
