@@ -31,6 +31,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            // Enter presses OK without moving the focus; taking the focus first makes a number
+            // box, which passes its text on losing the focus, hand a just typed value over.
+            ((UIElement)sender).Focus();
             // Setting DialogResult to true closes the window and makes ShowDialog return true;
             // closing it any other way makes ShowDialog return false.
             this.DialogResult = true;
