@@ -1,8 +1,8 @@
 /*
  * Keeps a nullable row height in step with its editing parts: a three-state use flag, an amount
- * and a height type. A change to the bound height is split into those parts, and a change to a
- * part is rebuilt into the height. The unchecked state is stored as Exact with amount 0 and the
- * indeterminate state as null. A suspend counter stops each handler's writes from re-entering the
+ * and a height type (at least or exactly). A change to the bound height is split into those parts,
+ * and a change to a part is rebuilt into the height. The unchecked state is stored as Auto with
+ * amount 0, for which no row height is written, and the indeterminate state as null. A suspend counter stops each handler's writes from re-entering the
  * other handlers.
  */
 using System;
@@ -24,7 +24,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		public static DependencyProperty InitialHeightProperty = DependencyProperty.Register("InitialHeight", typeof(TableHeight?), typeof(TableHeightEditor), new FrameworkPropertyMetadata(null, OnInitialHeightChanged));
 		public static DependencyProperty UseTableHeightProperty = DependencyProperty.Register("UseTableHeight", typeof(bool?), typeof(TableHeightEditor), new FrameworkPropertyMetadata(null, OnUseTableHeightChanged));
 		public static DependencyProperty ActiveHeightProperty = DependencyProperty.Register("ActiveHeight", typeof(float), typeof(TableHeightEditor), new FrameworkPropertyMetadata(0f, OnActiveHeightChanged));
-		public static DependencyProperty HeightTypeProperty = DependencyProperty.Register("HeightType", typeof(HeightType), typeof(TableHeightEditor), new FrameworkPropertyMetadata(HeightType.Auto, OnHeightTypeChanged));
+		public static DependencyProperty HeightTypeProperty = DependencyProperty.Register("HeightType", typeof(HeightType), typeof(TableHeightEditor), new FrameworkPropertyMetadata(HeightType.AtLeast, OnHeightTypeChanged));
 
 		#region TableHeight
 
@@ -38,11 +38,10 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					if (!tableHeight.HasValue)
 						editor.UseTableHeight = null;
 					else {
-						// Auto and AtLeast count as a set height and load their amount and type.
-						// Any other type, such as the Exact 0 written for the unchecked state,
-						// clears the flag. Suspension keeps that flag change from writing a height
+						// AtLeast and Exact count as a set height and load their amount and type.
+						// Auto, as the Auto 0 written for the unchecked state, clears the flag. Suspension keeps that flag change from writing a height
 						// back.
-						if (tableHeight.Value.Type == HeightType.Auto || tableHeight.Value.Type == HeightType.AtLeast) {
+						if (tableHeight.Value.Type == HeightType.AtLeast || tableHeight.Value.Type == HeightType.Exact) {
 							editor.getHeightProperties(tableHeight.Value);
 							editor.UseTableHeight = true;
 						}
@@ -66,10 +65,10 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					editor.suspend();
 
 					TableHeight? height = (TableHeight?)e.NewValue;
-					// Seeds the parts only when no Auto or AtLeast height is set, so an existing
-					// height keeps its amount. For example, bound Exact 0 with initial AtLeast 15
+					// Seeds the parts only when no AtLeast or Exact height is set, so an existing
+					// height keeps its amount. For example, bound Auto 0 with initial AtLeast 15
 					// gives ActiveHeight 15 and HeightType AtLeast.
-					if (height.HasValue && (editor.TableHeight == null || (editor.TableHeight.Value.Type != HeightType.Auto && editor.TableHeight.Value.Type != HeightType.AtLeast)))
+					if (height.HasValue && (editor.TableHeight == null || (editor.TableHeight.Value.Type != HeightType.AtLeast && editor.TableHeight.Value.Type != HeightType.Exact)))
 						editor.getHeightProperties(height.Value);
 				}
 				finally {
@@ -85,7 +84,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			TableHeightEditor editor = (TableHeightEditor)d;
 			if (editor.mSuspendCount == 0) {
 				// This is not suspended, so the new height then passes through
-				// OnTableHeightChanged, which for Auto or AtLeast reads the same values back. With
+				// OnTableHeightChanged, which for AtLeast or Exact reads the same values back. With
 				// the flag off or null, the amount changes without touching the height.
 				if (editor.UseTableHeight == true)
 					editor.TableHeight = new TableHeight(editor.HeightType, (float)e.NewValue);
@@ -99,8 +98,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			TableHeightEditor editor = (TableHeightEditor)d;
 			if (editor.mSuspendCount == 0) {
 				HeightType heightType = (HeightType)e.NewValue;
-				// For example, when checked with ActiveHeight 12, switching to AtLeast yields
-				// TableHeight AtLeast 12.
+				// For example, when checked with ActiveHeight 12, switching to Exact yields
+				// TableHeight Exact 12.
 				if (editor.UseTableHeight == true)
 					editor.TableHeight = new TableHeight(heightType, editor.ActiveHeight);
 			}
@@ -116,14 +115,14 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					editor.suspend();
 
 					bool? useTableHeight = (bool?)e.NewValue;
-					// True rebuilds the height from the current parts, false stores Exact 0, and
+					// True rebuilds the height from the current parts, false stores Auto 0, and
 					// null stores null. OnTableHeightChanged maps each of these back to the same
 					// flag.
 					if (useTableHeight.HasValue) {
 						if (useTableHeight.Value)
 							editor.TableHeight = new TableHeight(editor.HeightType, editor.ActiveHeight);
 						else
-							editor.TableHeight = new TableHeight(HeightType.Exact, 0);
+							editor.TableHeight = new TableHeight(HeightType.Auto, 0);
 					}
 					else
 						editor.TableHeight = null;
@@ -137,20 +136,20 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 		/// <summary>
 		/// Runs under its own suspension, so these writes never rebuild TableHeight even when
-		/// called outside a handler. Types other than Auto or AtLeast reset the parts to 0 and
-		/// Auto.
+		/// called outside a handler. Types other than AtLeast or Exact reset the parts to 0 and
+		/// AtLeast.
 		/// </summary>
 		void getHeightProperties(TableHeight height) {
 			try {
 				suspend();
 
-				if (height.Type == HeightType.Auto || height.Type == HeightType.AtLeast) {
+				if (height.Type == HeightType.AtLeast || height.Type == HeightType.Exact) {
 					ActiveHeight = height.Amount;
 					HeightType = height.Type;
 				}
 				else {
 					ActiveHeight = 0;
-					HeightType = HeightType.Auto;
+					HeightType = HeightType.AtLeast;
 				}
 			}
 			finally {
