@@ -5,7 +5,7 @@
  * ListStyleType replaces it. The collection wraps each matching DocumentListStyle, optionally
  * after a "none" entry, and listens weakly to the project's DocumentListStyles so added, removed
  * and replaced styles are mirrored at matching positions. Previews are enabled only for multilevel
- * styles.
+ * styles. A picked style goes to the command in a ListStyleWrapperValueCommandParameter.
  */
 using System;
 using System.Collections.Generic;
@@ -80,6 +80,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		{
 			
 			InitializeComponent();
+			this.CommandParameter = new ListStyleWrapperValueCommandParameter();
 
 			// When listType equals the default Bullet no change callback runs, so the collection
 			// assigned below is what ensures CategorizedItemsSource is set; for other types it

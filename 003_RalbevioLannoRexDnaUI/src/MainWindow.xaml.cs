@@ -1743,6 +1743,22 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		#endregion
 
+		#region Font Size Combo
+
+		private void cboFontSize_Click(object sender, ExecuteRoutedEventArgs e)
+		{
+			ComboBox comboBox = (ComboBox)sender;
+			if (comboBox.SelectedItem is double)
+			{
+				DoubleValueCommandParameter parameter = (DoubleValueCommandParameter)comboBox.CommandParameter;
+				parameter.Value = (double)comboBox.SelectedItem;
+				parameter.Action = ValueCommandParameterAction.Commit;
+				comboBox.Command.Execute(parameter);
+			}
+		}
+
+		#endregion
+
 		#region Comparison Baseline Gallery
 
 		private void cboComparisonBaseline_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1862,7 +1878,6 @@ namespace Ralbevio.LannoRex.Dna.UI
 			{
 				ListLevelGallery gallery = (ListLevelGallery)button.PopupContent;
 				gallery.ResetItems();
-				button.PopupOpening -= new EventHandler<CancelRoutedEventArgs>(btnOpenListLevelGallery_PopupOpening);
 			}
 		}
 
