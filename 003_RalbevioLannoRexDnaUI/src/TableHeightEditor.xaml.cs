@@ -2,8 +2,8 @@
  * Keeps a nullable row height in step with its editing parts: a three-state use flag, an amount
  * and a height type (at least or exactly). A change to the bound height is split into those parts,
  * and a change to a part is rebuilt into the height. The unchecked state is stored as Auto with
- * amount 0, for which no row height is written, and the indeterminate state as null. A suspend counter stops each handler's writes from re-entering the
- * other handlers.
+ * amount 0, for which no row height is written, and the indeterminate state as null. A suspend
+ * counter stops each handler's writes from re-entering the other handlers.
  */
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -39,8 +39,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 						editor.UseTableHeight = null;
 					else {
 						// AtLeast and Exact count as a set height and load their amount and type.
-						// Auto, as the Auto 0 written for the unchecked state, clears the flag. Suspension keeps that flag change from writing a height
-						// back.
+						// Auto, as the Auto 0 written for the unchecked state, clears the flag.
+						// Suspension keeps that flag change from writing a height back.
 						if (tableHeight.Value.Type == HeightType.AtLeast || tableHeight.Value.Type == HeightType.Exact) {
 							editor.getHeightProperties(tableHeight.Value);
 							editor.UseTableHeight = true;
