@@ -1,8 +1,9 @@
 /*
  * Shows a float style value divided by the converter parameter: with 1 or -1 it shows an indent in
  * its own units with a chosen sign (so a hanging indent of -288 shows as 288), with a nominal size
- * such as 15 it gives a font size as a ratio to that size, as a decimal for a decimal target. No
- * value leaves the target unset; reading back multiplies by the parameter again.
+ * such as 15 it gives a font size as a ratio to that size, as a decimal for a decimal target and as
+ * text for a text target (20 shows twips as points). No value leaves the target unset; reading
+ * back multiplies by the parameter again.
  */
 using System;
 using System.Globalization;
@@ -26,6 +27,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Converters
 				return DependencyProperty.UnsetValue;
 			}
 			double result = System.Convert.ToDouble(value, CultureInfo.InvariantCulture) / getScale(parameter);
+			// A text box's Text takes no number.
+			if (targetType == typeof(string))
+			{
+				return result.ToString(CultureInfo.InvariantCulture);
+			}
 			// An up-down's CurrentValue is a decimal property and takes no double.
 			return targetType == typeof(decimal) ? (object)System.Convert.ToDecimal(result) : result;
 		}
