@@ -651,7 +651,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			{
 				return;
 			}
-			if (result >= 0 && result <= ushort.MaxValue && list.Items.Contains((int)result))
+			if (result >= 0 && result <= ushort.MaxValue && list.Items.Contains((char)result))
 			{
 				list.SelectedItem = (char)result;
 			}

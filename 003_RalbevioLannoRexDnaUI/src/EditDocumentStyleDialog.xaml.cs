@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using System.Windows.Data;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
@@ -182,6 +183,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             WindowUtility.HideIcon(this);
 			ContentPane.SetContext(this, context);
 			InitializeComponent();
+			// The Style page edits this dialog's style, and hands back the style it makes when the
+			// kind is changed there.
+			editor.SetBinding(EditDocumentStylePane.CurrentEditableStyleProperty,
+				new Binding { Source = this, Path = new PropertyPath(CurrentEditableStyleProperty), Mode = BindingMode.TwoWay });
             mInitialized = true;
         }
 

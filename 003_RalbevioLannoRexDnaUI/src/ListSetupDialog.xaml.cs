@@ -1,7 +1,8 @@
 /*
  * Hosts a ListSetupEditor in a modal window with one OK button. Level and LevelIndex are exposed
- * as dependency properties for callers to set before showing the dialog or read after it; nothing
- * in this class reads them. Disposing the dialog disposes the hosted editor.
+ * as dependency properties for callers to set before showing the dialog or read after it; the XAML
+ * hands both to the editor, which edits the level in place. Disposing the dialog disposes the
+ * hosted editor.
  */
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -1,7 +1,7 @@
 /*
  * Keeps the paragraph panel's combo boxes and up-down fields in step with the bound
- * ParagraphStyleInfo. Setting CurrentStyle maps its LineSpacing to a list index and reruns the
- * line-spacing handler. That handler writes a normalized LineSpacing back to the style and rebinds
+ * ParagraphStyleInfo. Setting CurrentStyle maps its LineSpacing and the sign of its FirstLineIndent
+ * to list indexes and reruns both handlers. That handler writes a normalized LineSpacing back to the style and rebinds
  * udLineSpacing with the range and units for that mode. The special-indent handler likewise forces
  * the sign of FirstLineIndent to match the chosen kind and rebinds udHandingIndent. A focus
  * request made before load is remembered and retried on Loaded, or once the field becomes enabled.
@@ -35,6 +35,12 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 				editor.cboLineSpacingType.SelectedIndex = getLineSpacingTypeIndex(style.LineSpacing);
 				editor.cboLineSpacingType_SelectionChanged(editor.cboLineSpacingType, null);
+
+				// A positive indent is a first-line indent and a negative one hanging; null clears
+				// the selection.
+				editor.cboSpecialIndentType.SelectedIndex = style.FirstLineIndent == null ? -1
+					: style.FirstLineIndent.Value > 0 ? 1 : style.FirstLineIndent.Value < 0 ? 2 : 0;
+				editor.cboSpecialIndentType_SelectionChanged(editor.cboSpecialIndentType, null);
 			}
 		}
 		/// <summary>

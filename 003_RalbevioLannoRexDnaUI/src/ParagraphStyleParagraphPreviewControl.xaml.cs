@@ -1,7 +1,9 @@
 /*
  * Shows a single-paragraph preview whose only run holds the PreviewText value, which coercion
- * limits to 255 characters; PreviewStyle is kept beside it as a plain dependency property.
+ * limits to 255 characters. The paragraph takes the alignment, indents, spacing and line spacing of
+ * PreviewStyle, and follows the style's changes while it is set.
  */
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -20,7 +22,64 @@ namespace Ralbevio.LannoRex.Dna.UI
 			OnPreviewTextChanged(this, new DependencyPropertyChangedEventArgs(PreviewTextProperty, null, this.PreviewText));
 		}
 
-		public static readonly System.Windows.DependencyProperty PreviewStyleProperty = System.Windows.DependencyProperty.Register("PreviewStyle", typeof(Ralbevio.LannoRex.Dna.ParagraphStyleInfo), typeof(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl));
+		public static readonly System.Windows.DependencyProperty PreviewStyleProperty = System.Windows.DependencyProperty.Register("PreviewStyle", typeof(Ralbevio.LannoRex.Dna.ParagraphStyleInfo), typeof(Ralbevio.LannoRex.Dna.UI.ParagraphStyleParagraphPreviewControl), new System.Windows.FrameworkPropertyMetadata(OnPreviewStyleChanged));
+
+		private static void OnPreviewStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			ParagraphStyleParagraphPreviewControl control = (ParagraphStyleParagraphPreviewControl)d;
+			if (e.OldValue != null)
+				((ParagraphStyleInfo)e.OldValue).PropertyChanged -= control.previewStyle_PropertyChanged;
+			if (e.NewValue != null)
+				((ParagraphStyleInfo)e.NewValue).PropertyChanged += control.previewStyle_PropertyChanged;
+			control.updatePreviewFormatting();
+		}
+
+		private void previewStyle_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			updatePreviewFormatting();
+		}
+
+		/// <summary>
+		/// Lengths go from twips to pixels; an unset value counts as none, and a negative indent
+		/// leaves no margin (a margin can't be negative). Multiple line spacing scales the font's
+		/// own line height; at least lets taller lines grow.
+		/// </summary>
+		private void updatePreviewFormatting()
+		{
+			ParagraphStyleInfo style = this.PreviewStyle;
+			if (style == null)
+				return;
+
+			switch (style.Alignment)
+			{
+				case ParagraphAlignment.Center: previewParagraph.TextAlignment = TextAlignment.Center; break;
+				case ParagraphAlignment.Right: previewParagraph.TextAlignment = TextAlignment.Right; break;
+				case ParagraphAlignment.Justify: previewParagraph.TextAlignment = TextAlignment.Justify; break;
+				default: previewParagraph.TextAlignment = TextAlignment.Left; break;
+			}
+			previewParagraph.Margin = new Thickness(
+				System.Math.Max(0, DocumentUtility.TwipsToPixels(style.LeftIndent ?? 0)),
+				System.Math.Max(0, DocumentUtility.TwipsToPixels(style.TopSpacing ?? 0)),
+				System.Math.Max(0, DocumentUtility.TwipsToPixels(style.RightIndent ?? 0)),
+				System.Math.Max(0, DocumentUtility.TwipsToPixels(style.BottomSpacing ?? 0)));
+			previewParagraph.TextIndent = DocumentUtility.TwipsToPixels(style.FirstLineIndent ?? 0);
+
+			if (style.LineSpacing == null)
+			{
+				previewParagraph.ClearValue(Block.LineHeightProperty);
+				previewParagraph.ClearValue(Block.LineStackingStrategyProperty);
+			}
+			else if (style.LineSpacing.Value.Mode == LineSpacingMode.Percentage)
+			{
+				previewParagraph.LineHeight = previewParagraph.FontSize * previewParagraph.FontFamily.LineSpacing * style.LineSpacing.Value.Amount;
+				previewParagraph.LineStackingStrategy = LineStackingStrategy.BlockLineHeight;
+			}
+			else
+			{
+				previewParagraph.LineHeight = DocumentUtility.TwipsToPixels(style.LineSpacing.Value.Amount);
+				previewParagraph.LineStackingStrategy = style.LineSpacing.Value.Mode == LineSpacingMode.AtLeast ? LineStackingStrategy.MaxHeight : LineStackingStrategy.BlockLineHeight;
+			}
+		}
 
 		public Ralbevio.LannoRex.Dna.ParagraphStyleInfo PreviewStyle
 		{
