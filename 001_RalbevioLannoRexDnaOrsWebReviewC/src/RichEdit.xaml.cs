@@ -469,14 +469,18 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
         /// <summary>
         /// Focus is requested through the dispatcher so that it runs after the current load pass
-        /// rather than during it.
+        /// rather than during it; a read-only box (list rows, hover notes) leaves the focus where
+        /// it is.
         /// </summary>
         private void richTextBox_Loaded(object sender, RoutedEventArgs e)
         {
             // Fix thanks to http://forums.silverlight.net/t/119521.aspx
             this.Dispatcher.BeginInvoke(() =>
             {
-                richTextBox.Focus();
+                if (!richTextBox.IsReadOnly)
+                {
+                    richTextBox.Focus();
+                }
             });
         }
 

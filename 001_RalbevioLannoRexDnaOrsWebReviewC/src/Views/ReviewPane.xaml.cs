@@ -452,8 +452,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 
         private void btnAddComment_Click(object sender, RoutedEventArgs e)
         {
-            // A null ParentComment makes the editor create a top-level comment rather than a
-            // reply; its position is taken from docViewer.
+            // A page comment on the page shown, whatever type the last comment had (an ink one
+            // leaves Ink); a null ParentComment makes it top-level rather than a reply; its
+            // position is taken from docViewer.
+            commentEditor.AnnotationType = AnnotationType.StickyNote;
             commentEditor.SetLocation(docViewer);
             commentEditor.ParentComment = null;
             this.commentEditor.IsOpen = true;
