@@ -78,6 +78,10 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 	public enum LineStyle
 	{
 		Solid = 0,
+		Dash = 1,
+		Dot = 2,
+		DashDot = 3,
+		DashDotDot = 4,
 	}
 
 	/// <summary>

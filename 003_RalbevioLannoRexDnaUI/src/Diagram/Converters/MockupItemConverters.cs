@@ -3,8 +3,9 @@
  * diagram control. Each takes the element, the diagram it is in and its text, and gives: the rows and
  * cells of a data grid (DataGridInfo), the tabs of a tab control or ribbon (TabItemInfo), the rows of
  * a tree view with their indent lines and expander states (TreeViewItemInfo), or the tags of a tag
- * cloud (TagCloudItemInfo, one per distinct line, bigger the more often it is listed). A leading
- * "(name)" in a line becomes the item's image.
+ * cloud (TagCloudItemInfo, one per distinct line, bigger the more often it is listed), or the rows
+ * of a combo box's open drop-down (the text of each line after the first). A leading "(name)" in a
+ * line becomes the item's image.
  */
 using System;
 using System.Collections.Generic;
@@ -169,6 +170,26 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram.Converters
 				result.Add(new TagCloudItemInfo(cloud, tag, cloud.FontSize * (counts[tag] + 1) / 2));
 			}
 			return result;
+		}
+	}
+
+	internal class StringToComboBoxListConverter : MockupItemConverter
+	{
+		protected override object Convert(object element, DiagramControl diagram, string text)
+		{
+			if (!(element is DiagramComboBox))
+			{
+				return null;
+			}
+			var rows = new List<string>();
+			foreach (string line in DiagramTextHelper.SplitMultitext(text))
+			{
+				string rowText = line;
+				DiagramTextHelper.GetPrefixImage(ref rowText);
+				rows.Add(rowText);
+			}
+			rows.RemoveAt(0);
+			return rows;
 		}
 	}
 }
