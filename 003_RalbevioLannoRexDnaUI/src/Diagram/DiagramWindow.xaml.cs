@@ -1610,12 +1610,16 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         }
         
         private void cboFontName_Initialized(object sender, EventArgs e) {
+            var cbo = (ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox)sender;
+            cbo.AddHandler(CloneService.CloneCreatedEvent, new EventHandler<DependencyObjectItemRoutedEventArgs>(cboFontName_CloneCreated));
+            cbo.AddHandler(CloneService.CloneDisposedEvent, new EventHandler<DependencyObjectItemRoutedEventArgs>(cboFontName_CloneDisposed));
         }
 
         private void cboFontName_CloneCreated(object sender, ActiproSoftware.Windows.DependencyObjectItemRoutedEventArgs e) {
             var cbo = e.Item as ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox;
             if (cbo != null) {
                 cbo.SelectionChanged += new SelectionChangedEventHandler(cboFontName_SelectionChanged);
+                cbo.Click += new EventHandler<ActiproSoftware.Windows.Controls.Ribbon.Controls.ExecuteRoutedEventArgs>(cboFontName_Click);
             }
         }
 
@@ -1623,10 +1627,41 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             var cbo = e.Item as ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox;
             if (cbo != null) {
                 cbo.SelectionChanged -= new SelectionChangedEventHandler(cboFontName_SelectionChanged);
+                cbo.Click -= new EventHandler<ActiproSoftware.Windows.Controls.Ribbon.Controls.ExecuteRoutedEventArgs>(cboFontName_Click);
             }
         }
 
+        /// <summary>
+        /// Runs SetFontFamily with the picked typeface in the combo's own parameter.
+        /// </summary>
+        private void cboFontName_Click(object sender, ActiproSoftware.Windows.Controls.Ribbon.Controls.ExecuteRoutedEventArgs e) {
+            var cbo = (ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox)sender;
+            var selected = cbo.SelectedItem as NamedTypeface;
+            if (selected != null) {
+                var parameter = (TypefaceValueCommandParameter)cbo.CommandParameter;
+                parameter.Value = selected;
+                parameter.Action = ActiproSoftware.Windows.Controls.Ribbon.Input.ValueCommandParameterAction.Commit;
+                cbo.Command.Execute(parameter);
+            }
+        }
+
+        /// <summary>
+        /// A separator can't be picked: the selection goes back to the previous typeface, or to
+        /// the one the selection uses.
+        /// </summary>
         private void cboFontName_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            var cbo = (ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox)sender;
+            var typeface = e.AddedItems.Count == 1 ? e.AddedItems[0] as NamedTypeface : null;
+            if (typeface == null) {
+                if (e.RemovedItems.Count == 1) {
+                    cbo.SelectedItem = e.RemovedItems[0];
+                }
+                else {
+                    var parameter = (TypefaceValueCommandParameter)cbo.CommandParameter;
+                    cbo.Command.CanExecute(parameter);
+                    cbo.SelectedItem = parameter.UpdatedValue;
+                }
+            }
         }
 
         #endregion
