@@ -1,10 +1,11 @@
 /*
  * Keeps the paragraph panel's combo boxes and up-down fields in step with the bound
  * ParagraphStyleInfo. Setting CurrentStyle maps its LineSpacing and the sign of its FirstLineIndent
- * to list indexes and reruns both handlers. That handler writes a normalized LineSpacing back to the style and rebinds
- * udLineSpacing with the range and units for that mode. The special-indent handler likewise forces
- * the sign of FirstLineIndent to match the chosen kind and rebinds udHandingIndent. A focus
- * request made before load is remembered and retried on Loaded, or once the field becomes enabled.
+ * to list indexes and reruns both handlers. The line-spacing handler writes a normalized
+ * LineSpacing back to the style and rebinds udLineSpacing with the range and units for that mode.
+ * The special-indent handler likewise forces the sign of FirstLineIndent to match the chosen kind
+ * and rebinds udHandingIndent. A focus request made before load is remembered and retried on
+ * Loaded, or once the field becomes enabled.
  */
 using System;
 using System.Linq;
