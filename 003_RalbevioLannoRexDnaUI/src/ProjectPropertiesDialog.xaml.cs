@@ -36,6 +36,9 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		}
 
 		private void btnOK_Click(object sender, RoutedEventArgs e) {
+			// Enter presses OK without moving the focus; taking it first makes a limit box of the custom
+			// property editor, which passes its text on losing the focus, hand a just typed value over.
+			((UIElement)sender).Focus();
 			int priorityWeight, effortWeight, riskWeight;
 			if (!tryReadWeight(txtPriorityWeight, out priorityWeight) || !tryReadWeight(txtEffortWeight, out effortWeight) || !tryReadWeight(txtRiskWeight, out riskWeight)) {
 				return;
