@@ -1653,7 +1653,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
             var cbo = (ActiproSoftware.Windows.Controls.Ribbon.Controls.ComboBox)sender;
             var typeface = e.AddedItems.Count == 1 ? e.AddedItems[0] as NamedTypeface : null;
             if (typeface == null) {
-                if (e.RemovedItems.Count == 1) {
+                if (e.RemovedItems.Count == 1 && e.RemovedItems[0] is NamedTypeface) {
                     cbo.SelectedItem = e.RemovedItems[0];
                 }
                 else {
