@@ -301,12 +301,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New Property.
+        ///   Looks up a localized string similar to New Property {0}.
         /// </summary>
         internal static string AddCustomProperty_NewPropertyName {
             get {
-                // Plain default text with no numbering placeholder; a value of {0} added here
-                // would appear literally unless a caller formats it.
+                // Default name text; its {0} placeholder takes the new property's Id.
                 return ResourceManager.GetString("AddCustomProperty_NewPropertyName", resourceCulture);
             }
         }
@@ -807,11 +806,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Value exceeds the range..
+        ///   Looks up a localized string similar to The value must be between {0} and {1}..
         /// </summary>
         internal static string ArgumentOutOfRangeException_ValueOutOfRange {
             get {
-                // Fixed sentence; like the other range messages it returns null if the key is
+                // Takes the range's two ends; like the other range messages it returns null if the key is
                 // missing from every resource set.
                 return ResourceManager.GetString("ArgumentOutOfRangeException_ValueOutOfRange", resourceCulture);
             }
@@ -884,23 +883,23 @@ namespace Ralbevio.LannoRex.Dna.UI.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New Category.
+        ///   Looks up a localized string similar to New Category {0}.
         /// </summary>
         internal static string CategorizedGridPane_NewCategoryName {
             get {
-                // Default name text; it contains no numbering placeholder, so repeated use yields
-                // the same text each time.
+                // Default name text; its {0} placeholder takes the new category's Id, so each new
+                // category gets its own name.
                 return ResourceManager.GetString("CategorizedGridPane_NewCategoryName", resourceCulture);
             }
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New Requirement.
+        ///   Looks up a localized string similar to New Requirement {0}.
         /// </summary>
         internal static string CategorizedGridPane_NewRequirementName {
             get {
                 // Default name text paired in style with CategorizedGridPane_NewCategoryName; also
-                // without a placeholder.
+                // with a {0} placeholder for the Id.
                 return ResourceManager.GetString("CategorizedGridPane_NewRequirementName", resourceCulture);
             }
         }
