@@ -64,7 +64,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				System.Math.Max(0, DocumentUtility.TwipsToPixels(style.BottomSpacing ?? 0)));
 			previewParagraph.TextIndent = DocumentUtility.TwipsToPixels(style.FirstLineIndent ?? 0);
 
-			if (style.LineSpacing == null)
+			if (style.LineSpacing == null || style.LineSpacing.Value.Amount <= 0)
 			{
 				previewParagraph.ClearValue(Block.LineHeightProperty);
 				previewParagraph.ClearValue(Block.LineStackingStrategyProperty);
