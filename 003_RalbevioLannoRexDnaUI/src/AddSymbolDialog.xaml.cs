@@ -570,7 +570,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 				{
 					cboRange.SelectedItem = rangeName;
 				}
-				showCharacterCode(value);
+				// A box that already stands for this character (as while typing "20AC") is left
+				// alone, so the caret stays where the user is typing.
+				int code;
+				if (!tryParseCharacterCode(out code) || code != value)
+				{
+					showCharacterCode(value);
+				}
 			}
 		}
 
@@ -633,21 +639,25 @@ namespace Ralbevio.LannoRex.Dna.UI
 		}
 
 		/// <summary>
-		/// Parses the typed text as hex in both hex modes and as a decimal integer otherwise, so
-		/// "41" means 65 in hex modes and 41 in decimal mode. Text that does not parse, or values
-		/// outside 0 to 65535, leave the selection unchanged.
+		/// Parses the code box as hex in both hex modes and as a decimal integer otherwise, so
+		/// "41" means 65 in hex modes and 41 in decimal mode.
+		/// </summary>
+		private bool tryParseCharacterCode(out int result)
+		{
+			if (cboCharacterSet.SelectedIndex == 0 || cboCharacterSet.SelectedIndex == 2)
+			{
+				return int.TryParse(txtCharCode.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out result);
+			}
+			return int.TryParse(txtCharCode.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out result);
+		}
+
+		/// <summary>
+		/// Text that does not parse, or values outside 0 to 65535, leave the selection unchanged.
 		/// </summary>
 		private void txtCharCode_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			int result;
-			if (cboCharacterSet.SelectedIndex == 0 || cboCharacterSet.SelectedIndex == 2)
-			{
-				if (!int.TryParse(txtCharCode.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out result))
-				{
-					return;
-				}
-			}
-			else if (!int.TryParse(txtCharCode.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out result))
+			if (!tryParseCharacterCode(out result))
 			{
 				return;
 			}
