@@ -135,7 +135,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                     // other web statuses fall through to the generic handling below.
                     if (web.Status == WebExceptionStatus.ReceiveFailure || web.Status == WebExceptionStatus.ConnectionClosed)
                     {
-                        ((MainPage)this.RootVisual).Review.IsReadOnly = true;
+                        if (((MainPage)this.RootVisual).Review != null)
+                        {
+                            ((MainPage)this.RootVisual).Review.IsReadOnly = true;
+                        }
 
                         e.Handled = true;
 
