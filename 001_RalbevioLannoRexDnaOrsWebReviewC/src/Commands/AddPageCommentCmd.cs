@@ -30,7 +30,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Commands{using System;
 
 		public void Execute(object parameter)
 		{
-            mPane.commentEditor.AnnotationType = AnnotationType.Highlight;
+            mPane.commentEditor.AnnotationType = AnnotationType.StickyNote;
             mPane.commentEditor.SetLocation(mPane.docViewer);
             mPane.commentEditor.IsOpen = true;
 		}
