@@ -29,7 +29,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Commands
 
 		public void Execute( object parameter )
 		{
-			if ( mPane.Review != null && mPane.Review.Comments.Count == 0 )
+			if ( mPane.Review == null || mPane.Review.Comments.Count == 0 )
 			{
 				return;
 			}
