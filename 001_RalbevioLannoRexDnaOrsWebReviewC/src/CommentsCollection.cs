@@ -46,8 +46,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
         /// </summary>
         private bool mIsMerging;
         /// <summary>
-        /// Set when new comments are posted and cleared only after a later fetch succeeds; while it
-        /// is true, removals throw and adds are not posted.
+        /// Set when new comments are posted and cleared when the later fetch ends; while it is true,
+        /// removals throw and adds wait to be posted after that fetch succeeds.
         /// </summary>
         private bool mIsSending;
         private bool mSendingQued;
@@ -156,6 +156,36 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                 mEncryptor = new SymmetricEncryption(passcode);
             }
             return mEncryptor;
+        }
+
+        /// <summary>
+        /// Posts those of the given comments that have no server ID yet: new comments, or all of
+        /// them once a post that was awaiting its confirming fetch has been confirmed.
+        /// </summary>
+        private void postComments(System.Collections.IEnumerable comments)
+        {
+            List<CommentInfo> sentlist = new List<CommentInfo>();
+            foreach (Comment comment in comments)
+            {
+                // Only comments without a server ID are posted, so comments that already
+                // came from the server are not sent again.
+                if (comment.ServerId == 0)
+                    sentlist.Add(comment.GetServerCommentInfo());
+            }
+            if (sentlist.Count > 0)
+            {
+                this.IsSending = true;
+                if (!String.IsNullOrEmpty(mParent.Passcode))
+                {
+                    foreach (CommentInfo ci in sentlist)
+                    {                                
+                        // The text is encrypted per CommentInfo before sending, matching
+                        // the decryption in deserializeInnerServerComment.
+                        ci.Comment = getEncryptor(mParent.Passcode).Encrypt(ci.Comment);
+                    }
+                }
+                mReviewSvc.AddCommentsAsync(sentlist, mParent.Id);
+            }
         }
 
         #endregion
@@ -355,6 +385,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                         if (parent != null)
                         {
                             foundAll = false;
+                            unparentedComments[i].Parent = parent;
                             parent.SubComments.Add(unparentedComments[i]);
                             unparentedComments.Remove(unparentedComments[i]);
                         }
@@ -461,10 +492,16 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
                 this.IsSending = false;
                 mCommErrorCount = 0;
+                if (mSendingQued)
+                {
+                    mSendingQued = false;
+                    postComments(this);
+                }
 
             }
             else if (e.Error != null)
             {
+                this.IsSending = false;
                 FaultException<OrsFault> fe = e.Error as FaultException<OrsFault>;
                 // A closed review is signalled by the fault text; the review becomes read-only and
                 // the message is shown only once.
@@ -606,28 +643,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
                 if (!mIsSending)
                 {
-                    List<CommentInfo> sentlist = new List<CommentInfo>();
-                    foreach (Comment comment in e.NewItems)
-                    {
-                        // Only comments without a server ID are posted, so comments that already
-                        // came from the server are not sent again.
-                        if (comment.ServerId == 0)
-                            sentlist.Add(comment.GetServerCommentInfo());
-                    }
-                    if (sentlist.Count > 0)
-                    {
-                        this.IsSending = true;
-                        if (!String.IsNullOrEmpty(mParent.Passcode))
-                        {
-                            foreach (CommentInfo ci in sentlist)
-                            {                                
-                                // The text is encrypted per CommentInfo before sending, matching
-                                // the decryption in deserializeInnerServerComment.
-                                ci.Comment = getEncryptor(mParent.Passcode).Encrypt(ci.Comment);
-                            }
-                        }
-                        mReviewSvc.AddCommentsAsync(sentlist, mParent.Id);
-                    }
+                    postComments(e.NewItems);
                 }
                 else
                 {
@@ -675,6 +691,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                 foreach (object item in e.OldItems)
                 {
                     Comment comment = (Comment)item;
+                    List<Comment> removedSubComments = new List<Comment>();
                     if (this.mBindedCommentsCollection.Contains(comment))
                     {
                         this.mBindedCommentsCollection.Remove(comment);
@@ -683,7 +700,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                         foreach (Comment subComment in comment.SubComments)
                         {
                             if (this.Contains(subComment))
+                            {
+                                removedSubComments.Add(subComment);
                                 this.Remove(subComment);
+                            }
                         }
                     }
                     if (mParent != null)
@@ -713,7 +733,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                                 deleteList.Add(commentToDelete.GetServerCommentInfo());
                                 foreach (Comment subCommentToDelete in commentToDelete.SubComments)
                                 {
-                                    if (subCommentToDelete.ServerId > 0)
+                                    if (subCommentToDelete.ServerId > 0 && !removedSubComments.Contains(subCommentToDelete))
                                     {
                                         deleteList.Add(subCommentToDelete.GetServerCommentInfo());
                                     }
