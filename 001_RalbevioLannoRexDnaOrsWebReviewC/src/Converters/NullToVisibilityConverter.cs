@@ -16,8 +16,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Converters
 
 		public object Convert( object value, Type targetType, object parameter, System.Globalization.CultureInfo culture )
 		{
-			if ( ( parameter.ToString() == "1" && value == null ) || 
-				( parameter.ToString() ==  "0" && value != null ) )
+			if ( ( Equals( parameter?.ToString(), "1" ) && value == null ) || 
+				( Equals( parameter?.ToString(), "0" ) && value != null ) )
 				return Visibility.Visible;
 			else
 				return Visibility.Collapsed;
