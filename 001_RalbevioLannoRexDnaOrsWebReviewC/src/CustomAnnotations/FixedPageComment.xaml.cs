@@ -54,7 +54,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.CustomAnnotations
             if (this.mMouseIsOver == true)
             {
                 var pane = ReviewPane.FindReviewPane(this) as ReviewPane;
-                pane.OpenFixedPageComment(this.mMousePosition, this.mCommentToken);
+                if (pane != null)
+                {
+                    pane.OpenFixedPageComment(this.mMousePosition, this.mCommentToken);
+                }
             }
 
             this.mOpenTimer.Stop();
@@ -70,7 +73,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.CustomAnnotations
             if (this.mMouseIsOver == false)
             {
                 var pane = ReviewPane.FindReviewPane(this) as ReviewPane;
-                pane.CloseFixedPageComment();
+                if (pane != null)
+                {
+                    pane.CloseFixedPageComment();
+                }
                 this.Cursor = Cursors.None;
                 this.mCloseTimer.Stop();
             }
