@@ -28,6 +28,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
         void viewer_MouseMove(object sender, MouseEventArgs e)
         {
+            mShortTimer.Stop();
+            mLongTimer.Stop();
             mLongTimer.Start();
         }
 
