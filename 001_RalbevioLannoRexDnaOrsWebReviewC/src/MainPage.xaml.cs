@@ -63,9 +63,18 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                 if (!string.IsNullOrEmpty(reviewData))
                 {
                     SymmetricEncryption encryption = new SymmetricEncryption("YOUR_ENCRYPTION_KEY");
-                    string s = encryption.Decrypt(reviewData);
-                    string[] values = s.Split(';');
-                    if (!long.TryParse(values[0].Substring(13), out mReviewNumber))
+                    string s = null;
+                    try
+                    {
+                        s = encryption.Decrypt(reviewData);
+                    }
+                    catch (Exception)
+                    {
+                        loginFailed = true;
+                    }
+                    string[] values = (s ?? string.Empty).Split(';');
+                    if (loginFailed || values.Length < 2 || values[0].Length < 13 || values[1].Length < 6 ||
+                        !long.TryParse(values[0].Substring(13), out mReviewNumber))
                         loginFailed = true;
                     if (!loginFailed)
                     {
