@@ -938,14 +938,17 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
 		protected virtual void Dispose( bool disposing )
 		{
-			// Only the managed path runs. It releases the document stream and sets the disposed
-			// flag, which forces AutoRefresh false.
+			// Only the managed path runs. It releases the document stream, stops both refresh
+			// timers and sets the disposed flag, which forces AutoRefresh false.
 			if ( !mIsDisposed )
 			{
 				if ( disposing )
 				{
 					if ( mDocument != null ) mDocument.Dispose();
 					mDocument = null;
+
+					mReviewersStatusTimer.Stop();
+					if ( mComments != null ) mComments.RefreshTimer.Stop();
 
 					mIsDisposed = true;
 				}
