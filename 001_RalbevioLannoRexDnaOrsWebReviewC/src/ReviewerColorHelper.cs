@@ -66,9 +66,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
                 // v.
                 m = l + l - v;
                 sv = (v - m) / v;
-                h *= 6.0;
-                // A hue of exactly 1.0 gives sextant 6, which no case matches, so the gray default
-                // (l, l, l) is returned.
+                h = (h * 6.0) % 6.0;
+                // A hue of exactly 1.0 wraps round to 0 and gives sextant 0, the same red as hue 0.
                 sextant = (int)h;
                 fract = h - sextant;
                 vsf = v * sv * fract;
