@@ -108,7 +108,8 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
                         // A tag that fails to parse leaves parsedSize at 0, so that item can only
                         // match a size of zero.
-                        double.TryParse(item.Tag.ToString(), out parsedSize);
+                        double.TryParse(item.Tag.ToString(), NumberStyles.Float | NumberStyles.AllowThousands,
+                                        NumberFormatInfo.InvariantInfo, out parsedSize);
 
                         // The comparison is exact, so a size of 11.5 matches only an item tagged
                         // with that same value; with no match the previous item stays shown.
@@ -283,7 +284,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
         }
 
         public static readonly DependencyProperty MaxHeightProperty =
-            DependencyProperty.Register("MaxHeightProperty", typeof(double),
+            DependencyProperty.Register("MaxHeight", typeof(double),
                                 typeof(RichEdit), new PropertyMetadata(OnMaxHeightPropertyChanged));
 
         private static void OnMaxHeightPropertyChanged(DependencyObject re,
