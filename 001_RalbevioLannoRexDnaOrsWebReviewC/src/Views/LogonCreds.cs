@@ -72,8 +72,12 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
                 }
 
                 // Announces both names so that bindings on IsValid update along with the ID.
-                PropertyChanged(this, new PropertyChangedEventArgs("ReviewId"));
-                PropertyChanged(this, new PropertyChangedEventArgs("IsValid"));
+                PropertyChangedEventHandler handler = PropertyChanged;
+                if (handler != null)
+                {
+                    handler(this, new PropertyChangedEventArgs("ReviewId"));
+                    handler(this, new PropertyChangedEventArgs("IsValid"));
+                }
             }
         }
 
@@ -100,8 +104,12 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
                 // e-mail.
                 mEmail = value; 
 
-                PropertyChanged(this, new PropertyChangedEventArgs("ReviewId"));
-                PropertyChanged(this, new PropertyChangedEventArgs("IsValid"));
+                PropertyChangedEventHandler handler = PropertyChanged;
+                if (handler != null)
+                {
+                    handler(this, new PropertyChangedEventArgs("Email"));
+                    handler(this, new PropertyChangedEventArgs("IsValid"));
+                }
             }
         }
 
