@@ -84,11 +84,6 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
         /// it rather than logging out directly once it exists.
         /// </summary>
         private InactivityDialog mInactivityDlg;
-        /// <summary>
-        /// A KeyDown event reports only one key, so Control being held is tracked here between
-        /// events: set on Control down, cleared on Control up.
-        /// </summary>
-        private bool mIsControlKeyDown = false;
 
 
         public ReviewPane()
@@ -269,10 +264,11 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
         }
 
         /// <summary>
-        /// Each of three keys is restored if present, otherwise seeded from the current value;
-        /// seeds are added but not saved here, as the splitter, view-mode and welcome handlers save
-        /// later. It runs after the constructor picks ViewModes[4], so a stored VMPicker index
-        /// overrides that, and with none stored, 4 is what gets seeded.
+        /// Each of three keys is restored if present, otherwise seeded from the current value (the
+        /// column width only once laid out, above zero); seeds are added but not saved here, as the
+        /// splitter, view-mode and welcome handlers save later. It runs after the constructor picks
+        /// ViewModes[4], so a stored VMPicker index overrides that, and with none stored, 4 is what
+        /// gets seeded.
         /// </summary>
         private void loadAppSettings()
         {
@@ -285,7 +281,10 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
             }
             else
             {
-                settings.Add("CommentsColumnWidth", gdSplitGrid.ColumnDefinitions[0].ActualWidth);
+                if (gdSplitGrid.ColumnDefinitions[0].ActualWidth > 0)
+                {
+                    settings.Add("CommentsColumnWidth", gdSplitGrid.ColumnDefinitions[0].ActualWidth);
+                }
             }
 
             if (settings.Contains("VMPicker"))
@@ -416,6 +415,15 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
             mReview.ReviewRetrieved += new EventHandler(mReview_ReviewRetrieved);
             this.DataContext = mReview;
             mReview.GetReview();
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            if (mReview != null)
+            {
+                mReview.ReviewRetrieved -= mReview_ReviewRetrieved;
+            }
+            base.OnNavigatedFrom(e);
         }
 
         void mReview_ReviewRetrieved(object sender, EventArgs e)
@@ -828,13 +836,9 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 
         private void lstComments_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
-            {
-                mIsControlKeyDown = true;
-            }
-            // Control+Space copies the selected comment's text, with Control remembered from an
-            // earlier KeyDown.
-            if (mIsControlKeyDown && e.Key == Key.Space)
+            // Control+Space copies the selected comment's text, with Control read from the
+            // current keyboard modifiers.
+            if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control && e.Key == Key.Space)
             {
                 ctxCopyCommentText.Command.Execute(null);
             }
@@ -844,11 +848,6 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views
 
         private void lstComments_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
-            {
-                // Releasing Control ends the copy shortcut.
-                mIsControlKeyDown = false;
-            }
             // needed for unit tests
             base.OnKeyDown(e);
         }
