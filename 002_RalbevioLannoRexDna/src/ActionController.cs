@@ -869,11 +869,11 @@ namespace Ralbevio.LannoRex.Dna
 						// so it is swapped for a writable copy before inserting.
 						mActionJournal[mCurrentActionIndex].EnsureEditableReferenceList();
 						IList<IProjectReference> previousReferences = mActionJournal[mCurrentActionIndex].UnlinkedReferences;
-						foreach (IProjectReference reference in references)
+						for (int i = 0; i < references.Count; i++)
 						{
-							// Each reference goes to the front in turn. Example: a new list
-							// [c,b,a] and an existing list [x,y] become [a,b,c,x,y].
-							previousReferences.Insert(0, reference);
+							// The new references go to the front in their own order. Example: a new list
+							// [c,b,a] and an existing list [x,y] become [c,b,a,x,y].
+							previousReferences.Insert(i, references[i]);
 						}
 					}
 					return true;
