@@ -2,8 +2,8 @@
  * Adds a requirement to a section's defined requirements and removes it again on undo, addressing
  * both items only by Id. The Ids are set through the properties first and lock once Execute has
  * run. Execute looks both items up in ActionContext.Project and adds the link unless it is already
- * there. Undo looks them up again and removes the link. GetEffects reports the new relation for
- * the section and requirement pair.
+ * there. Undo looks them up again and removes the link if Execute added it. GetEffects reports the
+ * new relation for the section and requirement pair.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace Ralbevio.LannoRex.Dna.Actions
         /// can be executed again.
         /// </summary>
         private Boolean mHasExecuted;
+        private Boolean mAddedRequirement;
 
         public DefineRequirementInSectionAction()
         {
@@ -91,7 +92,8 @@ namespace Ralbevio.LannoRex.Dna.Actions
             Section section = context.Project.Sections.GetById(this.mSectionId);
 
             // The check keeps a second Execute from adding the same requirement twice.
-            if (!section.DefinedRequirements.Contains(requirement))
+            this.mAddedRequirement = !section.DefinedRequirements.Contains(requirement);
+            if (this.mAddedRequirement)
             {
                 section.AddDefinedRequirement(requirement, -1);
             }
@@ -108,8 +110,11 @@ namespace Ralbevio.LannoRex.Dna.Actions
             Requirement requirement = context.Project.Requirements.GetById(this.mRequirementId);
             Section section = context.Project.Sections.GetById(this.mSectionId);
 
-            // Removes the link whether Execute added it or found it already present.
-            section.RemoveDefinedRequirement(requirement);
+            // Removes the link only if Execute added it.
+            if (this.mAddedRequirement)
+            {
+                section.RemoveDefinedRequirement(requirement);
+            }
         }
     }
 }
