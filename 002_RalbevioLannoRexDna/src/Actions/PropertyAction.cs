@@ -194,6 +194,8 @@ namespace Ralbevio.LannoRex.Dna.Actions
             // Passes false, so a missing target does not raise the not-found exception from
             // GetTarget.
             ProjectItem target = this.GetTarget(context, false);
+            if (target == null)
+                yield break;
             yield return new ActionEffect(ActionEffectType.ChangeProperties, target.IdPair);
         }
 
