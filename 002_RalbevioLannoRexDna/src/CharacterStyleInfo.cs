@@ -78,8 +78,10 @@ namespace Ralbevio.LannoRex.Dna
 						{
 							// The shared instance is locked, so any setter called on it throws;
 							// callers wanting to change it must Clone first.
-							mDefault = StyleUtility.CreateDefaultCharacterStyle();
-                            mDefault.Lock();
+							CharacterStyleInfo style = StyleUtility.CreateDefaultCharacterStyle();
+                            style.Lock();
+                            Thread.MemoryBarrier();
+                            mDefault = style;
 						}
 					}
 				}
@@ -728,7 +730,7 @@ namespace Ralbevio.LannoRex.Dna
 
 			// Locked is masked out of both masks, so a locked style and an unlocked copy of it
 			// still match.
-			if ((mAttributes & ~Attributes.Locked) != (other.mAttributes & ~Attributes.Locked))
+			if ((mAttributes & mValidAttributes & ~Attributes.Locked) != (other.mAttributes & other.mValidAttributes & ~Attributes.Locked))
 				return false;
 
 			if ((mValidAttributes & ~Attributes.Locked) != (other.mValidAttributes & ~Attributes.Locked))
