@@ -1,6 +1,6 @@
 /*
  * A grouping element shown as tabs, whose captions are the parts of its multi-part Text. It keeps
- * background and border colours and a selected tab index that is always clamped to the number of
+ * background and border colours and a selected tab index that is always clamped to the range of
  * text parts. Changing Text re-clamps the stored index, so the selection follows the caption
  * count. Left and right alignments at top, middle and bottom are supported, and the colours and
  * index are saved after the base settings.
@@ -67,9 +67,9 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 			}
 			set
 			{
-				// Clamps to the range 0 to the part count. For example, with 3 parts, a value of 7
-				// becomes 3 and -2 becomes 0.
-				ChangeProperty<int>("SelectedTabIndex", ref mSelectedTabIndex, Math.Min(DiagramTextHelper.CountMultitextParts(Text), Math.Max(0, value)));
+				// Clamps to the range 0 to the part count minus one. For example, with 3 parts, a value
+				// of 7 becomes 2 and -2 becomes 0.
+				ChangeProperty<int>("SelectedTabIndex", ref mSelectedTabIndex, Math.Max(0, Math.Min(DiagramTextHelper.CountMultitextParts(Text) - 1, value)));
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				base.Text = value;
 				// Runs after the base has stored the new text, so the old index is clamped against
 				// the new part count. For example, index 4 with text that now has 2 parts becomes
-				// 2.
+				// 1.
 				SelectedTabIndex = Math.Min(DiagramTextHelper.CountMultitextParts(Text), Math.Max(0, mSelectedTabIndex));
 			}
 		}
