@@ -223,7 +223,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 			new LibraryImageInfo("Buttons (Blue)", "Blue Forward", "Blue Forward", "button", "buttons", "round", "media", "play control", "video", "music", "forward", "fast forward", "ahead", "blue"),
 			new LibraryImageInfo("Buttons (Blue)", "Blue Skip Forward", "Blue Skip Forward", "button", "buttons", "round", "media", "play control", "video", "music", "forward", "fast forward", "ahead", "skip", "step", "blue"),
 			new LibraryImageInfo("Buttons (Blue)", "Blue Skip to End", "Blue Skip to End", "button", "buttons", "round", "media", "play control", "video", "music", "forward", "fast forward", "ahead", "skip", "end", "finish", "step", "blue"),
-			new LibraryImageInfo("Buttons (Blue)", "Blue Refresh", "Blue Refresh", "button", "buttons", "round", "refresh", "sync", "cycle", "synchronize", "black", "arrows", "arrow"),
+			new LibraryImageInfo("Buttons (Blue)", "Blue Refresh", "Blue Refresh", "button", "buttons", "round", "refresh", "sync", "cycle", "synchronize", "blue", "arrows", "arrow"),
 			new LibraryImageInfo("Buttons (Blue)", "Blue Redo", "Blue Redo", "button", "buttons", "round", "redo", "edit", "blue", "arrows", "arrow"),
 			new LibraryImageInfo("Buttons (Blue)", "Blue Add", "Blue Add", "button", "buttons", "round", "math", "plus", "add", "addition", "include", "blue"),
 			new LibraryImageInfo("Buttons (Blue)", "Blue Restrict", "Blue Subtract", "button", "buttons", "round", "subtract", "minus", "subtraction", "math", "exclude", "restrict", "blue"),
