@@ -173,6 +173,10 @@ namespace Ralbevio.LannoRex.Dna.Diagram
                     }
                 }
             }
+            catch (Exception)
+            {
+                // loading stops at the failing image; what was loaded so far is published below
+            }
             // finally so we don't rethrow while in a dodgy monitor state
             finally
             {
@@ -232,7 +236,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
         private static void ensureImages()
         {
             // No more waiting...
-            if (mFinishImageInitialization) return;
+            if (mImages != null) return;
 
             // when this return sequence is complete, you can assume everything in this class is finished...
             if (mImages == null)
@@ -242,21 +246,22 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 
                 // The worker may publish between the unlocked check and this lock, so the test is
                 // repeated; the flag is set only if loading is really unfinished.
+                bool firstFinish = false;
                 lock (mImageLock)
                 {
                     // When you come in the background may have finished
-                    if (mImages == null)
+                    if (mImages == null && !mFinishImageInitialization)
                     {
                         // tell the background work to stop pausing
                         mFinishImageInitialization = true;
+                        firstFinish = true;
                     }
                 }
 
                 // Raise event before waiting for the remaining work
-                if (mFinishImageInitialization)
+                if (firstFinish)
                 {
-                    // Raised on the calling thread, and only when this call set the flag or an
-                    // earlier one did.
+                    // Raised on the calling thread, and only when this call set the flag.
                     OnImageInitializationFinishing(EventArgs.Empty);
                 }
 
@@ -271,7 +276,11 @@ namespace Ralbevio.LannoRex.Dna.Diagram
                         if (mImages != null) break;
                     }
 
-                    Competitor.Sleep(50);
+                    // Keep the dispatcher running for 50 ms so the worker's Invoke calls can complete.
+                    DispatcherFrame frame = new DispatcherFrame();
+                    DispatcherTimer timer = new DispatcherTimer(TimeSpan.FromMilliseconds(50), DispatcherPriority.Background, delegate { frame.Continue = false; }, mDispatcher);
+                    Dispatcher.PushFrame(frame);
+                    timer.Stop();
                 }
             }
         }
