@@ -270,6 +270,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 		{
 			T item = mList[index];
 			mList.RemoveAt(index);
+			handleItemRemoved(item);
 			if (hasValidId(item))
 			{
 				mTable.Remove(item.Id);
@@ -332,6 +333,10 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 
 		public void Clear()
 		{
+			foreach (T item in mList)
+			{
+				handleItemRemoved(item);
+			}
 			mList.Clear();
 			mTable.Clear();
 			// With both stores empty, nothing can be stale. A single Reset is raised instead of
