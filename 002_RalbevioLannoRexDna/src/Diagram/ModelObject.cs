@@ -270,10 +270,10 @@ namespace Ralbevio.LannoRex.Dna.Diagram
             }
             if (list.TryGetValue(propertyName, out PropertyInfo info))
             {
-                // Null is accepted only for reference-type properties, and a non-null value only
+                // Null is accepted only for reference-type and nullable properties, and a non-null value only
                 // when it is assignable to the property type. Replaying null onto a double
                 // property therefore returns false and leaves the property unchanged.
-                if (value == null && !info.PropertyType.IsValueType
+                if (value == null && (!info.PropertyType.IsValueType || Nullable.GetUnderlyingType(info.PropertyType) != null)
                     || value != null && info.PropertyType.IsAssignableFrom(value.GetType()))
                 {
                     if (info.CanWrite) // Regular property
