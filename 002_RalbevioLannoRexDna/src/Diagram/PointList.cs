@@ -30,6 +30,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram {
             // get individual point strings (non-trimmed)
             String[] pointStrings = text.Split(new char[] { PointDivider }, StringSplitOptions.RemoveEmptyEntries);
             Point[] points = new Point[pointStrings.Length];
+            int count = 0;
             for (int i = 0; i < points.Length; i++) {
                 // find XYDivider
                 int xyIndex = pointStrings[i].IndexOf(XYDivider);
@@ -42,8 +43,9 @@ namespace Ralbevio.LannoRex.Dna.Diagram {
                 double x = XmlConvert.ToDouble(sx);
                 var sy = pointStrings[i].Substring(xyIndex + 1);
                 double y = XmlConvert.ToDouble(sy);
-                points[i] = new Point(x, y);
+                points[count++] = new Point(x, y);
             }
+            Array.Resize(ref points, count);
             return new PointList(points);
         }
 
