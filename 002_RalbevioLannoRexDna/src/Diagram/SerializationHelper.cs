@@ -193,12 +193,17 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 					DiagramItem prevGroup = null;
 
 					DiagramItem group = item;
+					HashSet<DiagramItem> visited = new HashSet<DiagramItem>();
 					while (group != null && group.ParentGroupId != 0)
 					{
                         group = getItemById(group.ParentGroupId);
 						if (group == null || group == item)
 						{
 							prevGroup = null;
+							break;
+						}
+						if (visited.Add(group) == false)
+						{
 							break;
 						}
 
