@@ -137,6 +137,7 @@ namespace Ralbevio.LannoRex.Dna.Documents
             {
                 image.RemoveReferencer(referencerId);
             }
+            this.mPendingReferences.RemoveAll(pending => pending.Value.Equals(referencerId));
         }
 
         private void cleanupImages()
@@ -178,7 +179,9 @@ namespace Ralbevio.LannoRex.Dna.Documents
                 if (context == null)
                     throw new ArgumentNullException("context");
 
-                context.Project.RemoveDocumentImage(context.Project.Images.GetById(this.mId));
+                DocumentImage image;
+                if (context.Project.Images.TryGetById(this.mId, out image))
+                    context.Project.RemoveDocumentImage(image);
             }
 
             public void Undo(ActionContext context)
@@ -189,7 +192,9 @@ namespace Ralbevio.LannoRex.Dna.Documents
             {
                 // The image is looked up by id when the effects are requested, and its IdPair
                 // becomes the key of the Remove effect.
-                yield return new ActionEffect(ActionEffectType.Remove, context.Project.Images.GetById(this.mId).IdPair);
+                DocumentImage image;
+                if (context.Project.Images.TryGetById(this.mId, out image))
+                    yield return new ActionEffect(ActionEffectType.Remove, image.IdPair);
             }
         }
 
