@@ -67,7 +67,11 @@ namespace Ralbevio.LannoRex.Dna {
                 facade = (BindingFacade<T>)Activator.CreateInstance(facadeType, target);
                 // The table is keyed by item type and shared by every facade of that type, so
                 // every direct facade for T gets the same table.
-                facade.PopulateDirectPropertySetters(mDirectSetterTables[targetType]);
+                Dictionary<string, Delegate> setterTable;
+                lock (mDirectSetterTables) {
+                    setterTable = mDirectSetterTables[targetType];
+                }
+                facade.PopulateDirectPropertySetters(setterTable);
             }
             return facade;
         }
@@ -85,8 +89,8 @@ namespace Ralbevio.LannoRex.Dna {
         /// <summary>
         /// Maps each item type to a table from property name to a compiled Action&lt;T,
         /// TProperty&gt; that calls that property's internal setter. It is filled inside
-        /// findFacadeType while the caller holds the mActionBinders or mDirectBinders lock, not a
-        /// lock on this dictionary.
+        /// findFacadeType under a lock on this dictionary, taken while the caller holds the
+        /// mActionBinders or mDirectBinders lock.
         /// </summary>
         private static Dictionary<Type, Dictionary<string, Delegate>> mDirectSetterTables =
             new Dictionary<Type, Dictionary<string, Delegate>>();
@@ -144,8 +148,10 @@ namespace Ralbevio.LannoRex.Dna {
                     if (t.FullName == facadeTypeName) {
                         // On the name-search path the setter table is built as soon as a match is
                         // found, whichever facade kind was requested.
-                        if (!mDirectSetterTables.ContainsKey(typeof(T))) {
-                            mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
+                        lock (mDirectSetterTables) {
+                            if (!mDirectSetterTables.ContainsKey(typeof(T))) {
+                                mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
+                            }
                         }
                         return t;
                     }
@@ -153,8 +159,10 @@ namespace Ralbevio.LannoRex.Dna {
             }
             else {
                 if (useDirectSetters) {
-                    if (!mDirectSetterTables.ContainsKey(typeof(T))) {
-                        mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
+                    lock (mDirectSetterTables) {
+                        if (!mDirectSetterTables.ContainsKey(typeof(T))) {
+                            mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
+                        }
                     }
                     return facadeAttribute.DirectFacadeType;
                 }
