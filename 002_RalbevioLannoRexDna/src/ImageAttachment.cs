@@ -132,8 +132,8 @@ namespace Ralbevio.LannoRex.Dna
         using (MemoryStream ms = new MemoryStream(
           Convert.FromBase64String(EmptyBitmapData)))
         {
-          Image img = Image.FromStream(ms);
-          mEmptyPropertyItem = img.GetPropertyItem(MetadataIndex);
+          using (Image img = Image.FromStream(ms))
+            mEmptyPropertyItem = img.GetPropertyItem(MetadataIndex);
         }
       }
 
