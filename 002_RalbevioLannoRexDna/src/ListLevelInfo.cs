@@ -269,8 +269,10 @@ namespace Ralbevio.LannoRex.Dna
                     {
                         if (mDefaultSimple == null)
                         {
-                            mDefaultSimple = StyleUtility.CreateDefaultSimpleListLevel();
-                            mDefaultSimple.Lock();
+                            ListLevelInfo defaultSimple = StyleUtility.CreateDefaultSimpleListLevel();
+                            defaultSimple.Lock();
+                            System.Threading.Thread.MemoryBarrier();
+                            mDefaultSimple = defaultSimple;
                         }
                     }
                 }
@@ -294,8 +296,10 @@ namespace Ralbevio.LannoRex.Dna
                 {
                     if (mDefaultMultilevel[level] == null)
                     {
-                        mDefaultMultilevel[level] = StyleUtility.CreateDefaultMultilevelListLevel(level);
-                        mDefaultMultilevel[level].Lock();
+                        ListLevelInfo defaultMultilevel = StyleUtility.CreateDefaultMultilevelListLevel(level);
+                        defaultMultilevel.Lock();
+                        System.Threading.Thread.MemoryBarrier();
+                        mDefaultMultilevel[level] = defaultMultilevel;
                     }
                 }
             }
@@ -465,7 +469,7 @@ namespace Ralbevio.LannoRex.Dna
                 if ((value != null) &&
                     (!Enum.IsDefined(typeof(ListNumberStyle), value.Value)))
                 {
-                    throw new InvalidEnumArgumentException("value", (int)value.Value, typeof(ListLevelType));
+                    throw new InvalidEnumArgumentException("value", (int)value.Value, typeof(ListNumberStyle));
                 }
 
                 checkLocked();
@@ -999,8 +1003,8 @@ namespace Ralbevio.LannoRex.Dna
 
             // The Locked bit is masked out, so a locked default and its unlocked clone still
             // match.
-            if ((mAttributes & ~Attributes.Locked) !=
-                (other.mAttributes & ~Attributes.Locked))
+            if ((mAttributes & mValidAttributes & ~Attributes.Locked) !=
+                (other.mAttributes & other.mValidAttributes & ~Attributes.Locked))
             {
                 return false;
             }
