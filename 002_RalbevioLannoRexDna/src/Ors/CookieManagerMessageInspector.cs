@@ -41,11 +41,13 @@ namespace Ralbevio.LannoRex.Dna.Ors {
         /// Empties both the list and the cached header. The next request then sends an empty Cookie
         /// header unless a new cookie arrives first.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void ClearCachedCookies() {
             mCookies.Clear();
             mSharedCookie = String.Empty;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void AfterReceiveReply(ref System.ServiceModel.Channels.Message reply, object correlationState) {
             HttpResponseMessageProperty httpResponsePropertyResponse = reply.Properties[HttpResponseMessageProperty.Name] as HttpResponseMessageProperty;
             if (httpResponsePropertyResponse != null) {
@@ -93,6 +95,7 @@ namespace Ralbevio.LannoRex.Dna.Ors {
                 mCookies.Remove(cookie);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public object BeforeSendRequest(ref System.ServiceModel.Channels.Message request, IClientChannel channel) {
             // Adds an HTTP request property when the message has none, so the Cookie header has a
             // place to go.
