@@ -269,14 +269,19 @@ namespace Ralbevio.LannoRex.Dna.Ors
         {
             var args = new WorkCompleteArgs { ID = (Guid)e.UserState, Name = "GetReviewCompleted" };
             // On success the single review is wrapped in a one-element array. On failure the
-            // review is flagged as disconnected, once, and a reply is still sent with no Results.
+            // review is flagged as disconnected, once, and a reply is sent with the error and no
+            // Results.
             if (e.Error == null)
             {
                 args.Results = new Object[] { e.Result };
             }
-            else if (!mReview.IsDisconnected)
+            else
             {
-                mReview.IsDisconnected = true;
+                args.Error = new Exception(e.Error.Message);
+                if (!mReview.IsDisconnected)
+                {
+                    mReview.IsDisconnected = true;
+                }
             }
             args.Cancelled = e.Cancelled;
             sendWorkComplete(args);
