@@ -774,9 +774,9 @@ namespace Ralbevio.LannoRex.Dna.Ors
             var sli = new ClientReviewInfo();
 
             sli.Title = Title;
-            // PublishDate.DateTime drops the offset and has Unspecified kind, which
-            // ToUniversalTime treats as local time; SpecifyKind then labels the result as UTC.
-            sli.CreateDate = PublishDate.DateTime.ToUniversalTime();
+            // PublishDate.UtcDateTime gives the instant in UTC whatever the stored offset;
+            // SpecifyKind then labels the result as UTC.
+            sli.CreateDate = PublishDate.UtcDateTime;
             sli.CreateDate = DateTime.SpecifyKind(sli.CreateDate, DateTimeKind.Utc);
             sli.AuthorName = PublishingAuthorName;
             sli.Duration = Duration;
