@@ -62,8 +62,8 @@ namespace Ralbevio.LannoRex.Dna.Ors
 		private bool mIsBusy;
 		private bool mIsAuthenticated;
 		/// <summary>
-		/// Shared account state that completion handlers merge server results into; only the
-		/// constructor taking a proxy assigns it.
+		/// Shared account state that completion handlers merge server results into; every
+		/// constructor assigns it.
 		/// </summary>
 		private OrsAccountInfo mAccountInfo;
 
@@ -147,6 +147,7 @@ namespace Ralbevio.LannoRex.Dna.Ors
 			mReviewSvc.Endpoint.Behaviors.Add(new CookieManagerEndpointBehavior());
 
 			mPassword = password;
+			mAccountInfo = OrsAccountInfo.Instance;
 		}
 
 
@@ -589,8 +590,11 @@ namespace Ralbevio.LannoRex.Dna.Ors
 				this.IsAuthenticated = true;
 			}
 
-			// IsBusy is cleared here, before the account info fetch below is started.
-			IsBusy = false;
+			// IsBusy is cleared here only when the login failed; otherwise the chain clears it.
+			if (status != OrsAccountStatus.Active)
+			{
+				IsBusy = false;
+			}
 
 			if (status == OrsAccountStatus.Active)
 			{
@@ -607,27 +611,31 @@ namespace Ralbevio.LannoRex.Dna.Ors
 						if (!mLogonSvc.Login(LicenseUtility.LicenseKey, mPassword, "LannoRexDNA", false))
 						{
 							status = OrsAccountStatus.LogonFailed;
+							IsBusy = false;
 
 							if (GetAccountStatusCompleted != null)
 							{
 								this.GetAccountStatusCompleted(this,
 									new GetAccountStatusCompletedEventArgs(status, e.Error, e.Cancelled, e.UserState));
 							}
+							return;
 						}
 					}
 					else //the license is not eligible for an upgrade.
 					{
 						status = OrsAccountStatus.InEligible;
+						IsBusy = false;
 
 						if (GetAccountStatusCompleted != null)
 						{
 							this.GetAccountStatusCompleted(this,
 								new GetAccountStatusCompletedEventArgs(status, e.Error, e.Cancelled, e.UserState));
 						}
+						return;
 					}
 				}
 
-				// Reached on every successful login, including the previous-key branches above,
+				// Reached on every successful login unless a previous-key step above failed,
 				// and finishes the chain with an account info fetch.
 				mAuthorSvc.GetAccountInfoCompleted += new EventHandler<GetAccountInfoCompletedEventArgs>(mAuthorSvc_GetAccountInfoCompleted);
 				mAuthorSvc.GetAccountInfoAsync();
