@@ -66,11 +66,12 @@ namespace Ralbevio.LannoRex.Dna
                     {
                         if (mDefault == null)
                         {
-                            mDefault = StyleUtility.CreateDefaultParagraphStyle();
+                            var style = StyleUtility.CreateDefaultParagraphStyle();
                             // The shared default is locked so that any caller trying to change it
                             // gets an InvalidOperationException from checkLocked instead of
                             // altering every user of Default.
-                            mDefault.Lock();
+                            style.Lock();
+                            mDefault = style;
                         }
                     }
                 }
