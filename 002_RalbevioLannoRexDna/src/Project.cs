@@ -514,7 +514,7 @@ namespace Ralbevio.LannoRex.Dna
 					PageSetupInfo pageSetup = value.Clone();
 					pageSetup.Lock();
 					mReportPageSetup = pageSetup;
-					OnPropertyChanged("PageSetup");
+					OnPropertyChanged("ReportPageSetup");
 				}
 			}
 		}
