@@ -150,7 +150,8 @@ namespace Ralbevio.LannoRex.Dna
             this.mIsChanged = this.mMonitor.IsChanged || (this.mNonUndoableMonitor != null && this.mNonUndoableMonitor.IsChanged)
                 || (this.mOnlineReviewMonitor != null && this.mOnlineReviewMonitor.IsChanged)
                 || (this.mOrsInviteeMonitor != null && this.mOrsInviteeMonitor.IsChanged);
-            if (this.IsChanged != wasChanged)
+            // While ResetIsChanged is working, it raises the event itself once the lock is released.
+            if (this.IsChanged != wasChanged && !this.mIsChanging)
                 this.OnIsChangedChanged(EventArgs.Empty);
         }
         
