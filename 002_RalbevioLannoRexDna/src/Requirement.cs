@@ -724,6 +724,10 @@ namespace Ralbevio.LannoRex.Dna
 			{
 				// Earlier values are dropped so only the loaded ones remain; item names other than
 				// CustomPropertyValues are skipped.
+				foreach (var oldRef in mCustomPropertyValues.Values)
+				{
+					Project.ReferenceManager.UnregisterReference(oldRef);
+				}
 				mCustomPropertyValues.Clear();
 			}
 
