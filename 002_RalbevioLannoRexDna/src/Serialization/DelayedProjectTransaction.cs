@@ -1,7 +1,7 @@
 /*
  * Wraps a storage transaction so that closing or disposing it hands the transaction to a callback
  * on a thread pool thread rather than finishing it on the caller's thread. Close and Dispose do
- * the same thing, and each call queues the callback again.
+ * the same thing, and only the first call queues the callback.
  */
 using System;
 using System.Threading;
@@ -48,7 +48,11 @@ namespace Ralbevio.LannoRex.Dna.Serialization
     {
       if( disposing )
       {
-        ThreadPool.QueueUserWorkItem( mCallback, mTransaction );
+        WaitCallback callback = Interlocked.Exchange( ref mCallback, null );
+        if( callback != null )
+        {
+          ThreadPool.QueueUserWorkItem( callback, mTransaction );
+        }
       }
     }
   }
