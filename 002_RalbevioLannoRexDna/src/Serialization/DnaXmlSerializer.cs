@@ -560,7 +560,7 @@ namespace Ralbevio.LannoRex.Dna.Serialization {
 			}
 
 			public override bool CanSeek {
-				get { return true; }
+				get { return false; }
 			}
 
 			public override bool CanWrite {
