@@ -1156,9 +1156,15 @@ namespace Ralbevio.LannoRex.Dna.Serialization
 			// Is the stream seekable?
 			if (stream.CanSeek)
 			{
-				// Dump them all in one go
+				// Read from the start until the buffer is full
+				stream.Position = 0;
 				var data = new byte[stream.Length];
-				stream.Read(data, 0, (int)stream.Length);
+				int total = 0;
+				int read;
+				while (total < data.Length && (read = stream.Read(data, total, data.Length - total)) > 0)
+				{
+					total += read;
+				}
 				return data;
 			}
 			// Need to read subsequent chunks
@@ -1258,7 +1264,14 @@ namespace Ralbevio.LannoRex.Dna.Serialization
 			if (handle != null)
 			{
 				// Blocks until commitBackgroundTransaction sets the handle.
-				handle.WaitOne();
+				try
+				{
+					handle.WaitOne();
+				}
+				catch (ObjectDisposedException)
+				{
+					// The handle is closed only after the commit has finished, so there is nothing to wait for.
+				}
 			}
 
 			// Releasing the known project disposes both change monitors and raises KnownProject,
