@@ -59,7 +59,7 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 
 		protected virtual void LoadContentCore(ProjectStorage storage, Snapshot owner, Capture capture)
 		{
-			if (storage != null)
+			if (capture != null)
 				mContent.LoadData(storage, owner.Project, ((IDocumentProvider)capture).DocumentId);
 		}
 
