@@ -87,8 +87,8 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 
 		/// <summary>
 		/// Only a snapshot whose id was folded away by ProcessRemovedSnapshot has a merge record.
-		/// For it, the first matching record is reversed so the preceding snapshot gets its own
-		/// captures back; any other snapshot is left untouched.
+		/// For it, the first matching record is reversed and dropped, so the preceding snapshot gets
+		/// its own captures back; any other snapshot is left untouched.
 		/// </summary>
 		internal void ProcessAddedSnapshot( Snapshot snapshot )
 		{
@@ -97,6 +97,7 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 				if( info.MergedSnapshotId == snapshot.Id )
 				{
 					unmergeSnapshots( info );
+					mSnapshotMergeInfos.Remove( info );
 					break;
 				}
 			}
@@ -446,8 +447,9 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 		/// <summary>
 		/// Rolls back the adjustments made for a failed action, each according to how it was
 		/// recorded. A newly added key is removed, an upgraded capture gets its previous
-		/// restoration data back, and a capture removed by cancellation is put back. The list is
-		/// cleared in every case, including when no current snapshot existed and it was never set.
+		/// restoration data back, and a capture removed or replaced by cancellation is put back.
+		/// The list is cleared in every case, including when no current snapshot existed and it was
+		/// never set.
 		/// </summary>
 		private void handleActionPerformed( Exception error )
 		{
@@ -511,7 +513,12 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 					else
 					{
 						//Old capture exists.  We can just overwrite in the snapshot.
-						mCurrentSnapshot.Captures.Add( info.OldCapture.Id, info.OldCapture );
+						Capture replacedCapture;
+						if( mCurrentSnapshot.Captures.TryGetValue( info.OldCapture.Id, out replacedCapture ) && replacedCapture.IsRecordable )
+						{
+							project.NotifyRecordableChange( replacedCapture, RecordableChangeAction.Removed );
+						}
+						mCurrentSnapshot.Captures[ info.OldCapture.Id ] = info.OldCapture;
 
 						//If the capture is a recordable capture notify the addition.
 						if( info.OldCapture.IsRecordable )
@@ -581,10 +588,11 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 				else
 				{
 					//If this was an add, save this capture.
-					if( existingCapture != null && !mCurrentSnapshot.Captures.ContainsKey( captureInfo.CaptureId ) )
+					Capture currentCapture;
+					if( existingCapture != null && ( !mCurrentSnapshot.Captures.TryGetValue( captureInfo.CaptureId, out currentCapture ) || currentCapture != existingCapture ) )
 					{
-						// The existing capture was removed by a cancellation; keeping the object
-						// lets a rollback add it back under its own key.
+						// The existing capture was removed or replaced by a cancellation; keeping
+						// the object lets a rollback put it back under its own key.
 						mCurrentActionAdjustments.Add( new CaptureAdjustmentInfo
 						{
 							OldCapture = existingCapture
@@ -748,7 +756,7 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 							break;
 						case "CAT":
 							operation = CaptureAction.Change;
-							captureIdType = CaptureIdType.SectionPosition;
+							captureIdType = CaptureIdType.CategoryPosition;
 							restore = true;
 							break;
 					}
