@@ -89,7 +89,7 @@ namespace Ralbevio.LannoRex.Dna
 			if (null == mKey)
 				throw new InvalidOperationException("Password must be provided or set.");
 
-			byte[] plaintextBytes = new ASCIIEncoding().GetBytes(plaintext);
+			byte[] plaintextBytes = new UTF8Encoding().GetBytes(plaintext);
 
 			using (RijndaelManaged cipher = new RijndaelManaged())
 			{
@@ -180,7 +180,7 @@ namespace Ralbevio.LannoRex.Dna
 						byte[] plaintextBytes = new byte[cipher_text.Length];
 						int plaintextLength = csDecrypt.Read(plaintextBytes, 0, plaintextBytes.Length);
 
-						return new ASCIIEncoding().GetString(plaintextBytes, 0, plaintextLength);
+						return new UTF8Encoding().GetString(plaintextBytes, 0, plaintextLength);
 					}
 				}
 			}
@@ -211,7 +211,10 @@ namespace Ralbevio.LannoRex.Dna
 					using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, txfm, CryptoStreamMode.Read))
 					{
 						byte[] plaintextBytes = new byte[cipher_text.Length];
-						csDecrypt.Read(plaintextBytes, 0, plaintextBytes.Length);
+						int total = 0, n;
+						while (total < plaintextBytes.Length && (n = csDecrypt.Read(plaintextBytes, total, plaintextBytes.Length - total)) > 0)
+							total += n;
+						Array.Resize(ref plaintextBytes, total);
 
 						return plaintextBytes;
 					}
