@@ -297,8 +297,10 @@ namespace Ralbevio.LannoRex.Dna.ZipPersist
 			// yields an empty array rather than null.
 			byte[] data = new byte[entry.Size];
 
-			Stream s = mZipFile.GetInputStream(index);
-			s.Read(data, 0, Convert.ToInt32(entry.Size));
+			using (Stream s = mZipFile.GetInputStream(index))
+			{
+				s.Read(data, 0, Convert.ToInt32(entry.Size));
+			}
 
 			return data;
 		}
