@@ -472,6 +472,11 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// loadedStorage is set.
 				setProjectCore(project, null);
 				resetSettings(project, loadedStorage);
+
+				if (loadedStorage != null)
+				{
+					loadedStorage.Close();
+				}
 				OnProjectOpened(EventArgs.Empty);
 				OnPropertyChanged("ProjectFileName");
 				return true;
@@ -891,6 +896,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 				if (mAutoSaveTimer != null)
 				{
+					mAutoSaveTimer.Stop();
 					mAutoSaveTimer.Tick -= autoSaveTimerCallback;
 					mAutoSaveTimer = null;
 				}
@@ -1124,6 +1130,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 					{
 						fileName = "~";
 					}
+
+					newName = fileName;
 				}
 			}
 
@@ -1393,6 +1401,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 							throw;
 						}
 
+						savedStorage.Close();
 						error = exc;
 						return false;
 					}
