@@ -109,7 +109,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if ( mTable.TryGetValue ( before ?? String.Empty, out after ) ) {
 
 				// Update table
-				mTable.Remove ( before );
+				mTable.Remove ( before ?? String.Empty );
 
 				OnTableChanged ( AutocorrectTableChangedEventArgs.CreateRemove ( before, after ) );
 			}
