@@ -114,9 +114,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if ( dialog.ShowDialog () ?? false ) {
 				// Modify the list level; use the style passed back from the dialog
 				ListLevelInfo level = CurrentStyle.Level0.Clone ();
-				// Only BulletNumberFormat is replaced here; BulletFontName keeps its previous
-				// value.
+				// BulletNumberFormat is replaced and BulletFontName takes the chosen font family.
 				level.BulletNumberFormat = dialog.CurrentStyle;
+				level.BulletFontName = dialog.CurrentStyle.FontFamily;
 				CurrentStyle.Level0 = level;
 			}
 		}		
