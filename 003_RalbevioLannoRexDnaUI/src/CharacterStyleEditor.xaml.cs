@@ -269,7 +269,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			{
 				lstFontStyle.ItemsSource = buildStyleList(selectedTypeface);
 
-				int index = (int)indexConverter.Convert(new object[] { this.CurrentStyle.IsBold ?? false, this.CurrentStyle.IsItalic ?? false }, typeof(int), null, null);
+				int index = this.CurrentStyle == null ? -1 : (int)indexConverter.Convert(new object[] { this.CurrentStyle.IsBold ?? false, this.CurrentStyle.IsItalic ?? false }, typeof(int), null, null);
 				if (index >= 0)
 					lstFontStyle.SelectedItem = ((IList<string>)lstFontStyle.ItemsSource)[index];
 
