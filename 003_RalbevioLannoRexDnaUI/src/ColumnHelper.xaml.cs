@@ -749,7 +749,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					// Protect against inefficient implementations.
 					mLastCategoryRequirementId = e.RequirementFacade.Id;
 					mLastCategoryRequirementProject = e.RequirementFacade.Project;
-					mLastCategoryRequirementCategory = e.RequirementFacade.Category;
+					mLastCategoryRequirementCategory = category.Category;
 				} else {
 					mLastCategoryRequirementId = 0;
 				}
@@ -825,7 +825,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		/// </summary>
 		private Project mLastCategoryRequirementProject;
 		private long mLastCategoryRequirementId;
-		private Category mLastCategoryRequirementCategory;
+		private ICategoryInfo mLastCategoryRequirementCategory;
 
 		private void categoryEditor_EditLink_Click(object sender, EventArgs e) {
 			// Climbs two logical parents from the clicked element before searching for the Cell.
