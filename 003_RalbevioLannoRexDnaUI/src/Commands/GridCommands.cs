@@ -50,7 +50,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands {
 		/// <summary>
 		/// The shortest overload is used here, with only a name, an owner type and a label.
 		/// </summary>
-		private static readonly RibbonCommand mSelectGridSetup									= new RibbonCommand("SaveGridView", typeof(GridCommands), Resources.GridCommands_SelectGridView_Name);
+		private static readonly RibbonCommand mSelectGridSetup									= new RibbonCommand("SelectGridView", typeof(GridCommands), Resources.GridCommands_SelectGridView_Name);
 		/// <summary>
 		/// Its label is read from a ProjectCommands resource key, and only one image slot is
 		/// filled.
