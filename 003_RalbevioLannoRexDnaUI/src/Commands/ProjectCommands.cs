@@ -740,7 +740,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands {
         /// gesture is given.
         /// </summary>
         private static readonly RibbonCommand mGenerateComparisonRequirementReport = new RibbonCommand(
-            "GenerateRequirementReport",                     // The name of the command for XAML serialization
+            "GenerateComparisonRequirementReport",           // The name of the command for XAML serialization
             typeof(ProjectCommands),                        // The type that declares the command
             Resources.ProjectCommands_GenerateComparisonRequirementReport_Name,  // The command display text
             CommandUtility.MakeResourcePath("/Images/Commands/SetFullComparison32.png"),                                                     // The command's medium image URI resource path
