@@ -237,6 +237,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 				{
 					mSnapshots.Add(newSnapshot.Id);
 
+					// The snapshot that is itself the document being compared is left out, as in
+					// rebuildList.
+					if (SpecSource != null && SpecSource.IdPair == newSnapshot.IdPair)
+					{
+						continue;
+					}
+
 					// This next chunk of code inserts new Snapshots in their date order.
 					int index = 0;
 					// Walks past the project entry and any newer snapshots, stopping at the first
