@@ -817,7 +817,6 @@ namespace Ralbevio.LannoRex.Dna.UI
         private void mContext_ProjectOpened(object sender, EventArgs e)
         {
             bindContextProject();
-            LoadProjectSettings();
         }
 
         /// <summary>
@@ -1749,6 +1748,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
             SpecialContextsChangedEventManager.AddListener(child, mListener);
             SpecialContextIdChangedEventManager.AddListener(child, mListener);
+            mChildPane_SpecialContextsChanged(child, EventArgs.Empty);
         }
 
         /// <summary>
@@ -1900,7 +1900,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
 
         /// <summary>
-        /// File drops are offered as Move; everything else, including null data, gets None.
+        /// File drops are offered as Copy; everything else, including null data, gets None.
         /// </summary>
         internal static DragDropEffects GetSupportedDropEffects(IDataObject data)
         {
@@ -1908,7 +1908,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 return DragDropEffects.None;
 
             if (data.GetDataPresent(DataFormats.FileDrop))
-                return DragDropEffects.Move;
+                return DragDropEffects.Copy;
 
             return DragDropEffects.None;
         }
@@ -1994,7 +1994,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             for (ChildPaneInfo scan = mFirstChild; scan != null; scan = scan.Next)
             {
                 SpecialContexts contexts;
-                if (mSpecialContextsTable.TryGetValue(scan.Pane, out contexts) && (contexts & context) == context)
+                if (scan.Pane != null && mSpecialContextsTable.TryGetValue(scan.Pane, out contexts) && (contexts & context) == context)
                     return scan.Pane;
             }
 
