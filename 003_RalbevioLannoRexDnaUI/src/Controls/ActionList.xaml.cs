@@ -178,11 +178,12 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
             }
             else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Move)
             {
-                // Renumbers both the slots the moved items left and the slots they now occupy. For
-                // one item moved from 1 to 4, indices 1 and 4 are updated.
-                int endindex = e.OldStartingIndex + e.OldItems.Count - 1;
+                // Renumbers every slot from the lowest to the highest position touched, since the
+                // items in between shift too. For one item moved from 1 to 4, indices 1 to 4 are
+                // updated.
+                int endindex = Math.Max(e.OldStartingIndex + e.OldItems.Count - 1, e.NewStartingIndex + e.NewItems.Count - 1);
 
-                for (int i = e.OldStartingIndex; i <= endindex; i++)
+                for (int i = Math.Min(e.OldStartingIndex, e.NewStartingIndex); i <= endindex; i++)
                 {
                     updateItemIndex(i);
                 }
