@@ -125,9 +125,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 
 			/// <summary>
 			/// The first call looks up the private adorner field, its alignment field, its update
-			/// method and the alignment enum, and returns the adorner it read. Later calls only
-			/// read the field. If any piece is missing, the cached field is cleared, so every later
-			/// call returns null.
+			/// method and the alignment enum, and returns the adorner it read. The lookup repeats
+			/// until the cell has an adorner; after that, calls only read the field. If any piece is
+			/// missing, the cached field is cleared, so every later call returns null.
 			/// </summary>
 			private static object getAdorner( ColumnManagerCell nameCell )
 			{
@@ -178,9 +178,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 							}
 						}
 					}
-					// Set whether the lookup worked or not, so reflection runs at most once for
-					// all cells.
-					mInitialized = true;
+					// Set once the lookup has worked or failed for good; while the cell has no
+					// adorner yet, the lookup runs again on a later call.
+					mInitialized = mAdornerField == null || results != null;
 					return results;
 				}
 				else if( mAdornerField != null )
