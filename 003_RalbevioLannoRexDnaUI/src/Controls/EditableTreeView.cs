@@ -349,10 +349,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls {
 
 			base.OnMouseUp(e);
 
-			// The suppress flag is read and reset on every release, so a suppression lasts only
-			// until the release that follows it.
+			// The suppress flag is read on every release and reset unless a delayed edit is pending,
+			// in which case the delayed callback resets it after reading it.
 			bool suppress = this.mSuppressDelayedEdit;
-			this.mSuppressDelayedEdit = false;
+			if (!mIsDelayedEditing)
+				this.mSuppressDelayedEdit = false;
 
 			if (e.ChangedButton == MouseButton.Left) {
 				object item = this.mMouseDownItem;
