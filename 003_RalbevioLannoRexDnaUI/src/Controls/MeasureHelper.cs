@@ -138,7 +138,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 					string prefix = displayFormat.Substring( 0, stubPos ).Trim();
 					if( !string.IsNullOrEmpty( prefix ) )
 					{
-						builder.Append( prefix );
+						builder.Append( Regex.Escape( prefix ) );
 						builder.Append( "\\s*" );
 					}
 				}
@@ -152,7 +152,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 					string suffix = displayFormat.Substring( stubPos + formatStub.Length );
 					if( !string.IsNullOrEmpty( suffix ) )
 					{
-						builder.Append( suffix );
+						builder.Append( Regex.Escape( suffix ) );
 						builder.Append( "\\s*" );
 					}
 				}
