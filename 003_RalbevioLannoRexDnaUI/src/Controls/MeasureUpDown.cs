@@ -111,6 +111,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 				{
 					mHideValue = true;
 					UpdateEditText();
+					mUserEdit = false;
 				}
 			}
 			/// <summary>
@@ -218,9 +219,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 			/// </summary>
 			protected override void UpdateEditText()
 			{
-				// The text is rewritten only when no edit is pending or the pending edit parsed;
-				// text that fails to parse is left as typed.
-				if( ensureParsed() )
+				// Any pending edit is parsed first and the text is then rewritten from Value, so
+				// text that fails to parse is replaced by the previous valid value.
+				ensureParsed();
 				{
 					// Tells the base that the coming Text change is internal rather than typing,
 					// so it does not set UserEdit.
@@ -274,8 +275,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 					// If we are hidden and the user tries to change the value, we want to unhide it.
 					if( mHideValue && mUserEdit )
 					{
-						// mUserEdit is reset only on this path, so it stays set after user changes
-						// made while the value was shown.
+						// mUserEdit is also cleared by HideValue, so user changes made while the
+						// value was shown do not count here.
 						mUserEdit = false;
 						mHideValue = false;
 
