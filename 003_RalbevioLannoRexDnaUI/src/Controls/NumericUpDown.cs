@@ -165,12 +165,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 		/// <summary>
 		/// Example with Minimum 0 and Maximum 100: a value of 150 becomes Math.Min(Math.Max(150,
 		/// 0), 100) = 100. If that changes the spinner, its ValueChanged handler writes 100 back
-		/// into CurrentValue, so the property ends up in range.
+		/// into CurrentValue; otherwise the translator writes it back, so the property ends up in
+		/// range.
 		/// </summary>
 		private void OnCurrentValueChanged(object host, string propertyName, object value)
 		{
 			// make sure it satisfies Minimum and Maximum constraints:
 			mSpinner.Value = Math.Min(Math.Max((decimal) value, Minimum), Maximum);
+			if (mSpinner.Value != (decimal) value)
+				CurrentValue = mSpinner.Value;
 			// The event is raised on every translation, so a clamped value that is written back
 			// raises it twice.
 			OnCurrentValueChanged(EventArgs.Empty);
