@@ -90,6 +90,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 
 				mUserEdit = true;
 				base.UpButton();
+				mUserEdit = false;
 			}
 
 			public override void DownButton()
@@ -113,6 +114,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 
 				mUserEdit = true;
 				base.DownButton();
+				mUserEdit = false;
 			}
 
 			/// <summary>
@@ -131,9 +133,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 
 			protected override void UpdateEditText()
 			{
-				// Text is reformatted only after a successful parse, so unparsable input stays in
-				// the box.
-				if (ensureParsed())
+				// Any pending edit is parsed first and the text is then reformatted from Value, so
+				// unparsable input is replaced by the previous valid value.
+				ensureParsed();
 				{
 					// ChangingText marks this Text change as internal rather than a user edit. The
 					// format string is built in invariant culture, so DecimalPlaces 1 gives
@@ -175,7 +177,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 				if (UserEdit)
 				{
 					mUserEdit = true;
-					return parseEditText();
+					bool parsed = parseEditText();
+					mUserEdit = false;
+					return parsed;
 				}
 
 				return true;
