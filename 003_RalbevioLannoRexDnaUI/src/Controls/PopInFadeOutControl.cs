@@ -164,7 +164,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 				// Seeking the pop-in storyboard to its explicit duration makes it complete. Its
 				// Completed handler then starts the fade at once because mOverrideMouse is set.
 				if (mWatchedStoryboard != null)
-					mWatchedStoryboard.Seek(mWatchedStoryboard.Duration.HasTimeSpan ? mWatchedStoryboard.Duration.TimeSpan : default(TimeSpan));
+					mWatchedStoryboard.Seek(mWatchedStoryboardContext, mWatchedStoryboard.Duration.HasTimeSpan ? mWatchedStoryboard.Duration.TimeSpan : default(TimeSpan), TimeSeekOrigin.BeginTime);
 				else
 					mFadeoutStoryboard.Begin();
 			}
@@ -218,7 +218,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 			// With the mouse over the control no timer is started, and OnMouseLeave starts one
 			// later. resetInterval runs after assignment because it acts only on an existing
 			// timer.
-			if (!IsMouseDirectlyOver)
+			if (!IsMouseOver)
 			{
 				mFadeoutTimer = new Timer();
 				resetInterval();
@@ -262,7 +262,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 			if (timer == mFadeoutTimer)
 			{
 				destroyTimer();
-				if (!IsMouseDirectlyOver)
+				if (!IsMouseOver)
 					mFadeoutStoryboard.Begin();
 			}
 		}
