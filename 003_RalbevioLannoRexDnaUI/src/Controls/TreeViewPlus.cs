@@ -560,10 +560,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
             while (path.Count > 0)
             {
                 // Anyway we can find the requested type of container, do so.
-                TreeViewItem containerItem = generator.ContainerFromItem(path.Pop()) as TreeViewItem;
+                TreeViewItem containerItem = generator.ContainerFromItem(path.Peek()) as TreeViewItem;
                 if (containerItem != null)
                 {
                     hasWaitedOnce = false;
+                    path.Pop();
 
                     // Expand the TreeViewItem if needed and reset state to pre-call settings.
                     if (!containerItem.IsExpanded)
