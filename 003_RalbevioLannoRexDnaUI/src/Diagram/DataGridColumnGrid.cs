@@ -212,14 +212,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			}
 
 			// Leftover width is divided by the number of occupied columns and added to every
-			// column. Example: widths 40 and 60 with 200 available leave 100 over, so each column
+			// occupied column. Example: widths 40 and 60 with 200 available leave 100 over, so each column
 			// gets 50 more and becomes 90 and 110.
 			if (countResolvedColumns > 0)
 			{
 				double additionalWidth = Math.Max(0, finiteWidth - totalWidth) / countResolvedColumns;
 				for (int i = 0; i < columnWidths.Length; i++)
 				{
-					columnWidths[i] += additionalWidth;
+					if (Array.Exists(infos, info => info.ColumnIndex == i))
+						columnWidths[i] += additionalWidth;
 				}
 
 				var sortedChildInfos = new Rect[infos.Length];
