@@ -589,6 +589,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
                     if (newGroupData != null)
                     {
+                        if (newGroupData.SubitemIds == null)
+                        {
+                            newGroupData.SubitemIds = new System.Collections.Generic.List<long>();
+                        }
+
                         newGroupData.SubitemIds.Add(nodedata.Id);
                     }
 
@@ -715,7 +720,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                         groupKey = 0;
                     }
 
-                    if (nodedata.IsGroup)
+                    if (nodedata.IsGroup && nodedata.SubitemIds != null)
                     {
                         foreach (long subKey in nodedata.SubitemIds)
                         {
