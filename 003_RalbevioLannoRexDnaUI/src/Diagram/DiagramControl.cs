@@ -498,10 +498,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 							}
 							if (adornment.ContentTemplate != null) {
 								var rotateHandle = adornment.ContentTemplate.FindName(adornment.LocationElementName, adornment) as FrameworkElement;
-								if (!double.IsNaN(rotateHandle.Width)) {
+								if (rotateHandle != null && !double.IsNaN(rotateHandle.Width)) {
 									addW=rotateHandle.Width;	
 								}
-								if (!double.IsNaN(rotateHandle.Height)) {
+								if (rotateHandle != null && !double.IsNaN(rotateHandle.Height)) {
 									addH=rotateHandle.Height;
 								}
 							}						
@@ -625,8 +625,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 		/// <summary>
 		/// Projects a point at right angles onto the line through lineStart at lineAngle degrees,
 		/// using y = m·x + b. Example: a line through (0,0) at 45 degrees, with a slope of about 1,
-		/// projects (2,0) to x = 2/2 = 1, giving about (1,1). For exactly 90 or 180 the result is
-		/// lineStart's X with the point's Y.
+		/// projects (2,0) to x = 2/2 = 1, giving about (1,1). For exactly 90 the result is
+		/// lineStart's X with the point's Y, and for exactly 180 the point's X with lineStart's Y.
 		/// </summary>
 		private static Point projectPointToLine(Point lineStart, double lineAngle, Point point) {
 			Point projectedPoint;
@@ -638,7 +638,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 				var projectedY = lineSlope * projectedX + yIntercept;
 				projectedPoint = new Point(projectedX, projectedY);
 			} else {
-				projectedPoint = new Point(lineStart.X, point.Y);
+				projectedPoint = lineAngle == 180 ? new Point(point.X, lineStart.Y) : new Point(lineStart.X, point.Y);
 			}
 			return projectedPoint;
 		}
@@ -792,6 +792,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 		/// </summary>
 		private void this_LayoutCompleted(object sender, DiagramEventArgs e) {
 			this.LayoutCompleted -= this_LayoutCompleted;
+			mIsHandlingLayoutCompleted = false;
 			foreach (var link in this.Links) {
 				var lineItemData = link.Data as DiagramLine;
 				if (lineItemData !=null && lineItemData.Points!=null) {
