@@ -268,7 +268,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				{
 					if (Clipboard.ContainsImage())
 					{
-						var bmp = System.Windows.Forms.Clipboard.GetImage();
+						using (var bmp = System.Windows.Forms.Clipboard.GetImage())
 
 						if (bmp != null)
 						{
