@@ -534,6 +534,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
                         }
                     }
                 }
+
+                return true;
             }
             return false;
         }
