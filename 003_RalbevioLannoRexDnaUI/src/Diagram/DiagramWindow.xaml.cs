@@ -1360,7 +1360,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         private double snapSize(DiagramInfo info, double size) {
             if (info.SnapMode == DiagramSnapMode.SnapToGrid) {
                 // Example: a size of 95 with a grid size of 10 gives 95 + (10 - 5) = 100.
-                size += (info.GridSize - (size % info.GridSize));
+                size += (info.GridSize - (size % info.GridSize)) % info.GridSize;
             }
             return size;
         }
