@@ -56,7 +56,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				var info = ((DiagramControl)this.Diagram).DiagramInfo;
 				// A spot check: the visual drawn at position index must carry Lines[index];
 				// indices beyond the end of Lines are not checked.
-				if ((info != null) && (index >= 0) && (index < info.Lines.Count) && (link.Data != info.Lines[index]))
+				if ((info != null) && (link != null) && (index >= 0) && (index < info.Lines.Count) && (link.Data != info.Lines[index]))
 				{	// Index mismatch
 					rebuildIndexMap();
 					if (mIndexMap != null)
