@@ -79,12 +79,17 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                 }
             }
 
-            // Every raw row becomes visible, one index per position in order, whatever the
-            // headers' expansion state or the previous filter.
+            // Every header and every row under an expanded header or before any header becomes
+            // visible, one index per position in order, whatever the previous filter.
             mIndexes.Clear();
+            PaletteCategoryHeader currentHeader = null;
             for (int sourceIndex = 0; sourceIndex < mRawList.Count; sourceIndex++)
             {
-                mIndexes.Add(sourceIndex);
+                var header = mRawList[sourceIndex] as PaletteCategoryHeader;
+                if (header != null)
+                    currentHeader = header;
+                if (header != null || currentHeader == null || currentHeader.IsExpanded)
+                    mIndexes.Add(sourceIndex);
             }
 
             OnPropertyChanged("Count");
@@ -406,7 +411,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                 var header = sender as PaletteCategoryHeader;
                 if (header != null && sourceIndex >= 0)
                 {
-                    // Rows up to the next header that pass the name test are inserted right after
+                    // Rows up to the next header that pass the filter are inserted right after
                     // the header's visible entry, in raw order, so mIndexes stays ascending; they
                     // are announced in one Add.
                     if (header.IsExpanded)
@@ -424,9 +429,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                             if (nextHeader != null)
                                 break;
                             var item = mRawList[sourcePosition] as PaletteItem;
-                            if( (item != null && string.IsNullOrEmpty(mFilter)) || string.IsNullOrEmpty(item.Name) || item.Name.IndexOf(mFilter, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                            if (matchesFilter(item, header))
                             {
-                                newItems.Add(item);
+                                newItems.Add(mRawList[sourcePosition]);
                                 mIndexes.Insert(indexInsertPosition + positionOffset, sourcePosition);
                                 ++positionOffset;
                             }
@@ -442,9 +447,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                     else
                     {
                         // Checking if collapsed has any impact
-                        var indexPosition = mIndexes.IndexOf(sourceIndex) + 1;
+                        var indexPosition = mIndexes.IndexOf(sourceIndex);
                         if (indexPosition != -1)
                         {
+                            ++indexPosition;
                             // Walks the raw rows under the header, comparing each with the visible
                             // entry just after the header. Because visible entries are ascending,
                             // a match means that row is shown, so it is cut out and the next
