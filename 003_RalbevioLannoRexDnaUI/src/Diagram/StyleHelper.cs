@@ -467,7 +467,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 		{
 			// Only exact DiagramShape and DiagramImage instances are mapped to wrappers.
 			// Subclasses fall through to their own runtime type.
-			if (item.GetType() == typeof(DiagramShape))
+			if (item != null && item.GetType() == typeof(DiagramShape))
 			{
 				DiagramShape diagramShape = (DiagramShape)item;
 				ensureShapeTypes();
@@ -477,7 +477,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 					return type;
 				}
 			}
-			else if (item.GetType() == typeof(DiagramImage))
+			else if (item != null && item.GetType() == typeof(DiagramImage))
 			{
 				DiagramImage diagramImage = (DiagramImage)item;
 				ensureImageTypes();
