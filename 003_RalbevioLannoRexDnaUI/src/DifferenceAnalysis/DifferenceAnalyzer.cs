@@ -1826,9 +1826,9 @@ namespace Ralbevio.LannoRex.Dna.UI.DifferenceAnalysis
                             break;
                         }
                         Int32 newEndCount = scorePlacement(mNewText, currentChange.StartIndexB,
-                            currentChange.InsertCount - checkIndex - 1) +
+                            currentChange.InsertCount - checkIndex) +
                             scorePlacement(mOldText, nextChange.StartIndexA,
-                            nextChange.DeleteCount - checkIndex - 1);
+                            nextChange.DeleteCount - checkIndex);
                         if (newEndCount >= endCount)
                         {
                             endCount = newEndCount;
