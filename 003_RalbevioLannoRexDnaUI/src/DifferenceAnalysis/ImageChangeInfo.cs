@@ -84,11 +84,12 @@ namespace Ralbevio.LannoRex.Dna.UI.DifferenceAnalysis
 		{
 			if (mData != null)
 			{
-				using (System.IO.MemoryStream stream = new System.IO.MemoryStream(mData))
-					return System.Drawing.Image.FromStream(stream);
+				// GDI+ needs the stream to stay open for the lifetime of the image.
+				System.IO.MemoryStream stream = new System.IO.MemoryStream(mData);
+				return System.Drawing.Image.FromStream(stream);
 			}
 
-			return new System.Drawing.Bitmap(0, 0);
+			return new System.Drawing.Bitmap(1, 1);
 		}
 
 		private byte[] mHash;
