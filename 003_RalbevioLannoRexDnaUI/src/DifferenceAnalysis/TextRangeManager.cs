@@ -143,15 +143,24 @@ namespace Ralbevio.LannoRex.Dna.UI.DifferenceAnalysis {
 
 			/// <summary>
 			/// The mirror case for a new removed range, using OriginalLength. Ranges at or after
-			/// its start shift left and spanning ranges shrink; for example, start 10 becomes 7 for
+			/// its end shift left and overlapping ranges shrink; for example, start 12 becomes 9 for
 			/// a removal at 8 with original length 3.
 			/// </summary>
 			public static RangeUpdate TryCreateForNewRemoval(RemovedTextRange removedRange, ManagedTextRange testRange) {
 				int testEnd = testRange.StartIndex + testRange.Length;
-				if (testRange.StartIndex >= removedRange.StartIndex) {
+				int removedEnd = removedRange.StartIndex + removedRange.OriginalLength;
+				if (testRange.StartIndex >= removedEnd) {
 					return new MoveUpdate(testRange, removedRange.OriginalLength);
+				} else if (testRange.StartIndex >= removedRange.StartIndex) {
+					int cut = testEnd - removedEnd;
+					int resize = cut > 0 ? testRange.Length - cut : testRange.Length;
+					return new MoveAndResizeUpdate(testRange, testRange.StartIndex - removedRange.StartIndex, resize);
 				} else if (testEnd > removedRange.StartIndex) {
-					return new ResizeUpdate(testRange, removedRange.OriginalLength);
+					if (testEnd > removedEnd) {
+						return new ResizeUpdate(testRange, removedRange.OriginalLength);
+					} else {
+						return new ResizeUpdate(testRange, testEnd - removedRange.StartIndex);
+					}
 				}
 				return null;
 			}
