@@ -661,7 +661,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// The stream is rewound after Save, because FromStream reads from the current
 				// position.
 				outStream.Seek( 0, SeekOrigin.Begin );
-				image = System.Drawing.Image.FromStream( outStream );
+				using( Image streamImage = System.Drawing.Image.FromStream( outStream ) )
+					image = new System.Drawing.Bitmap( streamImage );
 			}
 			
 			// Without this attachment, editor_ImageResized would no longer recognise the new image
@@ -773,7 +774,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			mContextMenu.PlacementTarget = editor;
 			// The closing handler removes itself, so each opening pairs exactly one
 			// InitializeContextMenu with one UninitializeContextMenu.
-			mContextMenu.ContextMenuClosing += mContextMenu_ContextMenuClosing;
+			mContextMenu.Closed += mContextMenu_Closed;
 			InitializeContextMenu( mContextMenu );
 			mContextMenu.IsOpen = true;
 		}
@@ -782,6 +783,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 		{
 			var theMenu = (System.Windows.Controls.ContextMenu)sender;
 			theMenu.ContextMenuClosing -= mContextMenu_ContextMenuClosing;
+			UninitializeContextMenu( theMenu );
+		}
+
+		private void mContextMenu_Closed( object sender, RoutedEventArgs e )
+		{
+			var theMenu = (System.Windows.Controls.ContextMenu)sender;
+			theMenu.Closed -= mContextMenu_Closed;
 			UninitializeContextMenu( theMenu );
 		}
 
