@@ -709,13 +709,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 				{
 					if ((properties.SpacingAfter != null) && (properties.SpacingAfter.Value == 0))
 					{
-						Commands.DocumentCommands.ToggleSpaceBeforeParagraph.ImageSourceSmall = mAddSpaceBeforeParagraphImageSource;
-						Commands.DocumentCommands.ToggleSpaceBeforeParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_AddSpaceBeforeParagraph;
+						Commands.DocumentCommands.ToggleSpaceAfterParagraph.ImageSourceSmall = mAddSpaceAfterParagraphImageSource;
+						Commands.DocumentCommands.ToggleSpaceAfterParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_AddSpaceAfterParagraph;
 					}
 					else
 					{
-						Commands.DocumentCommands.ToggleSpaceBeforeParagraph.ImageSourceSmall = mRemoveSpaceBeforeParagraphImageSource;
-						Commands.DocumentCommands.ToggleSpaceBeforeParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_RemoveSpaceBeforeParagraph;
+						Commands.DocumentCommands.ToggleSpaceAfterParagraph.ImageSourceSmall = mRemoveSpaceAfterParagraphImageSource;
+						Commands.DocumentCommands.ToggleSpaceAfterParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_RemoveSpaceAfterParagraph;
 					}
 				}
 				return true;
