@@ -31,7 +31,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 	internal sealed partial class DocumentEditor : ContentPane {
 		
 		/// <summary>
-		/// Toggles the SpacingBefore of the selected paragraphs and relabels the shared ribbon
+		/// Toggles the SpacingAfter of the selected paragraphs and relabels the shared ribbon
 		/// command so that it shows the opposite action next time.
 		/// </summary>
 		private bool executeToggleSpaceAfterParagraph(ICommand command, object parameter) {
@@ -40,12 +40,12 @@ namespace Ralbevio.LannoRex.Dna.UI {
 				// Spacing is added only when every selected paragraph has exactly 0; HasValue is
 				// false for mixed values. For example, one paragraph at 0 and one at 12pt give no
 				// value, so the else branch clears both to 0.
-				if ((paragraphUpdate.SpacingBefore.HasValue) && (paragraphUpdate.SpacingBefore.Value == 0)) {
-					paragraphUpdate.SpacingBefore = DocumentUtility.PointsToDocumentUnits(12);
+				if ((paragraphUpdate.SpacingAfter.HasValue) && (paragraphUpdate.SpacingAfter.Value == 0)) {
+					paragraphUpdate.SpacingAfter = DocumentUtility.PointsToDocumentUnits(12);
 					DocumentCommands.ToggleSpaceAfterParagraph.ImageSourceSmall = mRemoveSpaceAfterParagraphImageSource;
 					DocumentCommands.ToggleSpaceAfterParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_RemoveSpaceAfterParagraph;
 				} else {
-					paragraphUpdate.SpacingBefore = 0;
+					paragraphUpdate.SpacingAfter = 0;
 					DocumentCommands.ToggleSpaceAfterParagraph.ImageSourceSmall = mAddSpaceAfterParagraphImageSource;
 					DocumentCommands.ToggleSpaceAfterParagraph.Label = Ralbevio.LannoRex.Dna.UI.Properties.Resources.DocumentEditor_AddSpaceAfterParagraph;
 				}
