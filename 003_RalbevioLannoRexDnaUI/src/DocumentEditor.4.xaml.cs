@@ -809,7 +809,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 								for(int i = e.NewStartingIndex; i < count; i++)
 								{
 									DocumentStyle style = (DocumentStyle)e.NewItems[i - e.NewStartingIndex];
-									mWatchedStyles.Add(new KeyValuePair<string, DocumentStyle>(style.Name, style));
+									mWatchedStyles.Insert(i, new KeyValuePair<string, DocumentStyle>(style.Name, style));
 									PropertyChangedEventManager.AddListener(style, this, string.Empty);
 								}
 								break;
@@ -826,7 +826,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 								for(int i = e.OldStartingIndex; i < count; i++)
 								{
 									DocumentStyle style = (DocumentStyle)e.OldItems[i - e.OldStartingIndex];
-									KeyValuePair<string, DocumentStyle> oldPair = mWatchedStyles[i];
+									KeyValuePair<string, DocumentStyle> oldPair = mWatchedStyles[e.OldStartingIndex];
 									DocumentStyle watchedStyle = oldPair.Value;
 									if(style != watchedStyle)
 									{
