@@ -181,7 +181,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 		}
 		private void restoreContextMenu()
 		{
-			mContextMenu.ItemsSource = mContextMenuItems;
+			if (!mContextMenu.Items.Contains(mContextMenuInnerMenu))
+				mContextMenu.Items.Add(mContextMenuInnerMenu);
 		}
 		internal void MakeSimpleContextMenu()
 		{
@@ -745,7 +746,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 							// In preserve mode the document's own formatting is kept; only table
 							// grid lines are hidden and style names are made readable.
 							editor.Options.TableOptions.GridLines = RichEditTableGridLinesVisibility.Hidden;
-							editor.ForceStyleNamesReadable(Context.Project);
+							if (Context != null && Context.Project != null)
+								editor.ForceStyleNamesReadable(Context.Project);
 						}
 					}
 
