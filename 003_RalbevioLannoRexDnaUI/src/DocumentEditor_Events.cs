@@ -1031,8 +1031,8 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// </returns>
         bool canSetAutomaticTextColor(ICommand command, object parameter)
         {
-            // The automatic button is checked when the selection's colour equals the default text
-            // colour, and indeterminate when no colour is reported.
+            // The automatic button is checked when the selection's colour is empty or equals the
+            // default text colour, and indeterminate when no colour is reported.
             var checkableParameter = parameter as ICheckableCommandParameter;
             var textcmd = new TextColorCommand(editor);
             if (checkableParameter != null)
@@ -1040,7 +1040,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 Color? color = textcmd.GetColor();
                 if (color != null)
                 {
-                    checkableParameter.IsChecked = (color.Value == CharacterStyleInfo.Default.TextColor.Value.ToDrawingColor());
+                    checkableParameter.IsChecked = (color.Value.IsEmpty || color.Value == CharacterStyleInfo.Default.TextColor.Value.ToDrawingColor());
                 }
                 else
                     checkableParameter.IsChecked = null;
