@@ -1483,8 +1483,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					}
 				}
 			}
-			float marginTop = this.mEditor.Document.Sections[0].Margins.Left;
-			float marginBottom = this.mEditor.Document.Sections[0].Margins.Right;
+			float marginTop = this.mEditor.Document.Sections[0].Margins.Top;
+			float marginBottom = this.mEditor.Document.Sections[0].Margins.Bottom;
 			// Left and right margins take 6/17 and 3/17 of the width, leaving 8/17 for text. For
 			// example, a width of 2550 gives 900 and 450.
 			float marginLeft = width * 6 / 17;
