@@ -660,7 +660,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
 				if (newValue != IgnoreXML)
 				{
-					this.IgnoreXML = this.setBoolean(value);
+					this.mSpellChecker.IgnoreXML = newValue;
           raiseOptionChangedIfNeeded();
 				}
 			}
@@ -674,7 +674,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreCapitalizedWords)
 				{
-          this.IgnoreCapitalizedWords = this.setBoolean(value);
+          this.mSpellChecker.SetIgnoreCapitalizedWords(newValue);
 					raiseOptionChangedIfNeeded();
 				}
 			}
@@ -692,7 +692,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = !this.setBoolean(value);
 				if (newValue != this.WarnDuplicates)
 				{
-					this.WarnDuplicates = newValue;
+					this.mSpellChecker.WarnDuplicates = newValue;
           raiseOptionChangedIfNeeded();
 				}
 			}
@@ -710,7 +710,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreURLsAndEmailAddresses)
 				{
-					this.IgnoreURLsAndEmailAddresses = this.setBoolean(value);
+					this.mSpellChecker.IgnoreURLsAndEmailAddresses = newValue;
 					raiseOptionChangedIfNeeded();
 				}
 			}
@@ -724,7 +724,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreURLsAndEmailAddresses)
 				{
-					this.IgnoreURLsAndEmailAddresses = this.setBoolean(value);
+					this.mSpellChecker.IgnoreURLsAndEmailAddresses = newValue;
 					raiseOptionChangedIfNeeded();
 				}
 			}
@@ -738,7 +738,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
 				if (newValue != this.IgnoreWordsWithDigits)
 				{
-					this.IgnoreWordsWithDigits = this.setBoolean(value);
+					this.mSpellChecker.IgnoreWordsWithDigits = newValue;
 					raiseOptionChangedIfNeeded();
 				}
 			}
@@ -797,9 +797,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			
 			if (service != null)
 			{
-        // A table bound to a different service is disposed, so it stops listening before the new
-        // table is made.
-        if (this.mAutocorrectTable != null && this.mAutocorrectTable.Service != service)
+        // Any earlier table is disposed, so it stops listening before the new table is made.
+        if (this.mAutocorrectTable != null)
         {
           this.mAutocorrectTable.Dispose();
           this.mAutocorrectTable = null;
