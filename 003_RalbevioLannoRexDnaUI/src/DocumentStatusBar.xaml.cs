@@ -124,7 +124,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			}
 			if (e.OldValue != null) {
 				DocumentEditor oldSecondaryEditor = (e.OldValue as DocumentEditor);
-				BindingOperations.ClearBinding(oldSecondaryEditor, DocumentStatusBar.SecondaryZoomProperty);
+				BindingOperations.ClearBinding(t, DocumentStatusBar.SecondaryZoomProperty);
 				GotFocusEventManager.RemoveListener(oldSecondaryEditor, t);
 				LostFocusEventManager.RemoveListener(oldSecondaryEditor, t);
 				PageInfoChangedEventManager.RemoveListener(oldSecondaryEditor, t);
