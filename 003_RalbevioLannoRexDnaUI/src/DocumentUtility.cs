@@ -2814,7 +2814,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             encoder.Save(stream);
 
             stream.Seek(0, SeekOrigin.Begin);
-            bitmap = System.Drawing.Image.FromStream(stream);
+            using (System.Drawing.Image source = System.Drawing.Image.FromStream(stream))
+            {
+              bitmap = new System.Drawing.Bitmap(source);
+            }
           }
 
           // Copy attachment data.
