@@ -1148,8 +1148,8 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
 
         /// <summary>
-        /// Releases the XPS container, detaches the title listener, the change monitor and the
-        /// IsActive handler, and marks the pane disposed so that IsDisposed reports it.
+        /// Releases the XPS container, detaches the title and close-request listeners, the change
+        /// monitor and the IsActive handler, and marks the pane disposed so that IsDisposed reports it.
         /// </summary>
         public void Dispose()
         {
@@ -1160,6 +1160,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             if (mTitleProvider != null)
             {
                 PropertyChangedEventManager.RemoveListener(mTitleProvider, this, "Title");
+                CloseRequestedEventManager.RemoveListener(mTitleProvider, this);
             }
 
             if (mChangeMonitor != null)
