@@ -188,9 +188,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             // Ignores the change showZoom makes when it copies CurrentZoom into the box.
             if (mIsShowingZoom) return;
 
-            this.ZoomMode = ZoomMode.Percentage;
             // The cast truncates, so a typed 87.5 becomes 87.
-            this.CurrentZoom = (int)udPercent.CurrentValue;
+            float typedZoom = (int)udPercent.CurrentValue;
+            this.ZoomMode = ZoomMode.Percentage;
+            this.CurrentZoom = typedZoom;
         }
 
         #endregion
