@@ -265,9 +265,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 			int itemCount = 0;
 			foreach (object item in subitems)
 			{
-				itemCount++;
 				if (itemCount >= originalIndex)
 					break;
+				itemCount++;
 
 				if (item is Category)
 					oldIndexOffset++;
@@ -345,7 +345,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		{
 			Category category = item as Category;
 			if (category != null)
-				return mList.IndexOf(category);
+				return mList.IndexOf(category) >= 0 ? mList.IndexOf(category) + mOffset : -1;
 
 			if (mOffset == 1)
 				if (item is EmptyCategory)
