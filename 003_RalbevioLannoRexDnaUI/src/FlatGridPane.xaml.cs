@@ -2271,6 +2271,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				mOriginalGridSetupName = GridSetupName;
 				mIsGridSetupChangedInternal = false;
 				resetIsGridSetupChanged();
+				return true;
 			}
 			return false;
 		}
