@@ -233,7 +233,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 				return;
 			if ( e.Action == NotifyCollectionChangedAction.Remove
 				|| e.Action == NotifyCollectionChangedAction.Replace
-				|| e.Action == NotifyCollectionChangedAction.Add )
+				|| e.Action == NotifyCollectionChangedAction.Add
+				|| e.Action == NotifyCollectionChangedAction.Move )
 			{
 				// Replace arrives with both old and new items, so it is handled as removals
 				// followed by insertions; old items missing from the map are skipped.
