@@ -177,7 +177,16 @@ namespace Ralbevio.LannoRex.Dna.UI
 				NamedTypeface[] items = new NamedTypeface[count];
 				mRecentTypefaces.CopyTo(mMaxRecentFonts, items, 0, count);
 				mRecentTypefaces.RemoveRange(mMaxRecentFonts, count);
-				OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)items, mMaxRecentFonts + 1));
+				if (mMaxRecentFonts == 0)
+				{
+					// Every recent font is gone, so the recent separator leaves the flat list too.
+					Object[] all = new Object[count + 1];
+					all[0] = mRecentFontSeparator;
+					items.CopyTo(all, 1);
+					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)all, 0));
+				}
+				else
+					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)items, mMaxRecentFonts + 1));
 			}
 		}
 
