@@ -527,7 +527,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 
 					// Opened through the template path, so the example does not become tied to the
 					// temporary file name.
-					ret = mContext.TryOpenProjectFromTemplate(tempFileName, false, false, out ex);
+					if (ex == null) ret = mContext.TryOpenProjectFromTemplate(tempFileName, false, false, out ex);
 				}
 				finally {
 					if (tempFileName != null) {
@@ -952,10 +952,11 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		#region IDisposable Members
 
 		/// <summary>
-		/// Releases only the change monitor; the command table and the context are left as they
-		/// are.
+		/// Releases the change monitor and the project-opened subscription; the command table and
+		/// the context are left as they are.
 		/// </summary>
 		public void Dispose() {
+			mContext.ProjectOpened -= new EventHandler(mContext_ProjectOpened);
 			if (mSnapshotChangeMonitor != null) {
 				mSnapshotChangeMonitor.Dispose();
 				mSnapshotChangeMonitor = null;
