@@ -487,6 +487,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 
          if( effectSupported == false )
          {
+            this.removeInsertionAdorner();
+            this.removeParentAdorner();
             this.mTargetRow = null;
             this.mParentRow = null;
             this.mOverInsertionIndex = -1;
@@ -995,10 +997,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             lastVisibleItemIndex = ( int )Math.Floor( ( viewportTopItem + viewportItems ) - 1 );
 
             // Check that the first and last items are between range of items
-            firstVisibleItemIndex = Math.Max( 0, Math.Min( grid.Items.Count, firstVisibleItemIndex ) );
-            // Both indexes are clamped into the range 0 to Items.Count. With 8 items, the 12 from
-            // the example becomes 8.
-            lastVisibleItemIndex = Math.Max( 0, Math.Min( grid.Items.Count, lastVisibleItemIndex ) );
+            firstVisibleItemIndex = Math.Max( 0, Math.Min( grid.Items.Count - 1, firstVisibleItemIndex ) );
+            // Both indexes are clamped into the range 0 to Items.Count - 1. With 8 items, the 12 from
+            // the example becomes 7.
+            lastVisibleItemIndex = Math.Max( 0, Math.Min( grid.Items.Count - 1, lastVisibleItemIndex ) );
             return true;
          }
 
