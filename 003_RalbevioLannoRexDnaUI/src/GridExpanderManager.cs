@@ -132,18 +132,20 @@ namespace Ralbevio.LannoRex.Dna.UI
 				if (mIsRows)
 				{
 					doLayout = (mGrid.ActualHeight > 0);
-					BindingOperations.SetBinding(this, GridLengthProperty, new Binding("ActualHeight")
-					                                                       	{
-					                                                       		Source = this
-					                                                       	});
+					if (!doLayout)
+						BindingOperations.SetBinding(this, GridLengthProperty, new Binding("ActualHeight")
+						                                                       	{
+						                                                       		Source = mGrid
+						                                                       	});
 				}
 				else
 				{
 					doLayout = (mGrid.ActualWidth > 0);
-					BindingOperations.SetBinding(this, GridLengthProperty, new Binding("ActualWidth")
-					                                                       	{
-					                                                       		Source = this
-					                                                       	});
+					if (!doLayout)
+						BindingOperations.SetBinding(this, GridLengthProperty, new Binding("ActualWidth")
+						                                                       	{
+						                                                       		Source = mGrid
+						                                                       	});
 				}
 				if (doLayout)
 				{
