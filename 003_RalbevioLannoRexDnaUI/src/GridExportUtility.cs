@@ -25,11 +25,13 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			}
 
 			StringBuilder builder = new StringBuilder();
+			bool firstRow = true;
 			foreach (Requirement item in items) {
 				// The line break goes before every row except the first, so the text has no
 				// trailing newline. An empty item list yields an empty string.
-				if (builder.Length > 0)
+				if (!firstRow)
 					builder.AppendLine();
+				firstRow = false;
 				bool firstColumn = true;
 				GridRequirementFacade facade = new GridRequirementFacade(item);
 				foreach (RequirementReportColumn reportColumn in reportColumns) {
