@@ -613,7 +613,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             List<string> repeaters;
             // Until descriptors have been requested the table is null, and no changes are
             // repeated.
-            if (mPropertyChangeRepeatTable != null && mPropertyChangeRepeatTable.TryGetValue(e.PropertyName, out repeaters))
+            if (mPropertyChangeRepeatTable != null && e.PropertyName != null && mPropertyChangeRepeatTable.TryGetValue(e.PropertyName, out repeaters))
             {
                 foreach (string propertyName in repeaters)
                     base.OnPropertyChanged(propertyName);
