@@ -57,6 +57,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
             }
 
             CollectionChangedEventManager.AddListener(column.ValueMappings, this);
+
+            this.updateDuplicateWarning();
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
