@@ -46,7 +46,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		}
 
 		/// <summary>
-		/// Returns <see langword="true"/> if the column was mapped at all and no value mappings were used; that is, the raw value from the import source was directly used.
+		/// Returns <see langword="true"/> if the column was mapped at all and its value could not be parsed; that is, the fallback value was used.
 		/// </summary>
 		public bool UsedFallback
 		{
@@ -98,7 +98,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			int? b = mMappingIndex;
 			// Comparing GetValueOrDefault and HasValue separately keeps a null index distinct from
 			// an index of 0.
-			return a.GetValueOrDefault() == b.GetValueOrDefault() && a.HasValue == b.HasValue && other.mValue == mValue;
+			return a.GetValueOrDefault() == b.GetValueOrDefault() && a.HasValue == b.HasValue && object.Equals(other.mValue, mValue);
 		}
 
 		/// <inheritdoc/>
