@@ -46,12 +46,13 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
          multiBinding.Bindings.Add(new Binding("CanImport"));
          this.SetBinding(CanMoveToNextPageProperty, multiBinding);
 
-         // The timer runs for the page's whole life; while the page is hidden or detached, each
+         // The timer runs while the page is loaded; while the page is hidden or detached, each
          // tick only clears FileExists.
          mTimer = new System.Windows.Threading.DispatcherTimer();
          mTimer.Interval = new TimeSpan(0, 0, 1);
          mTimer.Tick += this.mTimer_Tick;
-         mTimer.Start();
+         this.Loaded += (s, e) => mTimer.Start();
+         this.Unloaded += (s, e) => { mTimer.Stop(); FileExists = false; };
       }
 
       /// <summary>Gets a value indicating whether the selected file exists.</summary>
