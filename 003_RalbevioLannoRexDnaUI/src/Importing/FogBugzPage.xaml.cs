@@ -185,6 +185,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 				if (source != null && Visibility == System.Windows.Visibility.Visible && VisualTreeHelper.GetParent(this) != null)
 				{
 					pnlError.Visibility = System.Windows.Visibility.Collapsed;
+					FogBugzFilter savedFilter = source.Filter;
 					cboFilters.Items.Clear();
 					txError.Text = String.Empty;
 					FogBugzFilter[] filters = null;
@@ -212,10 +213,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 							// A stored filter with an internal name is reselected, matched through
 							// Equals; otherwise the first filter is picked and written back
 							// through the binding.
-							if (source.Filter == null || String.IsNullOrEmpty(source.Filter.InternalName))
+							if (savedFilter == null || String.IsNullOrEmpty(savedFilter.InternalName))
 								cboFilters.SelectedIndex = 0;
 							else
-								cboFilters.SelectedItem = source.Filter;
+								cboFilters.SelectedItem = savedFilter;
 						}
 					}
 				}
