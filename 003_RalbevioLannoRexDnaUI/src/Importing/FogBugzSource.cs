@@ -198,8 +198,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
             // This uses the same static key that LogonToken uses to decrypt, so the stored text
             // decrypts back to this password at sign-in.
             SymmetricEncryption encryptor = new SymmetricEncryption (mEncryptionKey);
+            bool canImport = CanImport;
             mPassword = encryptor.Encrypt (value);
             OnPropertyChanged ("Password");
+            if ( canImport != CanImport ) OnPropertyChanged ("CanImport");
         }
 
         internal override ImportSource Clone ()
@@ -362,6 +364,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
                                                 caseReader.ReadElementContentAsString (),
                                                 columns[index]
                                             );
+                                        } else {
+                                            caseReader.Skip ();
                                         }
                                     } while ( caseReader.IsStartElement () );
                                 }
