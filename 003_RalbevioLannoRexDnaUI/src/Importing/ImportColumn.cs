@@ -173,7 +173,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 						throw new InvalidOperationException(Resources.InvalidOperationException_InvalidDefaultForImportedColumn);
 					}
 					mFallbackValue = value;
-					OnPropertyChanged("DefaultValue");
+					OnPropertyChanged("FallbackValue");
 				}
 			}
 		}
