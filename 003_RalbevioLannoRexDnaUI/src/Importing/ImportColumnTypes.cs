@@ -956,10 +956,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 
             public override object DeserializeFallbackOrMapping(string value)
             {
-                // Read back with the invariant culture and NumberStyles.Number. That style allows
-                // a sign, a decimal point, thousands separators and surrounding whitespace, but no
-                // exponent.
-                return double.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
+                // Read back with the invariant culture and NumberStyles.Number plus an exponent.
+                // That allows a sign, a decimal point, thousands separators, surrounding whitespace
+                // and the exponent form that invariant text uses for very small or large values.
+                return double.Parse(value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture);
             }
 
             protected override bool TryParseValueCore(string rawValue, out object value)
