@@ -187,7 +187,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			if( source == null )
 				throw new ArgumentNullException( "source" );
 			// Data can only be read from a source that has finished.
-			if( !source.IsFinished || ( source.Error != null && source.IsCanceled ) )
+			if( !source.IsFinished || ( source.Error != null || source.IsCanceled ) )
 				throw new InvalidOperationException();
 
 			// Temporarily remove the filter while, to avoid having a large number of
@@ -231,8 +231,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			// Example: rows with 5 fields and a mapper with 3 columns give columnCount 3, and if
 			// all 3 are typed None, actualC reaches 0 and nothing is imported.
 			int actualC = columnCount;
-			foreach( var c in mMapper.Columns )
-				if( c.ColumnType == ImportColumnTypes.None )
+			for( int i = 0; i < columnCount; i++ )
+				if( mMapper.Columns[ i ].ColumnType == ImportColumnTypes.None )
 					actualC--;
 			if( actualC == 0 )
 				return new ProcessedRequirement[ 0 ];
