@@ -127,6 +127,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 				if (source != null && Visibility == System.Windows.Visibility.Visible && VisualTreeHelper.GetParent(this) != null)
 				{
 					pnlError.Visibility = System.Windows.Visibility.Collapsed;
+					SharepointItem storedItem = getItemCallback(source);
 					comboBox.Items.Clear();
 					txError.Text = String.Empty;
 					SharepointItem[] items = null;
@@ -156,10 +157,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 							// first item is picked, which the SelectedItem binding writes back to
 							// the source. For example, three lists and no stored list select the
 							// first list.
-							if (getItemCallback(source) == null || String.IsNullOrEmpty(getItemCallback(source).InternalName))
+							if (storedItem == null || String.IsNullOrEmpty(storedItem.InternalName))
 								comboBox.SelectedIndex = 0;
 							else
-								comboBox.SelectedItem = getItemCallback(source);
+								comboBox.SelectedItem = storedItem;
 						}
 					}
 				}
