@@ -442,7 +442,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
                     results[rowIndex++] = rowResults;
                     // Row processing fills 0 to 90 percent; the compaction pass below uses the
                     // last ten.
-                    Progress = 90 * (((float) rowIndex + 1) / listItemCount);
+                    Progress = 90 * (((float) rowIndex) / listItemCount);
                 }
 
                 string[] columnTitles = new string[columns.Count];
@@ -948,14 +948,14 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
                 /// <summary>
                 /// Values are read as UTC, matching the DateInUtc query option, then shifted to
                 /// local time; the round-trip o pattern gives the same text in every culture. For
-                /// date-only fields the time is cut off while still in UTC, so the result is UTC
-                /// midnight expressed in local time.
+                /// date-only fields the time is cut off after the shift to local time, so the result
+                /// is local midnight of the local date.
                 /// </summary>
                 protected override string ParseAttributeCore(string attributeText)
                 {
                     if (mDateOnly)
                     {
-                        return XmlConvert.ToDateTime(attributeText, XmlDateTimeSerializationMode.Utc).Date.ToLocalTime().ToString("o", CultureInfo.CurrentCulture);
+                        return XmlConvert.ToDateTime(attributeText, XmlDateTimeSerializationMode.Utc).ToLocalTime().Date.ToString("o", CultureInfo.CurrentCulture);
                     }
                     else
                     {
