@@ -40,7 +40,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		public static readonly DependencyProperty FileExistsProperty = FileExistsPropertyKey.DependencyProperty;
 
 		/// <summary>
-		/// Started in the constructor; each tick rechecks whether the chosen file exists.
+		/// Runs while the page is loaded; each tick rechecks whether the chosen file exists.
 		/// </summary>
 		private DispatcherTimer mTimer;
 		/// <summary>
@@ -61,7 +61,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 			mTimer = new DispatcherTimer();
 			mTimer.Interval = new TimeSpan(0, 0, 1);
 			mTimer.Tick += new EventHandler(mTimer_Tick);
-			mTimer.Start();
+			Loaded += delegate { mTimer.Start(); };
+			Unloaded += delegate { mTimer.Stop(); FileExists = false; };
 		}
 
 		/// <summary>
@@ -72,7 +73,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
 		{
 			get { return (Boolean)GetValue(FileExistsProperty); }
 			// The setter goes through the read-only key, so bindings can read FileExists but only
-			// this class, via the timer tick, can change it.
+			// this class, via the timer tick or Unloaded, can change it.
 			private set { SetValue(FileExistsPropertyKey, value); }
 		}
 
