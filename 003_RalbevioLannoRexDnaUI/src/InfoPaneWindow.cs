@@ -36,8 +36,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		/// Initializes a new instance of <see cref="InfoPaneWindow"/>.
 		/// </summary>
 		public InfoPaneWindow() {
-			// Block ALL keyboard input while we are closing
-			InputManager.Current.PreProcessInput += new PreProcessInputEventHandler(Current_PreProcessInput);
+			// ALL keyboard input is blocked while we are closing; the handler is attached only then
 		}
 		private void Current_PreProcessInput(object sender, PreProcessInputEventArgs e) {
 			if (e.StagingItem != null) {
@@ -97,6 +96,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					// Block keyboard input for the close process
 					if (oldFocus != null) {
 						mIsClosing = true;
+						InputManager.Current.PreProcessInput += new PreProcessInputEventHandler(Current_PreProcessInput);
 					}
 
 					Close();
@@ -106,6 +106,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 							new Action(() => {
 								Keyboard.Focus(oldFocus);
 								mIsClosing = false;
+								InputManager.Current.PreProcessInput -= new PreProcessInputEventHandler(Current_PreProcessInput);
 								mIsProcessingShowingChange = false;
 							}),
 							System.Windows.Threading.DispatcherPriority.Background
