@@ -69,7 +69,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             if (lstReplacements.SelectedIndex >= 0)
             {
                 DialogResult = true;
-                
+                mLastSelectedIndex = lstReplacements.SelectedIndex;
             }
         }
 
