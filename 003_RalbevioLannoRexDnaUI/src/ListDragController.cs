@@ -435,6 +435,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 			if (!canDrop)
 			{
+				removeInsertionAdorner();
+				removeParentAdorner();
 				mTargetContainer = null;
 				mParentContainer = null;
 				mOverInsertionIndex = -1;
