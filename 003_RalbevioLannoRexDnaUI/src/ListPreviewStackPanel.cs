@@ -161,14 +161,14 @@ namespace Ralbevio.LannoRex.Dna.UI {
 						float maxSize = float.MaxValue;
 						float minSize = float.MinValue;
 						for (int i = 0; i < maxLevels; i++) {
-							ListLevelInfo level = (values[3 + i] as ListLevelInfo);
-							if (level == null || !level.NumberPosition.HasValue)
+							if (!(values[3 + i] is float))
 								return Binding.DoNothing;
 
-							if (level.NumberPosition.Value < maxSize)
-								maxSize = level.NumberPosition.Value;
-							if (level.NumberPosition.Value > minSize)
-								minSize = level.NumberPosition.Value;
+							float np = (float)values[3 + i];
+							if (np < maxSize)
+								maxSize = np;
+							if (np > minSize)
+								minSize = np;
 						}
 						// Positions from 360 to 5760 give 5400 / 1440 = 3.75 inches, times
 						// InchSize 30 = 112.5; with AvailableWidth 100 the limit is 75, so the
