@@ -198,10 +198,17 @@ namespace Ralbevio.LannoRex.Dna.UI
 							if (mIncludeNone)
 							{
 								mList.Insert(0, NoneWrapper);
+								OnPropertyChanged("Count");
+								OnPropertyChanged("Item[]");
+								OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, mList[0], 0));
 							}
 							else
 							{
+								ListStyleWrapper removedNone = mList[0];
 								mList.RemoveAt(0);
+								OnPropertyChanged("Count");
+								OnPropertyChanged("Item[]");
+								OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedNone, 0));
 							}
 						}
 					}
@@ -304,11 +311,15 @@ namespace Ralbevio.LannoRex.Dna.UI
 							mList.RemoveAt(indexInList);
 						}
 					}
+					Array.Resize(ref removedItems, i);
 
 					// Raise events
-					OnPropertyChanged("Count");
-					OnPropertyChanged("Item[]");
-					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedItems, indexInList));
+					if (i > 0)
+					{
+						OnPropertyChanged("Count");
+						OnPropertyChanged("Item[]");
+						OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedItems, indexInList));
+					}
 				}
 
 				// Adding
@@ -330,11 +341,15 @@ namespace Ralbevio.LannoRex.Dna.UI
 							i++;
 						}
 					}
+					Array.Resize(ref addedItems, i);
 
 					// Raise events
-					OnPropertyChanged("Count");
-					OnPropertyChanged("Item[]");
-					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, addedItems, indexInList));
+					if (i > 0)
+					{
+						OnPropertyChanged("Count");
+						OnPropertyChanged("Item[]");
+						OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, addedItems, indexInList));
+					}
 				}
 
 				// Move
