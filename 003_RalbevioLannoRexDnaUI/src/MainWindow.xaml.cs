@@ -150,7 +150,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					}
 					else
 					{
-						if (mOverrideActivePane != null)
+						if (mOverrideIsActive && (mOverrideActivePane != null))
 						{
 							foreach (ContentPane pane in GetAllPanes())
 							{
@@ -788,9 +788,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 				ms.Seek(0, SeekOrigin.Begin);
 				e.Image = System.Drawing.Image.FromStream(ms);
 			}
-			finally
+			catch
 			{
 				ms?.Dispose();
+				throw;
 			}
 		}
 
@@ -1052,7 +1053,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				}
 			}
 
-			if (mUpdater != null)
+			if (!e.Cancel && (mUpdater != null))
 			{
 				mUpdater.Dispose();
 			}
