@@ -116,6 +116,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 }
                 catch (ArgumentException)
                 {
+                    fileNameWithoutExtension = preferredName;
                     if (preferredName.IndexOf(".", StringComparison.Ordinal) > 0)
                     {
                         // This is the same fallback for the base name: a<b.txt gives a<b, which
