@@ -78,7 +78,7 @@ namespace Ralbevio.LannoRex.Dna.UI.MarkupExtensions
                             return '\\';
                         case 'x':
                             {
-                                string s = value[1].ToString();
+                                string s = value.Substring(2);
                                 int i = int.Parse(s, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
                                 return (char)i;
                             }
@@ -90,6 +90,11 @@ namespace Ralbevio.LannoRex.Dna.UI.MarkupExtensions
                     }
                 }
                 else if (value.Length == 6 && value[0] == '\\' && value[1] == 'u')
+                {
+                    int i = int.Parse(value.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
+                    return (char)i;
+                }
+                else if (value.Length <= 6 && value[1] == 'x')
                 {
                     int i = int.Parse(value.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
                     return (char)i;
