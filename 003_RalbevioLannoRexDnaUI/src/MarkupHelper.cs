@@ -415,9 +415,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 							newImage.ScaleY = imageChanges[ imageChangeIndex ].ScaleY;
 						}
 					}
-					// A zero-length range at the image's offset is used to find the image there;
+					// A one-character range at the image's offset is used to find the image there;
 					// it is recorded only when exactly one is found.
-					DocumentRange imageRange = document.CreateRange( startFixed + imageChanges[ imageChangeIndex ].Position + imageTextOffset, 0 );
+					DocumentRange imageRange = document.CreateRange( startFixed + imageChanges[ imageChangeIndex ].Position + imageTextOffset, 1 );
 					DocumentImageCollection images2 = document.GetImages( imageRange );
 					if( images2 != null && images2.Count == 1 )
 					{
