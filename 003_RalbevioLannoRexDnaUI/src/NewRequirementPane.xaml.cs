@@ -557,6 +557,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 if (this.mIsFinished)
                 {
                     // A work item is queued only while mIsFinished is set.
+                    this.mIsFinished = false;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(this.threadStart));
                 }
             }
@@ -716,9 +717,8 @@ namespace Ralbevio.LannoRex.Dna.UI
                                     this.mIsFinished = true;
                                     break;
                                 }
-                                // Reported to the list box only while the version still matches;
-                                // after a change, the next pass rechecks first.
-                                if (this.mAllRequirementsVersion == this.mOwner.mRequirementsVersion)
+                                // Reported to the list box now; the UI thread adds it only if it
+                                // is still among the matches when the post runs.
                                 {
                                     this.addRequirementToOwner(item);
                                 }
@@ -749,13 +749,12 @@ namespace Ralbevio.LannoRex.Dna.UI
                             {
                                 return false;
                             }
+                            // The list box is told about a dropped match before any early return.
+                            this.removeRequirementFromOwner(requirement);
                             if (this.mAllRequirementsVersion != this.mOwner.mRequirementsVersion)
                             {
                                 return true;
                             }
-                            // The list box is told about a dropped match only while the version is
-                            // unchanged.
-                            this.removeRequirementFromOwner(requirement);
                         }
                     }
                 }
