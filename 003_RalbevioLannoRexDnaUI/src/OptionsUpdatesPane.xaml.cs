@@ -53,10 +53,11 @@ namespace Ralbevio.LannoRex.Dna.UI
          lblStatus.Text = mUpdater.StatusText;
 
          // Optional parts start hidden, so each status case only turns on what it needs. lblError
-         // is not reset here; showDetailsPane hides it.
+         // is reset here as well.
          detailsPane.Visibility = Visibility.Hidden;
          btnDownload.Visibility = Visibility.Hidden;
          btnApplyUpdate.Visibility = Visibility.Hidden;
+         lblError.Visibility = Visibility.Hidden;
 
          lblCurrentVersion.Text = mUpdater.Version.ToString();
 
@@ -102,10 +103,14 @@ namespace Ralbevio.LannoRex.Dna.UI
             lblPublishDate.Text = mUpdater.CurrentUpdate.PostedDate.ToShortDateString();
 
          }
-         if (string.IsNullOrEmpty(mUpdater.CurrentUpdate.HistoricalSummary))
+         // Remove the summary file written by an earlier draw before writing a new one.
+         if (frmSummaryText.Source != null &&
+            System.IO.File.Exists(frmSummaryText.Source.LocalPath))
+            System.IO.File.Delete(frmSummaryText.Source.LocalPath);
+         if (mUpdater.CurrentUpdate == null || string.IsNullOrEmpty(mUpdater.CurrentUpdate.HistoricalSummary))
          {
             // Write returns a path that is loaded into frmSummaryText; Unloaded later deletes the
-            // file through Source.AbsolutePath.
+            // file through Source.LocalPath.
             frmSummaryText.Source = new Uri(WriteContentToHtmlFile.Write(Properties.Resources.Update_NoUpdateSummary));
          }
          else
@@ -155,10 +160,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 
          // Delete the temp html file
          if (frmSummaryText.Source != null && 
-            System.IO.File.Exists(frmSummaryText.Source.AbsolutePath))
+            System.IO.File.Exists(frmSummaryText.Source.LocalPath))
          {
             // Removes the summary file written by showDetailsPane.
-            System.IO.File.Delete(frmSummaryText.Source.AbsolutePath);
+            System.IO.File.Delete(frmSummaryText.Source.LocalPath);
          }
       }
 
