@@ -153,9 +153,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
 			if (string.IsNullOrEmpty(email))
 				return false;
 
-			string pattern = @"[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+(?:[A-Z]{2}|com|org|net|edu|gov|mil|biz|info|mobi|name|aero|asia|jobs|museum)\b";
-			// The input is lower-cased before matching, and the pattern is not anchored, so a
-			// match anywhere in the text is enough.
+			string pattern = @"\A[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+(?:[a-z]{2}|com|org|net|edu|gov|mil|biz|info|mobi|name|aero|asia|jobs|museum)\z";
+			// The input is lower-cased before matching, and the whole text must match.
 			return Regex.IsMatch(email.ToLower(), pattern);
 		}
 
