@@ -137,10 +137,21 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
             foreach (Invitee i in mRemovedInvitees)
             {
                 // Only entries loaded from a saved contact carry a nonzero GlobalId; reviewers
-                // added on this page keep the default 0 and are skipped.
+                // added on this page keep the default 0 and are matched by email instead.
                 if (i.GlobalId > 0)
                 {
                     ctx.Project.RemoveOrsInvitee(ctx.Project.OrsInvitees.GetById(i.GlobalId));
+                }
+                else
+                {
+                    OrsInvitee saved = null;
+                    foreach (OrsInvitee oi in ctx.Project.OrsInvitees)
+                    {
+                        if (String.Equals(oi.Email, i.Email, StringComparison.OrdinalIgnoreCase))
+                            saved = oi;
+                    }
+                    if (saved != null)
+                        ctx.Project.RemoveOrsInvitee(saved);
                 }
             }
             // Cleared for the same reason as mAddedInvitees, so that a removal is applied only
@@ -247,8 +258,13 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
         {
             // Records the removal before taking the entry off the page, so transferInvitees can
             // still read its GlobalId.
-            mRemovedInvitees.Add((Invitee)lstInvitees.SelectedItem);
-            mAvailableInvitees.Remove((Invitee)lstInvitees.SelectedItem);
+            Invitee selected = (Invitee)lstInvitees.SelectedItem;
+            if (selected == null)
+                return;
+            // Reviewers not yet saved only leave the pending additions.
+            if (!mAddedInvitees.Remove(selected))
+                mRemovedInvitees.Add(selected);
+            mAvailableInvitees.Remove(selected);
         }
 
         private void btnAll_Click(object sender, RoutedEventArgs e)
