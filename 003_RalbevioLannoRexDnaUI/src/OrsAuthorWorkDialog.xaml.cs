@@ -343,6 +343,9 @@ namespace Ralbevio.LannoRex.Dna.UI
                 case WorkType.CreateAccount:
                     mOrsService.CreateAccountCompleted -= mOrsService_CreateAccountCompleted;
                     break;
+                case WorkType.ApplySubscription:
+                    mOrsService.ApplySubscriptionCompleted -= new EventHandler<AsyncCompletedEventArgs>(mOrsService_ApplySubscriptionCompleted);
+                    break;
             }
 
             // Setting DialogResult to false closes the modal dialog, so ShowDialog returns false
