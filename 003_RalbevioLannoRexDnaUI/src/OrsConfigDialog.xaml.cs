@@ -147,9 +147,12 @@ namespace Ralbevio.LannoRex.Dna.UI
                 OrsAuthorWorkDialog dlg2 = new OrsAuthorWorkDialog(OrsServiceHelper.GetService());
                 dlg2.Owner = Window.GetWindow(this);
                 dlg2.ChangePassword(dlg.NewPassword, dlg.CurrentPassword);
-                mContext.ShowDialog(dlg2);
-                // The helper's stored password is replaced after the work dialog closes.
-                OrsServiceHelper.Password = dlg.NewPassword;
+                bool changed = mContext.ShowDialog(dlg2) == true;
+                // The helper's stored password is replaced only when the work dialog succeeds.
+                if (changed)
+                {
+                    OrsServiceHelper.Password = dlg.NewPassword;
+                }
             }            
         }
 
@@ -206,7 +209,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 return false;
             }
 
-            string pattern = @"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+(?:[A-Z]{2}|com|org|net|edu|gov|mil|biz|info|mobi|name|aero|asia|jobs|museum)\b";
+            string pattern = @"\A[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+(?:[A-Z]{2}|com|org|net|edu|gov|mil|biz|info|mobi|name|aero|asia|jobs|museum)\z";
             return System.Text.RegularExpressions.Regex.IsMatch(email, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         }
 
