@@ -171,9 +171,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 		{
 			// Locked rows are current reviewers and stay in the list; unchecking them is the only
 			// way to drop them.
-			if ( !( ( (Invitee)lstInvitees.SelectedItem ).IsLocked ) )
+			if ( lstInvitees.SelectedItem != null && !( ( (Invitee)lstInvitees.SelectedItem ).IsLocked ) )
 			{
-				mRemovedInvitees.Add( (Invitee)lstInvitees.SelectedItem );
+				if ( !mAddedInvitees.Remove( (Invitee)lstInvitees.SelectedItem ) )
+				{
+					mRemovedInvitees.Add( (Invitee)lstInvitees.SelectedItem );
+				}
 				// The listener is detached before the row leaves the list, so the removed row can
 				// no longer change the OK button.
 				PropertyChangedEventManager.RemoveListener( ( (Invitee)lstInvitees.SelectedItem ), this, "IsChecked" );
