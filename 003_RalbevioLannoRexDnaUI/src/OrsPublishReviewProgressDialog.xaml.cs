@@ -4,6 +4,7 @@
  * are detached and the dialog closes with true, or with false if the upload was cancelled. An
  * error keeps the dialog open and shows its message instead.
  */
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Ralbevio.LannoRex.Dna.Ors;
@@ -43,6 +44,12 @@ namespace Ralbevio.LannoRex.Dna.UI {
             // ProgressPercentage goes straight into Value. For example, 40 fills the bar to 40 on
             // its default 0 to 100 range.
             this.progressBar1.Value = e.ProgressPercentage;
+        }
+
+        protected override void OnClosed(EventArgs e) {
+            this.mReview.PublishDocumentProgressChanged -= new ProgressChangedEventHandler(mReview_PublishDocumentProgressChanged);
+            this.mReview.PublishDocumentCompleted -= new AsyncCompletedEventHandler(mReview_PublishDocumentCompleted);
+            base.OnClosed(e);
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e) {
