@@ -170,8 +170,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// becomes 96 px.
 			if (context.Project.PageSetup.IsLandscape)
 			{
-				pageHeight = (context.Project.PageSetup.PageHeight / 1440 * 96);
-				pageWidth = (context.Project.PageSetup.PageWidth / 1440 * 96);
+				pageHeight = (context.Project.PageSetup.PageWidth / 1440 * 96);
+				pageWidth = (context.Project.PageSetup.PageHeight / 1440 * 96);
 			}
 			else
 			{
