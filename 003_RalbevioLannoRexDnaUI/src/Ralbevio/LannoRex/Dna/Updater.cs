@@ -362,9 +362,9 @@ namespace Ralbevio.LannoRex.Dna
 
         /// <summary>
         /// Estimates seconds left from this session's rate: remaining kilobytes divided by
-        /// kilobytes downloaded since the start, times the Seconds component of the elapsed time.
-        /// For example, with 600 KB left, 200 KB downloaded since the start and Seconds at 10, the
-        /// estimate is 3 × 10 = 30 seconds. The figure is recomputed only when that Seconds value
+        /// kilobytes downloaded since the start, times the whole seconds elapsed.
+        /// For example, with 600 KB left, 200 KB downloaded since the start and 10 seconds elapsed, the
+        /// estimate is 3 × 10 = 30 seconds. The figure is recomputed only when that whole-second value
         /// changes; other reads return the cached value.
         /// </summary>
         public TimeSpan EstimatedTimeRemaining
@@ -372,8 +372,9 @@ namespace Ralbevio.LannoRex.Dna
             get
             {
                 TimeSpan elapsed = DateTime.Now.Subtract(mInitialTime);
+                int elapsedSeconds = (int)elapsed.TotalSeconds;
 
-                if (elapsed.Seconds != mLastElapsedTime)
+                if (elapsedSeconds != mLastElapsedTime)
                 {
                     // NOTE: due to caching and timing issues, it seems we can actually go *BACKWARDS* on the time 
                     // every so often (if we sample the internals at a bad time).  We do not currently attempt to 
@@ -386,11 +387,11 @@ namespace Ralbevio.LannoRex.Dna
                     if (bytes > 0)
                     {
                         estimated = (int)((Convert.ToDouble(mKbytesTotal - KBytesDownloaded)
-                             / Convert.ToDouble(bytes)) * elapsed.Seconds);
+                             / Convert.ToDouble(bytes)) * elapsedSeconds);
                     }
 
                     mLastEstimatedTimeRemaining = estimated;
-                    mLastElapsedTime = elapsed.Seconds;
+                    mLastElapsedTime = elapsedSeconds;
                 }
 
                 return new TimeSpan(0, 0, 0, mLastEstimatedTimeRemaining);
@@ -491,8 +492,14 @@ namespace Ralbevio.LannoRex.Dna
 
             if (endProcess)
             {
-                mNotifyIcon.Visible = false;
-                mTrayUI.Close();
+                if (mNotifyIcon != null)
+                {
+                    mNotifyIcon.Visible = false;
+                }
+                if (mTrayUI != null)
+                {
+                    mTrayUI.Close();
+                }
             }
         }
 
@@ -595,7 +602,7 @@ namespace Ralbevio.LannoRex.Dna
         }
 
         /// <summary>
-        /// On error only mError is recorded, so the status is left as it was and StatusText shows
+        /// On error mError is recorded and the status becomes Error, so StatusText shows
         /// the error text. A cancelled download changes nothing but the tray window refresh.
         /// </summary>
         private void mUpdateController_DownloadUpdateCompleted(object sender,
@@ -604,6 +611,12 @@ namespace Ralbevio.LannoRex.Dna
             if (e.Error != null)
             {
                 mError = e.Error;
+                Status = UpdateStatus.Error;
+
+                if (mTrayUI != null)
+                {
+                    mTrayUI.UpdateUI();
+                }
             }
             else
             {
