@@ -47,6 +47,16 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 mSortedRelatedSections.Dispose();
             }
+            if (mRelatedSections != null)
+            {
+                mRelatedSections.Dispose();
+            }
+            var disposable = lstRequirements.ItemsSource as IDisposable;
+            lstRequirements.ItemsSource = null;
+            if (disposable != null)
+            {
+                disposable.Dispose();
+            }
         }
 
 
@@ -240,6 +250,11 @@ namespace Ralbevio.LannoRex.Dna.UI
                     if (!success || !transaction.HasActions)
                     {
                         Context.Controller.UndoTo(transaction);
+                    }
+                    else
+                    {
+                        transaction.Seal();
+                        Context.Controller.FinishHold();
                     }
                 }
             }
