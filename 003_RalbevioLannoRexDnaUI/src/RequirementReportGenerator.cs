@@ -457,7 +457,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     item.SubItems = prepareItems(
                         original.GetSubItems(),
                         ref itemCount, standardColumnIndexTable, customColumnIndexTable,
-                        Progress, progressAmount);
+                        progressStart, progressAmount);
                 }
 
                 result.Add(item);
@@ -777,9 +777,8 @@ namespace Ralbevio.LannoRex.Dna.UI
                     appendItems(item.SubItems, indentationLevel + 1, progressStart, progressAmount);
                 }
 
-                // Progress is set after each item from the start value and the per-item share of
-                // mItemCount.
-                Progress = progressStart + (progressAmount / mItemCount);
+                // Progress advances by the per-item share of mItemCount after each item.
+                Progress += (progressAmount / mItemCount);
             }
         }
 
@@ -1247,7 +1246,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
                 table.ForEachCell(delegate(DevExpress.XtraRichEdit.API.Native.TableCell cell, int row, int column)
                 {
-                    cell.PreferredWidth = widths[column];
+                    cell.PreferredWidth = DocumentUtility.TwipsToDocumentUnits(widths[column]);
                     cell.PreferredWidthType = DevExpress.XtraRichEdit.API.Native.WidthType.Fixed;
 
                     cell.TopPadding = 0;
