@@ -353,7 +353,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         // Save shortcut.
         keyboardHandler.UnregisterKeyHandler(provider, Keys.S, Keys.Control);
-        keyboardHandler.UnregisterKeyHandler(provider, Keys.F12, Keys.NoName);
+        keyboardHandler.UnregisterKeyHandler(provider, Keys.F12, Keys.None);
 
         // Print shortcut.
         keyboardHandler.UnregisterKeyHandler(provider, Keys.P, Keys.Control);
