@@ -595,8 +595,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 		/// <summary>
 		/// The only path that writes the editor's content into the project. It needs a loaded
 		/// document that is dirty or forced dirty and whose id is still among the project's
-		/// sections, so a removed section is not written back. The body is stored against Section
-		/// while the check uses the editor's document id; loadDocument keeps the two matched.
+		/// sections, so a removed section is not written back. The body is stored against the
+		/// section whose id the editor's document carries.
 		/// </summary>
 		private void SaveDocToProject()
 		{
@@ -604,7 +604,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			 && mEditor.DocumentId.HasValue && (mEditor.IsDirty || ForceIsDirty)
 			 && Context.Project.Sections.ContainsId(mEditor.DocumentId.Value.Value))
 			{
-				Context.Project.UpdateSectionBody(Section,
+				Context.Project.UpdateSectionBody(Context.Project.Sections.GetById(mEditor.DocumentId.Value.Value),
 												  mEditor.SaveDocument(),
 												  Context.Storage);
 
@@ -1100,6 +1100,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 							var dialog = new ProgressDialog(generator, Properties.Resources.Document_ProgressDialogTitle);
 							generator.StartAsync();
 							Context.ShowDialog(dialog); byte[] docBytes = generator.GetGeneratedXps();
+							if (docBytes == null)
+							{
+								return false;
+							}
 							file.Write(docBytes, 0, docBytes.Length);
 						}
 					}
