@@ -390,7 +390,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					// Part or all of text removed occurred before source position, adjust
 					int charactersRemoved = Math.Max(0, eventArgs.StartPosition.ToInt() + eventArgs.OldLength - startingPosition.ToInt());
 					lengthDifference += charactersRemoved;
-					startingPosition = view.GetRichEditControl().Document.CreatePosition(startingPosition.ToInt() - lengthDifference);
+					startingPosition = view.GetRichEditControl().Document.CreatePosition(startingPosition.ToInt() + lengthDifference);
 				}
 			}
 		}
