@@ -136,8 +136,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 		}
 
 		/// <summary>
-		/// Only a non-null new value is loaded. Setting Snapshot to null never calls loadSnapshot,
-		/// so the editor keeps whatever it last showed.
+		/// A non-null new value is loaded. Setting Snapshot to null also calls loadSnapshot,
+		/// which unloads the editor.
 		/// </summary>
 		private static void OnSnapshotChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -151,6 +151,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 				// this path expects Context to be set once a snapshot is chosen.
 				pane.loadSnapshot();
 			}
+			else
+				pane.loadSnapshot();
 		}
 
 		private static void OnIsComparingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -251,6 +253,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 					// Every comparison load builds a new generator and replaces
 					// mComparisonDocument. The next/previous change commands then query that
 					// object for ChangeCount and marker positions.
+					if (mComparisonDocument != null)
+						mComparisonDocument.Dispose();
 					mComparisonDocument = new SpecDocumentGenerator(Context.Storage, options, Context.DirectProjectSettings, Context.Project, Section, source,
 						new SpecComparisonOptions() { IncludeChangedRequirements = false, IncludeDeletedText = true, ShowDifferencesOnly = false }, false);
 					// Generation is started before the converted result is saved to memory as
@@ -565,7 +569,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 		}
 		private bool executeClose(ICommand command, object parameter)
 		{
-			// Closing only clears Snapshot, and OnSnapshotChanged loads nothing for null.
+			// Closing only clears Snapshot, and OnSnapshotChanged then unloads the editor.
 			Snapshot = null;
 
 			return true;
@@ -762,9 +766,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			}
 			void ICollection<Snapshot>.CopyTo(Snapshot[] array, int arrayIndex)
 			{
-				// Copies through this collection's enumerator, so the version check applies here
-				// too.
-				new List<Snapshot>(this).CopyTo(array, arrayIndex);
+				// Copies directly from the underlying list.
+				mList.CopyTo(array, arrayIndex);
 			}
 			void ICollection<Snapshot>.Add(Snapshot item)
 			{
