@@ -980,7 +980,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					if ( info != null && findDocumentInSpec( document, mSpec ) == null )
 						mDocuments.Add( info );
 
-					this.Progress = currentProgress + ( progressIncrement * i );
+					this.Progress = currentProgress + ( progressIncrement * ( i + 1 ) );
 				}
 			}
 		}
@@ -1018,9 +1018,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if ( !document.IsContentLoaded )
 				document.LoadContent( this.Storage );
 			byte[] documentContent = document.GetContent();
+			this.CreateNewDocument( mWorkingEditor );
 			if ( documentContent != null && documentContent.Length > 0 )
 			{
-				this.CreateNewDocument( mWorkingEditor );
 				using ( MemoryStream output = new MemoryStream( documentContent ) )
 				{
 					mWorkingEditor.LoadDocument( output, DevExpress.XtraRichEdit.DocumentFormat.OpenXml );
@@ -1826,13 +1826,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 			{
 				string styleName = DeletedAnnotationStyleName;
 				String annotation = mOptions2.DeletedRequirementAnnotation;
+				MarkupHelper.MarkupDeletedText( this.Editor.Document, requirementRange );
+				markTextAsChanged( this.Editor.Document, requirementRange, ChangeType.Deletion );
 				if ( !String.IsNullOrEmpty( annotation ) )
 				{
 					if ( !Char.IsWhiteSpace( annotation[ 0 ] ) )
 						annotation = " " + annotation;
-
-					MarkupHelper.MarkupDeletedText( this.Editor.Document, requirementRange );
-					markTextAsChanged( this.Editor.Document, requirementRange, ChangeType.Deletion );
 
 					InsertFormattedText( requirementRange.End, annotation, props =>
 						{
