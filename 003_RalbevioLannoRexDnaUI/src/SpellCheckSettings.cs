@@ -32,8 +32,8 @@ namespace Ralbevio.LannoRex.Dna.UI
             get { return mCustomDictionaryWordLimit; }
         }
         /// <summary>
-        /// Word cap passed to the UserDictionary instances built by the CustomDictionaryFile setter
-        /// and the CustomDictionary getter.
+        /// Word cap passed to the UserDictionary instances built by the CustomDictionaryFile setter,
+        /// the CustomDictionary getter and ApplyCopy.
         /// </summary>
         private const int mCustomDictionaryWordLimit = 5000;
 
@@ -183,9 +183,12 @@ namespace Ralbevio.LannoRex.Dna.UI
         internal void ApplyCopy(SpellCheckSettings copy)
         {
             mUseAutocorrect = copy.mUseAutocorrect;
-            // Keeps this instance's table object and passes the copy's table to its Reset, so the
-            // reference held here is not replaced.
-            mAutocorrectTable.Reset(copy.mAutocorrectTable);
+            // Keeps this instance's table object, when it has one, and passes the copy's table to
+            // its Reset, so the reference held here is not replaced.
+            if (mAutocorrectTable != null)
+                mAutocorrectTable.Reset(copy.mAutocorrectTable);
+            else
+                mAutocorrectTable = copy.mAutocorrectTable;
             mCheckCompoundWords = copy.mCheckCompoundWords;
             mDictionary = copy.mDictionary;
             mFindCapitalizedSuggestions = copy.mFindCapitalizedSuggestions;
@@ -207,9 +210,12 @@ namespace Ralbevio.LannoRex.Dna.UI
             if (mCustomDictionaryFile != copy.mCustomDictionaryFile)
             {
                 mCustomDictionaryFile = copy.mCustomDictionaryFile;
-                // Built from the path alone: no word limit is passed, and the ListChanged handler
-                // is not attached, unlike the setter and getter.
-                mCustomDictionary = new UserDictionary(mCustomDictionaryFile);
+                // Built like the setter does: the old handler is detached, the word limit is
+                // passed, and the ListChanged handler is attached.
+                if (mCustomDictionary != null)
+                    this.mCustomDictionary.ListChanged -= new EventHandler(mCustomDictionary_ListChanged);
+                mCustomDictionary = new UserDictionary(mCustomDictionaryFile, SpellCheckSettings.CustomDictionaryWordLimit);
+                mCustomDictionary.ListChanged += new EventHandler(mCustomDictionary_ListChanged);
             }
 
             // While suspended, no refresh happens here; the caller's final ResumeUpdate performs
@@ -804,8 +810,8 @@ namespace Ralbevio.LannoRex.Dna.UI
                             // Every realtime checker is deactivated before its dictionary is
                             // compared.
                             ayt.Deactivate();
-                            // Reassignment and reactivation happen only for checkers with no
-                            // dictionary or one bound to a different file.
+                            // Reassignment happens only for checkers with no dictionary or one
+                            // bound to a different file.
                             if (ayt.UserDictionary == null || ayt.UserDictionary.dictFile != mCustomDictionaryFile)
                             {
                                 ayt.UserDictionary = mCustomDictionary;
@@ -813,11 +819,11 @@ namespace Ralbevio.LannoRex.Dna.UI
                                 // the same instance, so words added through either show up in
                                 // both.
                                 ayt.RapidSpellChecker.userDictionary = mCustomDictionary;
-
-                                // Reactivates only when underlining while typing is enabled.
-                                if (this.UnderlineWhileTyping)
-                                    ayt.Activate();
                             }
+
+                            // Reactivates only when underlining while typing is enabled.
+                            if (this.UnderlineWhileTyping)
+                                ayt.Activate();
                         });
 
                         // Spell checkers get the new dictionary unconditionally.
@@ -849,8 +855,8 @@ namespace Ralbevio.LannoRex.Dna.UI
         }
 
         /// <summary>
-        /// Attached by the setter and the lazy getter to each dictionary they create, and detached
-        /// by the setter before replacement.
+        /// Attached to each dictionary the setter, the lazy getter and ApplyCopy create, and detached
+        /// by the setter and ApplyCopy before replacement.
         /// </summary>
         private void mCustomDictionary_ListChanged(object sender, EventArgs e)
         {
