@@ -103,19 +103,22 @@ namespace Ralbevio.LannoRex.Dna.UI
 		    // Selections in both galleries are cleared before the source changes, so neither keeps
 		    // pointing at a style from the previous project.
 		    styleGallery.SelectedItem = null;
-		    styleGallery.popupGallery.SelectedItem = null;
+		    if (styleGallery.popupGallery != null)
+		        styleGallery.popupGallery.SelectedItem = null;
 
 		    if (newProject != null)
 		    {
 		        // Both galleries receive the same DocumentStyles collection, so changes to the
 		        // project's styles reach both lists.
 		        styleGallery.ItemsSource = newProject.DocumentStyles;
-		        styleGallery.popupGallery.ItemsSource = newProject.DocumentStyles;
+		        if (styleGallery.popupGallery != null)
+		            styleGallery.popupGallery.ItemsSource = newProject.DocumentStyles;
 		    }
 		    else
 		    {
 		        styleGallery.ItemsSource = null;
-		        styleGallery.popupGallery.ItemsSource = null;
+		        if (styleGallery.popupGallery != null)
+		            styleGallery.popupGallery.ItemsSource = null;
 		    }
 		}
 
