@@ -313,10 +313,11 @@ namespace Ralbevio.LannoRex.Dna.UI
                 {
                     // With the guard up, all four current-value callbacks skip their writes.
                     // Loading the selection therefore does not push remembered widths or colours
-                    // back onto it. The style callback is skipped entirely here, including its
-                    // refresh of the width list.
+                    // back onto it. The style callback is skipped entirely here, so the width
+                    // list is refreshed directly.
                     editor.beginChangeBorderStyle();
                     editor.CurrentBorderStyle = currentBorderStyle;
+                    editor.lstWidth.ItemsSource = getStyleSizes(currentBorderStyle);
                     editor.CurrentBorderColor = currentBorderColor;
                     editor.CurrentBorderSize = currentBorderSize;
                     editor.CurrentBorderBoxMode = currentBorderBoxMode;
