@@ -23,6 +23,7 @@ using OnlineReviewService;
 using Ralbevio.LannoRex.Dna.Ors;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services;
 using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Ors.Services.Review;
+using Ralbevio.LannoRex.Dna.Ors.WebReviewClient.Views;
 using WebReviewHost;
 using Xunit;
 
@@ -57,6 +58,8 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				IReviewSvc review = site.ReviewProxy();
 				Assert.Equal("Not signed in.", Assert.Throws<FaultException<OrsFault>>(() => review.EndGetReview(review.BeginGetReview(site.ReviewId, null, null))).Detail.Content);
 
+				// The logon page's credentials take the typed number and address before any binding listens.
+				Assert.True(new LogonCreds { ReviewId = site.ReviewNumber.ToString(CultureInfo.InvariantCulture), Email = "ROB@example.test" }.IsValid);
 				Assert.True(site.SignIn("ROB@example.test", site.ReviewNumber.ToString(CultureInfo.InvariantCulture)));
 				Assert.Equal("Spec", review.EndGetReview(review.BeginGetReview(site.ReviewId, null, null)).Title);
 				List<ReviewerInfo> reviewers = review.EndGetReviewers(review.BeginGetReviewers(site.ReviewId, null, null));
