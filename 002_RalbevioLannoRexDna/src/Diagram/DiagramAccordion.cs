@@ -57,7 +57,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 
 		/// <summary>
 		/// Both directions go through SelectedTabIndex. A value set here is therefore clamped to
-		/// between 0 and the text part count, and the change is raised as SelectedTabIndex.
+		/// between 0 and the text part count minus one, and the change is raised as
+		/// SelectedTabIndex.
 		/// </summary>
 		int IListItem.SelectedItemIndex
 		{
