@@ -124,6 +124,43 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		}
 
 		[Fact]
+		public void HeldTransactionRelinksMergedReferencesInOrder()
+		{
+			var project = new Project();
+			Section section = project.AddSection("Scope");
+			Requirement[] requirements = { project.AddRequirement("A"), project.AddRequirement("B"), project.AddRequirement("C") };
+			foreach (Requirement requirement in requirements)
+				project.Run(new DefineRequirementInSectionAction { SectionId = section.Id, RequirementId = requirement.Id });
+			ActionController controller = project.Controller();
+
+			controller.ExecuteHold(new MergableTransactionAction("Remove"));
+			project.Run(new RemoveRequirementAction { Id = requirements[0].Id });
+			var pair = new TransactionAction("Remove");
+			pair.AddAction(new RemoveRequirementAction { Id = requirements[1].Id });
+			pair.AddAction(new RemoveRequirementAction { Id = requirements[2].Id });
+			project.Run(pair);
+			controller.FinishHold();
+			controller.Undo();
+
+			Assert.Equal(requirements, section.DefinedRequirements);
+		}
+
+		[Fact]
+		public void HeldAddAndRenameRedoWhileASnapshotIsKept()
+		{
+			var project = new Project();
+			project.CreateSnapshot("v1", null);
+			ActionController controller = project.Controller();
+			controller.ExecuteHold(new MergableTransactionAction("Add"));
+			project.AddRequirement("Login");
+			controller.FinishHold();
+
+			controller.Undo();
+			controller.Redo();
+			Assert.Equal("Login", Assert.Single(project.Requirements).Name);
+		}
+
+		[Fact]
 		public void RunningActionCannotStartAnother()
 		{
 			var project = new Project();

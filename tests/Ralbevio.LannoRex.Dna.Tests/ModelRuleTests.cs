@@ -71,6 +71,19 @@ namespace Ralbevio.LannoRex.Dna.Tests
 		}
 
 		[Fact]
+		public void UndoOfARepeatedDefinitionKeepsTheLink()
+		{
+			var project = new Project();
+			Section section = project.AddSection("Scope");
+			Requirement requirement = project.AddRequirement("Login");
+			project.Run(new DefineRequirementInSectionAction { SectionId = section.Id, RequirementId = requirement.Id });
+			project.Run(new DefineRequirementInSectionAction { SectionId = section.Id, RequirementId = requirement.Id });
+
+			project.Controller().Undo();
+			Assert.Same(requirement, section.DefinedRequirements.Single());
+		}
+
+		[Fact]
 		public void CustomValueMustFitItsDefinition()
 		{
 			var project = new Project();
@@ -131,6 +144,18 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			Assert.Throws<InvalidOperationException>(() => project.Run(new RemoveCharacterStyleAction { Id = other.Id }));
 			Assert.Equal(count, project.DocumentStyles.Count);
 			Assert.NotEqual("CODE", other.Name);
+		}
+
+		[Fact]
+		public void FormattingWithAClearedFlagMatchesFormattingThatNeverSetIt()
+		{
+			var character = new CharacterStyleInfo { IsBold = true };
+			character.IsBold = null;
+			Assert.True(character.Matches(new CharacterStyleInfo()));
+
+			var level = new ListLevelInfo { DisableNumberingRestart = true };
+			level.DisableNumberingRestart = null;
+			Assert.True(level.Matches(new ListLevelInfo()));
 		}
 
 		[Fact]
