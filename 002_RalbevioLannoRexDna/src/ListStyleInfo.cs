@@ -73,10 +73,12 @@ namespace Ralbevio.LannoRex.Dna
           {
             if( mDefaultBullet == null )
             {
-              mDefaultBullet = StyleUtility.CreateDefaultBulletListStyle();
+              ListStyleInfo style = StyleUtility.CreateDefaultBulletListStyle();
               // Locked so that setters called on the shared default throw instead of changing it
               // for every user.
-              mDefaultBullet.Lock();
+              style.Lock();
+              System.Threading.Thread.MemoryBarrier();
+              mDefaultBullet = style;
             }
           }
         }
@@ -101,8 +103,10 @@ namespace Ralbevio.LannoRex.Dna
           {
             if( mDefaultNumbering == null )
             {
-              mDefaultNumbering = StyleUtility.CreateDefaultNumberingListStyle();
-              mDefaultNumbering.Lock();
+              ListStyleInfo style = StyleUtility.CreateDefaultNumberingListStyle();
+              style.Lock();
+              System.Threading.Thread.MemoryBarrier();
+              mDefaultNumbering = style;
             }
           }
         }
@@ -127,8 +131,10 @@ namespace Ralbevio.LannoRex.Dna
           {
             if( mDefaultMultilevel == null )
             {
-              mDefaultMultilevel = StyleUtility.CreateDefaultMultilevelListStyle();
-              mDefaultMultilevel.Lock();
+              ListStyleInfo style = StyleUtility.CreateDefaultMultilevelListStyle();
+              style.Lock();
+              System.Threading.Thread.MemoryBarrier();
+              mDefaultMultilevel = style;
             }
           }
         }
