@@ -2,7 +2,8 @@
  * The passcode of an online review, between the parts that meet over it: the core (002) encrypts
  * the published document with the passcode, and the web review client (001) decrypts it when the
  * reviewer enters the passcode and encrypts and decrypts every comment it posts or receives. Both
- * encryption classes are internal to their assemblies and are reached by reflection.
+ * encryption classes are internal to their assemblies and are reached by reflection. The core's
+ * public SymmetricEncryption, which keeps saved passwords, is checked alongside.
  */
 using System;
 using System.Reflection;
@@ -50,6 +51,16 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			Assert.DoesNotContain("InnerComment", sent);
 			Assert.Equal(comment, Call(WebClientEncryption(), "Decrypt", sent));
 			Assert.Equal(string.Empty, Call(WebClientEncryption(), "Encrypt", string.Empty));
+		}
+
+		[Fact]
+		public void StoredPasswordsAndDataDecryptUnchanged()
+		{
+			var encryption = new SymmetricEncryption(Passcode);
+			Assert.Equal("Pässwörd", encryption.Decrypt(encryption.Encrypt("Pässwörd")));
+
+			var data = new byte[] { 1, 2, 3 };
+			Assert.Equal(data, encryption.Decrypt(encryption.Encrypt(data)));
 		}
 	}
 }
