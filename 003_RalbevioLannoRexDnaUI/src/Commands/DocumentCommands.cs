@@ -301,7 +301,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands
         /// with a label from a different Resources key.
         /// </summary>
         private static readonly RibbonCommand mToggleTableGridLines = new RibbonCommand("ToggleTableGridLines", typeof(DocumentCommands), Resources.DocumentCommands_ToggleTableGridLines_Name, CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines32.png"), CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines.png"));
-        private static readonly RibbonCommand mToggleTableGridLinesFromBorder = new RibbonCommand("ToggleTableGridLines", typeof(DocumentCommands), Resources.DocumentCommands_ToggleTableGridLinesFromBorder_Name, CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines32.png"), CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines.png"));
+        private static readonly RibbonCommand mToggleTableGridLinesFromBorder = new RibbonCommand("ToggleTableGridLinesFromBorder", typeof(DocumentCommands), Resources.DocumentCommands_ToggleTableGridLinesFromBorder_Name, CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines32.png"), CommandUtility.MakeResourcePath("/Images/Commands/ToggleTableGridlines.png"));
         /// <summary>
         /// ShowPictureProperties and EditDiagram have a small image only and no description.
         /// </summary>
