@@ -428,7 +428,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
                     imageEncoder.Save(imageStream);
 
                     imageStream.Seek(0, SeekOrigin.Begin);
-                    image = Image.FromStream(imageStream);
+                    using (Image streamImage = Image.FromStream(imageStream))
+                        image = new Bitmap(streamImage);
                 }
 
                 // Ties the final DiagramInfo to this image object before the image is inserted
