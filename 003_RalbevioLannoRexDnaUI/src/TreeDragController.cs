@@ -432,6 +432,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			bool canDrop = TreeDragController.canDrop( supportedEffects );
 			if ( !canDrop )
 			{
+				removeInsertionAdorner();
+				removeParentAdorner();
 				mTargetContainer = null;
 				mParentContainer = null;
 				mOverInsertionIndex = -1;
