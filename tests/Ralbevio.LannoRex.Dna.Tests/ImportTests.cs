@@ -1,17 +1,20 @@
 /*
  * The parts of the program's import (003) that run under Mono: reading a delimited text file or an
- * Excel worksheet (through the spreadsheet reader stand-in) into column names and rows, and the
- * column filters that decide which rows are imported, saved with the import settings as XML. The
- * column types, the data manager and the Importer itself build WPF templates and views
- * (PresentationFramework), which Mono lacks, so they are not reached here. The rows a source has
- * read are internal to the program; they are fetched as the Importer fetches them, through
- * ImportSource.GetColumnNames and GetData (by reflection).
+ * Excel worksheet (through the spreadsheet reader stand-in) into column names and rows, a FogBugz
+ * case reply and SharePoint field values, and the column filters that decide which rows are
+ * imported, saved with the import settings as XML. The column types, the data manager and the
+ * Importer itself build WPF templates and views (PresentationFramework), which Mono lacks, so they
+ * are not reached here. The rows a source has read are internal to the program; they are fetched
+ * as the Importer fetches them, through ImportSource.GetColumnNames and GetData (by reflection).
  */
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Serialization;
 using Ralbevio.LannoRex.Dna.UI.Importing;
 using Xunit;
@@ -125,6 +128,45 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			finally
 			{
 				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void FogBugzCasesAreReadPastFieldsThatWereNotRequested()
+		{
+			var source = new FogBugzSource();
+			string reply = "<response><cases count='2'><case><ixBug>7</ixBug><sTags>ui</sTags><sTitle>Login</sTitle></case><case><ixBug>8</ixBug></case></cases></response>";
+			var args = new object[] { XmlReader.Create(new StringReader(reply)), 0.0, 100.0, null, null };
+			MethodInfo readCases = typeof(FogBugzSource).GetMethod("readCases", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			// The column titles then come from the program's resources, which Mono can't load (their
+			// assembly's ThemeInfo needs PresentationFramework), so Progress shows both cases were read.
+			Task read = Task.Run(() => readCases.Invoke(source, args));
+			Assert.True(((IAsyncResult)read).AsyncWaitHandle.WaitOne(10000));
+			Assert.Equal(100.0, source.Progress);
+		}
+
+		[Fact]
+		public void SharepointDateOnlyFieldsGiveMidnightOfTheLocalDay()
+		{
+			var field = new XmlDocument();
+			field.LoadXml("<Field Type='DateTime' Format='DateOnly' Name='Due' DisplayName='Due'/>");
+			Type column = typeof(SharepointSource).GetNestedType("Column", BindingFlags.NonPublic);
+			object due = column.GetMethod("CreateColumn").Invoke(null, new object[] { field.DocumentElement });
+			// A site ahead of UTC sends 1 May as 30 April 15:00 UTC (Mono reads the zone from TZ).
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				string text = (string)column.GetMethod("ParseAttribute").Invoke(due, new object[] { "2020-04-30T15:00:00Z" });
+				DateTime day = new DateTime(2020, 4, 30, 15, 0, 0, DateTimeKind.Utc).ToLocalTime().Date;
+				Assert.StartsWith(day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "T00:00:00", text);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
 			}
 		}
 
