@@ -779,13 +779,6 @@ namespace Ralbevio.LannoRex.Dna.UI
 			mContextMenu.IsOpen = true;
 		}
 
-		private void mContextMenu_ContextMenuClosing( object sender, ContextMenuEventArgs e )
-		{
-			var theMenu = (System.Windows.Controls.ContextMenu)sender;
-			theMenu.ContextMenuClosing -= mContextMenu_ContextMenuClosing;
-			UninitializeContextMenu( theMenu );
-		}
-
 		private void mContextMenu_Closed( object sender, RoutedEventArgs e )
 		{
 			var theMenu = (System.Windows.Controls.ContextMenu)sender;

@@ -345,7 +345,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 		{
 			Category category = item as Category;
 			if (category != null)
-				return mList.IndexOf(category) >= 0 ? mList.IndexOf(category) + mOffset : -1;
+			{
+				int index = mList.IndexOf(category);
+				return index >= 0 ? index + mOffset : -1;
+			}
 
 			if (mOffset == 1)
 				if (item is EmptyCategory)

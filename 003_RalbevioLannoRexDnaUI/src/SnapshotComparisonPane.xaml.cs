@@ -147,12 +147,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if (snapshot != null) {
 				// quick update of project if comparing before loading the snapshot
 				if (pane.IsComparing && pane.Context != null) pane.Context.RequestProjectUpdate();
-				// loadSnapshot may read Context.Storage, and the comparison branch always does, so
-				// this path expects Context to be set once a snapshot is chosen.
-				pane.loadSnapshot();
 			}
-			else
-				pane.loadSnapshot();
+			// loadSnapshot may read Context.Storage, and the comparison branch always does, so
+			// this path expects Context to be set once a snapshot is chosen; null unloads.
+			pane.loadSnapshot();
 		}
 
 		private static void OnIsComparingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

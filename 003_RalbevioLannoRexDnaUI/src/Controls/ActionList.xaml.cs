@@ -187,13 +187,6 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
                 {
                     updateItemIndex(i);
                 }
-
-                endindex = e.NewStartingIndex + e.NewItems.Count - 1;
-
-                for (int i = e.NewStartingIndex; i <= endindex; i++)
-                {
-                    updateItemIndex(i);
-                }
             }
             else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
             {
