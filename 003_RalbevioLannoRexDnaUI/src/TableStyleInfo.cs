@@ -1214,7 +1214,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         private void resetLeftCellBorder(NativeTableCell cell, bool isTop, bool isBottom, bool isLeft, bool isRight)
         {
-            DevExpress.XtraRichEdit.Model.TopBorder topBorder = cell.ModelCell.Properties.Borders.TopBorder;
+            DevExpress.XtraRichEdit.Model.LeftBorder leftBorder = cell.ModelCell.Properties.Borders.LeftBorder;
             if (isLeft)
             {
                 TableBorderLineStyle borderStyle = mTableBorders.LeftBorderStyle.Value;
@@ -1228,33 +1228,13 @@ namespace Ralbevio.LannoRex.Dna.UI
                 System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.InnerVerticalBorderColor.Value);
             }
 
-            topBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
-            topBorder.ResetBorder();
+            leftBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
+            leftBorder.ResetBorder();
         }
 
         private void resetRightCellBorder(NativeTableCell cell, bool isTop, bool isBottom, bool isLeft, bool isRight)
         {
-            DevExpress.XtraRichEdit.Model.TopBorder topBorder = cell.ModelCell.Properties.Borders.TopBorder;
-            if (isBottom)
-            {
-                TableBorderLineStyle borderStyle = mTableBorders.BottomBorderStyle.Value;
-                float borderSize = DocumentUtility.TwipsToDocumentUnits(mTableBorders.BottomBorderSize.Value);
-                System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.BottomBorderColor.Value);
-            }
-            else
-            {
-                TableBorderLineStyle borderStyle = mTableBorders.InnerHorizontalBorderStyle.Value;
-                float borderSize = DocumentUtility.TwipsToDocumentUnits(mTableBorders.InnerHorizontalBorderSize.Value);
-                System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.InnerHorizontalBorderColor.Value);
-            }
-
-            topBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
-            topBorder.ResetBorder();
-        }
-
-        private void resetBottomCellBorder(NativeTableCell cell, bool isTop, bool isBottom, bool isLeft, bool isRight)
-        {
-            DevExpress.XtraRichEdit.Model.TopBorder topBorder = cell.ModelCell.Properties.Borders.TopBorder;
+            DevExpress.XtraRichEdit.Model.RightBorder rightBorder = cell.ModelCell.Properties.Borders.RightBorder;
             if (isRight)
             {
                 TableBorderLineStyle borderStyle = mTableBorders.RightBorderStyle.Value;
@@ -1268,8 +1248,28 @@ namespace Ralbevio.LannoRex.Dna.UI
                 System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.InnerVerticalBorderColor.Value);
             }
 
-            topBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
-            topBorder.ResetBorder();
+            rightBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
+            rightBorder.ResetBorder();
+        }
+
+        private void resetBottomCellBorder(NativeTableCell cell, bool isTop, bool isBottom, bool isLeft, bool isRight)
+        {
+            DevExpress.XtraRichEdit.Model.BottomBorder bottomBorder = cell.ModelCell.Properties.Borders.BottomBorder;
+            if (isBottom)
+            {
+                TableBorderLineStyle borderStyle = mTableBorders.BottomBorderStyle.Value;
+                float borderSize = DocumentUtility.TwipsToDocumentUnits(mTableBorders.BottomBorderSize.Value);
+                System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.BottomBorderColor.Value);
+            }
+            else
+            {
+                TableBorderLineStyle borderStyle = mTableBorders.InnerHorizontalBorderStyle.Value;
+                float borderSize = DocumentUtility.TwipsToDocumentUnits(mTableBorders.InnerHorizontalBorderSize.Value);
+                System.Drawing.Color color = DocumentUtility.ToDrawingColor(mTableBorders.InnerHorizontalBorderColor.Value);
+            }
+
+            bottomBorder.Style = DevExpress.XtraRichEdit.Model.BorderLineStyle.Nil;
+            bottomBorder.ResetBorder();
         }
 
         public ReadOnlyCollection<TableRowStyleInfo> TableRows
@@ -1734,7 +1734,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             for (int i = 0; i < mSelectionStyle.Rows.Length; i++)
             {
                 lastSelectedColumnIndex = Math.Max(lastSelectedColumnIndex, mSelectionStyle.Rows[i].FirstColumnIndex + mSelectionStyle.Rows[i].ColumnCount - 1);
-                maxCellCount = Math.Max(maxCellCount, mTableCellRows[i].ColumnCount);
+                maxCellCount = Math.Max(maxCellCount, mTableCellRows[mSelectionStyle.FirstRowIndex + i].ColumnCount);
             }
             int nextColumnIndex = (lastSelectedColumnIndex + 1) % maxCellCount;
             selectColumns(nextColumnIndex, 1);
@@ -1751,7 +1751,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             for (int i = 0; i < mSelectionStyle.Rows.Length; i++)
             {
                 firstSelectedColumnIndex = Math.Min(firstSelectedColumnIndex, mSelectionStyle.Rows[i].FirstColumnIndex);
-                maxCellCount = Math.Max(maxCellCount, mTableCellRows[i].ColumnCount);
+                maxCellCount = Math.Max(maxCellCount, mTableCellRows[mSelectionStyle.FirstRowIndex + i].ColumnCount);
             }
             int nextColumnIndex = firstSelectedColumnIndex - 1;
             if (nextColumnIndex < 0)

@@ -271,12 +271,18 @@ namespace DevExpress.XtraRichEdit.Model
 	}
 
 	public class TopBorder : TableCellBorder { internal TopBorder(Native.TableBorder border) : base(border) { } }
+	public class LeftBorder : TableCellBorder { internal LeftBorder(Native.TableBorder border) : base(border) { } }
+	public class RightBorder : TableCellBorder { internal RightBorder(Native.TableBorder border) : base(border) { } }
+	public class BottomBorder : TableCellBorder { internal BottomBorder(Native.TableBorder border) : base(border) { } }
 
 	public class TableCellBordersModel
 	{
 		private readonly Native.TableCell mCell;
 		internal TableCellBordersModel(Native.TableCell cell) { mCell = cell; }
 		public TopBorder TopBorder { get { return new TopBorder(mCell.Borders.Top); } }
+		public LeftBorder LeftBorder { get { return new LeftBorder(mCell.Borders.Left); } }
+		public RightBorder RightBorder { get { return new RightBorder(mCell.Borders.Right); } }
+		public BottomBorder BottomBorder { get { return new BottomBorder(mCell.Borders.Bottom); } }
 	}
 
 	public class TableCellPropertiesInfo
