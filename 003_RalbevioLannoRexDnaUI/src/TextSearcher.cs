@@ -288,7 +288,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// paired with the one before it. Trace 'cat | dog': 'dog' removes the bar and replaces
 			// 'cat' with Choice(cat, dog). If nothing is left before the marker, the new condition
 			// is simply added, so leading markers vanish.
-			if (removeLastOrMatch() && (mMatches.Count > 0) && !isOrMatch(mMatches[mMatches.Count - 1]))
+			if (removeLastOrMatch() && !isOrMatch(match) && (mMatches.Count > 0) && !isOrMatch(mMatches[mMatches.Count - 1]))
 			{
 				Match alternative = mMatches[mMatches.Count - 1];
 				mMatches[mMatches.Count - 1] = new Choice(alternative, match);
