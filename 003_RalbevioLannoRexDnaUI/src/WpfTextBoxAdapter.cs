@@ -771,6 +771,10 @@ namespace Ralbevio.LannoRex.Dna.UI
                                 // released whichever way the operation ends.
                                 mOperation.Completed += new EventHandler(mOperation_Done);
                                 mOperation.Aborted += new EventHandler(mOperation_Done);
+                                if (IsCompleted)
+                                {
+                                    mResetEvent.Set();
+                                }
                             }
                         }
                     }
@@ -1085,8 +1089,9 @@ namespace Ralbevio.LannoRex.Dna.UI
                     // baseline point. Its width is the rounded segment length and its height is
                     // the image height, and Pop restores the transform before the next segment.
                     drawingContext.PushTransform(new TranslateTransform(Math.Round(line.Key.X), Math.Round(line.Key.Y + baseLine)));
+                    System.Windows.Media.Brush brush = Brush;
                     Rect rectangle = new Rect(new Size(Math.Round(line.Value.X - line.Key.X), mBrushHeight));
-                    drawingContext.DrawRectangle(Brush, null, rectangle);
+                    drawingContext.DrawRectangle(brush, null, rectangle);
                     drawingContext.Pop();
                 }
                 return true;
