@@ -127,6 +127,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 						// in progress is removed before the drop listeners are detached.
 						mTree.AllowDrop = false;
 						removeInsertionAdorner();
+						removeParentAdorner();
 						unhookDropEvents();
 					}
 				}
