@@ -196,6 +196,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 						// Drop markers left over from a drag in progress are removed before the
 						// drag events stop arriving.
 						this.removeInsertionAdorner();
+						this.removeParentAdorner();
 						this.unhookDropEvents();
 					}
 				}
