@@ -148,28 +148,28 @@ namespace Ralbevio.LannoRex.Dna {
                     if (t.FullName == facadeTypeName) {
                         // On the name-search path the setter table is built as soon as a match is
                         // found, whichever facade kind was requested.
-                        lock (mDirectSetterTables) {
-                            if (!mDirectSetterTables.ContainsKey(typeof(T))) {
-                                mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
-                            }
-                        }
+                        ensureDirectSetterTable<T>();
                         return t;
                     }
                 }
             }
             else {
                 if (useDirectSetters) {
-                    lock (mDirectSetterTables) {
-                        if (!mDirectSetterTables.ContainsKey(typeof(T))) {
-                            mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
-                        }
-                    }
+                    ensureDirectSetterTable<T>();
                     return facadeAttribute.DirectFacadeType;
                 }
                 return facadeAttribute.IndirectFacadeType;
             }
 
             return null;
+        }
+
+        private static void ensureDirectSetterTable<T>() where T : ProjectItem {
+            lock (mDirectSetterTables) {
+                if (!mDirectSetterTables.ContainsKey(typeof(T))) {
+                    mDirectSetterTables[typeof(T)] = DirectSetterBuilder<T>.BuildTable();
+                }
+            }
         }
 
         #endregion
