@@ -104,9 +104,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
          }
          // Remove the summary file written by an earlier draw before writing a new one.
-         if (frmSummaryText.Source != null &&
-            System.IO.File.Exists(frmSummaryText.Source.LocalPath))
-            System.IO.File.Delete(frmSummaryText.Source.LocalPath);
+         deleteSummaryFile();
          if (mUpdater.CurrentUpdate == null || string.IsNullOrEmpty(mUpdater.CurrentUpdate.HistoricalSummary))
          {
             // Write returns a path that is loaded into frmSummaryText; Unloaded later deletes the
@@ -159,10 +157,17 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 
          // Delete the temp html file
+         deleteSummaryFile();
+      }
+
+      /// <summary>
+      /// Removes the summary file written by showDetailsPane.
+      /// </summary>
+      private void deleteSummaryFile()
+      {
          if (frmSummaryText.Source != null && 
             System.IO.File.Exists(frmSummaryText.Source.LocalPath))
          {
-            // Removes the summary file written by showDetailsPane.
             System.IO.File.Delete(frmSummaryText.Source.LocalPath);
          }
       }
