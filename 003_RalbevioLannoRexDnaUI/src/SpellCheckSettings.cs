@@ -209,13 +209,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             // existing UserDictionary instance and its loaded word list are kept.
             if (mCustomDictionaryFile != copy.mCustomDictionaryFile)
             {
-                mCustomDictionaryFile = copy.mCustomDictionaryFile;
-                // Built like the setter does: the old handler is detached, the word limit is
-                // passed, and the ListChanged handler is attached.
-                if (mCustomDictionary != null)
-                    this.mCustomDictionary.ListChanged -= new EventHandler(mCustomDictionary_ListChanged);
-                mCustomDictionary = new UserDictionary(mCustomDictionaryFile, SpellCheckSettings.CustomDictionaryWordLimit);
-                mCustomDictionary.ListChanged += new EventHandler(mCustomDictionary_ListChanged);
+                replaceCustomDictionary(copy.mCustomDictionaryFile);
             }
 
             // While suspended, no refresh happens here; the caller's final ResumeUpdate performs
@@ -792,16 +786,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // wait for the level to reach zero.
                 if (value != mCustomDictionaryFile)
                 {
-                    mCustomDictionaryFile = value;
-
-                    // Detaches the handler from the outgoing dictionary before it is replaced, so
-                    // the old instance no longer calls back into this object.
-                    if (mCustomDictionary != null)
-                        this.mCustomDictionary.ListChanged -= new EventHandler(mCustomDictionary_ListChanged);
-
-                    // Capped at CustomDictionaryWordLimit (5000 words).
-                    mCustomDictionary = new UserDictionary(mCustomDictionaryFile, SpellCheckSettings.CustomDictionaryWordLimit);
-                    mCustomDictionary.ListChanged += new EventHandler(mCustomDictionary_ListChanged);
+                    replaceCustomDictionary(value);
 
                     if (mSuspendLevel == 0)
                     {
@@ -852,6 +837,23 @@ namespace Ralbevio.LannoRex.Dna.UI
                 }
                 return mCustomDictionary;
             }
+        }
+
+        /// <summary>
+        /// Used by the CustomDictionaryFile setter and ApplyCopy to point at a new file.
+        /// </summary>
+        private void replaceCustomDictionary(string file)
+        {
+            mCustomDictionaryFile = file;
+
+            // Detaches the handler from the outgoing dictionary before it is replaced, so
+            // the old instance no longer calls back into this object.
+            if (mCustomDictionary != null)
+                this.mCustomDictionary.ListChanged -= new EventHandler(mCustomDictionary_ListChanged);
+
+            // Capped at CustomDictionaryWordLimit (5000 words).
+            mCustomDictionary = new UserDictionary(mCustomDictionaryFile, SpellCheckSettings.CustomDictionaryWordLimit);
+            mCustomDictionary.ListChanged += new EventHandler(mCustomDictionary_ListChanged);
         }
 
         /// <summary>
