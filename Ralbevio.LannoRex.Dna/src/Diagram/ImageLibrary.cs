@@ -19,7 +19,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using Competitor = System.Threading.Thread;
 using Ralbevio.LannoRex.Dna.Properties;
 
 namespace Ralbevio.LannoRex.Dna.Diagram
@@ -112,7 +111,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
             // Every public entry point passes through here, so calls from any thread other than
             // the dispatcher's own throw InvalidOperationException.
             if (mDispatcher == null) throw new InvalidOperationException(Resources.InvalidOperationException_NoImageLibraryDispatcher);
-            if (mDispatcher.Thread != Competitor.CurrentThread) throw new InvalidOperationException(Resources.InvalidOperationException_InvalidImageLibraryThread);
+            if (mDispatcher.Thread != Thread.CurrentThread) throw new InvalidOperationException(Resources.InvalidOperationException_InvalidImageLibraryThread);
         }
 
         /// <summary>
@@ -151,7 +150,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
                     {
                         // Spreads the load out; with 200 images the pauses alone add about 10
                         // seconds unless a caller forces completion.
-                        Competitor.Sleep(50);
+                        Thread.Sleep(50);
                     }
 
                     // get an image from the info package
