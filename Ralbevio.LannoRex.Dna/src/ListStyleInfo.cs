@@ -12,7 +12,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using Ralbevio.LannoRex.Dna.Serialization;
-using P = Ralbevio.LannoRex.Dna.Properties;
+using Ralbevio.LannoRex.Dna.Properties;
 
 namespace Ralbevio.LannoRex.Dna
 {
@@ -627,7 +627,7 @@ namespace Ralbevio.LannoRex.Dna
     {
       if( mIsLocked )
       {
-        throw new InvalidOperationException( P.Resources.InvalidOperationException_CannotModifyLockedStyle );
+        throw new InvalidOperationException( Resources.InvalidOperationException_CannotModifyLockedStyle );
       }
     }
 
