@@ -30,7 +30,7 @@ namespace Ralbevio.LannoRex.Dna
         /// One slot per level, indexes 0 to 8; a slot stays null until GetDefaultMultilevel first
         /// asks for that level.
         /// </summary>
-        private static ListLevelInfo[] mDefaultMultilevel = new ListLevelInfo[9];
+        private static ListLevelInfo[] mDefaultMultilevel = new ListLevelInfo[ListStyleInfo.MaxLevelCount];
         /// <summary>
         /// Stays null until DefaultSimple is first read; from then on it holds the one shared,
         /// locked instance.

@@ -111,7 +111,7 @@ namespace Ralbevio.LannoRex.Dna
 			ListStyleInfo retValue = new ListStyleInfo();
 			retValue.IsSimpleList = true;
 
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < ListStyleInfo.MaxLevelCount; i++)
 			{
 				ListLevelInfo level = CreateDefaultSimpleListLevel();
 				level.Type = ListLevelType.BulletList;
@@ -126,7 +126,7 @@ namespace Ralbevio.LannoRex.Dna
 			ListStyleInfo retValue = new ListStyleInfo();
 			retValue.IsSimpleList = true;
 
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < ListStyleInfo.MaxLevelCount; i++)
 			{
 				ListLevelInfo level = CreateDefaultSimpleListLevel();
 				level.Type = ListLevelType.NumberList;
