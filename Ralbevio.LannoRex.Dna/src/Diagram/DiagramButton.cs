@@ -144,7 +144,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
       context.WriteData("ImageSize", mImageSize);
       // The alignment is stored by its enum member name, not its number, so renaming an
       // ImageAlignment member makes earlier saved data unreadable.
-      context.WriteData("ImageAlignment", ((ImageAlignment)(mImageAlignment)).ToString());
+      context.WriteData("ImageAlignment", mImageAlignment.ToString());
     }
 
     internal override void LoadCore(IDnaDeserializationContext context)
