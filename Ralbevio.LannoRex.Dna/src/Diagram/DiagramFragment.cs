@@ -216,8 +216,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				return;
 			}
 
-			IList<DiagramItem> list1 = null;
-			IList<DiagramLine> list2 = null;
+			IList<DiagramItem> items = null;
+			IList<DiagramLine> lines = null;
 
 			try
 			{
@@ -233,12 +233,12 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 					{
 						case "Items":
 							{
-								list1 = SerializationHelper.ReadItemList(context, mDiagram);
+								items = SerializationHelper.ReadItemList(context, mDiagram);
 								break;
 							}
 						case "Lines":
 							{
-								list2 = SerializationHelper.ReadLineList(context, mDiagram);
+								lines = SerializationHelper.ReadLineList(context, mDiagram);
 								break;
 							}
 						default:
@@ -260,18 +260,18 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 			mLines = new List<DiagramLine>();
 			mItemSet = new HashSet<DiagramItem>();
 			mLineSet = new HashSet<DiagramLine>();
-			if (list1 != null)
+			if (items != null)
 			{
-				foreach (DiagramItem item in list1)
+				foreach (DiagramItem item in items)
 				{
 					mItems.Add(item);
 					mItemSet.Add(item);
 					itemTable.Add(item.Id, item);
 				}
 			}
-			if (list2 != null)
+			if (lines != null)
 			{
-				foreach (DiagramLine line in list2)
+				foreach (DiagramLine line in lines)
 				{
 					mLines.Add(line);
 					mLineSet.Add(line);

@@ -60,16 +60,16 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 
 		private void hookItem(T item)
 		{
-			var item2 = item as INotifyPropertyChanged;
-			if ((item2 != null) && (item2 is IChangeDataValue))
-				item2.PropertyChanged += new PropertyChangedEventHandler(item_PropertyChanged);
+			var notifier = item as INotifyPropertyChanged;
+			if ((notifier != null) && (notifier is IChangeDataValue))
+				notifier.PropertyChanged += new PropertyChangedEventHandler(item_PropertyChanged);
 		}
 
 		private void unhookItem(T item)
 		{
-			var item2 = item as INotifyPropertyChanged;
-			if ((item2 != null) && (item2 is IChangeDataValue))
-				item2.PropertyChanged -= new PropertyChangedEventHandler(item_PropertyChanged);
+			var notifier = item as INotifyPropertyChanged;
+			if ((notifier != null) && (notifier is IChangeDataValue))
+				notifier.PropertyChanged -= new PropertyChangedEventHandler(item_PropertyChanged);
 		}
 
 		void item_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -93,12 +93,12 @@ namespace Ralbevio.LannoRex.Dna.Diagram
             context.WriteItem(name, new CollectionSerializationWrapper<DiagramItem>(items,
                 delegate(DiagramItem item)
                 {
-					string name2 = item.GetType().Name;
-					if (name2.StartsWith("Diagram", StringComparison.Ordinal))
+					string typeName = item.GetType().Name;
+					if (typeName.StartsWith("Diagram", StringComparison.Ordinal))
 					{
-						name2 = name2.Substring(7);
+						typeName = typeName.Substring(7);
 					}
-					return name2;
+					return typeName;
                 }
             ));
         }

@@ -41,30 +41,30 @@ namespace Ralbevio.LannoRex.Dna.Snapshots
 		{
             this.mName = property.Name;
             this.mPropertyType = property.PropertyType;
-            Ralbevio.LannoRex.Dna.TextPropertyDefinition definition = property as Ralbevio.LannoRex.Dna.TextPropertyDefinition;
-            if (definition != null)
+            Ralbevio.LannoRex.Dna.TextPropertyDefinition textDefinition = property as Ralbevio.LannoRex.Dna.TextPropertyDefinition;
+            if (textDefinition != null)
             {
-                this.mMaxValueOrLength = definition.MaxLength;
+                this.mMaxValueOrLength = textDefinition.MaxLength;
             }
             else
             {
-                Ralbevio.LannoRex.Dna.NumberPropertyDefinition definition2 = property as Ralbevio.LannoRex.Dna.NumberPropertyDefinition;
-                if (definition2 != null)
+                Ralbevio.LannoRex.Dna.NumberPropertyDefinition numberDefinition = property as Ralbevio.LannoRex.Dna.NumberPropertyDefinition;
+                if (numberDefinition != null)
                 {
-                    this.mHasMinValue = definition2.HasMinValue;
-                    this.mHasMaxValue = definition2.HasMaxValue;
-                    this.mMinValue = definition2.MinValue;
-                    this.mMaxValueOrLength = definition2.MaxValue;
+                    this.mHasMinValue = numberDefinition.HasMinValue;
+                    this.mHasMaxValue = numberDefinition.HasMaxValue;
+                    this.mMinValue = numberDefinition.MinValue;
+                    this.mMaxValueOrLength = numberDefinition.MaxValue;
                 }
                 else
                 {
-                    Ralbevio.LannoRex.Dna.WholeNumberPropertyDefinition definition3 = property as Ralbevio.LannoRex.Dna.WholeNumberPropertyDefinition;
-                    if (definition3 != null)
+                    Ralbevio.LannoRex.Dna.WholeNumberPropertyDefinition wholeNumberDefinition = property as Ralbevio.LannoRex.Dna.WholeNumberPropertyDefinition;
+                    if (wholeNumberDefinition != null)
                     {
-                        this.mHasMinValue = definition3.HasMinValue;
-                        this.mHasMaxValue = definition3.HasMaxValue;
-                        this.mMinValue = definition3.MinValue;
-                        this.mMaxValueOrLength = definition3.MaxValue;
+                        this.mHasMinValue = wholeNumberDefinition.HasMinValue;
+                        this.mHasMaxValue = wholeNumberDefinition.HasMaxValue;
+                        this.mMinValue = wholeNumberDefinition.MinValue;
+                        this.mMaxValueOrLength = wholeNumberDefinition.MaxValue;
                     }
                 }
             }
