@@ -535,8 +535,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				do
 				{
 					old = PropertyChangedEvent;
-					PropertyChangedEventHandler val = (PropertyChangedEventHandler)Delegate.Combine(old, value);
-					now = Interlocked.CompareExchange(ref PropertyChangedEvent, val, old);
+					PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(old, value);
+					now = Interlocked.CompareExchange(ref PropertyChangedEvent, combined, old);
 				}
 				while (old != now);
 			}
@@ -546,8 +546,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				do
 				{
 					old = PropertyChangedEvent;
-					PropertyChangedEventHandler val = (PropertyChangedEventHandler)Delegate.Remove(old, value);
-					now = Interlocked.CompareExchange(ref PropertyChangedEvent, val, old);
+					PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(old, value);
+					now = Interlocked.CompareExchange(ref PropertyChangedEvent, remaining, old);
 				}
 				while (old != now);
 			}
@@ -563,8 +563,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				do
 				{
 					handler = CollectionChangedEvent;
-					NotifyCollectionChangedEventHandler c = (NotifyCollectionChangedEventHandler)Delegate.Combine(handler, value);
-					newValue = Interlocked.CompareExchange(ref CollectionChangedEvent, c, handler);
+					NotifyCollectionChangedEventHandler combined = (NotifyCollectionChangedEventHandler)Delegate.Combine(handler, value);
+					newValue = Interlocked.CompareExchange(ref CollectionChangedEvent, combined, handler);
 				}
 				while (handler != newValue);
 			}
@@ -574,8 +574,8 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				do
 				{
 					handler = CollectionChangedEvent;
-					NotifyCollectionChangedEventHandler c = (NotifyCollectionChangedEventHandler)Delegate.Remove(handler, value);
-					newValue = Interlocked.CompareExchange(ref CollectionChangedEvent, c, handler);
+					NotifyCollectionChangedEventHandler remaining = (NotifyCollectionChangedEventHandler)Delegate.Remove(handler, value);
+					newValue = Interlocked.CompareExchange(ref CollectionChangedEvent, remaining, handler);
 				}
 				while (handler != newValue);
 			}
