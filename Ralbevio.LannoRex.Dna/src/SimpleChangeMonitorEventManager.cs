@@ -45,14 +45,12 @@ namespace Ralbevio.LannoRex.Dna
         {
             // A single source-level handler is attached, and DeliverEvent forwards each raise to
             // every weak listener registered for that source.
-            EventHandler _handler = this.OnIsChangedChanged;
-            ((ISimpleChangeMonitor)source).IsChangedChanged += _handler;
+            ((ISimpleChangeMonitor)source).IsChangedChanged += OnIsChangedChanged;
         }
 
         protected override void StopListening(object source)
         {
-            EventHandler _handler = this.OnIsChangedChanged;
-            ((ISimpleChangeMonitor)source).IsChangedChanged -= _handler;
+            ((ISimpleChangeMonitor)source).IsChangedChanged -= OnIsChangedChanged;
         }
 
         private void OnIsChangedChanged(object sender, EventArgs e)
