@@ -21,7 +21,7 @@ using Ralbevio.LannoRex.Dna.UI.Diagram;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Menu;
-using doc2 = DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.API.Native.Implementation;
 using DiaMeasure = Ralbevio.LannoRex.Dna.UI.Controls.MeasureHelper;
 using DiaMeasureUnit = Ralbevio.LannoRex.Dna.UI.Controls.MeasureUnit;
 
@@ -330,12 +330,12 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// Gets the table cell at the given position or <c>null</c> if given position is not in a table.
         /// </summary>
         /// <param name="position">The position.</param>
-        private doc2.TableCell getTableCell(doc2.DocumentPosition position)
+        private TableCell getTableCell(DocumentPosition position)
         {
             var paragraph = editor.Document.GetParagraph(position);
             // The model paragraph is checked for an enclosing cell first, so GetTableCell is
             // called only for positions known to be inside a table.
-            var nativeParagraph = paragraph as doc2.Implementation.NativeParagraph;
+            var nativeParagraph = paragraph as NativeParagraph;
             if (nativeParagraph != null)
             {
                 DevExpress.XtraRichEdit.Model.TableCell tableCell = nativeParagraph.InnerParagraph.GetCell();
@@ -360,13 +360,13 @@ namespace Ralbevio.LannoRex.Dna.UI
             // Uses the effective caret position, so the result follows the caret rather than the
             // whole selection range.
             var paragraph = editor.Document.GetParagraph(editor.EffectiveCaretPosition);
-            var nativeParagraph = paragraph as doc2.Implementation.NativeParagraph;
+            var nativeParagraph = paragraph as NativeParagraph;
             if (nativeParagraph != null)
             {
                 DevExpress.XtraRichEdit.Model.TableCell tableCell = nativeParagraph.InnerParagraph.GetCell();
                 if (tableCell != null)
                 {
-                    doc2.TableCell cell = editor.Document.GetTableCell(editor.EffectiveCaretPosition);
+                    TableCell cell = editor.Document.GetTableCell(editor.EffectiveCaretPosition);
                     if (cell != null)
                         retVal = cell.Table;
                 }
