@@ -34,7 +34,6 @@ using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Ralbevio.LannoRex.Dna;
-using DXRichEdit = DevExpress.XtraRichEdit.API.Native;
 using Ralbevio.LannoRex.Dna.UI.Commands;
 
 using Color = System.Drawing.Color;
@@ -423,7 +422,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 			// One range serves both as the preview source and as the target for the chosen style,
 			// so the preview shows the text that will change.
-			DXRichEdit.DocumentRange historyRange = getSurroundingWordRange();
+			DocumentRange historyRange = getSurroundingWordRange();
 
 			dialog.ShowHighlightColor = true;
 
