@@ -22,8 +22,6 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Menu;
 using DevExpress.XtraRichEdit.API.Native.Implementation;
-using DiaMeasure = Ralbevio.LannoRex.Dna.UI.Controls.MeasureHelper;
-using DiaMeasureUnit = Ralbevio.LannoRex.Dna.UI.Controls.MeasureUnit;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
@@ -562,7 +560,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             // The available width in WPF device-independent units (96 per inch) is turned into
             // inches and then twips (1440 per inch): 960 units is 10 inches, or 14400 twips.
-            return (int)Math.Round(DiaMeasure.Convert(((double)((double)GetValue(AvailableControlWidthProperty)) / 96.0), DiaMeasureUnit.Inches, DiaMeasureUnit.Twips));
+            return (int)Math.Round(MeasureHelper.Convert(((double)((double)GetValue(AvailableControlWidthProperty)) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
         }
 
         /// <summary>
@@ -571,7 +569,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         private int getTextControlHeightInTwips()
         {
             // Same conversion as the width: 720 units is 7.5 inches, or 10800 twips.
-            return (int)Math.Round(DiaMeasure.Convert(((double)((double)GetValue(AvailableControlHeightProperty)) / 96.0), DiaMeasureUnit.Inches, DiaMeasureUnit.Twips));
+            return (int)Math.Round(MeasureHelper.Convert(((double)((double)GetValue(AvailableControlHeightProperty)) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
         }
 
         /// <summary>
@@ -690,7 +688,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     {
                         // Each page dimension is padded by half an inch (720 twips) before
                         // fitting, so a 12240 × 15840 page is fitted as 12960 × 16560.
-                        setEditorZoom(DocumentUtility.GetWholePageZoom(getTextControlWidthInTwips(), getTextControlHeightInTwips(), getPageWidthInTwips() + (int)DiaMeasure.Convert(0.5M, DiaMeasureUnit.Inches, DiaMeasureUnit.Twips), getPageHeightInTwips() + (int)DiaMeasure.Convert(0.5M, DiaMeasureUnit.Inches, DiaMeasureUnit.Twips)));
+                        setEditorZoom(DocumentUtility.GetWholePageZoom(getTextControlWidthInTwips(), getTextControlHeightInTwips(), getPageWidthInTwips() + (int)MeasureHelper.Convert(0.5M, MeasureUnit.Inches, MeasureUnit.Twips), getPageHeightInTwips() + (int)MeasureHelper.Convert(0.5M, MeasureUnit.Inches, MeasureUnit.Twips)));
                     }
                     else
                         mZoomMode = ZoomMode.Percentage;
