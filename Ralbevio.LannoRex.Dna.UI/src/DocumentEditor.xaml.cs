@@ -560,7 +560,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             // The available width in WPF device-independent units (96 per inch) is turned into
             // inches and then twips (1440 per inch): 960 units is 10 inches, or 14400 twips.
-            return (int)Math.Round(MeasureHelper.Convert(((double)((double)GetValue(AvailableControlWidthProperty)) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
+            return (int)Math.Round(MeasureHelper.Convert(((double)GetValue(AvailableControlWidthProperty) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
         }
 
         /// <summary>
@@ -569,7 +569,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         private int getTextControlHeightInTwips()
         {
             // Same conversion as the width: 720 units is 7.5 inches, or 10800 twips.
-            return (int)Math.Round(MeasureHelper.Convert(((double)((double)GetValue(AvailableControlHeightProperty)) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
+            return (int)Math.Round(MeasureHelper.Convert(((double)GetValue(AvailableControlHeightProperty) / 96.0), MeasureUnit.Inches, MeasureUnit.Twips));
         }
 
         /// <summary>
