@@ -1135,8 +1135,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				}
 			}
 
-			string path = Path.Combine(dir, newName);
-			return path;
+			return Path.Combine(dir, newName);
 		}
 
 		void mStorage_PropertyChanged(object sender, PropertyChangedEventArgs e)

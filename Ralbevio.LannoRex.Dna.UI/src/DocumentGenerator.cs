@@ -558,8 +558,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		}
 
 		public DocumentGenerator Clone(ProjectStorage newStorage) {
-			DocumentGenerator retVal = this.CreateClone(newStorage);
-			return retVal;
+			return this.CreateClone(newStorage);
 		}
 
 		protected abstract DocumentGenerator CreateClone(ProjectStorage newStorage);
