@@ -237,19 +237,19 @@ namespace Ralbevio.LannoRex.Dna.UI {
         public static Color GradientHighlightColor {
             get {
                 // Each output channel is the highlight channel plus half of (255 minus the window
-                // channel), using integer division, capped at 255. The A1/R1/G1 locals actually hold the R, G and
-                // B channels. Example: highlight (0,120,215) with window (240,240,240) adds
+                // channel), using integer division, capped at 255.
+                // Example: highlight (0,120,215) with window (240,240,240) adds
                 // (255-240)/2 = 7 to each channel, giving (7,127,222); a white window leaves the
                 // highlight unchanged.
                 Color c1 = SystemColors.HighlightColor;
                 Color c2 = SystemColors.WindowColor;
-                Int16 A1 = Convert.ToInt16(c1.R);
-                Int16 R1 = Convert.ToInt16(c1.G);
-                Int16 G1 = Convert.ToInt16(c1.B);
-                Int16 A2 = Convert.ToInt16(c2.R);
-                Int16 R2 = Convert.ToInt16(c2.G);
-                Int16 G2 = Convert.ToInt16(c2.B);
-                return Color.FromRgb(Convert.ToByte(Math.Min(255, A1 + (255 - A2) / 2)), Convert.ToByte(Math.Min(255, R1 + (255 - R2) / 2)), Convert.ToByte(Math.Min(255, G1 + (255 - G2) / 2)));
+                Int16 R1 = Convert.ToInt16(c1.R);
+                Int16 G1 = Convert.ToInt16(c1.G);
+                Int16 B1 = Convert.ToInt16(c1.B);
+                Int16 R2 = Convert.ToInt16(c2.R);
+                Int16 G2 = Convert.ToInt16(c2.G);
+                Int16 B2 = Convert.ToInt16(c2.B);
+                return Color.FromRgb(Convert.ToByte(Math.Min(255, R1 + (255 - R2) / 2)), Convert.ToByte(Math.Min(255, G1 + (255 - G2) / 2)), Convert.ToByte(Math.Min(255, B1 + (255 - B2) / 2)));
             }
         }
 
