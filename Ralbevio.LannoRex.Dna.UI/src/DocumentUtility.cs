@@ -1094,7 +1094,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       for (int paragraphIndex = firstParagraph.Index; paragraphIndex <= lastParagraph.Index; paragraphIndex++)
       {
         Paragraph paragraph = editor.Document.Paragraphs[paragraphIndex];
-        ListType listType2;
+        ListType paragraphListType;
 
         if (paragraph.IsInList)
         {
@@ -1103,31 +1103,31 @@ namespace Ralbevio.LannoRex.Dna.UI
           // Bullet and simple numbering map directly; every other numbering type counts as Mixed.
           if (list.NumberingType == NumberingType.Bullet)
           {
-            listType2 = ListType.Bullet;
+            paragraphListType = ListType.Bullet;
           }
           else if (list.NumberingType == NumberingType.Simple)
           {
-            listType2 = ListType.Numbered;
+            paragraphListType = ListType.Numbered;
           }
           else
           {
-            listType2 = ListType.Mixed;
+            paragraphListType = ListType.Mixed;
           }
 
-          int listLevel2 = paragraph.ListLevel;
+          int paragraphListLevel = paragraph.ListLevel;
           if (!hasListLevel)
           {
-            listLevel = listLevel2;
+            listLevel = paragraphListLevel;
             hasListLevel = true;
           }
-          else if (listLevel2 != listLevel)
+          else if (paragraphListLevel != listLevel)
           {
             listLevel = null;
           }
         }
         else
         {
-          listType2 = ListType.None;
+          paragraphListType = ListType.None;
           // A paragraph outside any list makes an already recorded level mixed.
           if (hasListLevel)
           {
@@ -1137,10 +1137,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         if (!hasListType)
         {
-          listType = listType2;
+          listType = paragraphListType;
           hasListType = true;
         }
-        else if (listType2 != listType)
+        else if (paragraphListType != listType)
         {
           listType = null;
         }
@@ -1163,19 +1163,19 @@ namespace Ralbevio.LannoRex.Dna.UI
 
           int testedLevelCount = isSimpleList ? 1 : 9;
 
-          for (int listLevel2 = 0; listLevel2 < testedLevelCount; listLevel2++)
+          for (int levelNumber = 0; levelNumber < testedLevelCount; levelNumber++)
           {
             // The level is cloned, changed and written back with SetLevel, so the style's stored
             // level is replaced rather than edited in place.
-            ListLevelInfo level = style.GetLevel(listLevel2).Clone();
+            ListLevelInfo level = style.GetLevel(levelNumber).Clone();
 
-            OverrideListLevel levelProps = list.Levels[listLevel2];
+            OverrideListLevel levelProps = list.Levels[levelNumber];
 
             ListLevelType type = levelProps.BulletLevel ? ListLevelType.BulletList : ListLevelType.NumberList;
-            if (!hasType[listLevel2])
+            if (!hasType[levelNumber])
             {
               level.Type = type;
-              hasType[listLevel2] = true;
+              hasType[levelNumber] = true;
             }
             else if (type != level.Type)
             {
@@ -1199,20 +1199,20 @@ namespace Ralbevio.LannoRex.Dna.UI
               bulletFontName = null;
             }
 
-            if (!hasBulletFontName[listLevel2])
+            if (!hasBulletFontName[levelNumber])
             {
               level.BulletFontName = bulletFontName;
-              hasBulletFontName[listLevel2] = true;
+              hasBulletFontName[levelNumber] = true;
             }
             else if (bulletFontName != level.BulletFontName)
             {
               level.BulletFontName = null;
             }
 
-            if (!hasBulletNumberFormat[listLevel2])
+            if (!hasBulletNumberFormat[levelNumber])
             {
               level.BulletNumberFormat = characterStyle;
-              hasBulletNumberFormat[listLevel2] = true;
+              hasBulletNumberFormat[levelNumber] = true;
             }
             else if (!characterStyle.Matches(level.BulletNumberFormat))
             {
@@ -1222,10 +1222,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             ListNumberStyle numberingStyle = (ListNumberStyle)levelProps.NumberingFormat;
             // Only a value defined in ListNumberStyle is taken as the first recorded value; an
             // undefined value drops to the comparison branch instead.
-            if (!hasNumberingStyle[listLevel2] && Enum.IsDefined(typeof(ListNumberStyle), numberingStyle))
+            if (!hasNumberingStyle[levelNumber] && Enum.IsDefined(typeof(ListNumberStyle), numberingStyle))
             {
               level.NumberingStyle = numberingStyle;
-              hasNumberingStyle[listLevel2] = true;
+              hasNumberingStyle[levelNumber] = true;
             }
             else if (numberingStyle != level.NumberingStyle)
             {
@@ -1241,10 +1241,10 @@ namespace Ralbevio.LannoRex.Dna.UI
                 if (levelProps.DisplayFormatString.Length > 0)
                 {
                   char bullet = levelProps.DisplayFormatString[0];
-                  if (!hasBullet[listLevel2])
+                  if (!hasBullet[levelNumber])
                   {
                     level.Bullet = bullet;
-                    hasBullet[listLevel2] = true;
+                    hasBullet[levelNumber] = true;
                   }
                   else if (bullet != level.Bullet)
                   {
@@ -1255,7 +1255,7 @@ namespace Ralbevio.LannoRex.Dna.UI
               else
               {
                 level.Bullet = null;
-                hasBullet[listLevel2] = true;
+                hasBullet[levelNumber] = true;
               }
             }
             else if (type == ListLevelType.NumberList)
@@ -1265,10 +1265,10 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // Number levels compare the format in the app's "#n" form, converted from the
                 // control's "{n}" placeholders.
                 string formatString = DocumentUtility.ConvertToListLevelFormatString(levelProps.DisplayFormatString);
-                if (!hasDisplayFormatString[listLevel2])
+                if (!hasDisplayFormatString[levelNumber])
                 {
                   level.FormatString = formatString;
-                  hasDisplayFormatString[listLevel2] = true;
+                  hasDisplayFormatString[levelNumber] = true;
                 }
                 else if (formatString != level.FormatString)
                 {
@@ -1278,15 +1278,15 @@ namespace Ralbevio.LannoRex.Dna.UI
               else
               {
                 level.FormatString = null;
-                hasDisplayFormatString[listLevel2] = true;
+                hasDisplayFormatString[levelNumber] = true;
               }
             }
 
             char separator = levelProps.Separator;
-            if (!hasSeparator[listLevel2])
+            if (!hasSeparator[levelNumber])
             {
               level.Separator = separator;
-              hasSeparator[listLevel2] = true;
+              hasSeparator[levelNumber] = true;
             }
             else if (separator != level.Separator)
             {
@@ -1294,10 +1294,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
 
             int first = levelProps.Start;
-            if (!hasFirstNumber[listLevel2])
+            if (!hasFirstNumber[levelNumber])
             {
               level.FirstNumber = first;
-              hasFirstNumber[listLevel2] = true;
+              hasFirstNumber[levelNumber] = true;
             }
             else if (first != level.FirstNumber)
             {
@@ -1305,10 +1305,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
 
             int relativeRestartLevel = levelProps.RelativeRestartLevel;
-            if (!hasRelativeRestartLevel[listLevel2])
+            if (!hasRelativeRestartLevel[levelNumber])
             {
               level.RelativeRestartLevel = relativeRestartLevel;
-              hasRelativeRestartLevel[listLevel2] = true;
+              hasRelativeRestartLevel[levelNumber] = true;
             }
             else if (relativeRestartLevel != level.RelativeRestartLevel)
             {
@@ -1321,7 +1321,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             // local indent overrides can make the positions mixed.
             getListPositionsInTwips(levelProps, paragraph, out paragraphNumberPosition, out paragraphTextPosition);
 
-            if (!hasNumberPosition[listLevel2])
+            if (!hasNumberPosition[levelNumber])
             {
               if (paragraphNumberPosition.HasValue)
               {
@@ -1333,17 +1333,17 @@ namespace Ralbevio.LannoRex.Dna.UI
               {
                 level.NumberPosition = null;
               }
-              hasNumberPosition[listLevel2] = true;
+              hasNumberPosition[levelNumber] = true;
             }
             else if (paragraphNumberPosition != level.NumberPosition)
             {
               level.NumberPosition = null;
             }
 
-            if (!hasTextPosition[listLevel2])
+            if (!hasTextPosition[levelNumber])
             {
               level.TextPosition = paragraphTextPosition;
-              hasTextPosition[listLevel2] = true;
+              hasTextPosition[levelNumber] = true;
             }
             else if (paragraphTextPosition != level.TextPosition)
             {
@@ -1351,10 +1351,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
 
             bool noRestart = levelProps.SuppressRestart;
-            if (!hasNoRestart[listLevel2])
+            if (!hasNoRestart[levelNumber])
             {
               level.DisableNumberingRestart = noRestart;
-              hasNoRestart[listLevel2] = true;
+              hasNoRestart[levelNumber] = true;
             }
             else if (noRestart != level.DisableNumberingRestart)
             {
@@ -1362,10 +1362,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
 
             bool noBulletResize = levelProps.SuppressBulletResize;
-            if (!hasNoBulletResize[listLevel2])
+            if (!hasNoBulletResize[levelNumber])
             {
               level.DisableBulletResizing = noBulletResize;
-              hasNoBulletResize[listLevel2] = true;
+              hasNoBulletResize[levelNumber] = true;
             }
             else if (noBulletResize != level.DisableBulletResizing)
             {
@@ -1373,17 +1373,17 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
 
             bool convertPreviousToDecimal = levelProps.ConvertPreviousLevelNumberingToDecimal;
-            if (!hasConvertPreviousToDecimal[listLevel2])
+            if (!hasConvertPreviousToDecimal[levelNumber])
             {
               level.ConvertPreviousLevelToDecimal = convertPreviousToDecimal;
-              hasConvertPreviousToDecimal[listLevel2] = true;
+              hasConvertPreviousToDecimal[levelNumber] = true;
             }
             else if (convertPreviousToDecimal != level.ConvertPreviousLevelToDecimal)
             {
               level.ConvertPreviousLevelToDecimal = null;
             }
 
-            style.SetLevel(listLevel2, level);
+            style.SetLevel(levelNumber, level);
           }
         }
         else
