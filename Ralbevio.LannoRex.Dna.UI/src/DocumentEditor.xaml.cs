@@ -173,8 +173,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 // DroppedItems is always raised, and SuppressNextDrop is then called on the editor
                 // in every case, whether or not any id pairs were collected.
-                DroppedItemsEventArgs event2Args = new DroppedItemsEventArgs(idPairs);
-                OnDroppedItems(event2Args);
+                OnDroppedItems(new DroppedItemsEventArgs(idPairs));
                 editor.SuppressNextDrop();
             }
             return;
