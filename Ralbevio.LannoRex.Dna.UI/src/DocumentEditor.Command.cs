@@ -503,16 +503,16 @@ namespace Ralbevio.LannoRex.Dna.UI
                 if (testStyle.HasIsSimpleList == true && testStyle.IsSimpleList.Value == true)
                     testLevels = 1;
                 else
-                    testLevels = 9;
+                    testLevels = ListStyleInfo.MaxLevelCount;
                 int foundLevels;
                 if (foundStyle.HasIsSimpleList == true && foundStyle.IsSimpleList.Value == true)
                     foundLevels = 1;
                 else
-                    foundLevels = 9;
+                    foundLevels = ListStyleInfo.MaxLevelCount;
                 // Example: a simple foundStyle against a full testStyle keeps its own level 0,
                 // with its unused attributes filled in from testStyle level 0, and takes levels 1
                 // to 8 from testStyle.
-                for (int i = 0; i < 9; i++)
+                for (int i = 0; i < ListStyleInfo.MaxLevelCount; i++)
                 {
                     if (i < foundLevels)
                     {

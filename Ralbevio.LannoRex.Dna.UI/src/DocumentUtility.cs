@@ -1076,20 +1076,20 @@ namespace Ralbevio.LannoRex.Dna.UI
       // One flag per level (0 to 8) and per setting. Each flag records that a first value has
       // already been stored, which is what lets a later differing value clear the setting instead
       // of overwriting it.
-      bool[] hasType = new bool[9];
-      bool[] hasNumberingStyle = new bool[9];
-      bool[] hasBullet = new bool[9];
-      bool[] hasDisplayFormatString = new bool[9];
-      bool[] hasBulletFontName = new bool[9];
-      bool[] hasBulletNumberFormat = new bool[9];
-      bool[] hasSeparator = new bool[9];
-      bool[] hasFirstNumber = new bool[9];
-      bool[] hasRelativeRestartLevel = new bool[9];
-      bool[] hasNumberPosition = new bool[9];
-      bool[] hasTextPosition = new bool[9];
-      bool[] hasNoRestart = new bool[9];
-      bool[] hasNoBulletResize = new bool[9];
-      bool[] hasConvertPreviousToDecimal = new bool[9];
+      bool[] hasType = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasNumberingStyle = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasBullet = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasDisplayFormatString = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasBulletFontName = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasBulletNumberFormat = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasSeparator = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasFirstNumber = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasRelativeRestartLevel = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasNumberPosition = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasTextPosition = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasNoRestart = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasNoBulletResize = new bool[ListStyleInfo.MaxLevelCount];
+      bool[] hasConvertPreviousToDecimal = new bool[ListStyleInfo.MaxLevelCount];
 
       for (int paragraphIndex = firstParagraph.Index; paragraphIndex <= lastParagraph.Index; paragraphIndex++)
       {
@@ -1161,7 +1161,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             style.IsSimpleList = null;
           }
 
-          int testedLevelCount = isSimpleList ? 1 : 9;
+          int testedLevelCount = isSimpleList ? 1 : ListStyleInfo.MaxLevelCount;
 
           for (int levelNumber = 0; levelNumber < testedLevelCount; levelNumber++)
           {
@@ -1393,7 +1393,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             style.IsSimpleList = null;
           }
 
-          for (int levelNumber = 0; levelNumber < 9; levelNumber++)
+          for (int levelNumber = 0; levelNumber < ListStyleInfo.MaxLevelCount; levelNumber++)
           {
             ListLevelInfo level = style.GetLevel(levelNumber).Clone();
 
@@ -2232,7 +2232,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       {
         if (!style.IsSimpleList.Value)
         {
-          testedLevelCount = 9;
+          testedLevelCount = ListStyleInfo.MaxLevelCount;
           list.NumberingType = NumberingType.MultiLevel;
         }
         else
@@ -2256,7 +2256,7 @@ namespace Ralbevio.LannoRex.Dna.UI
       {
         if (list.NumberingType == NumberingType.MultiLevel)
         {
-          testedLevelCount = 9;
+          testedLevelCount = ListStyleInfo.MaxLevelCount;
         }
         else
         {
@@ -2378,7 +2378,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         if (!style.IsSimpleList.Value)
         {
           // We're looking at a multilevel list... so make sure all levels get tested
-          testedLevelCount = 9;
+          testedLevelCount = ListStyleInfo.MaxLevelCount;
           if (list.NumberingType != NumberingType.MultiLevel)
           {
             return false;
@@ -2420,7 +2420,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         // If this is a simple list, make sure to only check one level
         if (list.NumberingType == NumberingType.MultiLevel)
         {
-          testedLevelCount = 9;
+          testedLevelCount = ListStyleInfo.MaxLevelCount;
         }
         else
         {
