@@ -384,7 +384,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
                 System.Windows.Size imageSize = DiagramUI.GetDiagramImageSize(diagramInfo, double.NaN);
 
                 // Calculate the maximum image size
-                double imageSizeMaximumWidth = imageSize.Width / 96d * 1440d;
+                double imageSizeMaximumWidth = imageSize.Width / 96d * DocumentUtility.TwipsPerInch;
 
                 // Get the available width
                 float availableWidth;

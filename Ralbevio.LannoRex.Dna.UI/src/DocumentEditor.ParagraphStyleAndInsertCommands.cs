@@ -514,8 +514,8 @@ namespace Ralbevio.LannoRex.Dna.UI {
 					diagramCenterPixelSize = Diagram.DiagramUI.GetDiagramImageSize(attachment, double.NaN);
 					// A diagram's own size is its rendered pixel size converted at 1440 twips per
 					// inch and 96 pixels per inch. For example, 96 px becomes 1440 twips.
-					w = (float)(diagramCenterPixelSize.Width * 1440 / 96);
-					h = (float)(diagramCenterPixelSize.Height * 1440 / 96);
+					w = (float)(diagramCenterPixelSize.Width * DocumentUtility.TwipsPerInch / 96);
+					h = (float)(diagramCenterPixelSize.Height * DocumentUtility.TwipsPerInch / 96);
 					scaledW = (float)(DocumentUtility.DocumentUnitsToTwips(image.OriginalSize.Width)) * image.ScaleX;
 					scaledH = (float)(DocumentUtility.DocumentUnitsToTwips(image.OriginalSize.Height)) * image.ScaleY;
 				}
