@@ -28,7 +28,6 @@ using DrawingBrush = System.Drawing.Brush;
 using DrawingSolidBrush = System.Drawing.SolidBrush;
 using DrawingRectangle = System.Drawing.Rectangle;
 using DrawingImaging = System.Drawing.Imaging;
-using DrawingMath = System.Math;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
@@ -477,7 +476,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					float heightInCurrentUnits = image.Image.NativeImage.Height * scaleY;
 					//XtraRichEdit seems to treat the width and height as if they are device independent units (@96dpi), but sometimes they are specified as units of 1/96ths of a millimeter
 					//so in the rare case that one is measured in millimeters and the other isn't, we'll check both
-					float smallestDimensionPixels = DrawingMath.Min( widthInCurrentUnits * (96f / image.Image.NativeImage.HorizontalResolution), heightInCurrentUnits * (96f / image.Image.NativeImage.VerticalResolution) );
+					float smallestDimensionPixels = Math.Min( widthInCurrentUnits * (96f / image.Image.NativeImage.HorizontalResolution), heightInCurrentUnits * (96f / image.Image.NativeImage.VerticalResolution) );
 					// Example at 96 dpi, scale 1: a 400×300 image has a smallest side of 300, so
 					// the border is 10; a 50×80 image gets 50 × 10 / 100 = 5; a 3×3 image gets 0
 					// and falls back to a wash.
