@@ -277,23 +277,23 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
             else
             {
-                bool flag = true;
+                bool isSmallEdit = true;
                 if (this.txtName.Text.Length == this.mLastText.Length)
                 {
                     // Set on the first differing character; a second difference marks the edit as
                     // too large.
-                    bool flag2 = false;
+                    bool foundDifference = false;
                     for (int i = 0; i < this.mLastText.Length; i++)
                     {
                         if (this.mLastText[i] != this.txtName.Text[i])
                         {
-                            if (!flag2)
+                            if (!foundDifference)
                             {
-                                flag2 = true;
+                                foundDifference = true;
                             }
                             else
                             {
-                                flag = false;
+                                isSmallEdit = false;
                                 break;
                             }
                         }
@@ -305,7 +305,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     // the front.
                     if (!this.txtName.Text.StartsWith(this.mLastText, StringComparison.Ordinal) && !this.txtName.Text.EndsWith(this.mLastText, StringComparison.Ordinal))
                     {
-                        flag = false;
+                        isSmallEdit = false;
                     }
                 }
                 else if (this.txtName.Text.Length == this.mLastText.Length - 1)
@@ -314,14 +314,14 @@ namespace Ralbevio.LannoRex.Dna.UI
                     // the front.
                     if (!this.mLastText.StartsWith(this.txtName.Text, StringComparison.Ordinal) && !this.mLastText.EndsWith(this.txtName.Text, StringComparison.Ordinal))
                     {
-                        flag = false;
+                        isSmallEdit = false;
                     }
                 }
                 else
                 {
-                    flag = false;
+                    isSmallEdit = false;
                 }
-                if (!flag)
+                if (!isSmallEdit)
                 {
                     this.restartMatching();
                 }
@@ -636,7 +636,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 int i = 0;
                 while (true)
                 {
-                    bool flag;
+                    bool versionChanged;
                     Requirement item;
                     lock (this.mOwner.mLock)
                     {
@@ -651,7 +651,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                         if (this.mAllRequirementsVersion != this.mOwner.mRequirementsVersion)
                         {
                             this.mAllRequirementsVersion = this.mOwner.mRequirementsVersion;
-                            flag = true;
+                            versionChanged = true;
                         }
                         else
                         {
@@ -662,11 +662,11 @@ namespace Ralbevio.LannoRex.Dna.UI
                                 Thread.Sleep(100);
                                 continue;
                             }
-                            flag = false;
+                            versionChanged = false;
                         }
                     }
 
-                    if (flag)
+                    if (versionChanged)
                     {
                         if (!this.recheck())
                         {
