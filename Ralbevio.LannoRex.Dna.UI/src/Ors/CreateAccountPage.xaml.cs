@@ -133,19 +133,19 @@ namespace Ralbevio.LannoRex.Dna.UI.Ors
 
 		private void validateInput()
 		{
-			bool flag;
+			bool isValid;
 
 			// All checks are ANDed. For example, a 100-character name fails, and a company may be
 			// empty but must be shorter than 100 characters.
-			flag = !string.IsNullOrEmpty(txtName.Text) && (txtName.Text.Length < 100);
-			flag &= (txtCompany.Text.Length < 100);
-			flag &= checkEmail(txtEmail.Text);
-			flag &= !string.IsNullOrEmpty(txtPassword.Password);
+			isValid = !string.IsNullOrEmpty(txtName.Text) && (txtName.Text.Length < 100);
+			isValid &= (txtCompany.Text.Length < 100);
+			isValid &= checkEmail(txtEmail.Text);
+			isValid &= !string.IsNullOrEmpty(txtPassword.Password);
 			// Unchecked and indeterminate both count as not accepted.
-			flag &= (chkTerms.IsChecked ?? false);
-			flag &= (txtPassword.Password == txtPassword2.Password);
+			isValid &= (chkTerms.IsChecked ?? false);
+			isValid &= (txtPassword.Password == txtPassword2.Password);
 
-			this.CanMoveToNextPage = flag;
+			this.CanMoveToNextPage = isValid;
 		}
 
 		private bool checkEmail(string email)
