@@ -20,33 +20,33 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<BeginDragEventArgs> handler = this.mQueryBeginDragHandler;
-				EventHandler<BeginDragEventArgs> obj;
+				EventHandler<BeginDragEventArgs> comparandHandler;
 
 				// Builds a new combined delegate from the value read, and stores it only if the
 				// field still holds that value. Otherwise it retries with the value another thread
 				// stored.
 				do
 				{
-					obj = handler;
-					EventHandler<BeginDragEventArgs> newHandler = (EventHandler<BeginDragEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mQueryBeginDragHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<BeginDragEventArgs> newHandler = (EventHandler<BeginDragEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mQueryBeginDragHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<BeginDragEventArgs> handler = this.mQueryBeginDragHandler;
-				EventHandler<BeginDragEventArgs> obj;
+				EventHandler<BeginDragEventArgs> comparandHandler;
 
 				// Removal uses the same retry loop; removing a handler that is not subscribed
 				// leaves the field as it was.
 				do
 				{
-					obj = handler;
-					EventHandler<BeginDragEventArgs> newHandler = (EventHandler<BeginDragEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange<EventHandler<BeginDragEventArgs>>(ref this.mQueryBeginDragHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<BeginDragEventArgs> newHandler = (EventHandler<BeginDragEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange<EventHandler<BeginDragEventArgs>>(ref this.mQueryBeginDragHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 
@@ -59,28 +59,28 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<CanDropEventArgs> handler = this.mQueryCanDropHandler;
-				EventHandler<CanDropEventArgs> obj;
+				EventHandler<CanDropEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<CanDropEventArgs> newHandler = (EventHandler<CanDropEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mQueryCanDropHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<CanDropEventArgs> newHandler = (EventHandler<CanDropEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mQueryCanDropHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<CanDropEventArgs> handler = this.mQueryCanDropHandler;
-				EventHandler<CanDropEventArgs> obj;
+				EventHandler<CanDropEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<CanDropEventArgs> newHandler = (EventHandler<CanDropEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mQueryCanDropHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<CanDropEventArgs> newHandler = (EventHandler<CanDropEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mQueryCanDropHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 
@@ -93,28 +93,28 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<DropEventArgs> handler = this.mDropHandler;
-				EventHandler<DropEventArgs> obj;
+				EventHandler<DropEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DropEventArgs> newHandler = (EventHandler<DropEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDropHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DropEventArgs> newHandler = (EventHandler<DropEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDropHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<DropEventArgs> handler = this.mDropHandler;
-				EventHandler<DropEventArgs> obj;
+				EventHandler<DropEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DropEventArgs> newHandler = (EventHandler<DropEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDropHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DropEventArgs> newHandler = (EventHandler<DropEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDropHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 		
@@ -126,28 +126,28 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<DroppedFromEventArgs> handler = this.mDroppedFromHandler;
-				EventHandler<DroppedFromEventArgs> obj;
+				EventHandler<DroppedFromEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DroppedFromEventArgs> newHandler = (EventHandler<DroppedFromEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDroppedFromHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DroppedFromEventArgs> newHandler = (EventHandler<DroppedFromEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDroppedFromHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<DroppedFromEventArgs> handler = this.mDroppedFromHandler;
-				EventHandler<DroppedFromEventArgs> obj;
+				EventHandler<DroppedFromEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DroppedFromEventArgs> newHandler = (EventHandler<DroppedFromEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDroppedFromHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DroppedFromEventArgs> newHandler = (EventHandler<DroppedFromEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDroppedFromHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 
@@ -160,28 +160,28 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<DragOverEventArgs> handler = this.mDragOverHandler;
-				EventHandler<DragOverEventArgs> obj;
+				EventHandler<DragOverEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DragOverEventArgs> newHandler = (EventHandler<DragOverEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDragOverHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DragOverEventArgs> newHandler = (EventHandler<DragOverEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDragOverHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<DragOverEventArgs> handler = this.mDragOverHandler;
-				EventHandler<DragOverEventArgs> obj;
+				EventHandler<DragOverEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DragOverEventArgs> newHandler = (EventHandler<DragOverEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mDragOverHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DragOverEventArgs> newHandler = (EventHandler<DragOverEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mDragOverHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 
@@ -193,28 +193,28 @@ namespace Ralbevio.LannoRex.Dna.UI
 			add
 			{
 				EventHandler<DragScrollEventArgs> handler = this.mScrollingHandler;
-				EventHandler<DragScrollEventArgs> obj;
+				EventHandler<DragScrollEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DragScrollEventArgs> newHandler = (EventHandler<DragScrollEventArgs>) Delegate.Combine(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mScrollingHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DragScrollEventArgs> newHandler = (EventHandler<DragScrollEventArgs>) Delegate.Combine(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mScrollingHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 			remove
 			{
 				EventHandler<DragScrollEventArgs> handler = this.mScrollingHandler;
-				EventHandler<DragScrollEventArgs> obj;
+				EventHandler<DragScrollEventArgs> comparandHandler;
 
 				do
 				{
-					obj = handler;
-					EventHandler<DragScrollEventArgs> newHandler = (EventHandler<DragScrollEventArgs>)Delegate.Remove(obj, value);
-					handler = Interlocked.CompareExchange(ref this.mScrollingHandler, newHandler, obj);
+					comparandHandler = handler;
+					EventHandler<DragScrollEventArgs> newHandler = (EventHandler<DragScrollEventArgs>)Delegate.Remove(comparandHandler, value);
+					handler = Interlocked.CompareExchange(ref this.mScrollingHandler, newHandler, comparandHandler);
 				}
-				while (handler != obj);
+				while (handler != comparandHandler);
 			}
 		}
 
