@@ -144,10 +144,10 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 // Uses a fresh service from OrsServiceHelper rather than mService; the new
                 // password is passed first and the current one second.
-                OrsAuthorWorkDialog dlg2 = new OrsAuthorWorkDialog(OrsServiceHelper.GetService());
-                dlg2.Owner = Window.GetWindow(this);
-                dlg2.ChangePassword(dlg.NewPassword, dlg.CurrentPassword);
-                bool changed = mContext.ShowDialog(dlg2) == true;
+                OrsAuthorWorkDialog workDialog = new OrsAuthorWorkDialog(OrsServiceHelper.GetService());
+                workDialog.Owner = Window.GetWindow(this);
+                workDialog.ChangePassword(dlg.NewPassword, dlg.CurrentPassword);
+                bool changed = mContext.ShowDialog(workDialog) == true;
                 // The helper's stored password is replaced only when the work dialog succeeds.
                 if (changed)
                 {
@@ -158,14 +158,14 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         private void btnExtendReview_Click(object sender, RoutedEventArgs e)
         {
-            OrsAuthorWorkDialog dlg2 = new OrsAuthorWorkDialog(mService);
-            dlg2.Owner = Window.GetWindow(this);
+            OrsAuthorWorkDialog workDialog = new OrsAuthorWorkDialog(mService);
+            workDialog.Owner = Window.GetWindow(this);
             var item = lstActiveReviews.SelectedItem as OrsActiveReview;
             // Without a selection the work dialog is built but never shown.
             if (item != null)
             {
-                dlg2.ExtendReview(item.ReviewNumber, item.Duration);
-                mContext.ShowDialog(dlg2);
+                workDialog.ExtendReview(item.ReviewNumber, item.Duration);
+                mContext.ShowDialog(workDialog);
                 // Redraws the list so changes made by the work dialog appear.
                 lstActiveReviews.Items.Refresh();
             }
@@ -173,13 +173,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         private void btnCloseReview_Click(object sender, RoutedEventArgs e)
         {
-            OrsAuthorWorkDialog dlg2 = new OrsAuthorWorkDialog(mService);
-            dlg2.Owner = Window.GetWindow(this);
+            OrsAuthorWorkDialog workDialog = new OrsAuthorWorkDialog(mService);
+            workDialog.Owner = Window.GetWindow(this);
             var item = lstActiveReviews.SelectedItem as OrsActiveReview;
             if (item != null)
             {
-                dlg2.CloseReview(item.ReviewNumber);
-                mContext.ShowDialog(dlg2);
+                workDialog.CloseReview(item.ReviewNumber);
+                mContext.ShowDialog(workDialog);
                 lstActiveReviews.Items.Refresh();
             }
         }
@@ -255,12 +255,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 
         private void btnCreate_Click(object sender, RoutedEventArgs e)
         {
-            OrsAuthorWorkDialog dlg2 = new OrsAuthorWorkDialog(mService);
-            dlg2.Owner = Window.GetWindow(this);
-            dlg2.CreateAccount(txtcName.Text, txtcEmail.Text, txtcPassword.Password);
+            OrsAuthorWorkDialog workDialog = new OrsAuthorWorkDialog(mService);
+            workDialog.Owner = Window.GetWindow(this);
+            workDialog.CreateAccount(txtcName.Text, txtcEmail.Text, txtcPassword.Password);
             // The helper password is set before the creation dialog runs.
             OrsServiceHelper.Password = txtcPassword.Password;
-            bool hasDlgResult = mContext.ShowDialog(dlg2) == true;           
+            bool hasDlgResult = mContext.ShowDialog(workDialog) == true;           
             if (hasDlgResult == true)
             {
                 // On success the check reruns to swap the form for the account tabs, then the
