@@ -417,12 +417,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 					// A one-character range at the image's offset is used to find the image there;
 					// it is recorded only when exactly one is found.
 					DocumentRange imageRange = document.CreateRange( startFixed + imageChanges[ imageChangeIndex ].Position + imageTextOffset, 1 );
-					DocumentImageCollection images2 = document.GetImages( imageRange );
-					if( images2 != null && images2.Count == 1 )
+					DocumentImageCollection foundImages = document.GetImages( imageRange );
+					if( foundImages != null && foundImages.Count == 1 )
 					{
 						// Only reinserted deleted images raise the offset; inserted images were
 						// already counted in the text offsets.
-						images[ imageChangeIndex ] = images2[ 0 ];
+						images[ imageChangeIndex ] = foundImages[ 0 ];
 						if( imageChanges[ imageChangeIndex ].ChangeType == ChangeType.Deletion )
 							imageTextOffset++; // actually placing the image shifted the character positions, so add a 1-position offset
 					}

@@ -151,17 +151,17 @@ namespace Ralbevio.LannoRex.Dna.UI
       // Looks up a static, non-public resource property named "PaperSize_" plus the enum member
       // name; if there is none, the Unknown text is used.
       var prop = typeof( Properties.Resources ).GetProperty( propertyName, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic );
-      string name2;
+      string displayName;
       if( prop != null )
       {
-        name2 = prop.GetValue( null, null ) as string;
+        displayName = prop.GetValue( null, null ) as string;
       }
       else
       {
-        name2 = null;
+        displayName = null;
       }
 
-      return name2 ?? Properties.Resources.PaperSize_Unknown;
+      return displayName ?? Properties.Resources.PaperSize_Unknown;
     }
     #endregion
 

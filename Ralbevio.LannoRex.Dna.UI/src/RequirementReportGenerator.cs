@@ -1067,10 +1067,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 
                         // The setter is created once and reuses the shared loop variable i, so on
                         // each call it checks the column being filled at that moment.
-                        InsertFormattedText(cell.Range.Start, value, propertySetter ?? (propertySetter = props2 =>
+                        InsertFormattedText(cell.Range.Start, value, propertySetter ?? (propertySetter = characterProperties =>
                             {
                                 if (addOriginalData && item.ChangedColumnIndexes.Contains(i)) // read the index each time, because it changes
-                                    props2.BackColor = MarkupHelper.AddedTextBackColor;
+                                    characterProperties.BackColor = MarkupHelper.AddedTextBackColor;
                             }));
 
                         if (addOriginalData && item.ChangedColumnIndexes.Contains(i))

@@ -33,15 +33,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls {
 		/// </summary>
 		static void OnPercentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			LabeledProgressBar lpb = (LabeledProgressBar)d;
-			double d1 = lpb.Percent;
-			if (double.IsNaN(d1) || double.IsInfinity(d1)) {
+			double percent = lpb.Percent;
+			if (double.IsNaN(percent) || double.IsInfinity(percent)) {
 				lpb.column1.Width = new GridLength(0.0, GridUnitType.Star);
 				lpb.column2.Width = new GridLength(100.0, GridUnitType.Star);
 			}
 			else {
-				lpb.column1.Width = new GridLength(d1, GridUnitType.Star);
-				if (d1 < 100.0)
-					lpb.column2.Width = new GridLength(100.0 - d1, GridUnitType.Star);
+				lpb.column1.Width = new GridLength(percent, GridUnitType.Star);
+				if (percent < 100.0)
+					lpb.column2.Width = new GridLength(100.0 - percent, GridUnitType.Star);
 				else
 					lpb.column2.Width = new GridLength(0.0, GridUnitType.Star);
 			}
