@@ -96,16 +96,16 @@ namespace Ralbevio.LannoRex.Dna
                 // and domain, read only when the file has at least four lines.
                 if (System.IO.File.Exists("testerupdatelocation.txt"))
                 {
-                    string[] hola = System.IO.File.ReadAllLines("testerupdatelocation.txt");
-                    if (hola != null && hola.Length > 0)
+                    string[] lines = System.IO.File.ReadAllLines("testerupdatelocation.txt");
+                    if (lines != null && lines.Length > 0)
                     {
-                        mUpdateController.UpdateLocation = hola[0].Trim();
+                        mUpdateController.UpdateLocation = lines[0].Trim();
                     }
-                    if (hola != null && hola.Length > 3)
+                    if (lines != null && lines.Length > 3)
                     {
-                        mUpdateController.UpdateLocationUserName = hola[1].Trim();
-                        mUpdateController.UpdateLocationPassword = hola[2].Trim();
-                        mUpdateController.UpdateLocationDomain = hola[3].Trim();
+                        mUpdateController.UpdateLocationUserName = lines[1].Trim();
+                        mUpdateController.UpdateLocationPassword = lines[2].Trim();
+                        mUpdateController.UpdateLocationDomain = lines[3].Trim();
                     }
                 }
                 else
@@ -166,13 +166,13 @@ namespace Ralbevio.LannoRex.Dna
         /// </summary>
         private void setProxyUri()
         {
-            Uri hola;
+            Uri proxyAddress;
 
             // An address that does not parse leaves the controller's previous ProxyAddress
             // untouched.
-            if (Uri.TryCreate(UI.Properties.Settings.Default.Proxy_Address, UriKind.RelativeOrAbsolute, out hola))
+            if (Uri.TryCreate(UI.Properties.Settings.Default.Proxy_Address, UriKind.RelativeOrAbsolute, out proxyAddress))
             {
-                mUpdateController.ProxyAddress = hola;
+                mUpdateController.ProxyAddress = proxyAddress;
             }
 
         }
@@ -231,31 +231,31 @@ namespace Ralbevio.LannoRex.Dna
                 return System.Net.WebRequest.DefaultWebProxy;
             }
 
-            System.Net.WebProxy hola = new System.Net.WebProxy();
-            Uri hola2;
+            System.Net.WebProxy proxy = new System.Net.WebProxy();
+            Uri proxyAddress;
 
-            if (Uri.TryCreate(UI.Properties.Settings.Default.Proxy_Address, UriKind.RelativeOrAbsolute, out hola2))
+            if (Uri.TryCreate(UI.Properties.Settings.Default.Proxy_Address, UriKind.RelativeOrAbsolute, out proxyAddress))
             {
-                hola.Address = hola2;
+                proxy.Address = proxyAddress;
             }
 
-            hola.BypassProxyOnLocal = UI.Properties.Settings.Default.Proxy_BypassLocal;
-            hola.UseDefaultCredentials = UI.Properties.Settings.Default.Proxy_UseDefaultCredentials;
+            proxy.BypassProxyOnLocal = UI.Properties.Settings.Default.Proxy_BypassLocal;
+            proxy.UseDefaultCredentials = UI.Properties.Settings.Default.Proxy_UseDefaultCredentials;
 
             // Explicit credentials are attached only when default credentials are off, using the
             // decrypted password.
-            if (!hola.UseDefaultCredentials)
+            if (!proxy.UseDefaultCredentials)
             {
-                System.Net.NetworkCredential holaCredential =
+                System.Net.NetworkCredential credential =
                     new System.Net.NetworkCredential(
                         UI.Properties.Settings.Default.Proxy_UserName,
                         new SymmetricEncryption(mProxySecret).Decrypt(
                               UI.Properties.Settings.Default.Proxy_Password),
                               UI.Properties.Settings.Default.Proxy_Domain);
-                hola.Credentials = holaCredential;
+                proxy.Credentials = credential;
             }
 
-            return hola;
+            return proxy;
         }
 
         private static string mProxySecret = "PROXY_SECRET_PLACEHOLDER";
@@ -718,9 +718,9 @@ namespace Ralbevio.LannoRex.Dna
         /// </summary>
         internal void ShowDetailedUI()
         {
-            UI.UpdateWindowDetails hola = new Ralbevio.LannoRex.Dna.UI.UpdateWindowDetails(CurrentUpdate);
-            hola.Owner = System.Windows.Application.Current.MainWindow;
-            hola.Show();
+            UI.UpdateWindowDetails detailsWindow = new Ralbevio.LannoRex.Dna.UI.UpdateWindowDetails(CurrentUpdate);
+            detailsWindow.Owner = System.Windows.Application.Current.MainWindow;
+            detailsWindow.Show();
         }
 
         internal void ShowTrayUI()
