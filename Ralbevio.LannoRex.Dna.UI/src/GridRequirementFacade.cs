@@ -552,7 +552,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                     {
                         // A change on the current category is forwarded by its property name;
                         // arguments of any other type forward an empty name.
-                        mOwner.handleParentCategoryPropertyChanged((e as PropertyChangedEventArgs) != null ? ((PropertyChangedEventArgs)(object)e).PropertyName : string.Empty);
+                        mOwner.handleParentCategoryPropertyChanged((e as PropertyChangedEventArgs) != null ? ((PropertyChangedEventArgs)e).PropertyName : string.Empty);
                     }
                     return true;
                 }

@@ -98,7 +98,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Commands
 			set
 			{
 				// Negative values are rejected; zero is accepted and means no cap.
-				if (value < 0) throw new ArgumentOutOfRangeException("value", (object)value, Resources.ArgumentOutOfRangeException_MustBeNonNegative);
+				if (value < 0) throw new ArgumentOutOfRangeException("value", value, Resources.ArgumentOutOfRangeException_MustBeNonNegative);
 				// Trimming runs only when the value really changes. Lowering the cap from 20 to 5
 				// removes the fifteen oldest entries at once, while raising it removes nothing.
 				if (mMaxItems != value)
