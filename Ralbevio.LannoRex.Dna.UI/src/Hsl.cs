@@ -125,8 +125,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			// until 2/3, then flat at p.
 			if (tc < 1.0 / 6.0) {
 				// The byte casts truncate rather than round, so an intensity of 0.5 yields 127.
-				byte h = (byte)(((p + ((q - p) * 6) * (tc))) * 255.0);
-				return h;
+				return (byte)(((p + ((q - p) * 6) * (tc))) * 255.0);
 			}
 			else if (tc < 1.0 / 2.0) {
 				return (byte)((q) * 255.0);

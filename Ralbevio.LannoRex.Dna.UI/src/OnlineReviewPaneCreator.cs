@@ -43,8 +43,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		/// <param name="context">Context for the new pane - should not be null.</param>
 		/// <returns>An online review pane.</returns>
 		protected override ContentPane CreatePaneCore(ApplicationContext context) {
-			var pane = new OnlineReviewPane();
-			return pane;
+			return new OnlineReviewPane();
 		}
 
 
