@@ -221,7 +221,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 						}
 						// Converts device-independent pixels to 1/1440-inch units at 96 pixels per
 						// inch: 16 px becomes 16 / 96 * 1440 = 240.
-						backStyle.FontSize = (float)(TextElement.GetFontSize(control) / 96 * 1440);
+						backStyle.FontSize = (float)(TextElement.GetFontSize(control) / 96 * DocumentUtility.TwipsPerInch);
 						// Caps, hidden, subscript, superscript, strikethrough and underline are
 						// switched off here, so the base style contributes none of them.
 						backStyle.IsAllCaps = false;

@@ -170,13 +170,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// becomes 96 px.
 			if (context.Project.PageSetup.IsLandscape)
 			{
-				pageHeight = (context.Project.PageSetup.PageWidth / 1440 * 96);
-				pageWidth = (context.Project.PageSetup.PageHeight / 1440 * 96);
+				pageHeight = (context.Project.PageSetup.PageWidth / DocumentUtility.TwipsPerInch * 96);
+				pageWidth = (context.Project.PageSetup.PageHeight / DocumentUtility.TwipsPerInch * 96);
 			}
 			else
 			{
-				pageWidth = (context.Project.PageSetup.PageWidth / 1440 * 96);
-				pageHeight = (context.Project.PageSetup.PageHeight / 1440 * 96);
+				pageWidth = (context.Project.PageSetup.PageWidth / DocumentUtility.TwipsPerInch * 96);
+				pageHeight = (context.Project.PageSetup.PageHeight / DocumentUtility.TwipsPerInch * 96);
 			}
 			
 			layoutCanvas.Width = pageWidth;
@@ -184,10 +184,10 @@ namespace Ralbevio.LannoRex.Dna.UI
 			
 			// The grid holding the image - add the margins
 			WpfGrid textContainer = new WpfGrid();
-			textContainer.Margin = new Windows.Thickness(context.Project.PageSetup.LeftMargin / 1440 * 96,
-			                                     context.Project.PageSetup.TopMargin / 1440 * 96,
-			                                     context.Project.PageSetup.RightMargin / 1440 * 96,
-			                                     context.Project.PageSetup.BottomMargin / 1440 * 96);
+			textContainer.Margin = new Windows.Thickness(context.Project.PageSetup.LeftMargin / DocumentUtility.TwipsPerInch * 96,
+			                                     context.Project.PageSetup.TopMargin / DocumentUtility.TwipsPerInch * 96,
+			                                     context.Project.PageSetup.RightMargin / DocumentUtility.TwipsPerInch * 96,
+			                                     context.Project.PageSetup.BottomMargin / DocumentUtility.TwipsPerInch * 96);
 			layoutCanvas.Children.Add(textContainer);
 			
 			// Caps the image box at the printable area. With a 960 px page and 96 px margins that

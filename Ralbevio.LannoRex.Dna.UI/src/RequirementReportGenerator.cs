@@ -1447,7 +1447,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 info.Header = column.CustomProperty.Name;
 
             if (column.Prototype != null)
-                info.MinimumWidth = (int)((column.Prototype.DefaultWidth / 96.0) * 1440.0); // 96 dpi screen/column auto widths, 1440 twips per inch
+                info.MinimumWidth = (int)((column.Prototype.DefaultWidth / 96.0) * DocumentUtility.TwipsPerInch); // 96 dpi screen/column auto widths, 1440 twips per inch
             else
                 info.MinimumWidth = getCustomPropertyColumnWidth(column.CustomProperty);
 
@@ -1465,13 +1465,13 @@ namespace Ralbevio.LannoRex.Dna.UI
             switch (propertyDefinition.PropertyType)
             {
                 case CustomPropertyType.Text:
-                    return 1440; // one inch
+                    return DocumentUtility.TwipsPerInch; // one inch
                 case CustomPropertyType.Number:
-                    return (int)(0.75 * 1440); // 3/4 inch
+                    return (int)(0.75 * DocumentUtility.TwipsPerInch); // 3/4 inch
                 case CustomPropertyType.Boolean:
-                    return (int)(0.5 * 1440); // 1/2 inch
+                    return (int)(0.5 * DocumentUtility.TwipsPerInch); // 1/2 inch
                 default:
-                    return 1440;
+                    return DocumentUtility.TwipsPerInch;
             }
         }
 

@@ -268,7 +268,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 				}
 				else if( toUnit == MeasureUnit.Inches )
 				{
-					return value / 1440;
+					return value / DocumentUtility.TwipsPerInch;
 				}
 				else
 				{
@@ -285,7 +285,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 				{
 					// Decimal division keeps about 28 significant digits, so 1 point becomes
 					// 0.01388… inches and converting back may not give exactly 1.
-					return value / 72;
+					return value / DocumentUtility.PointsPerInch;
 				}
 				else
 				{
@@ -296,11 +296,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Controls
 			{
 				if( toUnit == MeasureUnit.Twips )
 				{
-					return value * 1440;
+					return value * DocumentUtility.TwipsPerInch;
 				}
 				else if( toUnit == MeasureUnit.Points )
 				{
-					return value * 72;
+					return value * DocumentUtility.PointsPerInch;
 				}
 				else
 				{
