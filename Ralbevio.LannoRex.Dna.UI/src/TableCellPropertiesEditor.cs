@@ -5,7 +5,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using E = DevExpress.XtraRichEdit.API.Native;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {

@@ -8,7 +8,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using E = DevExpress.XtraRichEdit.API.Native;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
