@@ -2,20 +2,20 @@
  * Immutable value for a height type and amount, laid out like TableWidth. Equals, == and !=
  * compare the type and the exact float amount.
  */
-using E = DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.API.Native;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
 	internal struct TableHeight {
-		private E::HeightType mType;
+		private HeightType mType;
 		private float mAmount;
 
-		public TableHeight(E::HeightType type, float amount) {
+		public TableHeight(HeightType type, float amount) {
 			mType = type;
 			mAmount = amount;
 		}
 
-		public E::HeightType Type {
+		public HeightType Type {
 			get { return mType; }
 		}
 

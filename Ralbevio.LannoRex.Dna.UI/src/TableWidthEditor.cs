@@ -11,7 +11,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using E = DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.API.Native;
 
 namespace Ralbevio.LannoRex.Dna.UI
 {
@@ -46,7 +46,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 					if(width == null)
 						editor.UseWidth = null;
 					else {
-						if(width.Value.Type == E::WidthType.Fixed || width.Value.Type == E::WidthType.FiftiethsOfPercent) {
+						if(width.Value.Type == WidthType.Fixed || width.Value.Type == WidthType.FiftiethsOfPercent) {
 							editor.getWidthProperties(width.Value);
 							editor.UseWidth = true;
 						}
@@ -77,7 +77,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 					// Applies InitialWidth only when TableWidth is null or is neither Fixed nor
 					// FiftiethsOfPercent, so a width already shown is not overwritten.
-					if(width != null && (editor.TableWidth == null || editor.TableWidth.Value.Type != E::WidthType.Fixed && editor.TableWidth.Value.Type != E::WidthType.FiftiethsOfPercent))
+					if(width != null && (editor.TableWidth == null || editor.TableWidth.Value.Type != WidthType.Fixed && editor.TableWidth.Value.Type != WidthType.FiftiethsOfPercent))
 						editor.getWidthProperties(width.Value);
 				}
 				finally {
@@ -101,9 +101,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 				try {
 					editor.suspend();
 
-					if(editor.TableWidth != null && (editor.TableWidth.Value.Type == E::WidthType.Fixed || editor.TableWidth.Value.Type == E::WidthType.FiftiethsOfPercent))
+					if(editor.TableWidth != null && (editor.TableWidth.Value.Type == WidthType.Fixed || editor.TableWidth.Value.Type == WidthType.FiftiethsOfPercent))
 						editor.getOtherWidthProperty(editor.TableWidth.Value);
-					else if(editor.InitialWidth != null && (editor.InitialWidth.Value.Type == E::WidthType.Fixed || editor.InitialWidth.Value.Type == E::WidthType.FiftiethsOfPercent))
+					else if(editor.InitialWidth != null && (editor.InitialWidth.Value.Type == WidthType.Fixed || editor.InitialWidth.Value.Type == WidthType.FiftiethsOfPercent))
 						editor.getOtherWidthProperty(editor.InitialWidth.Value);
 				}
 				finally {
@@ -139,13 +139,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 					if(useWidth != null) {
 						if(useWidth.Value) {
-							if(editor.WidthUnits == E::WidthType.Fixed)
-								editor.TableWidth = new TableWidth(E::WidthType.Fixed, editor.AbsoluteWidth);
-							else if(editor.WidthUnits == E::WidthType.FiftiethsOfPercent)
-								editor.TableWidth = new TableWidth(E::WidthType.FiftiethsOfPercent, editor.PercentWidth);
+							if(editor.WidthUnits == WidthType.Fixed)
+								editor.TableWidth = new TableWidth(WidthType.Fixed, editor.AbsoluteWidth);
+							else if(editor.WidthUnits == WidthType.FiftiethsOfPercent)
+								editor.TableWidth = new TableWidth(WidthType.FiftiethsOfPercent, editor.PercentWidth);
 						}
 						else
-							editor.TableWidth = new TableWidth(E::WidthType.Auto, 0f);
+							editor.TableWidth = new TableWidth(WidthType.Auto, 0f);
 					}
 					else
 						editor.TableWidth = null;
@@ -171,8 +171,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if(editor.mSuspendCount == 0) {
 				float percent = (float)e.NewValue;
 
-				if(editor.UseWidth == true && editor.WidthUnits == E::WidthType.FiftiethsOfPercent) {
-					editor.TableWidth = new TableWidth(E::WidthType.FiftiethsOfPercent, (float)e.NewValue);
+				if(editor.UseWidth == true && editor.WidthUnits == WidthType.FiftiethsOfPercent) {
+					editor.TableWidth = new TableWidth(WidthType.FiftiethsOfPercent, (float)e.NewValue);
 					editor.AbsoluteWidth = percent * editor.TotalWidth;
 				}
 			}
@@ -191,15 +191,15 @@ namespace Ralbevio.LannoRex.Dna.UI
 			if(editor.mSuspendCount == 0) {
 				float absolute = (float)e.NewValue;
 
-				if(editor.UseWidth == true && editor.WidthUnits == E::WidthType.Fixed) {
-					editor.TableWidth = new TableWidth(E::WidthType.Fixed, (float)e.NewValue);
+				if(editor.UseWidth == true && editor.WidthUnits == WidthType.Fixed) {
+					editor.TableWidth = new TableWidth(WidthType.Fixed, (float)e.NewValue);
 					editor.PercentWidth = absolute / editor.TotalWidth;
 				}
 			}
 		}
 
-		public static DependencyProperty WidthUnitsProperty = DependencyProperty.Register("WidthUnits", typeof(E::WidthType),
-			typeof(TableWidthEditor), new FrameworkPropertyMetadata(E::WidthType.Fixed, new PropertyChangedCallback(OnWidthUnitsChanged)));
+		public static DependencyProperty WidthUnitsProperty = DependencyProperty.Register("WidthUnits", typeof(WidthType),
+			typeof(TableWidthEditor), new FrameworkPropertyMetadata(WidthType.Fixed, new PropertyChangedCallback(OnWidthUnitsChanged)));
 
 		/// <summary>
 		/// With UseWidth true, switching units rebuilds TableWidth from the field that matches the
@@ -209,13 +209,13 @@ namespace Ralbevio.LannoRex.Dna.UI
 			TableWidthEditor editor = (TableWidthEditor)d;
 
 			if(editor.mSuspendCount == 0) {
-				E::WidthType units = (E::WidthType)e.NewValue;
+				WidthType units = (WidthType)e.NewValue;
 
 				if(editor.UseWidth == true) {
-					if(units == E::WidthType.Fixed)
-						editor.TableWidth = new TableWidth(E::WidthType.Fixed, editor.AbsoluteWidth);
-					else if(units == E::WidthType.FiftiethsOfPercent)
-						editor.TableWidth = new TableWidth(E::WidthType.FiftiethsOfPercent, editor.PercentWidth);
+					if(units == WidthType.Fixed)
+						editor.TableWidth = new TableWidth(WidthType.Fixed, editor.AbsoluteWidth);
+					else if(units == WidthType.FiftiethsOfPercent)
+						editor.TableWidth = new TableWidth(WidthType.FiftiethsOfPercent, editor.PercentWidth);
 				}
 			}
 		}
@@ -229,11 +229,11 @@ namespace Ralbevio.LannoRex.Dna.UI
 			try {
 				suspend();
 
-				if(width.Type == E::WidthType.Fixed) {
+				if(width.Type == WidthType.Fixed) {
 					AbsoluteWidth = width.Amount;
 					PercentWidth = width.Amount / TotalWidth;
 				}
-				else if(width.Type == E::WidthType.FiftiethsOfPercent) {
+				else if(width.Type == WidthType.FiftiethsOfPercent) {
 					PercentWidth = width.Amount;
 					AbsoluteWidth = width.Amount * TotalWidth;
 				}
@@ -253,9 +253,9 @@ namespace Ralbevio.LannoRex.Dna.UI
 			try {
 				suspend();
 
-				if(width.Type == E::WidthType.Fixed)
+				if(width.Type == WidthType.Fixed)
 					PercentWidth = width.Amount / TotalWidth;
-				else if(width.Type == E::WidthType.FiftiethsOfPercent)
+				else if(width.Type == WidthType.FiftiethsOfPercent)
 					AbsoluteWidth = width.Amount * TotalWidth;
 			}
 			finally {
@@ -298,8 +298,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 			set { SetValue(AbsoluteWidthProperty, value); }
 		}
 
-		public E::WidthType WidthUnits {
-			get { return (E::WidthType)GetValue(WidthUnitsProperty); }
+		public WidthType WidthUnits {
+			get { return (WidthType)GetValue(WidthUnitsProperty); }
 			set { SetValue(WidthUnitsProperty, value); }
 		}
 
@@ -329,15 +329,15 @@ namespace Ralbevio.LannoRex.Dna.UI
 	/// InitialWidth.
 	/// </summary>
 	internal struct TableWidth {
-		private E::WidthType mType;
+		private WidthType mType;
 		private float mAmount;
 
-		public TableWidth(E::WidthType type, float amount) {
+		public TableWidth(WidthType type, float amount) {
 			mType = type;
 			mAmount = amount;
 		}
 
-		public E::WidthType Type {
+		public WidthType Type {
 			get { return mType; }
 		}
 
