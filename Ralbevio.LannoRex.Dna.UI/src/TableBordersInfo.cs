@@ -11,7 +11,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 {
     using System;
 
-    using ModelElements = DevExpress.XtraRichEdit.API.Native;
+    using DevExpress.XtraRichEdit.API.Native;
 
     /// <summary>
     /// Implements ITableBordersInfo over one TableStyleInfo. The getters only read the backing
@@ -50,12 +50,12 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// Line styles start at the enum's default value, so assigning that value first is skipped
         /// as unchanged.
         /// </summary>
-        private ModelElements.TableBorderLineStyle mTopBorderStyle;
-        private ModelElements.TableBorderLineStyle mBottomBorderStyle;
-        private ModelElements.TableBorderLineStyle mLeftBorderStyle;
-        private ModelElements.TableBorderLineStyle mRightBorderStyle;
-        private ModelElements.TableBorderLineStyle mInnerHorizontalBorderStyle;
-        private ModelElements.TableBorderLineStyle mInnerVerticalBorderStyle;
+        private TableBorderLineStyle mTopBorderStyle;
+        private TableBorderLineStyle mBottomBorderStyle;
+        private TableBorderLineStyle mLeftBorderStyle;
+        private TableBorderLineStyle mRightBorderStyle;
+        private TableBorderLineStyle mInnerHorizontalBorderStyle;
+        private TableBorderLineStyle mInnerVerticalBorderStyle;
 
         /// <summary>
         /// Border colours start at default(ColorInfo); as with sizes and styles, assigning an equal
@@ -339,7 +339,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         /// Style properties use the same edge selection as the matching size properties, but write
         /// the cells' border style fields instead.
         /// </summary>
-        public ModelElements.TableBorderLineStyle? TopBorderStyle
+        public TableBorderLineStyle? TopBorderStyle
         {
             get
             {
@@ -356,7 +356,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
 
-        public ModelElements.TableBorderLineStyle? BottomBorderStyle
+        public TableBorderLineStyle? BottomBorderStyle
         {
             get
             {
@@ -373,7 +373,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
 
-        public ModelElements.TableBorderLineStyle? LeftBorderStyle
+        public TableBorderLineStyle? LeftBorderStyle
         {
             get
             {
@@ -390,7 +390,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
 
-        public ModelElements.TableBorderLineStyle? RightBorderStyle
+        public TableBorderLineStyle? RightBorderStyle
         {
             get
             {
@@ -407,7 +407,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
 
-        public ModelElements.TableBorderLineStyle? InnerHorizontalBorderStyle
+        public TableBorderLineStyle? InnerHorizontalBorderStyle
         {
             get
             {
@@ -428,7 +428,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             }
         }
 
-        public ModelElements.TableBorderLineStyle? InnerVerticalBorderStyle
+        public TableBorderLineStyle? InnerVerticalBorderStyle
         {
             get
             {
