@@ -43,69 +43,69 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		private static void OnSelectionStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-		    TableCellOptionsDialog obj = (TableCellOptionsDialog)d;
+		    TableCellOptionsDialog dialog = (TableCellOptionsDialog)d;
 		    TableSelectionStyleInfo selectionStyle = (TableSelectionStyleInfo)e.NewValue;
 		    // Assigning null leaves the margins and the flag untouched.
 		    if (selectionStyle != null)
 		    {
 		        // The property already returns the new style here, because the callback runs after
 		        // the value has been stored.
-		        obj.LeftMargin = obj.SelectionStyle.LeftMargin;
-		        obj.RightMargin = obj.SelectionStyle.RightMargin;
-		        obj.TopMargin = obj.SelectionStyle.TopMargin;
-		        obj.BottomMargin = obj.SelectionStyle.BottomMargin;
+		        dialog.LeftMargin = dialog.SelectionStyle.LeftMargin;
+		        dialog.RightMargin = dialog.SelectionStyle.RightMargin;
+		        dialog.TopMargin = dialog.SelectionStyle.TopMargin;
+		        dialog.BottomMargin = dialog.SelectionStyle.BottomMargin;
 		        // Defaults stay on unless all four Has flags are exactly true, with null counting
 		        // as unset. Left, right and top set with bottom null still yields true. A switch
 		        // from true to false runs OnUseDefaultMarginsChanged, which writes the values just
 		        // loaded into the style and binds them.
-		        obj.UseDefaultMargins = (selectionStyle.HasLeftMargin != true || selectionStyle.HasRightMargin != true || selectionStyle.HasTopMargin != true || selectionStyle.HasBottomMargin != true);
+		        dialog.UseDefaultMargins = (selectionStyle.HasLeftMargin != true || selectionStyle.HasRightMargin != true || selectionStyle.HasTopMargin != true || selectionStyle.HasBottomMargin != true);
 		    }
 		}
 
 		private static void OnUseDefaultMarginsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-		    TableCellOptionsDialog obj = (TableCellOptionsDialog)d;
+		    TableCellOptionsDialog dialog = (TableCellOptionsDialog)d;
 		    bool newValue = (bool)e.NewValue;
 		    // When turning defaults off, the dialog's values go into the style before the bindings
 		    // are made. Binding first would replace the dialog's values with the style's.
 		    if (!newValue)
 		    {
 		        // Apply any current values to style
-		        obj.SelectionStyle.LeftMargin = obj.LeftMargin;
-		        obj.SelectionStyle.RightMargin = obj.RightMargin;
-		        obj.SelectionStyle.TopMargin = obj.TopMargin;
-		        obj.SelectionStyle.BottomMargin = obj.BottomMargin;
+		        dialog.SelectionStyle.LeftMargin = dialog.LeftMargin;
+		        dialog.SelectionStyle.RightMargin = dialog.RightMargin;
+		        dialog.SelectionStyle.TopMargin = dialog.TopMargin;
+		        dialog.SelectionStyle.BottomMargin = dialog.BottomMargin;
 
 		        // Set bindings to the style
-		        obj.SetBinding(LeftMarginProperty, new System.Windows.Data.Binding("SelectionStyle.LeftMargin") { Source = obj, Mode = System.Windows.Data.BindingMode.TwoWay });
-		        obj.SetBinding(RightMarginProperty, new System.Windows.Data.Binding("SelectionStyle.RightMargin") { Source = obj, Mode = System.Windows.Data.BindingMode.TwoWay });
-		        obj.SetBinding(TopMarginProperty, new System.Windows.Data.Binding("SelectionStyle.TopMargin") { Source = obj, Mode = System.Windows.Data.BindingMode.TwoWay });
-		        obj.SetBinding(BottomMarginProperty, new System.Windows.Data.Binding("SelectionStyle.BottomMargin") { Source = obj, Mode = System.Windows.Data.BindingMode.TwoWay });
+		        dialog.SetBinding(LeftMarginProperty, new System.Windows.Data.Binding("SelectionStyle.LeftMargin") { Source = dialog, Mode = System.Windows.Data.BindingMode.TwoWay });
+		        dialog.SetBinding(RightMarginProperty, new System.Windows.Data.Binding("SelectionStyle.RightMargin") { Source = dialog, Mode = System.Windows.Data.BindingMode.TwoWay });
+		        dialog.SetBinding(TopMarginProperty, new System.Windows.Data.Binding("SelectionStyle.TopMargin") { Source = dialog, Mode = System.Windows.Data.BindingMode.TwoWay });
+		        dialog.SetBinding(BottomMarginProperty, new System.Windows.Data.Binding("SelectionStyle.BottomMargin") { Source = dialog, Mode = System.Windows.Data.BindingMode.TwoWay });
 		    }
-		    else if (obj.SelectionStyle != null)
+		    else if (dialog.SelectionStyle != null)
 		    {
 		        // Copy current values into our margins
-		        float? sLeft = obj.SelectionStyle.LeftMargin;
+		        float? sLeft = dialog.SelectionStyle.LeftMargin;
 		        // Each value is read before its binding is cleared, because clearing drops the
 		        // bound value and the property falls back to its default of 0. The local set that
 		        // follows then keeps the style's value.
-		        System.Windows.Data.BindingOperations.ClearBinding(obj, LeftMarginProperty);
-		        obj.LeftMargin = sLeft;
+		        System.Windows.Data.BindingOperations.ClearBinding(dialog, LeftMarginProperty);
+		        dialog.LeftMargin = sLeft;
 
-		        float? sRight = obj.SelectionStyle.RightMargin;
-		        System.Windows.Data.BindingOperations.ClearBinding(obj, RightMarginProperty);
-		        obj.RightMargin = sRight;
+		        float? sRight = dialog.SelectionStyle.RightMargin;
+		        System.Windows.Data.BindingOperations.ClearBinding(dialog, RightMarginProperty);
+		        dialog.RightMargin = sRight;
 
-		        float? sTop = obj.SelectionStyle.TopMargin;
-		        System.Windows.Data.BindingOperations.ClearBinding(obj, TopMarginProperty);
-		        obj.TopMargin = sTop;
+		        float? sTop = dialog.SelectionStyle.TopMargin;
+		        System.Windows.Data.BindingOperations.ClearBinding(dialog, TopMarginProperty);
+		        dialog.TopMargin = sTop;
 
-		        float? sBottom = obj.SelectionStyle.BottomMargin;
-		        System.Windows.Data.BindingOperations.ClearBinding(obj, BottomMarginProperty);
-		        obj.BottomMargin = sBottom;
+		        float? sBottom = dialog.SelectionStyle.BottomMargin;
+		        System.Windows.Data.BindingOperations.ClearBinding(dialog, BottomMarginProperty);
+		        dialog.BottomMargin = sBottom;
 
 		        // Clear existing overrides since we are inheriting table defaults
-		        obj.SelectionStyle.ResetMargins();
+		        dialog.SelectionStyle.ResetMargins();
 		    }
 		}
 		#endregion
