@@ -544,7 +544,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 			byte[] docData = Section.GetBody();
 
-			if (mEditor.DocumentId != (IdPair) Section.IdPair)
+			if (mEditor.DocumentId != Section.IdPair)
 			{
 				if (docData != null)
 				{
