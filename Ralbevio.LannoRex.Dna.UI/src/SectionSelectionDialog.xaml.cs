@@ -234,7 +234,7 @@ namespace Ralbevio.LannoRex.Dna.UI
             {
                 // Percentage mode passes mCurrentZoom as a fraction, e.g. 125 becomes 1.25.
                 mode = ZoomMode.Percentage;
-                this.documentViewer.SetZoomInfo(mode, (float)this.mCurrentZoom / 100f);
+                this.documentViewer.SetZoomInfo(mode, this.mCurrentZoom / 100f);
             }
         }
 
