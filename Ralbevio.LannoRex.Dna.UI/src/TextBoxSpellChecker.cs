@@ -187,7 +187,7 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // returning true reports that the event was handled.
                 if (managerType == typeof(AutocorrectTableChangedEventManager))
                 {
-                    this.handleChange((AutocorrectTable)sender, (AutocorrectTableChangedEventArgs)(object)e);
+                    this.handleChange((AutocorrectTable)sender, (AutocorrectTableChangedEventArgs)e);
                     return true;
                 }
 
