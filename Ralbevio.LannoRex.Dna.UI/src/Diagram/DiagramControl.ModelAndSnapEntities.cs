@@ -109,22 +109,20 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			}
 			#endregion
 			#region Grouping
-			private EventHandler<GroupingUpdatedEventArgs> ng;
-
 			/// <summary>
-			/// Subscriptions are stored in the ng delegate field, which OnGroupingUpdated reads.
+			/// Subscriptions are stored in the mGroupingUpdated delegate field, which OnGroupingUpdated reads.
 			/// </summary>
 			public event EventHandler<GroupingUpdatedEventArgs> GroupingUpdated
 			{
-				add { ng += value; }
-				remove { ng -= value; }
+				add { mGroupingUpdated += value; }
+				remove { mGroupingUpdated -= value; }
 			}
 
 			protected virtual void OnGroupingUpdated(GroupingUpdatedEventArgs e)
 			{
 				// Copying the delegate to a local first means an unsubscribe between the null
 				// check and the call cannot turn the call into a null invocation.
-				var h = ng;
+				var h = mGroupingUpdated;
 				if (h != null)
 					h(this, e);
 			}

@@ -452,31 +452,31 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
 		private void OnSpecialContextsChanged(EventArgs e)
 		{
-			EventHandler handler = nh;
+			EventHandler handler = mSpecialContextsChanged;
 			if (handler != null)
 				handler(this, e);
 		}
 
 		private void OnSpecialContextIdChanged(EventArgs e)
 		{
-			EventHandler handler = ni;
+			EventHandler handler = mSpecialContextIdChanged;
 			if (handler != null)
 				handler(this, e);
 		}
 
-		private EventHandler nh;
-		private EventHandler ni;
+		private EventHandler mSpecialContextsChanged;
+		private EventHandler mSpecialContextIdChanged;
 
 		public event EventHandler SpecialContextsChanged
 		{
-			add { nh += value; }
-			remove { nh -= value; }
+			add { mSpecialContextsChanged += value; }
+			remove { mSpecialContextsChanged -= value; }
 		}
 
 		public event EventHandler SpecialContextIdChanged
 		{
-			add { ni += value; }
-			remove { ni -= value; }
+			add { mSpecialContextIdChanged += value; }
+			remove { mSpecialContextIdChanged -= value; }
 		}
 
 		#endregion
@@ -565,17 +565,17 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
 		private void OnDiagramStateChanged(EventArgs e)
 		{
-			EventHandler handler = nj;
+			EventHandler handler = mDiagramStateChanged;
 			if (handler != null)
 				handler(this, e);
 		}
 
-		private EventHandler nj;
+		private EventHandler mDiagramStateChanged;
 
 		public event EventHandler DiagramStateChanged
 		{
-			add { nj += value; }
-			remove { nj -= value; }
+			add { mDiagramStateChanged += value; }
+			remove { mDiagramStateChanged -= value; }
 		}
 
 		#endregion
