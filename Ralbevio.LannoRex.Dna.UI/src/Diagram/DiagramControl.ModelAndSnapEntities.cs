@@ -202,17 +202,17 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 			/// </summary>
 			public SnapSourceEntity(DiagramControl diagram, IList<Node> nodes)
 			{
-				DiagramItem[] array = new DiagramItem[nodes.Count];
-				for (int i = 0; i < array.Length; i++)
+				DiagramItem[] items = new DiagramItem[nodes.Count];
+				for (int i = 0; i < items.Length; i++)
 				{
-					array[i] = (DiagramItem)nodes[i].Data;
+					items[i] = (DiagramItem)nodes[i].Data;
 				}
-				mSourceGroup = new AdjustedItemGroup(array);
+				mSourceGroup = new AdjustedItemGroup(items);
 
 				mDiagram = diagram;
 				// Source guide lines are drawn only for multi-node selections; a single dragged
 				// node gets no source lines of its own.
-				if (array.Length > 1)
+				if (items.Length > 1)
 					createSnaplineVisuals();
 
 				// watch for any changes in location/size - ItemGroup will aggregate from the given DiagramItem's - but if we don't

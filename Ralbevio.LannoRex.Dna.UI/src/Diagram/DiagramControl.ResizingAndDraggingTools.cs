@@ -196,29 +196,29 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                     
                     // snapping only when snapping is able
                     Rect newBounds;
-                    Point size1;
-                    Point size2;
+                    Point locationOffset;
+                    Point sizeOffset;
                     // While snapping, this first pass uses a zero minimum size. min is passed only
                     // to the recomputation below, which runs when the snap offset is nonzero.
                     if (!snappingSuspended && mSnaplineManager.IsSnapping) {
-                        newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, new Size(0, 0), max, out size1, out size2);
+                        newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, new Size(0, 0), max, out locationOffset, out sizeOffset);
                     }
                     else {
-                        newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, min, max, out size1, out size2);
+                        newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
                     }
                     // The out offsets come back relative to OriginalBounds; these lines re-express
                     // them relative to the item's current location and size before they go to
                     // UpdateAndGetSnapOffset.
-                    size1.X -= item.Location.X - OriginalBounds.X;
-                    size1.Y -= item.Location.Y - OriginalBounds.Y;
-                    size2.X -= item.Width - OriginalBounds.Width;
-                    size2.Y -= item.Height - OriginalBounds.Height;
+                    locationOffset.X -= item.Location.X - OriginalBounds.X;
+                    locationOffset.Y -= item.Location.Y - OriginalBounds.Y;
+                    sizeOffset.X -= item.Width - OriginalBounds.Width;
+                    sizeOffset.Y -= item.Height - OriginalBounds.Height;
 
                     if (!snappingSuspended && mSnaplineManager.IsSnapping) {
                         // Limits which sides of the source may snap, based on the handle and the
                         // item's rotation.
                         SupportedSnaplines limits = getSupportedSnaplines(multiplierX, multiplierY, item.Angle);
-                        Point snapOffset = mSnaplineManager.UpdateAndGetSnapOffset(size1, size2, limits, false, null);
+                        Point snapOffset = mSnaplineManager.UpdateAndGetSnapOffset(locationOffset, sizeOffset, limits, false, null);
                         // Zeroes the source offsets right after the query, so the source entity
                         // carries no offset into the next mouse move.
                         mSnaplineManager.ResetOffset();
@@ -226,7 +226,7 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                         if (snapOffset.X != 0 || snapOffset.Y != 0) {
                             // Adds the snap offset to the mouse point and recomputes the bounds,
                             // this time with the real minimum size.
-                            newBounds = this.getAdjustedResizeRect(item, new Point(newPoint.X + snapOffset.X, newPoint.Y + snapOffset.Y), multiplierX, multiplierY, min, max, out size1, out size2);
+                            newBounds = this.getAdjustedResizeRect(item, new Point(newPoint.X + snapOffset.X, newPoint.Y + snapOffset.Y), multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
                         }
                     }
                         
@@ -821,12 +821,12 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                             entity.EnableInnerMarginLines = enableInnerMargins;
                         }
                         
-                        Point snapOffset2 = entity.UpdateSnapOffsets(this.mSourceEntity, limits);
-                        if (Math.Abs(snapOffset2.X) < Math.Abs(snapOffset.X)) {
-                            snapOffset.X = snapOffset2.X;
+                        Point targetSnapOffset = entity.UpdateSnapOffsets(this.mSourceEntity, limits);
+                        if (Math.Abs(targetSnapOffset.X) < Math.Abs(snapOffset.X)) {
+                            snapOffset.X = targetSnapOffset.X;
                         }
-                        if (Math.Abs(snapOffset2.Y) < Math.Abs(snapOffset.Y)) {
-                            snapOffset.Y = snapOffset2.Y;
+                        if (Math.Abs(targetSnapOffset.Y) < Math.Abs(snapOffset.Y)) {
+                            snapOffset.Y = targetSnapOffset.Y;
                         }
                     }
                     

@@ -474,9 +474,9 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 							DiagramLine copiedLink = dict.FindCopiedLink(diagramLine) as DiagramLine;
 							if (copiedLink != null) {
 								copiedLink.Points = diagramLine.Points;
-								Link link2 = FindLinkForData(copiedLink, Diagram.Model);
-								if (link2 != null) {
-									link2.Route.Points = copiedLink.Points;
+								Link copiedLinkPart = FindLinkForData(copiedLink, Diagram.Model);
+								if (copiedLinkPart != null) {
+									copiedLinkPart.Route.Points = copiedLink.Points;
 								}
 							}
 						}
@@ -574,8 +574,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 				foreach (Adornment a in part.Adornments) {
 					categories.Add(a.Category);
 				}
-				foreach (String str in categories) {
-					part.SetAdornment(str, null);
+				foreach (String category in categories) {
+					part.SetAdornment(category, null);
 				}
 			}
 

@@ -589,15 +589,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
         /// </summary>
         private bool executeSetLineStyle(ICommand command, object parameter)
         {
-            // Despite its name, weightParameter carries the line style. The Value-is-LineStyle
+            // styleParameter carries the line style. The Value-is-LineStyle
             // test guards the unboxing cast, and a value of any other type returns false.
-            ObjectValueCommandParameter weightParameter = parameter as ObjectValueCommandParameter;
-            if (this.Enabled && weightParameter != null
-                && weightParameter.Action == ValueCommandParameterAction.Commit
-                && weightParameter.Value is LineStyle)
+            ObjectValueCommandParameter styleParameter = parameter as ObjectValueCommandParameter;
+            if (this.Enabled && styleParameter != null
+                && styleParameter.Action == ValueCommandParameterAction.Commit
+                && styleParameter.Value is LineStyle)
             {
                 {
-                    LineStyle style = (LineStyle)weightParameter.Value;
+                    LineStyle style = (LineStyle)styleParameter.Value;
                     using (ModelTransaction transaction = this.mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
                     {
                         // Shapes receive the style as BorderStyle and connectors as Style; other
@@ -612,7 +612,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                             }, getLineStyle, (line, value) => { line.Style = value.Value; }, false, style);
                         // Handled is set whether or not the setter reports a change, and the
                         // commit follows only when it does.
-                        weightParameter.Handled = true;
+                        styleParameter.Handled = true;
                         if (commit)
                             transaction.Commit();
                     }

@@ -292,16 +292,16 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				{
 					// A true check box becomes false, while false or null (a mixed selection)
 					// becomes true. Clicking a mixed selection therefore sets every item to true.
-					bool b = !(valueCommandParameter.IsChecked ?? false);
+					bool newValue = !(valueCommandParameter.IsChecked ?? false);
 
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
 					{
-						if (this.setValueForSelectedItems<bool?>(x => getSelected(x), (x, value) => setSelected(x, value), false, b))
+						if (this.setValueForSelectedItems<bool?>(x => getSelected(x), (x, value) => setSelected(x, value), false, newValue))
 							transaction.Commit();
 					}
 
 					// Written after the transaction closes, whether or not it committed.
-					valueCommandParameter.IsChecked = b;
+					valueCommandParameter.IsChecked = newValue;
 					valueCommandParameter.Handled = true;
 				}
 
@@ -372,15 +372,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				ICheckableCommandParameter valueCommandParameter = parameter as ICheckableCommandParameter;
 				if (valueCommandParameter != null)
 				{
-					bool b = !(valueCommandParameter.IsChecked ?? false);
+					bool newValue = !(valueCommandParameter.IsChecked ?? false);
 
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
 					{
-						if (this.setValueForSelectedItems<bool?>(x => getEnabled(x), (x, value) => setEnabled(x, value), false, b))
+						if (this.setValueForSelectedItems<bool?>(x => getEnabled(x), (x, value) => setEnabled(x, value), false, newValue))
 							transaction.Commit();
 					}
 
-					valueCommandParameter.IsChecked = b;
+					valueCommandParameter.IsChecked = newValue;
 					valueCommandParameter.Handled = true;
 				}
 
@@ -448,15 +448,15 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				ICheckableCommandParameter valueCommandParameter = parameter as ICheckableCommandParameter;
 				if (valueCommandParameter != null)
 				{
-					bool b = !(valueCommandParameter.IsChecked ?? false);
+					bool newValue = !(valueCommandParameter.IsChecked ?? false);
 
 					using (ModelTransaction transaction = mDiagramControl.CreateTransaction(CommandUtility.GetCommandText(command)))
 					{
-						if (this.setValueForSelectedItems<bool?>(x => getAutoSize(x), (x, value) => setAutoSize(x, value), false, b))
+						if (this.setValueForSelectedItems<bool?>(x => getAutoSize(x), (x, value) => setAutoSize(x, value), false, newValue))
 							transaction.Commit();
 					}
 
-					valueCommandParameter.IsChecked = b;
+					valueCommandParameter.IsChecked = newValue;
 					valueCommandParameter.Handled = true;
 				}
 

@@ -84,12 +84,12 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
                         // take the chosen setup; the cast assumes the helper hands back the
                         // non-null setup given as its last argument.
                         bool changed = setValueForSelectedLines<ArrowheadSetup?>(getLineArrowheads, delegate(DiagramLine line, ArrowheadSetup? value) {
-                            ArrowheadSetup setup2 = (ArrowheadSetup) value;
+                            ArrowheadSetup newSetup = (ArrowheadSetup) value;
 
-                            line.FromArrowhead = setup2.FromArrowhead;
-                            line.ToArrowhead = setup2.ToArrowhead;
-                            line.FromArrowDirection = setup2.FromDirection;
-                            line.ToArrowDirection = setup2.ToDirection;
+                            line.FromArrowhead = newSetup.FromArrowhead;
+                            line.ToArrowhead = newSetup.ToArrowhead;
+                            line.FromArrowDirection = newSetup.FromDirection;
+                            line.ToArrowDirection = newSetup.ToDirection;
                         }, setup);
 
                         // Handled is set whether or not any line actually changed, so the ribbon
@@ -276,11 +276,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
                         // The setter ignores its value argument and uses the captured shape, the
                         // same value passed as the last argument.
                         bool changed = setValueForSelectedItems(getShape, delegate(DiagramItem item, Shape? value) {
-                            DiagramShape shape2 = item as DiagramShape;
+                            DiagramShape diagramShape = item as DiagramShape;
 
-                            if (shape2 != null) {
-                                shape2.Shape = shape;
-                                changedIds.Add(shape2.Id);
+                            if (diagramShape != null) {
+                                diagramShape.Shape = shape;
+                                changedIds.Add(diagramShape.Id);
                             }
                         }, false, shape);
 
