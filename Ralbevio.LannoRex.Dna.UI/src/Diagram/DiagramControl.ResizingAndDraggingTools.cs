@@ -44,7 +44,7 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                 // Finds the node that owns the resize handle under the first mouse point, so
                 // BlockAngle can be set on it before base activation runs.
                 FrameworkElement handle = FindAdornedElement(FindToolHandleAt(Diagram.FirstMousePointInModel, "Resize"));
-                CustomNode node = (handle != null)? TreeUtility.FindAncestor<CustomNode>(handle): (CustomNode) null;
+                CustomNode node = (handle != null)? TreeUtility.FindAncestor<CustomNode>(handle): null;
                 try {
                     if (node != null) {
                         // BlockAngle stays true only while base.DoActivate runs; the finally block

@@ -899,7 +899,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 						PartManager partManager = mDiagramControl.PartManager;
 						// The node for the new group is looked up through the part manager. When
 						// it exists, it becomes the only selected part.
-						Part groupPart = (Part)partManager.AddNodeForData(group, mDiagramControl.Model);
+						Part groupPart = partManager.AddNodeForData(group, mDiagramControl.Model);
 						if (groupPart != null)
 						{
 							mDiagramControl.SelectedParts.Clear();

@@ -68,7 +68,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                                     // without it are left unchanged. Connectors are handled by the
                                     // separate line setter.
                                     if ((item.TextSupport & Ralbevio.LannoRex.Dna.Diagram.TextSupportModes.ContentColor) == Ralbevio.LannoRex.Dna.Diagram.TextSupportModes.ContentColor)
-                                        (item as DiagramItem).ContentColor = value.Value;
+                                        item.ContentColor = value.Value;
                                 }, getTextColor, (line, value) => { line.TextColor = value.Value; }, false, dialog.Color);
                         // The chosen colour becomes the ribbon's current text brush and joins the
                         // recent list, so the button can reapply it later. This step runs even

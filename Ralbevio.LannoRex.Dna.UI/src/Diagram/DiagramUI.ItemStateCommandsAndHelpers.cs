@@ -673,21 +673,21 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				{
 					// The count is one less than the number of text parts; for example, four parts
 					// give three drop-down rows.
-					int dropDownCount = DiagramTextHelper.CountMultitextParts(((DiagramItem)combobox).Text) - 1;
+					int dropDownCount = DiagramTextHelper.CountMultitextParts(combobox.Text) - 1;
 					if (dropDownCount > 0)
 					{
 						if (fontHeightCache == null)
 							fontHeightCache = new Dictionary<FontHeightKey, double>();
 
-						FontHeightKey key = new FontHeightKey(((DiagramItem)combobox).FontFamily, ((DiagramItem)combobox).FontSize);
+						FontHeightKey key = new FontHeightKey(combobox.FontFamily, combobox.FontSize);
 						double heightPerDropDown;
 						if (!fontHeightCache.TryGetValue(key, out heightPerDropDown))
 						{
 							var textBlock = new System.Windows.Controls.TextBlock();
-							if (!string.IsNullOrEmpty(((DiagramItem)combobox).FontFamily))
-								textBlock.FontFamily = new System.Windows.Media.FontFamily(((DiagramItem)combobox).FontFamily);
+							if (!string.IsNullOrEmpty(combobox.FontFamily))
+								textBlock.FontFamily = new System.Windows.Media.FontFamily(combobox.FontFamily);
 
-							textBlock.FontSize = ((DiagramItem)combobox).FontSize;
+							textBlock.FontSize = combobox.FontSize;
 
 							// No text is set on the block, so the height taken is its layout
 							// height for this font family and size alone.

@@ -273,7 +273,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         : null;
     }
     private double? getFontSize(DiagramLine line) {
-      return (double?)line.FontSize;
+      return line.FontSize;
     }
     /// <summary>
     /// A NaN value is rejected, so a Commit carrying the NaN placeholder from canSetFontSize
@@ -329,7 +329,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         : null;
     }
     private bool? getIsBold(DiagramLine line) {
-      return (bool?)((line.FontStyles & DiagramFontStyles.Bold) == DiagramFontStyles.Bold);
+      return (line.FontStyles & DiagramFontStyles.Bold) == DiagramFontStyles.Bold;
     }
     /// <summary>
     /// The new state inverts the button's checked state, and null counts as unchecked. For example,
@@ -399,7 +399,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         : null;
     }
     private bool? getIsItalic(DiagramLine line) {
-      return (bool?)((line.FontStyles & DiagramFontStyles.Italic) == DiagramFontStyles.Italic);
+      return (line.FontStyles & DiagramFontStyles.Italic) == DiagramFontStyles.Italic;
     }
     /// <summary>
     /// Toggles the Italic bit with the same inversion rule as executeToggleBold, where a null
@@ -464,7 +464,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         : null;
     }
     private bool? getIsUnderline(DiagramLine line) {
-      return (bool?)((line.FontStyles & DiagramFontStyles.Underline) == DiagramFontStyles.Underline);
+      return (line.FontStyles & DiagramFontStyles.Underline) == DiagramFontStyles.Underline;
     }
     /// <summary>
     /// Toggles the Underline bit with the same inversion rule as executeToggleBold, where a null
@@ -572,7 +572,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
         : null;
     }
     private Color? getTextColor(DiagramLine line) {
-      return (Color?)line.TextColor;
+      return line.TextColor;
     }
     /// <summary>
     /// Only a SolidColorBrush can be applied. Any other brush returns false before a transaction is

@@ -22,10 +22,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram.Converters {
         // (22, 6, 22, 6). Height 30, width 120 and margin 5 take the other branch and give (6, 17,
         // 6, 17).
         if(actualHeight >= actualWidth) {
-          return new Thickness((double)actualWidth / 2 + innerMargin * .4, innerMargin + 1, (double)actualWidth / 2 + innerMargin * .4, innerMargin + 1);
+          return new Thickness(actualWidth / 2 + innerMargin * .4, innerMargin + 1, actualWidth / 2 + innerMargin * .4, innerMargin + 1);
         }
         
-        return new Thickness(innerMargin + 1, (double)actualHeight / 2 + innerMargin * .4, innerMargin + 1, (double)actualHeight / 2 + innerMargin * .4);
+        return new Thickness(innerMargin + 1, actualHeight / 2 + innerMargin * .4, innerMargin + 1, actualHeight / 2 + innerMargin * .4);
       }
 
       return Binding.DoNothing;
