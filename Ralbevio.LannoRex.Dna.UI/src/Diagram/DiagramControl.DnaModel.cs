@@ -103,8 +103,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                         // The first applicable key met for a property name becomes the candidate.
                         if (!propagateTable.TryGetValue(styleItem.Key.Name, out tableKvp))
                         {
-                            StylePropertyKey styleKey2 = styleItem.Key;
-                            tableKvp = new System.Collections.Generic.KeyValuePair<System.Type, Northwoods.GoXam.Model.ModelChangedEventArgs>(styleKey2.Type, styleItem.Value);
+                            tableKvp = new System.Collections.Generic.KeyValuePair<System.Type, Northwoods.GoXam.Model.ModelChangedEventArgs>(styleKey.Type, styleItem.Value);
                             propagateTable.Add(styleItem.Key.Name, tableKvp);
                         }
                         else
@@ -115,8 +114,7 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
                             // reaches Base, so Derived's change wins. In the reverse order, Base's
                             // chain never reaches Derived, so Derived still wins. Between keys on
                             // unrelated branches, the one met first stays.
-                            StylePropertyKey styleKey3 = styleItem.Key;
-                            System.Type checkType = styleKey3.Type;
+                            System.Type checkType = styleKey.Type;
                             bool found = false;
                             while (checkType != typeof(System.Object))
                             {
