@@ -540,7 +540,6 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 
                             // The logic requires the ParentGroupId to be registered forehand before the actual model modification takes place.
                                     // The model modification is when the part actually moves inside the visual tree.
-                                           // Details: goxam-16773-ParentGroupId not set before visual tree moved
 
                             oldChainItems = new System.Collections.Generic.List<Ralbevio.LannoRex.Dna.Diagram.DiagramItem>();
 
