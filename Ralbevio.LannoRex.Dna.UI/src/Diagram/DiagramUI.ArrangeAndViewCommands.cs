@@ -66,11 +66,11 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 					{
 						// The new size is clamped to the range 1 to 1e6. For example, width 30
 						// with delta -50 becomes 1, not -20.
-						item.Width = Math.Min(1e6, Math.Max(1, item.Width + point.X));
+						item.Width = Math.Min(DiagramControl.MaximumSize, Math.Max(1, item.Width + point.X));
 					}
 					if (point.Y != 0)
 					{
-						item.Height = Math.Min(1e6, Math.Max(1, item.Height + point.Y));
+						item.Height = Math.Min(DiagramControl.MaximumSize, Math.Max(1, item.Height + point.Y));
 					}
 				}
 			}
@@ -106,8 +106,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 					double width = max.X - min.X;
 					double height = max.Y - min.Y;
 					// Line extents may shrink to 0, unlike item sizes, which stop at 1.
-					double newWidth = Math.Min(1e6, Math.Max(0, width + point.X));
-					double newHeight = Math.Min(1e6, Math.Max(0, height + point.Y));
+					double newWidth = Math.Min(DiagramControl.MaximumSize, Math.Max(0, width + point.X));
+					double newHeight = Math.Min(DiagramControl.MaximumSize, Math.Max(0, height + point.Y));
 					Point[] newPoints = new Point[points.Count];
 					for (int i = 0; i < newPoints.Length; i++)
 					{
