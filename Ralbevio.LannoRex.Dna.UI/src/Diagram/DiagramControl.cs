@@ -301,10 +301,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 				// drop.
 				if (OriginalLink != null && TemporaryLink != null) {
 					var newLinkData = TemporaryLink.Data as Link;
-					var DiagramLine = OriginalLink.Data as DiagramLine;
+					var originalLine = OriginalLink.Data as DiagramLine;
 
-					if (newLinkData != null && DiagramLine != null) {
-						newLinkData.Tag = DiagramLine.Clone();
+					if (newLinkData != null && originalLine != null) {
+						newLinkData.Tag = originalLine.Clone();
 					}
 				}
 
@@ -560,10 +560,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram {
 		        base.DoActivate();
 
 				mAngleOffset = 135;
-				var rect = TreeUtility.FindAncestor<Node>(this.AdornedElement);
-				if (rect != null) {
-					var radius=computeAngle((rect.ActualHeight / 2) + OffsetSize, (rect.ActualWidth / 2) + OffsetSize);
-					mAngleOffset = 90+radius;
+				var node = TreeUtility.FindAncestor<Node>(this.AdornedElement);
+				if (node != null) {
+					var handleAngle=computeAngle((node.ActualHeight / 2) + OffsetSize, (node.ActualWidth / 2) + OffsetSize);
+					mAngleOffset = 90+handleAngle;
 				}
 		    }
 

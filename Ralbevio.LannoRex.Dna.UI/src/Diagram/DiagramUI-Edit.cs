@@ -126,10 +126,10 @@ namespace Ralbevio.LannoRex.Dna.UI.Diagram
 				List<Part> addedParts = new List<Part>();
 				// Only items that sit directly in the target group (id 0 when there is none) get a
 				// part created and selected here; members of pasted groups do not.
-				long parentId2 = parentItem == null ? 0 : parentItem.Id;
+				long targetGroupId = parentItem == null ? 0 : parentItem.Id;
 				foreach (DiagramItem item in fragment.Items)
 				{
-					if (item.ParentGroupId == parentId2)
+					if (item.ParentGroupId == targetGroupId)
 						addedParts.Add(mDiagramControl.PartManager.AddNodeForData(item, mDiagramControl.Model));
 				}
 				foreach (DiagramLine line in fragment.Lines)
