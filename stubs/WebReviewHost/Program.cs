@@ -1,5 +1,5 @@
 /*
- * Plays the Silverlight browser host for the web review client (001): what the review page and the
+ * Plays the Silverlight browser host for the web review client: what the review page and the
  * Silverlight plug-in did for it, and no more. Start line:
  *   WebReviewHost.exe "REVIEW-PAGE-ADDRESS" [key=value,...]
  * The review page's address is the review service's (e.g. https://127.0.0.1:18443/), with the

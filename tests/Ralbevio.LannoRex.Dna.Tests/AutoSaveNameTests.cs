@@ -1,5 +1,5 @@
 /*
- * The program (003) keeps the auto-save of an open project file next to it under a derived name.
+ * The program keeps the auto-save of an open project file next to it under a derived name.
  * ApplicationContext itself needs WPF, so only its name rule is called here (by reflection).
  */
 using System.IO;

@@ -1,5 +1,5 @@
 /*
- * The parts of the program's import (003) that run under Mono: reading a delimited text file or an
+ * The parts of the program's import that run under Mono: reading a delimited text file or an
  * Excel worksheet (through the spreadsheet reader stand-in) into column names and rows, a FogBugz
  * case reply and SharePoint field values, and the column filters that decide which rows are
  * imported, saved with the import settings as XML. The column types, the data manager and the

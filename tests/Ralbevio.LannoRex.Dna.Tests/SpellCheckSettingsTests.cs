@@ -1,5 +1,5 @@
 /*
- * The program's spell-check options (003) are kept in the user's settings as XML together with
+ * The program's spell-check options are kept in the user's settings as XML together with
  * the autocorrect table. Copying them for the options pane and pushing them to the checkers goes
  * through SpellCheckHelper, which holds WPF types that Mono lacks, so only the stored form is
  * tested here, and ApplyCopy on a loaded (still suspended) instance, which skips the helper.

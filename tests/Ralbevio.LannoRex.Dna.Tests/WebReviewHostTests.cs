@@ -1,5 +1,5 @@
 /*
- * The web review client (001) against the online review service stand-in started in-process on
+ * The web review client against the online review service stand-in started in-process on
  * loopback, through the client's own proxies with the cookies shared as the web review host shares
  * them: an invited reviewer follows the invitation mail's link (handed to the page as the host does
  * and read as the client's start page reads it) and signs in with e-mail address and review number;

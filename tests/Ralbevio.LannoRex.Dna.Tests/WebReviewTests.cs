@@ -1,6 +1,6 @@
 /*
- * The passcode of an online review, between the parts that meet over it: the core (002) encrypts
- * the published document with the passcode, and the web review client (001) decrypts it when the
+ * The passcode of an online review, between the parts that meet over it: the core encrypts
+ * the published document with the passcode, and the web review client decrypts it when the
  * reviewer enters the passcode and encrypts and decrypts every comment it posts or receives. Both
  * encryption classes are internal to their assemblies and are reached by reflection. The core's
  * public SymmetricEncryption, which keeps saved passwords, is checked alongside.
