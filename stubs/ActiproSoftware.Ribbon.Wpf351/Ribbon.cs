@@ -163,7 +163,7 @@ namespace ActiproSoftware.Windows.Controls.Ribbon
 				{
 					ControlBase control = item as ControlBase;
 					if ((control != null) && (control.Id == id))
-						mQuickAccessToolBarItems.Add((UIElement)CloneService.CreateClone(item));
+						mQuickAccessToolBarItems.Add(CloneService.CreateClone(item));
 				}
 			}
 		}

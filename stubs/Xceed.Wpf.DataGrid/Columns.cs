@@ -34,7 +34,7 @@ namespace Xceed.Wpf.DataGrid
 		}
 
 		public ColumnWidth(int pixels)
-			: this((double)pixels, ColumnWidthUnitType.Pixel)
+			: this(pixels, ColumnWidthUnitType.Pixel)
 		{
 		}
 

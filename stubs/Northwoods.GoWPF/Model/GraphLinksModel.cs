@@ -74,7 +74,7 @@ namespace Northwoods.GoXam.Model
 					}
 				}
 				hookSource(value, nodesSource_CollectionChanged);
-				RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.ChangedNodesSource, "NodesSource", this, old, value));
+				RaiseChanged(new ModelChangedEventArgs(this, ModelChange.ChangedNodesSource, "NodesSource", this, old, value));
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Northwoods.GoXam.Model
 					}
 				}
 				hookSource(value, linksSource_CollectionChanged);
-				RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.ChangedLinksSource, "LinksSource", this, old, value));
+				RaiseChanged(new ModelChangedEventArgs(this, ModelChange.ChangedLinksSource, "LinksSource", this, old, value));
 			}
 		}
 
@@ -160,7 +160,7 @@ namespace Northwoods.GoXam.Model
 					int index = mNodes.IndexOf(n);
 					mNodes.Remove(n);
 					unhookData(n, nodeData_PropertyChanged);
-					RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.RemovedNode, n, n, null) { OldParam = index });
+					RaiseChanged(new ModelChangedEventArgs(this, ModelChange.RemovedNode, n, n, null) { OldParam = index });
 				}
 			}
 			for (int i = 0; i < now.Count; i++)
@@ -170,7 +170,7 @@ namespace Northwoods.GoXam.Model
 				{
 					mNodes.Insert(Math.Min(i, mNodes.Count), n);
 					hookData(n, nodeData_PropertyChanged);
-					RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.AddedNode, n, null, n) { NewParam = i });
+					RaiseChanged(new ModelChangedEventArgs(this, ModelChange.AddedNode, n, null, n) { NewParam = i });
 				}
 			}
 		}
@@ -185,7 +185,7 @@ namespace Northwoods.GoXam.Model
 					int index = mLinks.IndexOf(l);
 					mLinks.Remove(l);
 					unhookData(l, linkData_PropertyChanged);
-					RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.RemovedLink, l, l, null) { OldParam = index });
+					RaiseChanged(new ModelChangedEventArgs(this, ModelChange.RemovedLink, l, l, null) { OldParam = index });
 				}
 			}
 			for (int i = 0; i < now.Count; i++)
@@ -195,7 +195,7 @@ namespace Northwoods.GoXam.Model
 				{
 					mLinks.Insert(Math.Min(i, mLinks.Count), l);
 					hookData(l, linkData_PropertyChanged);
-					RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.AddedLink, l, null, l) { NewParam = i });
+					RaiseChanged(new ModelChangedEventArgs(this, ModelChange.AddedLink, l, null, l) { NewParam = i });
 				}
 			}
 		}
@@ -220,7 +220,7 @@ namespace Northwoods.GoXam.Model
 			relayDataChange(sender, e);
 			if (e != null && (e.PropertyName == NodeKeyPath || e.PropertyName == GroupNodePath || e.PropertyName == MemberNodesPath
 				|| e.PropertyName == NodeIsGroupPath || e.PropertyName == NodeCategoryPath))
-				RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.InvalidateRelationships, e.PropertyName, sender, null, null));
+				RaiseChanged(new ModelChangedEventArgs(this, ModelChange.InvalidateRelationships, e.PropertyName, sender, null, null));
 		}
 
 		/// <summary>
@@ -232,7 +232,7 @@ namespace Northwoods.GoXam.Model
 			relayDataChange(sender, e);
 			if (e != null && (e.PropertyName == LinkFromPath || e.PropertyName == LinkToPath || e.PropertyName == LinkFromParameterPath
 				|| e.PropertyName == LinkToParameterPath || e.PropertyName == LinkCategoryPath))
-				RaiseChanged(new ModelChangedEventArgs((IDiagramModel)this, ModelChange.InvalidateRelationships, e.PropertyName, sender, null, null));
+				RaiseChanged(new ModelChangedEventArgs(this, ModelChange.InvalidateRelationships, e.PropertyName, sender, null, null));
 		}
 
 		private void relayDataChange(object sender, PropertyChangedEventArgs e)
@@ -242,9 +242,9 @@ namespace Northwoods.GoXam.Model
 			var mce = e as ModelChangedEventArgs;
 			ModelChangedEventArgs relay;
 			if (mce != null)
-				relay = new ModelChangedEventArgs(mce) { Model = (IDiagramModel)this, Data = mce.Data ?? sender };
+				relay = new ModelChangedEventArgs(mce) { Model = this, Data = mce.Data ?? sender };
 			else
-				relay = new ModelChangedEventArgs(e.PropertyName, sender, null, null) { Model = (IDiagramModel)this, IsUndoable = false };
+				relay = new ModelChangedEventArgs(e.PropertyName, sender, null, null) { Model = this, IsUndoable = false };
 			RaiseChanged(relay);
 		}
 
