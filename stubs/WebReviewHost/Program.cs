@@ -35,8 +35,7 @@ namespace WebReviewHost
 			HtmlPage.Window.RegisterFunction("NotifyWebServiceOnClose", notifyWebServiceOnClose);
 
 			// StartupEventArgs.Args, and with them the init params, are this program's arguments.
-			App app = new App();
-			return app.Run();
+			return new App().Run();
 		}
 
 		/// <summary>

@@ -379,8 +379,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 			var sb = new StringBuilder();
 			var codes = new Stack<bool>();
 			bool markers = options != null && options.FieldCodeStartMarker != null;
-			int total = TotalLength;
-			end = Math.Min(end, total);
+			end = Math.Min(end, TotalLength);
 			for (int i = 0; i < mParagraphs.Count; i++)
 			{
 				int ps = ParagraphStart(i);
@@ -731,8 +730,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public void LoadDocument(Stream stream, DocumentFormat format)
 		{
-			Document loaded = DocumentContent.Load(stream, format);
-			TakeContentFrom(loaded);
+			TakeContentFrom(DocumentContent.Load(stream, format));
 		}
 
 		/// <summary>Moves another document's whole content into this one.</summary>

@@ -63,8 +63,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		internal NativeParagraph CloneFormatting()
 		{
-			var p = new NativeParagraph(mOwner) { mFormat = mFormat.Clone(), mStyle = mStyle, mListIndex = mListIndex, mListLevel = mListLevel, mCell = mCell };
-			return p;
+			return new NativeParagraph(mOwner) { mFormat = mFormat.Clone(), mStyle = mStyle, mListIndex = mListIndex, mListLevel = mListLevel, mCell = mCell };
 		}
 
 		/// <summary>Makes a run boundary at an offset; returns the index of the run starting there.</summary>
