@@ -521,7 +521,6 @@ namespace DevExpress.XtraRichEdit.Internal
 		/// <summary>An inline picture: the image as a PNG part, its shown size (document units x 3048 = EMU) in the extent.</summary>
 		private static W.Drawing WriteImage(DocumentImage image, Pkg.OpenXmlPart part)
 		{
-			var container = (Pkg.OpenXmlPartContainer)part;
 			Pkg.ImagePart imagePart = part is Pkg.MainDocumentPart ? ((Pkg.MainDocumentPart)part).AddImagePart(Pkg.ImagePartType.Png)
 				: part is Pkg.HeaderPart ? ((Pkg.HeaderPart)part).AddImagePart(Pkg.ImagePartType.Png) : ((Pkg.FooterPart)part).AddImagePart(Pkg.ImagePartType.Png);
 			using (var stream = new MemoryStream())
