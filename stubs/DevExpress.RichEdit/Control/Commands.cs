@@ -241,8 +241,6 @@ namespace DevExpress.XtraRichEdit.Commands
 	public class TabKeyCommand : RichEditCommand
 	{
 		public TabKeyCommand(IRichEditControl control) : base(control) { }
-		protected PositionConverterHelper PositionConverter { get; } = new PositionConverterHelper();
-		protected NumberingListHelperFacade NumberingListHelper { get; } = new NumberingListHelperFacade();
 		protected virtual RichEditCommand CreateInsertTabCommand() { return new InsertTabCommand(Control); }
 		protected virtual void ChangeIndent()
 		{
@@ -275,22 +273,6 @@ namespace DevExpress.XtraRichEdit.Commands
 		{
 			DocumentRange inserted = Document.InsertText(Document.Selection.Start, "\t");
 			Document.Selection = Document.CreateRange(inserted.End, 0);
-		}
-	}
-
-	public class PositionConverterHelper
-	{
-		public DocumentModelPosition ToDocumentModelPosition(PieceTable pieceTable, DocumentLogPosition position)
-		{
-			return new DocumentModelPosition(pieceTable, position);
-		}
-	}
-
-	public class NumberingListHelperFacade
-	{
-		public Model.NumberingType GetListType(Model.NumberingList list)
-		{
-			return (Model.NumberingType)(int)list.mList.NumberingType;
 		}
 	}
 

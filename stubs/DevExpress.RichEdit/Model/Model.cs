@@ -200,6 +200,14 @@ namespace DevExpress.XtraRichEdit.Model
 		internal NumberingList(Native.NumberingList list) { mList = list; }
 	}
 
+	public static class NumberingListHelper
+	{
+		public static NumberingType GetListType(NumberingList list)
+		{
+			return (NumberingType)(int)list.mList.NumberingType;
+		}
+	}
+
 	public class TabInfo
 	{
 		public TabInfo(int position, Native.TabAlignmentType alignment, Native.TabLeaderType leader) { Position = position; Alignment = alignment; Leader = leader; }
@@ -467,6 +475,14 @@ namespace DevExpress.XtraRichEdit.Model
 		public static bool operator !=(DocumentModelPosition a, DocumentModelPosition b) { return !(a == b); }
 		public override bool Equals(object obj) { return this == obj as DocumentModelPosition; }
 		public override int GetHashCode() { return LogPosition.GetHashCode(); }
+	}
+
+	public static class PositionConverter
+	{
+		public static DocumentModelPosition ToDocumentModelPosition(PieceTable pieceTable, DocumentLogPosition position)
+		{
+			return new DocumentModelPosition(pieceTable, position);
+		}
 	}
 
 	public class ParagraphAndLogPositionComparable
