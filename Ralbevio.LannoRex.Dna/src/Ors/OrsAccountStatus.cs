@@ -1,8 +1,8 @@
 /*
  * The states OrsService.GetAccountStatusAsync reports for the online review account. The first
- * group is what OrsService sets. The program's dialogs (003) read the same states under other
+ * group is what OrsService sets. The program's dialogs read the same states under other
  * names; those names are kept here as aliases of the state each dialog's flow expects, and a few
- * names 003 reads that no part of the service reports get values of their own.
+ * names the program reads that no part of the service reports get values of their own.
  */
 namespace Ralbevio.LannoRex.Dna.Ors
 {
@@ -28,7 +28,7 @@ namespace Ralbevio.LannoRex.Dna.Ors
 		/// <summary>The account is expired or has reached its review limit.</summary>
 		PublishLimited,
 
-		// Names read by 003 that the service never reports.
+		// Names read by the program that the service never reports.
 		NoPassword,
 		CommunicationError,
 		AdministrativeOnly,
@@ -38,7 +38,7 @@ namespace Ralbevio.LannoRex.Dna.Ors
 		Trial,
 		Reinstated,
 
-		// Names read by 003 for the states above (OrsAccessCheckDialog, SectionEditorPane,
+		// Names read by the program for the states above (OrsAccessCheckDialog, SectionEditorPane,
 		// DocumentViewerPane, ValidateEmailPage, OrsConfigDialog, OptionsOrsPane).
 		ServiceDisabled = None,
 		AccountDoesNotExist = None,
