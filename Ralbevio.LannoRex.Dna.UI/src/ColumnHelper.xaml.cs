@@ -395,10 +395,10 @@ namespace Ralbevio.LannoRex.Dna.UI {
 		private static Column createColumn(DataGridControl grid, ColumnPrototype prototype) {
 			Column column = new Column();
 			if (prototype.CellContentTemplate != null) {
-				column.CellContentTemplate = (DataTemplate)prototype.CellContentTemplate;
+				column.CellContentTemplate = prototype.CellContentTemplate;
 			}
 			if (prototype.AutoFilterControlStyle != null) {
-				column.AutoFilterControlStyle = (Style)prototype.AutoFilterControlStyle;
+				column.AutoFilterControlStyle = prototype.AutoFilterControlStyle;
 			}
 			column.CellEditor = prototype.CellEditor;
 			
@@ -417,7 +417,7 @@ namespace Ralbevio.LannoRex.Dna.UI {
 				
 			column.FieldName = prototype.PropertyName;
 			// Group headers show the group value through the same display converter as the cells.
-			column.GroupValueTemplate = (DataTemplate)createGroupValueTemplate(prototype);
+			column.GroupValueTemplate = createGroupValueTemplate(prototype);
 			column.CellEditorDisplayConditions = prototype.EditorDisplayConditions;
 			// A prototype that converts only for display and has no template of its own gets
 			// ConvertedCellTemplate. Its cells then show formatted text while the editor edits the

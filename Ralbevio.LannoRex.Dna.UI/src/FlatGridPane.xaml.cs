@@ -793,7 +793,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			var dpd1 = DependencyPropertyDescriptor.FromProperty(ColumnBase.WidthProperty, typeof(ColumnBase));
 			if ((e.Action == NotifyCollectionChangedAction.Remove) || (e.Action == NotifyCollectionChangedAction.Replace))
 			{
-				foreach (ColumnBase column in (IList)e.OldItems)
+				foreach (ColumnBase column in e.OldItems)
 				{
 					mKnownColumns.Remove(column);
 					dpd0.RemoveValueChanged(column, new EventHandler(column_LayoutPropertyChanged));
@@ -802,7 +802,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			}
 			if ((e.Action == NotifyCollectionChangedAction.Add) || (e.Action == NotifyCollectionChangedAction.Replace))
 			{
-				foreach (ColumnBase column in (IList)e.NewItems)
+				foreach (ColumnBase column in e.NewItems)
 				{
 					mKnownColumns.Add(column);
 					dpd0.AddValueChanged(column, new EventHandler(column_LayoutPropertyChanged));

@@ -34,7 +34,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 			// returns true without the binding being checked.
 			if (!cell.ReadOnly && !cell.ParentColumn.ReadOnly)
 			{
-				BindingExpressionBase bindingExpression = BindingOperations.GetBindingExpressionBase(cell, ContentControl.ContentProperty) as BindingExpressionBase;
+				BindingExpressionBase bindingExpression = BindingOperations.GetBindingExpressionBase(cell, ContentControl.ContentProperty);
 
 				BindingExpression singleBinding = bindingExpression as BindingExpression;
 				if (singleBinding != null)

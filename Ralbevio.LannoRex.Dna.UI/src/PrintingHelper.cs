@@ -286,7 +286,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				{
 					// SetHdevmode takes a handle, so the bytes are copied into unmanaged memory,
 					// which is freed in finally whether or not the calls throw.
-					hDEVMODE = Marshal.AllocHGlobal((Int32)dev.Length);
+					hDEVMODE = Marshal.AllocHGlobal(dev.Length);
 					Marshal.Copy(dev, 0, hDEVMODE, dev.Length);
 					printerSettings.SetHdevmode(hDEVMODE);
 					pageSettings.SetHdevmode(hDEVMODE);

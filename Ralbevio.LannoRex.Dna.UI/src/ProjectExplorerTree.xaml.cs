@@ -104,7 +104,7 @@ namespace Ralbevio.LannoRex.Dna.UI
         public static DependencyProperty ModeProperty =
             DependencyProperty.Register("Mode", typeof(ProjectExplorerTreeMode),
                                         typeof(ProjectExplorerTree),
-                                        new FrameworkPropertyMetadata((ProjectExplorerTreeMode)ProjectExplorerTreeMode.Full, OnModeChanged));
+                                        new FrameworkPropertyMetadata(ProjectExplorerTreeMode.Full, OnModeChanged));
 
         /// <summary>
         /// Holds the selection as callers see it. In CategoryPopup mode this differs from the

@@ -366,7 +366,7 @@ namespace Ralbevio.LannoRex.Dna
         DocumentStyle retVal;
         // If no style has the ID, retVal is left at its default and null is returned.
         project.DocumentStyles.TryGetById(mId, out retVal);
-        return retVal as DocumentStyle;
+        return retVal;
       }
 
       /// <summary>
