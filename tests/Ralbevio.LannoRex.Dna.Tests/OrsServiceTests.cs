@@ -60,6 +60,13 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Contains("Mail to rob@example.test", server.Log.ToString());
 				Assert.Equal(OrsAccountStatus.PublishLimited, Status(service));
 				Assert.Equal("Spec", Assert.Single(service.AccountInfo.ActiveReviews).Title);
+
+				// A publish the service refuses reaches the program's publish dialog as an error.
+				string file = Path.Combine(server.Folder, "refused.dna");
+				File.WriteAllBytes(file, document);
+				var review = new OnlineReview(new Project(), true) { ReviewService = service };
+				AsyncCompletedEventArgs refused = server.Wait<AsyncCompletedEventArgs>(h => review.PublishDocumentCompleted += new AsyncCompletedEventHandler(h), () => review.PublishDocumentAsync(file), true);
+				Assert.IsAssignableFrom<FaultException>(refused.Error);
 			}
 		}
 
@@ -135,13 +142,18 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				get { return mServer.Url; }
 			}
 
-			public T Wait<T>(Action<EventHandler<T>> subscribe, Action start) where T : AsyncCompletedEventArgs
+			public string Folder
+			{
+				get { return mFolder; }
+			}
+
+			public T Wait<T>(Action<EventHandler<T>> subscribe, Action start, bool fails = false) where T : AsyncCompletedEventArgs
 			{
 				var done = new TaskCompletionSource<T>();
 				subscribe((sender, e) => done.TrySetResult(e));
 				start();
 				Assert.True(done.Task.Wait(TimeSpan.FromMinutes(1)));
-				Assert.Null(done.Task.Result.Error);
+				Assert.Equal(fails, done.Task.Result.Error != null);
 				return done.Task.Result;
 			}
 

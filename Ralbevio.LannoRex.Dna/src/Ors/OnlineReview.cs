@@ -501,11 +501,11 @@ namespace Ralbevio.LannoRex.Dna.Ors
                     {
                         swp.ProgressChanged += uploadStreamWithProgress_ProgressChanged;
     
-                        // A FaultException<OrsFault> is swallowed, which leaves the review number,
-                        // date and author unchanged while the publish is still closed and the file
-                        // bytes kept. Other faults and communication errors escape to EndInvoke
-                        // and reach PublishDocumentCompleted as its Error. The OrsFault catch must
-                        // come first because it derives from FaultException, itself a
+                        // A FaultException<OrsFault> closes the publish and is rethrown, leaving
+                        // the review number, date and author unset. It, other faults and
+                        // communication errors escape to EndInvoke and reach
+                        // PublishDocumentCompleted as its Error. The OrsFault catch must come
+                        // first because it derives from FaultException, itself a
                         // CommunicationException.
                         try
                         {
@@ -530,9 +530,10 @@ namespace Ralbevio.LannoRex.Dna.Ors
                         }
                         catch (FaultException<OrsFault>)
                         {
-                            // don't rethrow here since we cant do anything about it. Another reviewer
-                            // will have to upload the document.  In this case it is assumed this
-                            // user will try another review doc.
+                            // The service refused the publish, so no review was created; the
+                            // caller shows the fault.
+                            mService.ClosePublish();
+                            throw;
                         }
                         catch (FaultException)
                         {
@@ -546,8 +547,8 @@ namespace Ralbevio.LannoRex.Dna.Ors
                             throw;
                         }
 
-                        // Runs after a success or a swallowed OrsFault, and is skipped when a
-                        // FaultException or CommunicationException is rethrown.
+                        // Runs after a success, and is skipped when a FaultException or
+                        // CommunicationException is rethrown.
                         mService.ClosePublish();
                     }
                 }
