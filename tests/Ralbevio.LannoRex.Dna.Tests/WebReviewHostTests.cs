@@ -112,6 +112,9 @@ namespace Ralbevio.LannoRex.Dna.Tests
 				Assert.Equal("Review is closed.", Assert.Throws<FaultException<OrsFault>>(() => review.EndGetReviewersStatus(review.BeginGetReviewersStatus(site.ReviewId, null, null))).Detail.Content);
 				Assert.Equal("Review is closed.", Assert.Throws<FaultException<OrsFault>>(() => review.EndAddComments(review.BeginAddComments(new List<CommentInfo> { comment }, site.ReviewId, null, null))).Detail.Content);
 				Assert.Equal("Spec", review.EndGetReview(review.BeginGetReview(site.ReviewId, null, null)).Title);
+
+				// Closing a review the service refuses reaches the program's dialog as an error.
+				site.Wait<AsyncCompletedEventArgs>(h => site.Author.CloseReviewCompleted += h, () => site.Author.CloseReviewAsync(site.ReviewId + 1), true);
 			}
 		}
 

@@ -327,8 +327,8 @@ namespace Ralbevio.LannoRex.Dna.Ors
 		}
 
 		/// <summary>
-		/// Removes the review whose id came back as the user state from the local active list.
-		/// CloseReviewCompleted is raised only when the call returned no error.
+		/// Removes the review whose id came back as the user state from the local active list when
+		/// the call returned no error, and raises CloseReviewCompleted either way.
 		/// </summary>
 		void mAuthorSvc_EndReviewCompleted(object sender, AsyncCompletedEventArgs e)
 		{
@@ -347,10 +347,10 @@ namespace Ralbevio.LannoRex.Dna.Ors
 				}
 				//remove closed review from active review list.
 				if(closedReview != null) mAccountInfo.ActiveReviews.Remove(closedReview);
-				if (CloseReviewCompleted != null)
-				{
-					this.CloseReviewCompleted(this, e);
-				}
+			}
+			if (CloseReviewCompleted != null)
+			{
+				this.CloseReviewCompleted(this, e);
 			}
 		}
 
