@@ -128,10 +128,10 @@ namespace Ralbevio.LannoRex.Dna.UI {
 			if (other == null) {
 				return false;
 			}
-			// When this wrapper is a none entry only the none types are compared; otherwise both
+			// When either wrapper is a none entry only the none types are compared; otherwise both
 			// styles must be null, or both must have null formatting, or the other's formatting
 			// must match this one's.
-			if (this.NoneType != ListType.None) {
+			if (this.NoneType != ListType.None || other.mNoneType != ListType.None) {
 				return (other.mNoneType == mNoneType);
 			}
 			else {

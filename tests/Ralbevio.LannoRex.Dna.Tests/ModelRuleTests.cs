@@ -2,7 +2,8 @@
  * The rules of the project model that the edits rest on: removals unlink what points at the
  * removed item and undo links it back, custom values are checked against their definition, edits
  * that change nothing leave the modification date alone, style names stay unique and standard
- * styles stay, ranks follow the weights, and snapshots keep their state when others are removed.
+ * styles stay, a list gallery's entries compare alike both ways, ranks follow the weights, and
+ * snapshots keep their state when others are removed.
  */
 using System;
 using System.Linq;
@@ -156,6 +157,17 @@ namespace Ralbevio.LannoRex.Dna.Tests
 			var level = new ListLevelInfo { DisableNumberingRestart = true };
 			level.DisableNumberingRestart = null;
 			Assert.True(level.Matches(new ListLevelInfo()));
+		}
+
+		[Fact]
+		public void AListStyleEntryWithoutAStyleEqualsNoNoneEntryEitherWay()
+		{
+			// The list galleries' items: a wrapper whose style is not set yet, and the shared "none" entry.
+			Type wrapper = typeof(Ralbevio.LannoRex.Dna.UI.SpellCheckSettings).Assembly.GetType("Ralbevio.LannoRex.Dna.UI.ListStyleWrapper", true);
+			object empty = Activator.CreateInstance(wrapper);
+			object none = wrapper.GetProperty("BulletNone").GetValue(null);
+			Assert.False(empty.Equals(none));
+			Assert.False(none.Equals(empty));
 		}
 
 		[Fact]
