@@ -863,8 +863,8 @@ namespace Ralbevio.LannoRex.Dna.UI
 
     public bool SuggestSplitWords
     {
-      get { return this.mSpellChecker.LookIntoHyphenatedText; }
-      set { this.mSpellChecker.LookIntoHyphenatedText = value; }
+      get { return this.mSpellChecker.SuggestSplitWords; }
+      set { this.mSpellChecker.SuggestSplitWords = value; }
     }
 
     public bool AllowAnyCase
