@@ -1695,6 +1695,7 @@ namespace Ralbevio.LannoRex.Dna
 
 			void IDnaSerializable.Load(IDnaDeserializationContext context)
 			{
+				SetSpecificId(context.ReadMappedId("Id", Project.IdProvider).Value);
 				if (context.HasData("FollowingStyleId"))
 				{
 					// The stored id goes through ReadMappedId with the project's id provider, and
