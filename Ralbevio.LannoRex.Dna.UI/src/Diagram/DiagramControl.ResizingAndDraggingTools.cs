@@ -198,8 +198,8 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                     Rect newBounds;
                     Point locationOffset;
                     Point sizeOffset;
-                    // While snapping, this first pass uses a zero minimum size. min is passed only
-                    // to the recomputation below, which runs when the snap offset is nonzero.
+                    // While snapping, this first pass uses a zero minimum size. min is passed to the
+                    // recomputation below, which runs with or without a snap offset.
                     if (!snappingSuspended && mSnaplineManager.IsSnapping) {
                         newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, new Size(0, 0), max, out locationOffset, out sizeOffset);
                     }
@@ -227,6 +227,9 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                             // Adds the snap offset to the mouse point and recomputes the bounds,
                             // this time with the real minimum size.
                             newBounds = this.getAdjustedResizeRect(item, new Point(newPoint.X + snapOffset.X, newPoint.Y + snapOffset.Y), multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
+                        }
+                        else {
+                            newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
                         }
                     }
                         
@@ -729,7 +732,7 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
             /// instead.
             /// </summary>
             public bool CanSnap(DiagramControl diagram) {
-                return diagram != null && diagram.DiagramInfo.SnapMode == DiagramSnapMode.Snaplines;
+                return diagram != null && diagram.DiagramInfo != null && diagram.DiagramInfo.SnapMode == DiagramSnapMode.Snaplines;
             }
             
             /// <summary>
