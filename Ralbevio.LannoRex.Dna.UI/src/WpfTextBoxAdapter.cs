@@ -368,11 +368,13 @@ namespace Ralbevio.LannoRex.Dna.UI
             this.TextBox.IsEnabledChanged += new DependencyPropertyChangedEventHandler(mTextBox_IsEnabledChanged);
 
             // IsReadOnly has no change event, so a property descriptor is used to watch it.
-            // AddValueChanged keeps the handler referenced until RemoveValueChanged is called,
-            // which unhookEvents does.
+            // AddValueChanged keeps the handler, and with it the box, referenced from a static
+            // table until RemoveValueChanged is called, which unhookEvents does, and so does
+            // Unloaded until the box is loaded again.
             DependencyPropertyDescriptor isReadOnlyDescriptor = DependencyPropertyDescriptor.FromProperty(TextBox.IsReadOnlyProperty, typeof(TextBox));
 
             isReadOnlyDescriptor.AddValueChanged(this.TextBox, new EventHandler(mTextBox_IsReadOnlyChanged));
+            this.TextBox.Unloaded += new RoutedEventHandler(mTextBox_Unloaded);
         }
 
         /// <summary>
@@ -401,6 +403,20 @@ namespace Ralbevio.LannoRex.Dna.UI
             DependencyPropertyDescriptor isReadOnlyDescriptor = DependencyPropertyDescriptor.FromProperty(TextBox.IsReadOnlyProperty, typeof(TextBox));
 
             isReadOnlyDescriptor.RemoveValueChanged(this.TextBox, new EventHandler(mTextBox_IsReadOnlyChanged));
+            this.TextBox.Unloaded -= new RoutedEventHandler(mTextBox_Unloaded);
+            this.TextBox.Loaded -= new RoutedEventHandler(mTextBox_Reloaded);
+        }
+
+        private void mTextBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor.FromProperty(TextBox.IsReadOnlyProperty, typeof(TextBox)).RemoveValueChanged(this.TextBox, new EventHandler(mTextBox_IsReadOnlyChanged));
+            this.TextBox.Loaded += new RoutedEventHandler(mTextBox_Reloaded);
+        }
+
+        private void mTextBox_Reloaded(object sender, RoutedEventArgs e)
+        {
+            this.TextBox.Loaded -= new RoutedEventHandler(mTextBox_Reloaded);
+            DependencyPropertyDescriptor.FromProperty(TextBox.IsReadOnlyProperty, typeof(TextBox)).AddValueChanged(this.TextBox, new EventHandler(mTextBox_IsReadOnlyChanged));
         }
 
         private void mTextBox_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
