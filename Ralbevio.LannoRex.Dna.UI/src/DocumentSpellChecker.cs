@@ -660,8 +660,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
 				if (newValue != IgnoreXML)
 				{
-					this.mSpellChecker.IgnoreXML = newValue;
-          raiseOptionChangedIfNeeded();
+					this.IgnoreXML = this.setBoolean(value);
 				}
 			}
 		}
@@ -674,8 +673,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreCapitalizedWords)
 				{
-          this.mSpellChecker.SetIgnoreCapitalizedWords(newValue);
-					raiseOptionChangedIfNeeded();
+          this.IgnoreCapitalizedWords = this.setBoolean(value);
 				}
 			}
 		}
@@ -692,8 +690,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = !this.setBoolean(value);
 				if (newValue != this.WarnDuplicates)
 				{
-					this.mSpellChecker.WarnDuplicates = newValue;
-          raiseOptionChangedIfNeeded();
+					this.WarnDuplicates = newValue;
 				}
 			}
 		}
@@ -710,8 +707,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreURLsAndEmailAddresses)
 				{
-					this.mSpellChecker.IgnoreURLsAndEmailAddresses = newValue;
-					raiseOptionChangedIfNeeded();
+					this.IgnoreURLsAndEmailAddresses = this.setBoolean(value);
 				}
 			}
 		}
@@ -724,8 +720,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
         if (newValue != this.IgnoreURLsAndEmailAddresses)
 				{
-					this.mSpellChecker.IgnoreURLsAndEmailAddresses = newValue;
-					raiseOptionChangedIfNeeded();
+					this.IgnoreURLsAndEmailAddresses = this.setBoolean(value);
 				}
 			}
 		}
@@ -738,8 +733,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				bool newValue = this.setBoolean(value);
 				if (newValue != this.IgnoreWordsWithDigits)
 				{
-					this.mSpellChecker.IgnoreWordsWithDigits = newValue;
-					raiseOptionChangedIfNeeded();
+					this.IgnoreWordsWithDigits = this.setBoolean(value);
 				}
 			}
 		}
