@@ -28,8 +28,7 @@ namespace Ralbevio.LannoRex.Dna.Ors.WebReviewClient
 
         void viewer_MouseMove(object sender, MouseEventArgs e)
         {
-            mShortTimer.Stop();
-            mLongTimer.Stop();
+            Stop();
             mLongTimer.Start();
         }
 

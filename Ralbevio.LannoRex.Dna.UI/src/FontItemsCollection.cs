@@ -168,6 +168,12 @@ namespace Ralbevio.LannoRex.Dna.UI
 
 		private void trimRecentFonts()
 		{
+			if (mMaxRecentFonts == 0)
+			{
+				// Every recent font goes, so the recent separator leaves the flat list too.
+				ClearRecentFonts();
+				return;
+			}
 			// Count is how many fonts exceed the limit; for example, 12 fonts with a limit of 10
 			// removes list positions 10 and 11, reported at flat index 11 because the recent
 			// separator occupies flat index 0.
@@ -177,16 +183,7 @@ namespace Ralbevio.LannoRex.Dna.UI
 				NamedTypeface[] items = new NamedTypeface[count];
 				mRecentTypefaces.CopyTo(mMaxRecentFonts, items, 0, count);
 				mRecentTypefaces.RemoveRange(mMaxRecentFonts, count);
-				if (mMaxRecentFonts == 0)
-				{
-					// Every recent font is gone, so the recent separator leaves the flat list too.
-					Object[] all = new Object[count + 1];
-					all[0] = mRecentFontSeparator;
-					items.CopyTo(all, 1);
-					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)all, 0));
-				}
-				else
-					OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)items, mMaxRecentFonts + 1));
+				OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (IList)items, mMaxRecentFonts + 1));
 			}
 		}
 

@@ -832,15 +832,15 @@ namespace Ralbevio.LannoRex.Dna.UI
                 // binary clone or one that has only had defaults set.
                 if (mCustomDictionary == null)
                 {
-                    this.mCustomDictionary = new UserDictionary(mCustomDictionaryFile, SpellCheckSettings.CustomDictionaryWordLimit);
-                    this.mCustomDictionary.ListChanged += new EventHandler(mCustomDictionary_ListChanged);
+                    replaceCustomDictionary(mCustomDictionaryFile);
                 }
                 return mCustomDictionary;
             }
         }
 
         /// <summary>
-        /// Used by the CustomDictionaryFile setter and ApplyCopy to point at a new file.
+        /// Used by the CustomDictionaryFile setter and ApplyCopy to point at a new file, and by the
+        /// lazy getter to build the first dictionary.
         /// </summary>
         private void replaceCustomDictionary(string file)
         {
