@@ -116,7 +116,6 @@ namespace Ralbevio.LannoRex.Dna.UI
             frmSummaryText.Source = new Uri(WriteContentToHtmlFile.Write(mUpdater.CurrentUpdate.HistoricalSummary));
          }
          frmSummaryText.Visibility = Visibility.Visible;
-         lblError.Visibility = Visibility.Hidden;
       }
 
 

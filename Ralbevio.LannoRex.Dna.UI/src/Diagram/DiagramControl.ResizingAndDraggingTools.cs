@@ -199,7 +199,7 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                     Point locationOffset;
                     Point sizeOffset;
                     // While snapping, this first pass uses a zero minimum size. min is passed to the
-                    // recomputation below, which runs with or without a snap offset.
+                    // recomputation below.
                     if (!snappingSuspended && mSnaplineManager.IsSnapping) {
                         newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, new Size(0, 0), max, out locationOffset, out sizeOffset);
                     }
@@ -223,14 +223,9 @@ namespace  Ralbevio.LannoRex.Dna.UI.Diagram {
                         // carries no offset into the next mouse move.
                         mSnaplineManager.ResetOffset();
                         
-                        if (snapOffset.X != 0 || snapOffset.Y != 0) {
-                            // Adds the snap offset to the mouse point and recomputes the bounds,
-                            // this time with the real minimum size.
-                            newBounds = this.getAdjustedResizeRect(item, new Point(newPoint.X + snapOffset.X, newPoint.Y + snapOffset.Y), multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
-                        }
-                        else {
-                            newBounds = this.getAdjustedResizeRect(item, newPoint, multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
-                        }
+                        // Adds the snap offset, if any, to the mouse point and recomputes the
+                        // bounds, this time with the real minimum size.
+                        newBounds = this.getAdjustedResizeRect(item, new Point(newPoint.X + snapOffset.X, newPoint.Y + snapOffset.Y), multiplierX, multiplierY, min, max, out locationOffset, out sizeOffset);
                     }
                         
                     return newBounds;

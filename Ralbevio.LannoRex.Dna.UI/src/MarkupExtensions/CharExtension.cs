@@ -78,7 +78,7 @@ namespace Ralbevio.LannoRex.Dna.UI.MarkupExtensions
                             return '\\';
                         case 'x':
                             {
-                                string s = value.Substring(2);
+                                string s = value[1].ToString();
                                 int i = int.Parse(s, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
                                 return (char)i;
                             }
@@ -89,12 +89,7 @@ namespace Ralbevio.LannoRex.Dna.UI.MarkupExtensions
                             return '\"';
                     }
                 }
-                else if (value.Length == 6 && value[0] == '\\' && value[1] == 'u')
-                {
-                    int i = int.Parse(value.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
-                    return (char)i;
-                }
-                else if (value.Length <= 6 && value[1] == 'x')
+                else if ((value.Length == 6 && value[0] == '\\' && value[1] == 'u') || (value.Length <= 6 && value[1] == 'x'))
                 {
                     int i = int.Parse(value.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
                     return (char)i;

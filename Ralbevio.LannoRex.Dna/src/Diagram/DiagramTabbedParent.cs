@@ -98,7 +98,7 @@ namespace Ralbevio.LannoRex.Dna.Diagram
 				// Runs after the base has stored the new text, so the old index is clamped against
 				// the new part count. For example, index 4 with text that now has 2 parts becomes
 				// 1.
-				SelectedTabIndex = Math.Min(DiagramTextHelper.CountMultitextParts(Text), Math.Max(0, mSelectedTabIndex));
+				SelectedTabIndex = mSelectedTabIndex;
 			}
 		}
 

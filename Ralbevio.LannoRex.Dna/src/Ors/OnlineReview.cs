@@ -775,10 +775,9 @@ namespace Ralbevio.LannoRex.Dna.Ors
             var sli = new ClientReviewInfo();
 
             sli.Title = Title;
-            // PublishDate.UtcDateTime gives the instant in UTC whatever the stored offset;
-            // SpecifyKind then labels the result as UTC.
+            // PublishDate.UtcDateTime gives the instant in UTC, labelled as UTC, whatever the
+            // stored offset.
             sli.CreateDate = PublishDate.UtcDateTime;
-            sli.CreateDate = DateTime.SpecifyKind(sli.CreateDate, DateTimeKind.Utc);
             sli.AuthorName = PublishingAuthorName;
             sli.Duration = Duration;
             sli.ReviewID = ReviewId;

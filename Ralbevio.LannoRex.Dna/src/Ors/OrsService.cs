@@ -114,8 +114,6 @@ namespace Ralbevio.LannoRex.Dna.Ors
 			{
 				WebRequest.DefaultWebProxy  = proxy;
 			}
-
-			mAccountInfo = OrsAccountInfo.Instance;
 		}
 
 		public OrsService(string password)
@@ -590,12 +588,6 @@ namespace Ralbevio.LannoRex.Dna.Ors
 				this.IsAuthenticated = true;
 			}
 
-			// IsBusy is cleared here only when the login failed; otherwise the chain clears it.
-			if (status != OrsAccountStatus.Active)
-			{
-				IsBusy = false;
-			}
-
 			if (status == OrsAccountStatus.Active)
 			{
 				//If login succeded with a previous license key, change agreement to the current license.
@@ -642,6 +634,8 @@ namespace Ralbevio.LannoRex.Dna.Ors
 			}
 			else
 			{
+				// IsBusy is cleared here only when the login failed; otherwise the chain clears it.
+				IsBusy = false;
 				if (GetAccountStatusCompleted != null)
 				{
 					this.GetAccountStatusCompleted(this, new GetAccountStatusCompletedEventArgs(status, e.Error, e.Cancelled, e.UserState));

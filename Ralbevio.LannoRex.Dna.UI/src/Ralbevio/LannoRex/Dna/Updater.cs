@@ -612,11 +612,6 @@ namespace Ralbevio.LannoRex.Dna
             {
                 mError = e.Error;
                 Status = UpdateStatus.Error;
-
-                if (mTrayUI != null)
-                {
-                    mTrayUI.UpdateUI();
-                }
             }
             else
             {
@@ -631,11 +626,11 @@ namespace Ralbevio.LannoRex.Dna
                         ShowTrayUI(); //Force user to see it.
                     }
                 }
+            }
 
-                if (mTrayUI != null)
-                {
-                    mTrayUI.UpdateUI();
-                }
+            if (mTrayUI != null)
+            {
+                mTrayUI.UpdateUI();
             }
 
             // Resets the baseline so the first progress report of the next download sets a new
