@@ -417,6 +417,8 @@ namespace Ralbevio.LannoRex.Dna.UI
         {
             this.TextBox.Loaded -= new RoutedEventHandler(mTextBox_Reloaded);
             DependencyPropertyDescriptor.FromProperty(TextBox.IsReadOnlyProperty, typeof(TextBox)).AddValueChanged(this.TextBox, new EventHandler(mTextBox_IsReadOnlyChanged));
+            // IsReadOnly may have changed while nothing watched it.
+            mTextBox_IsReadOnlyChanged(sender, e);
         }
 
         private void mTextBox_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
