@@ -71,6 +71,7 @@ namespace Ralbevio.LannoRex.Dna
                             // gets an InvalidOperationException from checkLocked instead of
                             // altering every user of Default.
                             style.Lock();
+                            System.Threading.Thread.MemoryBarrier();
                             mDefault = style;
                         }
                     }
