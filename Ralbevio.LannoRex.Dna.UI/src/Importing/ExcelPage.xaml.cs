@@ -46,8 +46,8 @@ namespace Ralbevio.LannoRex.Dna.UI.Importing
          multiBinding.Bindings.Add(new Binding("CanImport"));
          this.SetBinding(CanMoveToNextPageProperty, multiBinding);
 
-         // The timer runs while the page is loaded; while the page is hidden or detached, each
-         // tick only clears FileExists.
+         // The timer runs while the page is loaded; while the page is hidden, each tick only
+         // clears FileExists, and Unloaded stops the timer and clears it.
          mTimer = new System.Windows.Threading.DispatcherTimer();
          mTimer.Interval = new TimeSpan(0, 0, 1);
          mTimer.Tick += this.mTimer_Tick;
